@@ -1,0 +1,21 @@
+using Selbera.IO.USB;
+using System.IO.Ports;
+
+namespace Selbera.Comm.Core
+{
+    /// <summary>
+    /// Selects which kind of link a client uses.
+    /// </summary>
+    public enum CommMode
+    {
+        SerialPort = 0,
+        TCP = 1,
+        UDP = 2,
+        HID = 3,
+        HDXSerialPort = 4,
+        USB = 5,
+        BLE = 6,
+        BLED = 7,
+        GPIB = 8,
+    }
+}

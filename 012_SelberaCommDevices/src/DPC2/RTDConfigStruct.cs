@@ -1,0 +1,14 @@
+using Selbera.Domain;
+
+namespace Selbera.Comm.Devices.DPC2
+{
+    public struct RTDConfigStruct           //【读写分布】
+    {
+        public RTDSensorType RTDSensorType; 
+        public Unit RTDUnit;                  //温度单位
+        /// <summary>
+        /// Default zero in a new instance.
+        /// </summary>
+        public int Resolution;
+    }
+}

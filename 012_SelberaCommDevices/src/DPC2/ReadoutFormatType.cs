@@ -1,0 +1,8 @@
+namespace Selbera.Comm.Devices.DPC2
+{
+   public enum ReadoutFormatType
+   {
+      Value = 0,
+      Scale = 1,
+   }
+}

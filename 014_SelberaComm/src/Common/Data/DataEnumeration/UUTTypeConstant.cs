@@ -1,0 +1,39 @@
+namespace Selbera.Comm.Common.Data.DataEnumeration
+{
+    /// <summary>
+    /// The leading digit follows the name prefix: 1 is P_, 2 is RTD_, 3 is TC_, 4 is FLOW_ and 5 is
+    /// LOOP_. Groups step by 100, and 100105 and 100110 fall between 100100 and 100200.
+    /// </summary>
+    public enum UUTTypeConstant
+    {
+        //0 0x0 00  工业仪表类型，总体分类
+        P_DIAL_PRESSURE_GAUGE = 100100,
+        P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE = 100105,
+        P_PRECISE_DIAL_PRESSURE_GAUGE = 100110,
+
+        P_DIGITAL_PREESURE_GAUGE = 100200,
+        P_TRANSMITTER = 100300,
+        P_SWITCHES = 100400,
+        P_I_P_CONVERTERS = 100500,
+        P_SENSOR = 100600,
+
+        RTD_INDICATORS_RECORDERS = 200100,
+        RTD_TRANSMITTERS = 200200,
+        RTD_SWITCHES_THERMOSTATS = 200300,
+
+        TC_INDICATORS_RECORDERS = 300100,
+        TC_TRANSMITTERS = 300200,
+        TC_SWITCHES_THERMOSTATS = 300300,
+
+        FLOW_DELTA_PRESSURE_FLOWMETERS = 400100,
+        FLOW_INSTANTANEOUS_FLOWMETERS = 400200,
+        FLOW_VOLUME_TOTALIZERS = 400300,
+        FLOW_TACHOMETERS_VORTEX_METERS = 400400,
+
+        LOOP_INDICATORS = 500100,
+        LOOP_SIGNAL_ISOLATOR_CONVERTERS = 500200,
+        LOOP_SENSORS_TRANSMITTERS = 500300,
+        LOOP_LIMIT_SWITCHES_ALARMS = 500400,
+
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+
+
+namespace Selbera.Comm.Data.Common
+{
+    /// <summary>
+    /// Unknown is 0, so default(PressureCalMethodType) reads as Unknown.
+    /// </summary>
+    [Serializable]
+    public enum PressureCalMethodType
+    {
+        Unknown = 0,
+        PressureCalMethod_AD_MT = 1,
+        PressureCalMethod_AD_RS_MT = 2,
+        PressureCalMethod_AD_RS_LC_TC = 3
+    }
+}

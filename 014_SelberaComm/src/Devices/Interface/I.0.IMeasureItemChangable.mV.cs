@@ -1,0 +1,18 @@
+using Selbera.Comm.Core.Interface;
+using Selbera.Comm.Data.Common;
+
+
+namespace Selbera.Comm.Devices.Interface
+{
+    /// <summary>
+    /// 对象接口：测量项改变接口
+    /// </summary>
+    public interface IMeasureItemChangable_mV
+    {
+        /// <summary>
+        /// 改变为电压
+        /// </summary>
+        /// <returns></returns>
+        iResponse ChangeToMeasure_mV();
+    }
+}
