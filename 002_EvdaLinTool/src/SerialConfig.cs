@@ -15,6 +15,9 @@ namespace EvdaLin.Tool
         private StopBits _stopbits;
         private int _totalPort;
 
+        // GBK, which every post encodes with, comes from the code-page provider on .NET.
+        static SerialConfig() => System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
+
         /// <summary>
         /// Builds only the baud-rate field for one port; the caller passes the result to Execute as
         /// the POST body.

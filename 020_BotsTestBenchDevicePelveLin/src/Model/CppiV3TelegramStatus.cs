@@ -31,6 +31,11 @@ namespace Bots.TestBench.Device.PelveLin.Model
         WrongTelegramVerification,
 
         /// <summary>
+        /// 非设备响应报文
+        /// </summary>
+        NotADeviceRepsonse,
+
+        /// <summary>
         /// 正确的报文
         /// </summary>
         OK

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Selbera.Json;
+using Newtonsoft.Json;
 
 namespace Bots.TestBench.Device.PelveLin.Model
 {
