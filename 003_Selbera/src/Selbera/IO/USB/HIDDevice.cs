@@ -8,6 +8,7 @@ using System.Threading;
 using Microsoft.Win32.SafeHandles;
 using System.Windows.Forms;
 using System.Globalization;
+using Selbera.Comm.Core.Hid;
 
 namespace Selbera.IO.USB
 {
@@ -886,7 +887,7 @@ namespace Selbera.IO.USB
                                 USBDataReceivedEventArgs d = new USBDataReceivedEventArgs(report.GetBytes(), report.Size);
                                 // Raised asynchronously, so slow subscribers do not stall the read
                                 // loop. Handlers run on pool threads.
-                                _onDataReceived.BeginInvoke(this, d, null, null);
+                                System.Threading.Tasks.Task.Run(() => _onDataReceived?.Invoke(this, d));
                             }
                         }
                     }
@@ -960,7 +961,7 @@ namespace Selbera.IO.USB
                     if (_onDataReceived != null)
                     {
                         USBDataReceivedEventArgs d = new USBDataReceivedEventArgs(report.GetBytes(), report.Size);
-                        _onDataReceived.BeginInvoke(this, d, null, null);
+                        System.Threading.Tasks.Task.Run(() => _onDataReceived?.Invoke(this, d));
                     }
                 }
 
@@ -1084,7 +1085,7 @@ namespace Selbera.IO.USB
 
         #region == private ==
 
-        private static HidDeviceCapabilities GetDeviceCapabilities(IntPtr hidHandle)
+        internal static HidDeviceCapabilities GetDeviceCapabilities(IntPtr hidHandle)
         {
             Native.HIDP_CAPS caps = new Native.HIDP_CAPS();
             IntPtr lpData = default(IntPtr);

@@ -453,7 +453,7 @@ namespace Selbera.IO.USB
 
             foreach (USBClass.DeviceProperties item in deviceProperties)
             {
-                HIDKeyboard.DeviceProperties prop = new HIDKeyboard.DeviceProperties();
+                DeviceProperties prop = new DeviceProperties();
                 prop.VID = vid;
                 prop.PID = pid;
                 prop.CompatibleIds = item.CompatibleIds;
@@ -485,7 +485,7 @@ namespace Selbera.IO.USB
             return returnCode;
         }
 
-        public static bool Find(out Dictionary<USBVidPid, List<HIDKeyboard.DeviceProperties>> allUSBs)
+        public static bool Find(out Dictionary<USBVidPid, List<DeviceProperties>> allUSBs)
         {
             allUSBs = new Dictionary<USBVidPid, List<DeviceProperties>>();
 
@@ -494,7 +494,7 @@ namespace Selbera.IO.USB
 
             foreach (USBClass.DeviceProperties item in deviceProperties)
             {
-                HIDKeyboard.DeviceProperties prop = new HIDKeyboard.DeviceProperties();
+                DeviceProperties prop = new DeviceProperties();
                 // Reads the four hex digits that follow "vid" and a separator in the lower-case
                 // hardware ID. For example, "vid_1234" gives 0x1234.
                 int vid = Convert.ToInt32(item.HardwareID.Substring(item.HardwareID.IndexOf("vid") + 4, 4), 16);
@@ -533,7 +533,7 @@ namespace Selbera.IO.USB
                 }
                 else
                 {
-                    List<HIDKeyboard.DeviceProperties> list = new List<HIDKeyboard.DeviceProperties>();
+                    List<DeviceProperties> list = new List<DeviceProperties>();
                     list.Add(prop);
                     allUSBs.Add(vidpid, list);
                 }
@@ -547,7 +547,7 @@ namespace Selbera.IO.USB
         /// <summary>
         /// Lists only HID devices in the keyboard setup class, grouped by VID/PID.
         /// </summary>
-        public static bool FindKeyboard(out Dictionary<USBVidPid, List<HIDKeyboard.DeviceProperties>> allHIDKeyboard)
+        public static bool FindKeyboard(out Dictionary<USBVidPid, List<DeviceProperties>> allHIDKeyboard)
         {
             allHIDKeyboard = new Dictionary<USBVidPid, List<DeviceProperties>>();
 
@@ -558,7 +558,7 @@ namespace Selbera.IO.USB
             {
                 if (item.ClassGuid.ToLower() != DeviceClassGuid.Keyboard)
                     continue;
-                HIDKeyboard.DeviceProperties prop = new HIDKeyboard.DeviceProperties();
+                DeviceProperties prop = new DeviceProperties();
                 int vid = Convert.ToInt32(item.HardwareID.Substring(item.HardwareID.IndexOf("vid") + 4, 4), 16);
                 int pid = Convert.ToInt32(item.HardwareID.Substring(item.HardwareID.IndexOf("pid") + 4, 4), 16);
                 prop.VID = vid;
@@ -584,7 +584,7 @@ namespace Selbera.IO.USB
                 }
                 else
                 {
-                    List<HIDKeyboard.DeviceProperties> list = new List<HIDKeyboard.DeviceProperties>();
+                    List<DeviceProperties> list = new List<DeviceProperties>();
                     list.Add(prop);
                     allHIDKeyboard.Add(vidpid, list);
                 }
@@ -638,7 +638,6 @@ namespace Selbera.IO.USB
                 {
                     if (this.timeoutThread != null)
                     {
-                        this.timeoutThread.Abort();
                         this.timeoutThread = null;
                     }
                 }
@@ -728,7 +727,7 @@ namespace Selbera.IO.USB
         /// </summary>
         private void TimeoutCheck(object source)
         {
-            while (true)
+            while (this.timeoutThread == Thread.CurrentThread)
             {
                 if (!this.IsStartRaw)
                 {

@@ -7,6 +7,7 @@ namespace Selbera.IO.USB
     using System.Diagnostics;
     using System.Globalization;
     using System.Windows.Forms;
+    using Selbera.Comm.Core.Hid;
 
     /// <summary>
     /// Registers a window for raw keyboard input and maps raw device handles to KeyPressEvent
