@@ -8,7 +8,7 @@ namespace Selbera.Domain.DataProcessing
     /// 数据转换
     /// </summary>
     [Serializable]
-    public class DataConverter
+    public static class DataConverter
     {
         // Methods
         public static int GetIntValue(string str, int defaultValue)
@@ -72,7 +72,7 @@ namespace Selbera.Domain.DataProcessing
             return DateTime.TryParse(icStr, out value);
         }
 
-        public static int ICStringToInt32(string icStr)
+        public static int ICStringToInt32(this string icStr)
         {
             int num = 0;
             if (string.IsNullOrEmpty(icStr))
@@ -94,7 +94,7 @@ namespace Selbera.Domain.DataProcessing
             return num;
         }
 
-        public static double ICStringToDouble(string icStr)
+        public static double ICStringToDouble(this string icStr)
         {
             double num = 0.0;
             if (string.IsNullOrEmpty(icStr))
@@ -116,7 +116,7 @@ namespace Selbera.Domain.DataProcessing
             return num;
         }
 
-        public static DateTime ICStringToDateTime(string icStr)
+        public static DateTime ICStringToDateTime(this string icStr)
         {
             // Empty or unparsable text gives the current UTC time.
             DateTime now = DateTime.UtcNow;
@@ -157,6 +157,16 @@ namespace Selbera.Domain.DataProcessing
                 return DoubleToICString(valueD);
             }
             return valueD.ToString(string.Format("F{0}", digits), CultureInfo.InvariantCulture);
+        }
+
+        public static string IntToICString(int valueI)
+        {
+            return valueI.ToString(CultureInfo.InvariantCulture);
+        }
+
+        public static string FormalizeDoubleString(double valueD)
+        {
+            return DoubleToICString(valueD);
         }
 
         public static string DecimalToICString(decimal valueD)

@@ -5,7 +5,7 @@ namespace Selbera.Domain.Mechanics
 {
     /// <summary>
     /// Only one instance is used. It is created on the first access to Units, and its unit
-    /// definitions are loaded from the TempChangeRateUnit resource.
+    /// definitions are loaded from the PressureChangeRateUnit resource.
     /// </summary>
     [Serializable]
     public class PressureChangeRateUnitCollection : DomainUnitCollectionBase
@@ -17,7 +17,7 @@ namespace Selbera.Domain.Mechanics
 
         private PressureChangeRateUnitCollection()
         {
-            LoadXml(Properties.Resources.TempChangeRateUnit);
+            LoadXml(Properties.Resources.PressureChangeRateUnit);
         }
 
         public static PressureChangeRateUnitCollection Units
