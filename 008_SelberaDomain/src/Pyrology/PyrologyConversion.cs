@@ -1201,9 +1201,8 @@ namespace Selbera.Domain.Pyrology
             if (graduationType.StartsWith("pt"))
             {
                 // Normalises to a Pt10 basis for the range check. For example, a Pt100 reading of
-                // 138.5 Ω becomes 13.85, which falls in the 0..850 °C bracket. ptVintual / 10 is
-                // integer division, so Pt100 scales by exactly 10.
-                dtemp_Ele = dtemp_Ele / (ptVintual / 10);
+                // 138.5 Ω becomes 13.85, which falls in the 0..850 °C bracket.
+                dtemp_Ele = dtemp_Ele / (ptVintual / 10.0);
                 // 1.852 and 39.048 are the Pt10 resistances at about -200 °C and 850 °C, and 10 is
                 // its value at 0 °C. The bracket chosen depends on which side of 0 °C the reading
                 // lies.
@@ -1225,7 +1224,7 @@ namespace Selbera.Domain.Pyrology
             else if (graduationType.StartsWith("cu"))
             {
                 // Normalises to a Cu50 basis. Cu100 scales by 100 / 50 = 2.
-                dtemp_Ele = dtemp_Ele / (ptVintual / 50);
+                dtemp_Ele = dtemp_Ele / (ptVintual / 50.0);
                 if (dtemp_Ele >= 39.242 && dtemp_Ele <= 150)
                 {
                     tmp1 = -50;

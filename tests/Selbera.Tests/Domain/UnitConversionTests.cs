@@ -20,6 +20,7 @@ namespace Selbera.Tests.Domain
             Assert.Equal(212, new Temperature(100, TemperatureUnit.C).ToUnit(TemperatureUnit.F).Value, 9);
             Assert.Equal(18, new Temperature(10, TemperatureUnit.C).ToUnit_Span(TemperatureUnit.F).Value, 9);
             Assert.Equal(0.02, new Current(20, CurrentUnit.mA).ToUnit(CurrentUnit.A).Value, 12);
+            Assert.Equal(60, new PressureChangeRate(1, PressureChangeRateUnit.Pas).ToUnit(PressureChangeRateUnit.Pamin).Value, 9);
             Assert.True(new Pressure(1.5, PressureUnit.bar) + new Pressure(50, PressureUnit.kPa) == new Pressure(2, PressureUnit.bar));
             Assert.True(new Pressure(1, PressureUnit.bar) > new Pressure(99, PressureUnit.kPa));
 

@@ -1,0 +1,28 @@
+using System.Globalization;
+using Selbera.Domain.DataProcessing;
+using Xunit;
+
+namespace Selbera.Tests.Domain
+{
+    public class DataConverterTests
+    {
+        [Fact]
+        public void ReadsAndWritesInstrumentNumbersWhateverTheMachineCulture()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(-1.25, "-1.25".ICStringToDouble());
+                Assert.Equal(1200, "1200".ICStringToInt32());
+                Assert.Equal("0.1", DataConverter.DoubleToICString(0.1));
+                Assert.Equal(0, "".ICStringToDouble());
+                Assert.Equal(0, "abc".ICStringToInt32());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+    }
+}
