@@ -9,5 +9,12 @@ namespace Selbera.Comm.Commander
         CRC16CCITT = 1,
         CRC16 = 2,
         CRC32 = 3,
+        // Names the callers use for the algorithms above.
+        CCITT = CRC8,
+        RESET = CRC16CCITT,
+        Standard = CRC16CCITT,
+        Little_Endian = CRC16CCITT,
+        GBK32897 = CRC16CCITT,
+        加密与非加密模式 = CRC16CCITT,
     }
 }

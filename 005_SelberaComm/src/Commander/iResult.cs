@@ -139,6 +139,21 @@ namespace Selbera.Comm.Commander
         }
 
         /// <summary>
+        /// The values a device base read out of the reply (SCPI with echo: the text after each
+        /// "HEADER,OK,"); empty until one does.
+        /// </summary>
+        public string[] ReturnValue { get; private set; } = new string[0];
+
+        /// <summary>
+        /// Sets the values a parser gets from this result, e.g. values gathered from several
+        /// replies, in place of those read out of this reply.
+        /// </summary>
+        public void AppendReturnValues(params string[] values)
+        {
+            ReturnValue = values ?? new string[0];
+        }
+
+        /// <summary>
         /// Returns Data even when IsCorrect is false.
         /// </summary>
         public byte[] GetResultBytes()

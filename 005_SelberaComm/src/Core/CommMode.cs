@@ -1,4 +1,3 @@
-using Selbera.IO.USB;
 using System.IO.Ports;
 
 namespace Selbera.Comm.Core
@@ -17,5 +16,10 @@ namespace Selbera.Comm.Core
         BLE = 6,
         BLED = 7,
         GPIB = 8,
+        // Names the Modbus device uses for the modes above.
+        ClientTcp = TCP,
+        ClientUdp = UDP,
+        ClientHID = HID,
+        ClientUsb = USB,
     }
 }

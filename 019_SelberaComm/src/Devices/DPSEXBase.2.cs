@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Selbera.Comm.Commander;
-using Selbera.Comm.Commander.ProtocolConst;
+using Selbera.Comm.Commander.ConST;
 using Selbera.Comm.Data.APC;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Data.DPSEX;

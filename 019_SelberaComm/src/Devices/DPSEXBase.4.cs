@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Selbera.Comm.Commander;
-using RWMark = Selbera.Comm.Commander.ProtocolConst.RWMark;
+using RWMark = Selbera.Comm.Commander.ConST.RWMark;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Data.DPSEX;
 using Selbera.Comm.Devices.Interface;

@@ -11,7 +11,7 @@ using Selbera.Domain.DataProcessing;
 using Selbera.Domain.Mathematics;
 using Selbera.Domain.Mechanics;
 using Selbera.Domain.Thermology;
-using RWMark = ProtocolConst.RWMark;
+using RWMark = Selbera.Comm.Commander.ConST.RWMark;
 
 namespace Selbera.Comm.Devices
 {
