@@ -94,11 +94,11 @@ namespace Selbera.Comm.Core.Hid
             }
         }
 
-        /// <summary>Sends the data in as many output reports (ID 0) as it fills.</summary>
+        /// <summary>Sends the data in as many output reports (ID 0) as it fills; nothing when closed.</summary>
         public void Write(byte[] data)
         {
-            if (!IsOpen) return;
-            int size = capabilities.OutputReportByteLength;
+            int size = IsOpen ? capabilities.OutputReportByteLength : 0;
+            if (size < 2) return;
             for (int offset = 0; offset < data.Length; offset += size - 1)
             {
                 HidReport report = new HidReport(0, data.Skip(offset).Take(size - 1).ToArray(), size);
