@@ -155,7 +155,7 @@ namespace Selbera.Comm.HartProtocal
                     packedData = BitConverter.ToUInt32(new byte[] { 0xff, pascs[k+1], pascs[k], 0x00 }, 0);
                 for(i=0; i<4; i++)
                 {
-                    ascii_out[ma] = (byte)(packedData >> (3-i)*6);
+                    ascii_out[ma] = (byte)((packedData >> (3-i)*6) & 0x3f);
                     if((ascii_out[ma] & 0x20) == 0)
                         ascii_out[ma] += 0x40;			// Complement the most significant bits
                     ascii_out[ma++] &= 0x7f;

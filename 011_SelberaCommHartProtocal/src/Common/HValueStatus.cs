@@ -59,3 +59,15 @@ namespace Selbera.Comm.HartProtocal.Common
 
     }
 }
+
+namespace Selbera.Comm.HartProtocal.Common
+{
+    /// <summary>
+    /// The quality of a value; a value given without one is Initial.
+    /// </summary>
+    public enum HValueStatus
+    {
+        Initial,
+        Good
+    }
+}
