@@ -1,5 +1,8 @@
 using Selbera.Comm.HartProtocal;
 using Selbera.Comm.HartProtocal.Common;
+using Selbera.Domain;
+using Selbera.Domain.Mechanics;
+using Selbera.Domain.Thermology;
 using Xunit;
 
 namespace Selbera.Tests.Hart
@@ -39,6 +42,7 @@ namespace Selbera.Tests.Hart
                 .Concat(new byte[] { 250 }).Concat(Float(float.NaN)).Concat(new byte[] { 250 }).Concat(Float(float.NaN)).ToArray();
             Assert.True(parser.ParseResponseFrameForReadingProcess(Reply(Unique, 3, data), 0, out ProcessVar pv));
             Assert.Equal((12f, 1.5f, 21.5f), (pv.Current, pv.PV, pv.SV));
+            Assert.Equal((PressureUnit.bar, TemperatureUnit.C, 0), (Unit.Parse(pv.PVUnitId), Unit.Parse(pv.SVUnitId), pv.TVUnitId));
         }
 
         [Fact]
@@ -57,6 +61,17 @@ namespace Selbera.Tests.Hart
             HartFrame busy = HartFrame.Parse(Reply(Unique, 1, new byte[0], 32), 0);
             HartFrame parity = HartFrame.Parse(Reply(Unique, 1, new byte[0], 0xC0), 0);
             Assert.Equal((false, (byte)32, true, (byte)0), (busy.IsCommStatus, busy.ResponseCode, parity.IsCommStatus, parity.ResponseCode));
+        }
+
+        [Fact]
+        public void HartUnitsConvertWithinTheirKind()
+        {
+            HPressureUnit bar = HGenericUnit<HPressureUnit>.GetUnitByCode(7);
+            Assert.Equal(150, HGenericUnit<HPressureUnit>.Convert(1.5, bar, HGenericUnit<HPressureUnit>.GetUnitByName("kPa")), 9);
+            HTemperatureUnit celsius = HGenericUnit<HTemperatureUnit>.GetUnitByCode(32);
+            Assert.Equal(212, HGenericUnit<HTemperatureUnit>.Convert(100, celsius, HGenericUnit<HTemperatureUnit>.GetUnitByCode(33)), 9);
+            Assert.True(double.IsNaN(bar.Convert(1, celsius)));
+            Assert.Null(HGenericUnit<HPressureUnit>.GetUnitByCode(32));
         }
 
         [Fact]

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Selbera.Json;
+using Newtonsoft.Json;
 
 namespace Selbera.Comm.Data.Common
 {

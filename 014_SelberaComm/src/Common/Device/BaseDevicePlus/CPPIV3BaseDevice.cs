@@ -5,7 +5,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using System.Net;
 using System.IO.Ports;
-using Selbera.Json;
+using Newtonsoft.Json;
 using Selbera.Comm.Core.Commander.Commands;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Core;
