@@ -369,7 +369,7 @@ namespace Selbera.Comm.Core
                 var statusByte = Session.ReadStatusByte();
                 // The status byte counts as having a message either when it equals the
                 // MessageAvailable flag exactly or when its bit 0x10 is set among other bits.
-                if (statusByte == StatusByteFlags.MessageAvailable || CheckMessageAvailable(statusByte.ToString()))
+                if (statusByte == StatusByteFlags.MessageAvailable || CheckMessageAvailable(((int)statusByte).ToString()))
                     return 1;
 
                 return 0;
