@@ -110,9 +110,7 @@ namespace Selbera.Comm.Devices
         protected iResult ExetuteNonQuery(string cmd)
         {
             base.ExetuteNonQuery(new iTextCommand(cmd, this.CmdPostfixs));
-            // The returned result is built from a command without the postfix characters, so it
-            // does not carry the bytes that were actually written.
-            return new iResult(this.CommInstance, new iTextCommand(cmd), Policy);
+            return new iResult(this.CommInstance, new iTextCommand(cmd, this.CmdPostfixs), Policy);
         }
         protected iResult ExetuteNonQuery(params byte[] cmd)
         {

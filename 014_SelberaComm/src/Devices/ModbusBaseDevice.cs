@@ -309,8 +309,7 @@ namespace Selbera.Comm.Devices {
 	public iResult Execute(iBinaryCommand cmd) {
 		//打包
 		if (ModBusType == ModBusType.ModbusAscii) {
-			// The response check in AnalyseResult repeats this conversion to recover the function
-			// code, so both places must use the same conversion.
+			// AnalyseResult converts the sent frame back to recover the function code.
 			byte[] newData = ModbusInfo.TransRtuToAsciiPackCommand(cmd.Data);
 			return base.Execute(new iBinaryCommand(newData));
 		} else {
@@ -430,7 +429,7 @@ namespace Selbera.Comm.Devices {
 		errCode = new iErrorCode();
 		if (result != null && result.IsCorrect) {
 			if (ModBusType == ModBusType.ModbusAscii) {
-				byte[] command = ModbusInfo.TransRtuToAsciiPackCommand(result.Command.Data);
+				byte[] command = ModbusInfo.TransAsciiPackCommandToRtu(result.Command.Data);
 				returnValue = ModbusInfo.TransAsciiPackCommandToRtu(result.Data);
 				// An ASCII reply, once converted back, needs at least station, function code and
 				// one more byte to be checked.
@@ -491,7 +490,7 @@ namespace Selbera.Comm.Devices {
 				}
 				// crc校验
 				if (!SoftCRC16.CheckCRC16(returnValue)) {
-					errCode = new iErrorCode((returnValue.Length > 8 ? returnValue[8] : returnValue[1]).ToString(),"Modbus的CRC校验检查失败"+SoftBasic.ByteToHexString(returnValue, ' '));
+					errCode = new iErrorCode((returnValue.Length > 2 ? returnValue[2] : returnValue[1]).ToString(),"Modbus的CRC校验检查失败"+SoftBasic.ByteToHexString(returnValue, ' '));
 					return false;
 				}
 				// 06错误处理部分

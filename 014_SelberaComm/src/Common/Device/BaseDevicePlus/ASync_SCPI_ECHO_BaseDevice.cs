@@ -138,10 +138,12 @@ namespace Selbera.Comm.Common.Device.BaseDevicePlus
             // queue.
             if (commandEventHandlers.ContainsKey(cmdSplitArray[0]))
             {
-                // The handler runs on a thread-pool thread via BeginInvoke, so it must not assume
-                // it runs on the receive thread. Data is the text after the header, or empty when
-                // the reply has no space.
-                commandEventHandlers[cmdSplitArray[0]].BeginInvoke(null, new AsyncSCPIEventArgs(cmdSplitArray.Length > 1 ? msg.Replace(cmdSplitArray[0], "").Trim() : String.Empty, cmdSplitArray[0]), null, null);
+                // The handler runs on a thread-pool thread, so it must not assume it runs on the
+                // receive thread. Data is the text after the header, or empty when the reply has
+                // no space.
+                EventHandler<AsyncSCPIEventArgs> handler = commandEventHandlers[cmdSplitArray[0]];
+                AsyncSCPIEventArgs args = new AsyncSCPIEventArgs(cmdSplitArray.Length > 1 ? msg.Substring(cmdSplitArray[0].Length).Trim() : String.Empty, cmdSplitArray[0]);
+                ThreadPool.QueueUserWorkItem(state => handler(null, args));
             }
             else if (AnalyseCommand(out returnValue, out errCode, msg, out header))
             {
