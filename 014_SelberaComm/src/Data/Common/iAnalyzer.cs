@@ -538,6 +538,84 @@ namespace Selbera.Comm.Data.Common
         }
 
         #endregion
+            #region - Reply parsers (AnalyseReturnValueHandler shape): the first reply value
+        /// <summary>
+        /// "1", "ON" or "TRUE" is true; "0", "OFF" or "FALSE" is false; anything else fails.
+        /// </summary>
+        public static bool ICStringToBool(string[] returnValue, out bool result)
+        {
+            string s = First(returnValue).ToUpperInvariant();
+            result = s == "1" || s == "ON" || s == "TRUE";
+            return result || s == "0" || s == "OFF" || s == "FALSE";
+        }
+
+        public static bool ICStringToInt(string[] returnValue, out int result)
+        {
+            return int.TryParse(First(returnValue), NumberStyles.Integer, CultureInfo.InvariantCulture, out result);
+        }
+
+        /// <summary>
+        /// A date such as "2024,5,17" or "2024/05/17 08:30:00".
+        /// </summary>
+        public static bool ICStringToDate(string[] returnValue, out DateTime result)
+        {
+            return DateTime.TryParse(First(returnValue).Replace(",", "/"), CultureInfo.InvariantCulture, DateTimeStyles.None, out result);
+        }
+
+        /// <summary>
+        /// The serial number without its quotes; an empty one fails.
+        /// </summary>
+        public static bool ICStringToSN(string[] returnValue, out string result)
+        {
+            result = First(returnValue).Trim('"', ' ');
+            return result.Length > 0;
+        }
+
+        /// <summary>
+        /// The comma-separated items (none for an empty reply).
+        /// </summary>
+        public static bool ICStringToListString(string[] returnValue, out System.Collections.Generic.List<string> result)
+        {
+            result = First(returnValue).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(t => t.Trim()).ToList();
+            return true;
+        }
+
+        /// <summary>
+        /// A member's number or name.
+        /// </summary>
+        public static bool ICStringToEnum<T>(string[] returnValue, out T result) where T : struct
+        {
+            return Enum.TryParse(First(returnValue), true, out result) && Enum.IsDefined(typeof(T), result);
+        }
+
+        public static bool ICStringToOnOFFLine(string[] returnValue, out OnOFFLineState result)
+        {
+            return ICStringToEnum(returnValue, out result);
+        }
+
+        public static bool ICStringToHartProcessItem(string[] returnValue, out HartProcessItem result)
+        {
+            return ICStringToEnum(returnValue, out result);
+        }
+
+        /// <summary>
+        /// "value,unit" or "value unit".
+        /// </summary>
+        public static bool ICStringToValueAndUnit(string[] returnValue, out ValueAndUnit result)
+        {
+            string[] parts = First(returnValue).Split(new char[] { ',', ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+            double value;
+            result = ValueAndUnit.Empty;
+            if (parts.Length < 2 || !ICStringToDouble(parts[0], out value)) return false;
+            result = new ValueAndUnit(value, parts[1].Trim());
+            return true;
+        }
+
+        private static string First(string[] returnValue)
+        {
+            return returnValue != null && returnValue.Length > 0 && returnValue[0] != null ? returnValue[0].Trim() : string.Empty;
+        }
+        #endregion
     }
 
 }
