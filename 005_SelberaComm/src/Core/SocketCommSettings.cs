@@ -13,6 +13,7 @@ namespace Selbera.Comm.Core
     {
         public SocketCommSettings()
         {
+            ReadTimeout = WriteTimeout = 1000;
             WorkMode = CommMode.TCP;
         }
 
@@ -26,6 +27,8 @@ namespace Selbera.Comm.Core
             IPAddress = address;
             IPPort = port;
             SocketConnectTimeout = connectTimeout;
+            // A TcpClient takes no -1 (no timeout) on Linux; reads run only on data that arrived.
+            ReadTimeout = WriteTimeout = 1000;
             WorkMode = isConnectionOriented ? CommMode.TCP : CommMode.UDP;
         }
 
