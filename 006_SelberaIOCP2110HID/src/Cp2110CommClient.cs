@@ -10,6 +10,7 @@ using Microsoft.Win32;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Core;
 using System.Diagnostics;
+using DataReceivedEventHandler = Selbera.Comm.Core.DataReceivedEventHandler;
 
 namespace Selbera.IO.CP2110HID
 {
@@ -173,7 +174,7 @@ namespace Selbera.IO.CP2110HID
                                 // The whole reply so far is checked again on each chunk. The call
                                 // returns as soon as it contains the terminator sequence.
                                 if (GetValidData(rcv.ToArray(), out validData, policy))
-                                    return new iResult(null, command, policy, validData);
+                                    return new iResult(this, command, policy, validData);
                             }
                         }
 
@@ -198,7 +199,7 @@ namespace Selbera.IO.CP2110HID
                             if (ts.TotalMilliseconds > policy.ReceiveIdleTimeOut)
                             {
                                 if (rcv.Count > 0)
-                                    return new iResult(null, command, policy, rcv.ToArray());
+                                    return new iResult(this, command, policy, rcv.ToArray());
                                 break;
                             }
                         }
@@ -207,7 +208,7 @@ namespace Selbera.IO.CP2110HID
             }
             // This is reached only after every attempt has timed out with nothing received. The
             // result carries no data.
-            return new iResult(null, command, policy);
+            return new iResult(this, command, policy);
         }
 
         public void ExetuteNonQuery(iCommand command)
@@ -326,7 +327,7 @@ namespace Selbera.IO.CP2110HID
                                 // 수신 완료체크 검증
                                 byte[] validData;
                                 if (GetValidData(rcv.ToArray(), out validData, policy))
-                                    return new iResult(null, policy, validData);
+                                    return new iResult(this, policy, validData);
                             }
                         }
 
@@ -346,7 +347,7 @@ namespace Selbera.IO.CP2110HID
                             if (ts.TotalMilliseconds > policy.ReceiveIdleTimeOut)
                             {
                                 if (rcv.Count > 0)
-                                    return new iResult(null, policy, rcv.ToArray());
+                                    return new iResult(this, policy, rcv.ToArray());
                                 break;
                             }
                         }
@@ -354,7 +355,7 @@ namespace Selbera.IO.CP2110HID
                 }
             }
             // On timeout this returns an empty array, not a null payload.
-            return new iResult(null, policy, new byte[] { });
+            return new iResult(this, policy, new byte[] { });
         }
 
         /// <summary>
