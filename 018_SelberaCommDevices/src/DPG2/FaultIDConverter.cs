@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-namespace Selbera.Comm.Devices.DPG2
+namespace Selbera.Comm.Data.DPG2
 {
     /// <summary>
     /// Maps the device's numeric fault-code strings to readable descriptions. Keys are compared as

@@ -8,7 +8,7 @@ using Selbera.Domain.DataProcessing;
 using Selbera.Comm.Commander;
 
 
-namespace Selbera.Comm.Devices.DPG2
+namespace Selbera.Comm.Data.DPG2
 {
     /// <summary>
     /// Plain holder of counts, with no checks on sign or on how the three values relate.

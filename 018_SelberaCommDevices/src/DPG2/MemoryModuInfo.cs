@@ -7,7 +7,7 @@ using Selbera.Comm.Data.DPG2.Datas;
 using Selbera.Comm.Data;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Devices.SCPI;
-namespace Selbera.Comm.Devices.DPG2
+namespace Selbera.Comm.Data.DPG2
 {
     /// <summary>
     /// Marked Serializable, so renaming the private fields changes the serialized form.

@@ -8,7 +8,7 @@ using Selbera.Comm.Devices.SCPI;
 using Selbera.Domain.DataProcessing;
 using Selbera.Comm.Commander;
 
-namespace Selbera.Comm.Devices.DPG2
+namespace Selbera.Comm.Data.DPG2
 {
     /// <summary>
     /// Serializable record. The percentage and the log state are kept as the device's raw text, not

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Selbera.Domain;
 using Selbera.Domain.Mechanics;
 
-namespace Selbera.Comm.Devices.DPG2
+namespace Selbera.Comm.Data.DPG2
 {
     /// <summary>
     /// 每一台设备上不同的单位 对应的编码 《211H 和 211D》或其他通信协议中 是不一致的！
