@@ -1,5 +1,6 @@
 // Stand-in for the CPPI-V3 bootloader of the PelveLin main unit (020 LoaderUpgradeBase talks to it).
-// It listens on 127.0.0.1 TCP with a free port and holds the application flash in memory:
+// It listens on 127.0.0.1 TCP with a free port (or is handed a link's bytes, as the PelveLin stand-in
+// does once its controller enters the loader) and holds the application flash in memory:
 // handshake, loader version, erase (to 0xFF), write (bits can only be cleared, as on flash),
 // checksum (CRC16/CCITT-FALSE, little-endian, of what the flash holds), confirm and run.
 // Frames are read and built with the loader's own CppiV3Telegram; a reply swaps the addresses,
@@ -24,11 +25,13 @@ namespace Selbera.Stubs
         public bool Running { get; private set; }
         public int Port => ((IPEndPoint)listener.LocalEndpoint).Port;
 
-        public CppiV3Bootloader(uint flashAddress, int flashSize)
+        /// <param name="listen">false: no listener; the bytes a link received are handed to Receive.</param>
+        public CppiV3Bootloader(uint flashAddress, int flashSize, bool listen = true)
         {
             FlashAddress = flashAddress;
             Flash = new byte[flashSize];
             Array.Fill(Flash, (byte)0xA5);   // an old application, not erased
+            if (!listen) return;
             listener.Start();
             new Thread(Serve) { IsBackground = true }.Start();
         }
@@ -41,32 +44,40 @@ namespace Selbera.Stubs
                 {
                     using TcpClient client = listener.AcceptTcpClient();
                     NetworkStream stream = client.GetStream();
-                    List<byte> received = new List<byte>();
+                    received.Clear();
                     byte[] chunk = new byte[4096];
                     int n;
                     while ((n = stream.Read(chunk, 0, chunk.Length)) > 0)
-                    {
-                        received.AddRange(new ArraySegment<byte>(chunk, 0, n));
-                        while (received.Count > 0)
-                        {
-                            CppiV3TelegramStatus status = CppiV3Telegram.Check(received.ToArray(), 0, out int begin, out int count);
-                            if (status == CppiV3TelegramStatus.NotEnoughLength_Head || status == CppiV3TelegramStatus.NotEnoughLength_Telegram)
-                                break;
-                            if (status != CppiV3TelegramStatus.OK)
-                            {
-                                received.RemoveRange(0, Math.Min(received.Count, begin + Math.Max(count, 1)));
-                                continue;
-                            }
-                            CppiV3Telegram request = CppiV3Telegram.Parse(received.ToArray(), 0, out begin, out count);
-                            received.RemoveRange(0, begin + count);
-                            byte code = Handle(request.FunctionCode, request.Block, out byte[] data);
-                            CppiV3Telegram reply = new CppiV3Telegram(0x00, request.SourceAddress, request.TargetAddress, request.FunctionCode, request.SerialNumber, code, data);
-                            stream.Write(reply.Telegram);
-                        }
-                    }
+                        foreach (byte[] reply in Receive(chunk, n))
+                            stream.Write(reply);
                 }
             }
             catch (Exception) { }   // the listener was stopped
+        }
+
+        private readonly List<byte> received = new List<byte>();
+
+        /// <summary>Takes what the link received; returns the replies to the whole telegrams in it.</summary>
+        public List<byte[]> Receive(byte[] chunk, int n)
+        {
+            var replies = new List<byte[]>();
+            received.AddRange(new ArraySegment<byte>(chunk, 0, n));
+            while (received.Count > 0)
+            {
+                CppiV3TelegramStatus status = CppiV3Telegram.Check(received.ToArray(), 0, out int begin, out int count);
+                if (status == CppiV3TelegramStatus.NotEnoughLength_Head || status == CppiV3TelegramStatus.NotEnoughLength_Telegram)
+                    break;
+                if (status != CppiV3TelegramStatus.OK)
+                {
+                    received.RemoveRange(0, Math.Min(received.Count, begin + Math.Max(count, 1)));
+                    continue;
+                }
+                CppiV3Telegram request = CppiV3Telegram.Parse(received.ToArray(), 0, out begin, out count);
+                received.RemoveRange(0, begin + count);
+                byte code = Handle(request.FunctionCode, request.Block, out byte[] data);
+                replies.Add(new CppiV3Telegram(0x00, request.SourceAddress, request.TargetAddress, request.FunctionCode, request.SerialNumber, code, data).Telegram);
+            }
+            return replies;
         }
 
         private byte Handle(ushort functionCode, byte[] block, out byte[] data)
