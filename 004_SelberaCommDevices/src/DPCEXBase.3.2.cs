@@ -12,23 +12,19 @@ using Selbera.Comm.Devices.DPCEX;
 using Selbera.Comm.Devices.DPCEX.Data.Common;
 using Selbera.Comm.Devices.DPCEX.Data.Communication;
 using Selbera.Comm.Devices.DPCEX.Data.Enums;
-using Selbera.Comm.Devices.DPSEX;
 using Selbera.Comm.Devices.Interface;
 using Selbera.Domain;
 using Selbera.Domain.DataProcessing;
 using Selbera.Domain.Electricity;
 using Selbera.Domain.Thermology;
-using Selbera.Json;
+using Newtonsoft.Json;
 using Selbera.Utilities;
 using CommKit = Selbera.Comm.Devices.DPCEX.CommunicationKit;
-using SerialPort = Selbera.Comm.Core.SerialPort;
-using TCPClient = Selbera.Comm.Core.TCPClient;
 
 namespace Selbera.Comm.Devices {
     /// <summary>
     /// DPCEXSeries设备基类
     /// </summary>
-    [Serializable]
     public partial class DPCEXBase : SCPI_ECHO_BaseDevice,
         IVersionReadable,
         IVersionStringReadable,
@@ -978,37 +974,6 @@ namespace Selbera.Comm.Devices {
         #endregion
 
         #region 系统设置
-
-        /// <summary>
-        /// 获取设备时间
-        /// </summary>
-        /// <returns></returns>
-        public iResponse<DateTime> GetSystemDateTime() {
-            var result = Execute("SYSTem:TIME?");
-            DateTime returnValue;
-            iErrorCode errorCode;
-            if(AnalyseResult(out returnValue,out errorCode,result,(string[] str,out DateTime returnOut) => {
-                returnOut = new DateTime();
-                if(!string.IsNullOrWhiteSpace(str[0])) {
-                    // A reply of all digits, or an empty one, goes through DateTime.TryParse after
-                    // commas become slashes. Any other reply, for example one that contains
-                    // commas, goes through ICStringToDateTime, which is assumed to succeed.
-                    Regex numberRegex = new Regex("^[0-9]*$");
-                    if(numberRegex.IsMatch(str[0])) {
-                        string ret = str[0].Replace(",","/");
-                        return DateTime.TryParse(ret,out returnOut);
-                    } else {
-                        returnOut = str[0].ICStringToDateTime();
-                        return true;
-                    }
-
-                }
-                return false;
-            })) {
-                return new iResponse<DateTime>(new List<iResult> { result },returnValue);
-            }
-            return new iResponse<DateTime>(new List<iResult> { result },errorCode);
-        }
 
         /// <summary>
         /// 获取出厂日期

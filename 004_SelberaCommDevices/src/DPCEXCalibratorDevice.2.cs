@@ -12,13 +12,12 @@ using Selbera.Comm.Data.LogDataIntegration;
 using Selbera.Comm.Devices.DPCEX;
 using Selbera.Comm.Devices.DPCEX.Data.Common;
 using Selbera.Comm.Devices.DPCEX.Data.Communication;
-using Selbera.Comm.Devices.DPSEX;
 using Selbera.Comm.Devices.Interface;
 using Selbera.Domain;
 using Selbera.Domain.DataProcessing;
 using Selbera.Domain.Electricity;
 using Selbera.Domain.Thermology;
-using Selbera.Json;
+using Newtonsoft.Json;
 using Selbera.Utilities;
 using CommKit = Selbera.Comm.Devices.DPCEX.CommunicationKit;
 

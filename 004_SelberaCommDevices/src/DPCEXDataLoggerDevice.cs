@@ -16,7 +16,6 @@ using Selbera.Comm.Common;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices.DPCEX;
-using Selbera.Comm.Devices.DPSEX;
 using Selbera.Comm.Devices.Interface;
 
 namespace Selbera.Comm.Devices

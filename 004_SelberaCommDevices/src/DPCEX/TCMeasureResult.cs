@@ -1,4 +1,3 @@
-using Selbera.Comm.Devices.DPSEX.Enums;
 using Selbera.Comm.Data.Common;
 using Selbera.Domain.Pneumatic;
 using Selbera.Domain.HVAC;
