@@ -763,7 +763,7 @@ namespace Selbera.Comm.Devices {
         /// <param name="channelType"></param>
         /// <param name="sensorTypes"></param>
         /// <returns></returns>
-        public iResponse<ChannelStruct> GetChannelReading(ChannelType channelType = ChannelType.UnKnow,int sensorTypes = -1) {
+        public iResponse<ChannelStruct> GetChannelReading(ChannelType channelType = ChannelType.Unknown,int sensorTypes = -1) {
 
             // One MEAS? reply holds the main "value unit" pair and, for temperature channels,
             // further pairs. Commas are turned into spaces so every token can be indexed flat.
@@ -784,7 +784,7 @@ namespace Selbera.Comm.Devices {
                 returnOut.ChannelValues.Add(new ValueAndUnit { Unit = Unit.Parse(ret[1].ICStringToInt32()).Symbol,Value = value });
                 // When the caller does not say which channel type it is, an extra round trip asks
                 // the device. The same happens for the sensor type below when sensorTypes is -1.
-                returnOut.ChannelType = channelType == ChannelType.UnKnow ? GetChannelType().Result : channelType;
+                returnOut.ChannelType = channelType == ChannelType.Unknown ? GetChannelType().Result : channelType;
                 if(returnOut.ChannelType == ChannelType.TC) {
                     // The mV sensor type returns only the primary reading; other TC types expect
                     // two more pairs at tokens 2–5.

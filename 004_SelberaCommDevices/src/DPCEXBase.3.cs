@@ -13,6 +13,7 @@ using Selbera.Domain.DataProcessing;
 using Selbera.Domain.Electricity;
 using Selbera.Domain.Thermology;
 using System.Net;
+using uDeviceLanguages = Selbera.Comm.Data.Common.Languages;
 namespace Selbera.Comm.Devices
 {
     [Serializable()]

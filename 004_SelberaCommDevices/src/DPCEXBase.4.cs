@@ -13,6 +13,7 @@ using Selbera.Comm.Devices.Response;
 using Selbera.Domain;
 using Selbera.Domain.DataProcessing;
 using Selbera.Domain.Common;
+using Selbera.Comm.Devices.PGC2.QuickTest;
 
 namespace Selbera.Comm.Devices
 {

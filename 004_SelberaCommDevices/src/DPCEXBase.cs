@@ -10,6 +10,7 @@ using Selbera.Comm.Devices.Interface;
 using Selbera.Domain;
 using Selbera.Domain.DataProcessing;
 using Selbera.Domain.Mechanics;
+using Selbera.Comm.Devices.PGC2.QuickTest;
 
 namespace Selbera.Comm.Devices
 {

@@ -119,6 +119,7 @@ namespace Selbera.Comm.Devices.DPCEX
         Calibrator = 0,
         DataLogger = 1,
         Documentor = 2,
+        DPCEX_A = 3, PGCEX = 4, PTREX = 5, PGC = PGCEX, PTR = PTREX,
     }
 
 

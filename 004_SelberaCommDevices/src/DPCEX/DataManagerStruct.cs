@@ -70,7 +70,7 @@ namespace Selbera.Comm.Devices.DPCEX
         /// <summary>
         /// 安全阀测试结果文件信息
         /// </summary>
-        public SafetyValveTestStruct SafetyValveTestStruct;
+        public PSVTestStruct SafetyValveTestStruct;
 
         /// <summary>
         /// 过程测试文件

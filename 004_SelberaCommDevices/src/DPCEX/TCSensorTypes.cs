@@ -26,6 +26,8 @@ namespace Selbera.Comm.Devices.DPCEX
         R = 12,
         S = 13,
         T = 14,
-        U = 15
+        U = 15,
+        pv = mV,
+        非热电偶类型 = mV
     }
 }

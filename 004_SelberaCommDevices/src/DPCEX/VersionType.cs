@@ -57,6 +57,8 @@ namespace Selbera.Comm.Devices.DPCEX
         /// <summary>
         /// 压力模块硬件
         /// </summary>
-        EPMB_HARDware
+        EPMB_HARDware,
+        DTM_FIRMware,
+        IPM_FIRMware
     }
 }

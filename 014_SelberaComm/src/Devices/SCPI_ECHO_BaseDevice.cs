@@ -155,6 +155,15 @@ namespace Selbera.Comm.Devices
         }
 
         /// <summary>
+        /// For writes: true when the reply holds no ERROR answer.
+        /// </summary>
+        public bool AnalyseResult(out bool returnValue, out iErrorCode errCode, iResult result)
+        {
+            string[] values;
+            return returnValue = AnalyseResult(out values, out errCode, result);
+        }
+
+        /// <summary>
         /// Parses the reply, then the values with the handler; a handler that refuses or throws
         /// gives Fault3001.
         /// </summary>

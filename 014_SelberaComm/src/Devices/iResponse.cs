@@ -61,5 +61,10 @@ namespace Selbera.Comm.Devices
         }
 
         public T Result { get; private set; }
+
+        public static implicit operator iResponse<T>(iError error)
+        {
+            return new iResponse<T>(error.Content, error.ErrorCode);
+        }
     }
 }

@@ -16,6 +16,7 @@ namespace Selbera.Comm.Data.Common
         /// <summary>
         /// 外部
         /// </summary>
-        External
+        External,
+        Internal = Auto, UserSet = Fixed, Low = Auto, High = Fixed
     }
 }
