@@ -6,12 +6,11 @@ namespace Selbera.Comm.Devices
     using System.Net;
     using System.Threading;
     using Selbera.Comm.Commander;
-    using Selbera.Comm.Commander.Data;
     using Selbera.Comm.Commander.ConST;
     using Selbera.Comm.Devices.Interface;
     using Selbera.Comm.Core;
     using Selbera.Comm.Data.Common;
-    using Selbera.Comm.Data.DPS;
+    using Selbera.Comm.Data.DPG2;
     using Selbera.Domain;
     using Selbera.Domain.Mechanics;
     using Selbera.Domain.Thermology;

@@ -1,26 +1,19 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Selbera.AbsCommSystem.Communicator;
 using Selbera.Comm.Core;
-using Selbera.Comm.Data.DPS;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Data.Common;
+using Selbera.Comm.Data.DPG2;
 using System.Threading;
 using Selbera.Domain;
 using Selbera.Domain.DataProcessing;
 using Selbera.Comm.Device.Interface;
 using Selbera.Comm.Devices.Interface;
-using Selbera.Comm.Data.WindPerformance;
 using Selbera.Domain.Mechanics;
 using Selbera.Domain.Electricity;
-using Selbera.Comm.Communicator;
 using System.Net;
 using System.IO.Ports;
-using Selbera.Comm.Internal;
-using Selbera.Comm.Devices.system;
-using Selbera.Comm.Data.ExtendData;
-using Selbera.Comm.Data.Matrix;
 
 namespace Selbera.Comm.Devices
 {

@@ -52,6 +52,14 @@ namespace Selbera.Comm.Devices
         }
 
         /// <summary>
+        /// One exchange with the given address and terminator instead of Address and CmdPostfixs.
+        /// </summary>
+        public iResult Execute(int address, RWMark mark, string command, char[] cmdPostfixs, string[] values)
+        {
+            return Execute(new iConSTCommand(Prefix, address, mark, command, cmdPostfixs, CommInstance.Settings.Encoding, values), Policy);
+        }
+
+        /// <summary>
         /// Sends a whole ConST line (e.g. "255:W:OIAS:0") without waiting; the result carries the
         /// command and no reply.
         /// </summary>
@@ -132,6 +140,14 @@ namespace Selbera.Comm.Devices
             bool ok = AnalyseFields(out fields, out errCode, result, command, Math.Max(fieldCount, startIndex + count));
             returnValue = ok ? fields.Skip(startIndex).Take(count).ToArray() : new string[0];
             return ok;
+        }
+
+        /// <summary>
+        /// The first field after the command (index 3).
+        /// </summary>
+        public bool AnalyseResult(out string returnValue, out iErrorCode errCode, iResult result, string command, int fieldCount)
+        {
+            return AnalyseResult(out returnValue, out errCode, result, command, fieldCount, 3);
         }
 
         /// <summary>

@@ -4,11 +4,8 @@ namespace Selbera.Comm.Devices
     using System.Collections.Generic;
     using System.Linq;
     using System.Text;
-    using Selbera.Comm.Channel;
-    using Selbera.Comm.Channel.Defines;
     using Selbera.Comm.Commander;
     using ProtocolConst;
-    using Selbera.Comm.Domain.Entity;
     using Selbera.Comm.Data.DPSEX;
 
     using Selbera.Comm.Devices.Interface;

@@ -4,6 +4,7 @@ using System.Linq;
 using Selbera.Comm.Devices.Interface;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Data.Common;
+using Selbera.Comm.Data.DPG2;
 using Selbera.Comm.Data.DPSEX;
 
 namespace Selbera.Comm.Devices

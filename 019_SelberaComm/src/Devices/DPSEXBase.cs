@@ -8,9 +8,9 @@ using System.Xml.Serialization;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
+using Selbera.Comm.Data.DPG2;
 using Selbera.Comm.Data.DPSEX;
 using Selbera.Comm.Devices.Interface;
-using Selbera.Comm.Settings;
 using Selbera.Domain;
 using Selbera.Domain.Mathematics;
 using Selbera.Domain.Mechanics;
@@ -1036,8 +1036,8 @@ namespace Selbera.Comm.Devices
 
             // Units without a device code are rejected before anything is sent, so the response
             // carries Fault4000 and an empty result list.
-            if (UnitIDConverter.UnitCodeDictionary.ContainsKey(unit))
-                param += UnitIDConverter.UnitCodeDictionary[unit].ToString();
+            if (UnitIDConverter.UnitCodeDictionary_211H.ContainsKey(unit))
+                param += UnitIDConverter.UnitCodeDictionary_211H[unit].ToString();
             else
                 return new iResponse(results, iErrorCode.Fault4000);
 

@@ -14,6 +14,8 @@ namespace Selbera.Comm.Data.APC
         /// <summary>
         /// 快速
         /// </summary>
-        High
+        High,
+        slow = Low,
+        fast = High,
     }
 }

@@ -46,5 +46,15 @@ namespace Selbera.Comm.Data.Common
         /// 128倍
         /// </summary>
         x128 = 128,
+        // The names the drivers use for the members above.
+        None = Unknown,
+        One = x1, Once = x1, OneTime = x1, _1times = x1,
+        Two = x2, Twice = x2, TwoTimes = x2, _2times = x2,
+        Four = x4, FourTimes = x4, _4times = x4,
+        Eight = x8, EightTimes = x8, _8times = x8,
+        Sixteen = x16, SixteenTimes = x16, _16times = x16,
+        ThirtyTwo = x32, Thirty_two = x32, ThirtyTwoTimes = x32, _32times = x32,
+        SixtyFour = x64, Sixty_four = x64, SixtyFourTimes = x64, _64times = x64,
+        OneHundredTwentyEight = x128, Hundred_twenty_eight = x128, OneHundredTwentyEightTimes = x128, _128times = x128,
     }
 }

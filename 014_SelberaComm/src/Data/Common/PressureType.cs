@@ -38,5 +38,12 @@ namespace Selbera.Comm.Data.Common
         /// 表绝压
         /// </summary>
         GA = 5,
+        // The names the drivers use for the members above (DPS-EX reads S as 真空表, V as 微压表).
+        unknown = UnKnown,
+        Gague = G, 缺省正压表 = G,
+        Absolute = A, 绝压表 = A,
+        Differential = D, 差压表 = D,
+        Sealed = S, 真空表 = S,
+        Vacuum = V, 微压表 = V,
     }
 }

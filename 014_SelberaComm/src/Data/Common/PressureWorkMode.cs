@@ -29,6 +29,11 @@ namespace Selbera.Comm.Data.Common
         /// <summary>
         /// 泄压
         /// </summary>
-        Mode3 = 3
+        Mode3 = 3,
+        // The names the drivers use for the members above (DPS-EX MWORK 0 to 3).
+        Measure = Mode0, Work = Mode0, TC = Mode0,
+        Calibrate = Mode1,
+        ZeroCalibrate = Mode2,
+        SystemCalibrate = Mode3,
     }
 }

@@ -13,5 +13,10 @@ namespace Selbera.Comm.Common.Data.DataEnumeration
         Control = 0,
         Normal = 1,
         LowPower = 2,
+        // The names DPS-EX uses for the members above (MTYPE 0 to 2).
+        invalid = UnKnown,
+        ADTModeAndSpeed1 = Control,
+        ADTModeAndSpeed2 = Normal,
+        ADTModeAndSpeed3 = LowPower,
     }
 }
