@@ -79,12 +79,12 @@ namespace Selbera.Comm.Devices
             return items ?? new List<ConfigItems>();
         }
 
-        private TCSensorTypes ConverterTCSensorType(string value)
+        protected TCSensorTypes ConverterTCSensorType(string value)
         {
             return (TCSensorTypes)Enum.Parse(typeof(TCSensorTypes), value.Trim());
         }
 
-        private RTDSensorTypes ConverterRTDSensorType(string value)
+        protected RTDSensorTypes ConverterRTDSensorType(string value)
         {
             return (RTDSensorTypes)Enum.Parse(typeof(RTDSensorTypes), value.Trim());
         }
@@ -102,9 +102,20 @@ namespace Selbera.Comm.Devices
             }, cmd);
         }
 
-        private static iResponse<TOut> Convert<TIn, TOut>(iResponse<TIn> response, Func<TIn, TOut> convert)
+        private static iResponse<TOut> ConvertResponse<TIn, TOut>(iResponse<TIn> response, Func<TIn, TOut> convert)
         {
             return response.IsCorrect ? new iResponse<TOut>(response.Content, convert(response.Result)) : new iResponse<TOut>(response.Content, response.ErrorCode);
+        }
+
+        /// <summary>
+        /// The parser form whose null means no value, for value types (Current, Voltage, ...).
+        /// </summary>
+        public bool AnalyseResult<T>(out T returnValue, out iErrorCode errCode, iResult result, Func<string[], T?> analyseReturnValue) where T : struct
+        {
+            T? value;
+            bool ok = AnalyseResult(out value, out errCode, result, analyseReturnValue);
+            returnValue = value.GetValueOrDefault();
+            return ok;
         }
 
         #region Versions (SYSTem:VERSion? "MODULE:PART")
@@ -167,7 +178,7 @@ namespace Selbera.Comm.Devices
         /// </summary>
         public iResponse<int> GetLanguageID()
         {
-            return Convert(GetSystemCurrentLanguage(), code => Array.IndexOf(LanguageCodes, code));
+            return ConvertResponse(GetSystemCurrentLanguage(), code => Array.IndexOf(LanguageCodes, code));
         }
 
         public iResponse SetLanguage(int id)
@@ -194,7 +205,7 @@ namespace Selbera.Comm.Devices
 
         public iResponse<bool> HardDDSetDate(string version, string date)
         {
-            return OnExecute(IsOne, string.Format("HART:DDVersion:SET? \"{0}\",\"{1}\"", version, date));
+            return OnExecute<bool>(IsOne, string.Format("HART:DDVersion:SET? \"{0}\",\"{1}\"", version, date));
         }
 
         public iResponse HardDDDeleteAll()
@@ -207,7 +218,7 @@ namespace Selbera.Comm.Devices
         /// </summary>
         public iResponse<bool> StartHardDDFile(string path)
         {
-            return OnExecute(IsOne, string.Format("HART:DDFile:STARt? \"{0}\"", System.IO.Path.GetFileName(path)));
+            return OnExecute<bool>(IsOne, string.Format("HART:DDFile:STARt? \"{0}\"", System.IO.Path.GetFileName(path)));
         }
 
         /// <summary>
@@ -215,7 +226,7 @@ namespace Selbera.Comm.Devices
         /// </summary>
         public iResponse<bool> HardDDDataDownload(string base64Data)
         {
-            return OnExecute(IsOne, string.Format("HART:DDFile:DATA? \"{0}\"", base64Data));
+            return OnExecute<bool>(IsOne, string.Format("HART:DDFile:DATA? \"{0}\"", base64Data));
         }
 
         /// <summary>
@@ -223,7 +234,7 @@ namespace Selbera.Comm.Devices
         /// </summary>
         public iResponse<bool> HardDDFinish(string path, int size)
         {
-            return OnExecute(IsOne, string.Format("HART:DDFile:FINish? \"{0}\",{1}", System.IO.Path.GetFileName(path), size));
+            return OnExecute<bool>(IsOne, string.Format("HART:DDFile:FINish? \"{0}\",{1}", System.IO.Path.GetFileName(path), size));
         }
 
         public iResponse<int> GetHardDDCount()
@@ -242,7 +253,7 @@ namespace Selbera.Comm.Devices
 
         public iResponse<DeviceGUID> GetDevGuid()
         {
-            return Convert(GetDevGUID(), id => new DeviceGUID { SN = id });
+            return ConvertResponse(GetDevGUID(), id => new DeviceGUID { SN = id });
         }
 
         public iResponse SetDevGuid(DeviceGUID guid)
@@ -256,12 +267,12 @@ namespace Selbera.Comm.Devices
 
         public iResponse<Pressure> GetPressure()
         {
-            return Convert(GetPressureMessure(), p => new Pressure(p.Value, Unit.Parse(p.Unit)));
+            return ConvertResponse(GetPressureMessure(), p => new Pressure(p.Value, Unit.Parse(p.Unit)));
         }
 
         public iResponse<OnOFFLineState> GetModuleConnectState_EPM()
         {
-            return Convert(GetPressureModuleState(), s => s == OpenCloseState.Open ? OnOFFLineState.Online : OnOFFLineState.Offline);
+            return ConvertResponse(GetPressureModuleState(), s => s == OpenCloseState.Open ? OnOFFLineState.Online : OnOFFLineState.Offline);
         }
 
         public iResponse IsEPMOnLine()
@@ -284,12 +295,12 @@ namespace Selbera.Comm.Devices
 
         public iResponse<PressureRange> GetPressureRange_EPM()
         {
-            return Convert(GetPressureMessure(), p => new PressureRange(p.LowRangeValue, p.HighRangeValue, Unit.Parse(p.Unit)));
+            return ConvertResponse(GetPressureMessure(), p => new PressureRange(p.LowRangeValue, p.HighRangeValue, Unit.Parse(p.Unit)));
         }
 
         public iResponse<PressureRangeDetailedInfo> GetPressureRangeDetailedInfo_EPM()
         {
-            return Convert(GetPressureMessure(), p => new PressureRangeDetailedInfo { Range = new PressureRange(p.LowRangeValue, p.HighRangeValue, Unit.Parse(p.Unit)), Type = p.PressureType });
+            return ConvertResponse(GetPressureMessure(), p => new PressureRangeDetailedInfo { Range = new PressureRange(p.LowRangeValue, p.HighRangeValue, Unit.Parse(p.Unit)), Type = p.PressureType });
         }
 
         public iResponse PressureZero_EPM()
@@ -315,7 +326,7 @@ namespace Selbera.Comm.Devices
         public iResponse ChangeToSource_OHM() { return ChangeToSource(ChannelType.RTD); }
         public iResponse ChangeToSource_kOHM() { return ChangeToSource(ChannelType.RTD); }
 
-        public iResponse<ValueAndUnit> GetMeasureValue() { return Convert(GetChannelReading(), c => c.ChannelValue); }
+        public iResponse<ValueAndUnit> GetMeasureValue() { return ConvertResponse(GetChannelReading(), c => c.ChannelValue); }
         public iResponse<Current> GetMeasureValue_mA() { return GetCurrent_mA(); }
         public iResponse<Voltage> GetMeasureValue_mV() { return GetVoltage_mV(); }
         public iResponse<Voltage> GetMeasureValue_V() { return GetVoltage_V(); }
@@ -328,12 +339,12 @@ namespace Selbera.Comm.Devices
         /// </summary>
         public virtual iResponse<OpenCloseState> GetMeasureValue_Switch()
         {
-            return Convert(GetSwitchReading_Switch(), s => (OpenCloseState)s.Trim().ICStringToInt32());
+            return ConvertResponse(GetSwitchReading_Switch(), s => (OpenCloseState)s.Trim().ICStringToInt32());
         }
 
         public iResponse<ValueAndUnit> GetSourceValue()
         {
-            return Convert(GetFullSourceInfo(), s => new ValueAndUnit(s.ElectricValue, s.ElectricUnit));
+            return ConvertResponse(GetFullSourceInfo(), s => new ValueAndUnit(s.ElectricValue, s.ElectricUnit));
         }
 
         public iResponse SetSourceValue(double value) { return OnExecuteCheckError("SOUR:VAL " + value); }

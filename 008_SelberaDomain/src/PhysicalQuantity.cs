@@ -31,5 +31,13 @@ namespace Selbera.Domain
         {
             return double.IsNaN(Value) || Unit.IsEmpty();
         }
+
+        /// <summary>
+        /// The value in the number format given, then the unit's symbol ("1.2500 mA").
+        /// </summary>
+        public string ToString(string format)
+        {
+            return Value.ToString(format, System.Globalization.CultureInfo.InvariantCulture) + " " + Unit.Symbol;
+        }
     }
 }

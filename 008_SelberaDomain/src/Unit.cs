@@ -122,6 +122,14 @@ namespace Selbera.Domain
             return Value;
         }
 
+        /// <summary>
+        /// The unit's code, as devices take it.
+        /// </summary>
+        public static explicit operator int(Unit unit)
+        {
+            return unit.Value;
+        }
+
         public static bool operator ==(Unit left, Unit right)
         {
             return left.Equals(right);

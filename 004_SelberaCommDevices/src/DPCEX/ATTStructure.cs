@@ -787,6 +787,7 @@ namespace Selbera.Comm.Devices.DPCEX
         public double Frequency;
         public bool IsPeel;
         public double PeelValue;
+        public int StableType;
         public bool IsStable;
         public double StableValue;
         public double StableTime;
@@ -806,6 +807,7 @@ namespace Selbera.Comm.Devices.DPCEX
         /// </summary>
         差压 = 3,
         ATM = 4,
+        PM620 = ExtA, PM600 = ExtB, 压差模块 = 差压,
     }
 
     public struct PressureStruct

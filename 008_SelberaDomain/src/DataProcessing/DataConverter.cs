@@ -94,6 +94,14 @@ namespace Selbera.Domain.DataProcessing
             return num;
         }
 
+        /// <summary>
+        /// As ICStringToDouble(string); with throwOnError, text that is no number throws.
+        /// </summary>
+        public static double ICStringToDouble(string icStr, bool throwOnError)
+        {
+            return throwOnError ? double.Parse(icStr, NumberStyles.Any, CultureInfo.InvariantCulture) : icStr.ICStringToDouble();
+        }
+
         public static double ICStringToDouble(this string icStr)
         {
             double num = 0.0;

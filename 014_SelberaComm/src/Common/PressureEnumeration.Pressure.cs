@@ -6,6 +6,7 @@ namespace Selbera.Comm.Common
     [System.Serializable]
     public enum TransferFunction
     {
-        Unknow = -1, Linear, SquareRoot, Square, Pow3SquareRoot, Pow5SquareRoot
+        Unknow = -1, Linear, SquareRoot, Square, Pow3SquareRoot, Pow5SquareRoot,
+        Power3Over2 = Pow3SquareRoot, Power5Over2 = Pow5SquareRoot
     }
 }

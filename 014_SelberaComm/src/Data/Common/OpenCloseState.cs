@@ -19,5 +19,8 @@ namespace Selbera.Comm.Data.Common
 
         [Description("开启")]
         Open = 1,
+
+        // The names the DPCEX drivers use for the members above.
+        UNKNOWN = UnKnown, NoData = UnKnown, CLOSE = Close, OPEN = Open, 打开 = Open,
     }
 }

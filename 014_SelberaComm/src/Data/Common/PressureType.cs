@@ -45,5 +45,6 @@ namespace Selbera.Comm.Data.Common
         Differential = D, 差压表 = D,
         Sealed = S, 真空表 = S,
         Vacuum = V, 微压表 = V,
+        GAUGE = G, ABSOLUTE = A, DIP = D, SEALED = S,
     }
 }
