@@ -20,6 +20,10 @@ namespace Selbera.Comm.Data.Common
         /// <summary>
         /// 量程上限
         /// </summary>
-        F
+        F,
+        // The names the drivers' calibration steps use.
+        Lower = Z,
+        Middle = M,
+        Upper = F
     }
 }

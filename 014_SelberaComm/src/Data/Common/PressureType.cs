@@ -38,5 +38,16 @@ namespace Selbera.Comm.Data.Common
         /// 表绝压
         /// </summary>
         GA = 5,
+        // The names the DPG2 and CDP drivers use for the types above (CDP's S is a sealed gauge).
+        Unknown = UnKnown,
+        unknow = UnKnown,
+        Gauge = G,
+        Relative = G,
+        g = G,
+        Absolute = A,
+        a = A,
+        d = D,
+        gg = S,
+        v = V,
     }
 }

@@ -4,6 +4,9 @@ namespace Selbera.Comm.Data.Common
     {
         Unknown = -1,
         V = 1,
-        I = 0
+        I = 0,
+        // DPG2 CTPI modules' sensor supply (read from ORIV), sent as its volts.
+        PowerSupplyMode24V = 24,
+        PowerSupplyMode50V = 50
     }
 }
