@@ -21,9 +21,7 @@ namespace Selbera.Comm.Data.Common
         /// 量程上限
         /// </summary>
         F,
-        // The names the drivers' calibration steps use.
-        Lower = Z,
-        Middle = M,
-        Upper = F
+        // The names the drivers use for the members above.
+        Lower = Z, Middle = M, T2 = M, Upper = F, T3 = F,
     }
 }
