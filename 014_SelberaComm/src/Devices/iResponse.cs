@@ -43,6 +43,14 @@ namespace Selbera.Comm.Devices
     [Serializable]
     public class iResponse<T> : iResponse
     {
+        /// <summary>
+        /// Nothing exchanged and nothing read.
+        /// </summary>
+        public iResponse()
+            : this(new List<iResult>(), default(T))
+        {
+        }
+
         public iResponse(List<iResult> content, T result)
             : base(content, iErrorCode.Empty, true)
         {

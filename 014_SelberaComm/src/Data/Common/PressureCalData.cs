@@ -13,6 +13,14 @@ namespace Selbera.Comm.Data.Common
     [Serializable]
     public class PressureCalData
     {
+        /// <summary>
+        /// No point read yet: NaN pressures in no unit.
+        /// </summary>
+        public PressureCalData()
+            : this(PressureCalItem.Z, double.NaN, double.NaN, Unit.unknown)
+        {
+        }
+
         public PressureCalData(PressureCalItem calItem, double standardValue, double measureValue, Unit unit)
         {
             CalItem = calItem;
