@@ -1,5 +1,6 @@
 using Selbera.Comm.Data;
 using Selbera.Comm.Commander;
+using Selbera.Comm.Commander.ConST;
 using System;
 using System.IO.Ports;
 using System.Net;

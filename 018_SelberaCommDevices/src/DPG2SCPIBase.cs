@@ -3157,7 +3157,7 @@ namespace Selbera.Comm.Devices
                 Value = unitIndex,
                 Symbol = unitString,
                 Display = unitString,
-                Discription = unitString
+                Description = unitString
             } : Unit.Parse(unitIndex);
         }
 

@@ -756,7 +756,10 @@ namespace Selbera.Comm.Devices.DPG2
         /// <summary>
         /// 较低功率
         /// </summary>
-        LowerPower = 2
+        LowerPower = 2,
+        // The PRESsure:RATE modes: 1 samples at an interval, 0 on a relative change.
+        IntervalMode = 1,
+        RelativeChangeMode = 0
     }
     /// <summary>
     /// 传感器供电方式枚举
