@@ -48,7 +48,7 @@ namespace Selbera.Stubs.Instruments
         /// <summary>
         /// Takes what the link received; returns the replies to send, each as one or two writes.
         /// </summary>
-        public List<byte[]> Receive(byte[] data, int count)
+        public virtual List<byte[]> Receive(byte[] data, int count)
         {
             var replies = new List<byte[]>();
             lock (pending)
