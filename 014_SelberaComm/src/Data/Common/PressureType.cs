@@ -45,5 +45,15 @@ namespace Selbera.Comm.Data.Common
         Differential = D, 差压表 = D,
         Sealed = S, 真空表 = S,
         Vacuum = V, 微压表 = V,
+        // The names the DPG2 and CDP drivers use for the types above (CDP's S is a sealed gauge).
+        Unknown = UnKnown,
+        unknow = UnKnown,
+        Gauge = G,
+        Relative = G,
+        g = G,
+        a = A,
+        d = D,
+        gg = S,
+        v = V,
     }
 }
