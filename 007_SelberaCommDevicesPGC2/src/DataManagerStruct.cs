@@ -1,4 +1,5 @@
 using System;
+using SnapShotStruct = Selbera.Comm.Devices.DPC2.SnapShotStruct;
 
 
 

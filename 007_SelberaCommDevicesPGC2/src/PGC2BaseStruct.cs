@@ -12,7 +12,7 @@ using Selbera.Domain.Electricity;
 using Selbera.Domain.Thermology;
 using Selbera.IO.USB.HID;
 using System.Drawing.Imaging;
-using Selbera.Json;
+using Newtonsoft.Json;
 
 namespace Selbera.Comm.Devices.PGC2
 {

@@ -401,9 +401,9 @@ namespace Selbera.Comm.Devices.PGC2
     public enum FilterMode
     {
         /// <summary>
-        /// FIRST_ORDER is 0 and so the default. AVERAGE takes 1 by position.
+        /// The filter reply gives 1 for first order (GetElectricityFilter); AVERAGE takes 2.
         /// </summary>
-        FIRST_ORDER = 0,
+        FIRST_ORDER = 1,
         AVERAGE,
     }
 

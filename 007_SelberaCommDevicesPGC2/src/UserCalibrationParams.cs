@@ -19,15 +19,6 @@ namespace Selbera.Comm.Devices.PGC2
 
 
 
-    public enum ElectricalCalItem
-    {
-        I,
-
-        V
-    }
-
-
-
     public enum  ATMCalibrationType
     {
         TwoPoint = 0,

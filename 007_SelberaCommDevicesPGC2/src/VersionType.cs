@@ -45,7 +45,13 @@ namespace Selbera.Comm.Devices.PGC2
         /// HART DD文件
         /// </summary>
         [Description("HARTDD文件版本")]
-        HART_DD = 5
+        HART_DD = 5,
+
+        /// <summary>
+        /// 客户版本（测试台读取）
+        /// </summary>
+        [Description("客户版本")]
+        Customer = 6
 
 
     }

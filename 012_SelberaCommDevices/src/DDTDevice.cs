@@ -11,6 +11,7 @@ using Selbera.Domain.Thermology;
 using Selbera.Domain.Mechanics;
 using Selbera.Domain;
 using Selbera.IO.USB;
+using CJCType = Selbera.Comm.Devices.DPC2.CJCType;
 
 
 namespace Selbera.Comm.Devices

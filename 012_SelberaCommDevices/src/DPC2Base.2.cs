@@ -4,7 +4,6 @@ using System.Linq;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
-using Selbera.Comm.Devices.Common;
 using Selbera.Comm.Devices.DPC2;
 using Selbera.Comm.HartProtocal;
 using Selbera.Domain;
@@ -42,7 +41,7 @@ namespace Selbera.Comm.Devices
             if (!string.IsNullOrEmpty(pElement))
             {
                 string cmd = string.Concat("PRESure:RANGe? ", pElement, ",0");
-                return OnExecute<PressureRange>(AnalysePressureRange_EPM, cmd);
+                return OnExecute<PressureRange>(ReadRange, cmd);
             }
             // Neither module was confirmed online. The online-check results are returned with
             // Fault0000 and an empty range, so callers must check the response rather than the
@@ -75,7 +74,7 @@ namespace Selbera.Comm.Devices
         {
             string cmd = "CALibrator:MEASure:FILTer:ENABle?";
             string cmd1 = "CALibrator:MEASure:FILTer?";
-            return OnExecute<FilterConfig>(AnalyseCalibrationMeasureFilter, cmd, cmd1);
+            return OnExecute<FilterConfig>(ReadTriggerFilter, cmd, cmd1);
         }
         /// <summary>
         /// 滤波器设置
@@ -113,7 +112,7 @@ namespace Selbera.Comm.Devices
         {
             string cmd = "CALibrator:MEASure:SCALe:ENABle?";
             string cmd1 = "CALibrator:MEASure:SCALe?";
-            return OnExecute<ScaleConfig>(AnalyseCalibrationMeasureScale, cmd, cmd1);
+            return OnExecute<ScaleConfig>(ReadTransSetting, cmd, cmd1);
         }
         /// <summary>
         /// 标度变换设置
@@ -141,7 +140,7 @@ namespace Selbera.Comm.Devices
             // The argument 0 asks for the pressure channels together, and the reply is parsed into
             // one MeasureStruct.
             string cmd = "CALibrator:MEASure:VALUE? 0";
-            return OnExecute<MeasureStruct>(AnalyseAllCalibratorMeasureValue_P, cmd);
+            return OnExecute<MeasureStruct>(ReadMeasureValue, cmd);
         }
         /// <summary>
         /// 设置P校准通道的标度变换使能状态
@@ -206,7 +205,7 @@ namespace Selbera.Comm.Devices
             string cmd = "CALibrator:MEASure:MINMax:ENABle?";
             // The result is nullable so that a reply that cannot be parsed can be told apart from
             // a disabled state.
-            return OnExecute<bool?>(AnalyseCalibrationMeasureMinMaxEnable, cmd);
+            return OnExecute<bool?>(ReadAlarmStatus, cmd);
         }
         /// <summary>
         /// 设置校准器MinMax使能状态
@@ -238,7 +237,7 @@ namespace Selbera.Comm.Devices
             else if (channelType == MeasureChannelType.PM_ATM)
                 mtype = 4;
             string cmd = string.Format("PRESure? {0}", mtype);
-            return OnExecute<Pressure>(AnalysePressure, cmd);
+            return OnExecute<Pressure>(ReadTriggerOutPressure, cmd);
         }
         /// <summary>
         /// 获取压力范围
@@ -259,7 +258,7 @@ namespace Selbera.Comm.Devices
                 cmd = "EXTB";
             }
             cmd = string.Format("PRESsure:RANGe? {0},{1}", cmd, (int)rangeType);
-            return OnExecute<PressureRange>(AnalysePressureRange, cmd);
+            return OnExecute<PressureRange>(ReadPressureRangeByUnit, cmd);
         }
         /// <summary>
         /// 获取校准器的输出值
@@ -268,7 +267,7 @@ namespace Selbera.Comm.Devices
         public iResponse<MeasureStruct> GetCalibratorOutputValue()
         {
             string cmd = "CALibrator:OUTPut:VALUE?";
-            return OnExecute<MeasureStruct>(AnalyseCalibratorOutputValue, cmd);
+            return OnExecute<MeasureStruct>(ReadSourceSetting, cmd);
         }
         /// <summary>
         /// 获取校准器的热电偶设置信息
@@ -281,7 +280,7 @@ namespace Selbera.Comm.Devices
             string cmd2 = "CALibrator:OUTPut:FUNCtion?";
             // Three queries make up the full thermocouple information: configuration, current
             // output value and active output function.
-            return OnExecute<TCFullInfo>(AnalyseCalibratorTCOutputInfo, cmd, cmd1, cmd2);
+            return OnExecute<TCFullInfo>(HartFastReadTemperatureRead, cmd, cmd1, cmd2);
         }
         /// <summary>
         /// 获取校准器的热电阻设置信息
@@ -292,7 +291,7 @@ namespace Selbera.Comm.Devices
             string cmd = "CALibrator:OUTPut:RTDConfig?";
             string cmd1 = "CALibrator:OUTPut:VALUE?";
             // RTD information combines the configuration with the current output value.
-            return OnExecute<RTDFullInfo>(AnalyseCalibratorRTDOutputInfo, cmd, cmd1);
+            return OnExecute<RTDFullInfo>(HartFastReadInternalTemperatureRead, cmd, cmd1);
         }
         /// <summary>
         /// 设置校准器输出值
@@ -319,7 +318,7 @@ namespace Selbera.Comm.Devices
         public iResponse<SourceChannelType> GetCalibratorOutputFuction()
         {
             string cmd = "CALibrator:OUTPut:FUNCtion?";
-            return OnExecute<SourceChannelType>(AnalyseCalibratorOutputFunction, cmd);
+            return OnExecute<SourceChannelType>(HartFastReadSourceChannelRead, cmd);
         }
         /// <summary>
         /// 设置校准器输出功能
@@ -380,7 +379,7 @@ namespace Selbera.Comm.Devices
         public iResponse<PhysicalQuantityRange> GetCalibratorOutputRange()
         {
             string cmd = "CALibrator:OUTPut:RANGe?";
-            return OnExecute<PhysicalQuantityRange>(AnalyseCalibratorOutputRange, cmd);
+            return OnExecute<PhysicalQuantityRange>(HartFastReadTemperatureRangeRead, cmd);
         }
         /// <summary>
         /// 获取TC输出配置
@@ -389,7 +388,7 @@ namespace Selbera.Comm.Devices
         public iResponse<TCConfig> GetCalibratorOutputTCConfig()
         {
             string cmd = "CALibrator:OUTPut:TCConfig?";
-            return OnExecute<TCConfig>(AnalyseCalibratorOutputTCConfig, cmd);
+            return OnExecute<TCConfig>(HartFastReadTmeasurerAllInfoRead, cmd);
         }
         /// <summary>
         /// 设置校准器模块TC选项
@@ -411,7 +410,7 @@ namespace Selbera.Comm.Devices
         public iResponse<RTDConfig> GetCalibratorOutputRTDConfig()
         {
             string cmd = "CALibrator:OUTPut:RTDConfig?";
-            return OnExecute<RTDConfig>(AnalyseCalibratorOutputRTDConfig, cmd);
+            return OnExecute<RTDConfig>(HartFastReadRTDConfigRead, cmd);
         }
         /// <summary>
         /// 设置校准器模块RTD选项
@@ -432,7 +431,7 @@ namespace Selbera.Comm.Devices
         public iResponse<PluseConfig> GetCalibratorOutputPulseConfig()
         {
             string cmd = "CALibrator:OUTPut:PULSeconfig?";
-            return OnExecute<PluseConfig>(AnalyseCalibratorOutputPulseConfig, cmd);
+            return OnExecute<PluseConfig>(HartFastReadPluseRead, cmd);
         }
         /// <summary>
         /// 设置校准器模块功能-脉冲
@@ -454,7 +453,7 @@ namespace Selbera.Comm.Devices
             // The same query is sent by the wave-shape getter below. Only the analyser differs, so
             // each call reads a different field of the same reply.
             string cmd = "CALibrator:OUTPut:Hzconfig?";
-            return OnExecute<double>(AnalyseCalibratorOutputFrequencyAmplitude, cmd);
+            return OnExecute<double>(HartFastReadValueRead, cmd);
         }
         /// <summary>
         /// 获取校准器输出频率波形
@@ -463,7 +462,7 @@ namespace Selbera.Comm.Devices
         public iResponse<WaveShape> GetCalibratorOutputFrequencyConfig_WaveShape()
         {
             string cmd = "CALibrator:OUTPut:Hzconfig?";
-            return OnExecute<WaveShape>(AnalyseCalibratorOutputFrequencyWaveShape, cmd);
+            return OnExecute<WaveShape>(HartFastReadWaveShapeSetRead, cmd);
         }
         /// <summary>
         /// 设置校准器模块功能-频率
@@ -501,7 +500,7 @@ namespace Selbera.Comm.Devices
             string cmd6 = "CALibrator:OUTPut:PRESsure:TARE:CONFigure?";
             // Seven queries produce one configuration: unit, resolution, type, stability enable,
             // stability parameters, tare enable and tare parameters.
-            return OnExecute<PressureModuleConfig>(AnalyseCalibratorOutputPressureModuleConfig, cmd, cmd1, cmd2, cmd3, cmd4, cmd5, cmd6);
+            return OnExecute<PressureModuleConfig>(HartFastReadoPressureModuleConfigRead, cmd, cmd1, cmd2, cmd3, cmd4, cmd5, cmd6);
         }
         /// <summary>
         /// 设置校准模块压力配置
@@ -550,7 +549,7 @@ namespace Selbera.Comm.Devices
         public iResponse<Unit> GetCalibratorOutputPressureUnit()
         {
             string cmd = "CALibrator:OUTPut:PRESsure:UNIT?";
-            return OnExecute<Unit>(AnalyseCalibratorOutputPressureUnit, cmd);
+            return OnExecute<Unit>(HartFastReadUnitRead, cmd);
         }
         /// <summary>
         /// 设置指定校准器的输出模块压力配置-单位
@@ -569,7 +568,7 @@ namespace Selbera.Comm.Devices
         public iResponse<double> GetCalibratorOutputPressureResolution()
         {
             string cmd = "CALibrator:OUTPut:PRESsure:RESolution?";
-            return OnExecute<double>(AnalyseCalibratorOutputPressureResolution, cmd);
+            return OnExecute<double>(HartFastReadResolutionRead, cmd);
         }
         /// <summary>
         /// 设置校准器模块压力配置-分辨率
@@ -599,7 +598,7 @@ namespace Selbera.Comm.Devices
         public iResponse<PressureType> GetCalibratorOutputPressurePTyPe()
         {
             string cmd = "CALibrator:OUTPut:PRESsure:PTYPe?";
-            return OnExecute<PressureType>(AnalyseCalibratorOutputPressurePType, cmd);
+            return OnExecute<PressureType>(HartFastReadPressureTypeModeRead, cmd);
         }
         /// <summary>
         /// 设置校准器模块压力配置-压力类型
@@ -629,7 +628,7 @@ namespace Selbera.Comm.Devices
         {
             string cmd = "CALibrator:OUTPut:PRESsure:STABle?";
             // This reads the current stability state, not whether stability checking is enabled.
-            return OnExecute<bool?>(AnalyseCalibratorOutputPressureStable, cmd);
+            return OnExecute<bool?>(HartFastReadExternalDevice, cmd);
         }
         /// <summary>
         /// 获取校准器模块压力配置-稳定性使能
@@ -638,7 +637,7 @@ namespace Selbera.Comm.Devices
         public iResponse<bool?> GetCalibratorOutputPressureStableEnable()
         {
             string cmd = "CALibrator:OUTPut:PRESsure:STABle:ENABle?";
-            return OnExecute<bool?>(AnalyseCalibratorOutputPressureStableEnable, cmd);
+            return OnExecute<bool?>(HartFastReadStableEnableRead, cmd);
         }
         /// <summary>
         /// 设置校准器模块压力配置-稳定性使能
@@ -658,7 +657,7 @@ namespace Selbera.Comm.Devices
         public iResponse<StableConfig> GetCalibratorOutputPressureStableConfigure()
         {
             string cmd = "CALibrator:OUTPut:PRESsure:STABle:CONFigure?";
-            return OnExecute<StableConfig>(AnalyseCalibratorOutputPressureStableConfigure, cmd);
+            return OnExecute<StableConfig>(HartFastReadStableRead, cmd);
         }
         /// <summary>
         /// 设置校准器模块压力配置-稳定性配置信息
@@ -679,7 +678,7 @@ namespace Selbera.Comm.Devices
         public iResponse<bool?> GetCalibratorOutputPressureTareEnable()
         {
             string cmd = "CALibrator:OUTPut:PRESsure:TARE:ENABle?";
-            return OnExecute<bool?>(AnalyseCalibratorOutputPressureTareEnable, cmd);
+            return OnExecute<bool?>(HartFastReadTareEnableRead, cmd);
         }
         /// <summary>
         /// 设置校准器压力配置-置皮使能状态
@@ -699,7 +698,7 @@ namespace Selbera.Comm.Devices
         public iResponse<TareConfig> GetCalibratorOutputPressureTareConfigure()
         {
             string cmd = "CALibrator:OUTPut:PRESsure:TARE:CONFigure?";
-            return OnExecute<TareConfig>(AnalyseCalibratorOutputPressureTareConfigure, cmd);
+            return OnExecute<TareConfig>(HartFastReadTareValuesRead, cmd);
         }
         /// <summary>
         /// 设置校准器压力配置-置皮配置信息
@@ -733,7 +732,7 @@ namespace Selbera.Comm.Devices
             // The reply is parsed as MeasureStruct, but the return type is the non-generic
             // response. Callers need a cast to reach the value.
             string cmd = string.Format("MEASure:VALUE? {0}", channelType);
-            return OnExecute<MeasureStruct>(AnalyseMeasureValue, cmd);
+            return OnExecute<MeasureStruct>(TryParseMEASureJuncTemperature, cmd);
         }
         /// <summary>
         /// 获取指定模块通道的输出值
@@ -744,7 +743,7 @@ namespace Selbera.Comm.Devices
         {
             // The same pattern as GetMeasureValue, parsed by the output-value analyser.
             string cmd = string.Format("OUTPut:VALUE? {0}", channelType);
-            return OnExecute<MeasureStruct>(AnalyseOutputValue, cmd);
+            return OnExecute<MeasureStruct>(ReadSourceSetting, cmd);
         }
     }
 }

@@ -6,8 +6,8 @@ using Selbera.Comm.Devices.Interface;
 using System;
 using Selbera.Comm.Devices.DPC2;
 using System.Collections.Generic;
-using Selbera.Comm.Devices.DPSEX;
 using System.Threading;
+using HartProcessItem = Selbera.Comm.Devices.DPC2.HartProcessItem;
 
 namespace Selbera.Comm.Devices
 {
@@ -102,23 +102,23 @@ namespace Selbera.Comm.Devices
             return Execute(cmd).IsCorrect;
         }
         /// <summary>
-        /// The range text is parsed by ICStringToPressureRange on this class, not by iAnalyzer.
+        /// The range text is parsed by HartFastReadORAN on this class, not by iAnalyzer.
         /// </summary>
         public iResponse<PressureRange> GetDiagnosticBarosensorRange()
         {
             var cmd = "DIAGnostic:MODule:COMMand 133:R:ORAN";
-            return OnExecute<PressureRange>(ICStringToPressureRange, cmd);
+            return OnExecute<PressureRange>(HartFastReadORAN, cmd);
         }
         public iResponse<Pressure> GetDiagnosticBarosensor()
         {
             var cmd = "DIAGnostic:BARosensor?";
-            return OnExecute<Pressure>(ICStringToPressure, cmd);
+            return OnExecute<Pressure>(HartFastReadGénérateur, cmd);
         }
 
         public iResponse<Temperature> GetDiagnosticBarosensorTemperature()
         {
             var cmd = "DIAGnostic:BARosensor:TEMPerature?";
-            return OnExecute<Temperature>(ICStringToTemperature, cmd);
+            return OnExecute<Temperature>(TryParseSYSTStr, cmd);
         }
 
         public iResponse SetCheckerClose()
@@ -153,17 +153,18 @@ namespace Selbera.Comm.Devices
 
         public iResponse<ProgramFunctionCheckResult> GetCheckerState(ProgramFunction function)
         {
-            AnalyseReturnValueHandler<ProgramFunctionCheckResult> func = (items, desp) =>
+            AnalyseReturnValueHandler<ProgramFunctionCheckResult> func = (string[] items, out ProgramFunctionCheckResult desp) =>
             {
                 var tmpResult = ProgramFunctionCheckResult.NotTest;
                 // The reply must match a ProgramFunctionCheckResult member name. Enum.TryParse
                 // without ignoreCase is case-sensitive, so any other text throws iException with
                 // Fault1006 instead of returning a result.
-                if (!Enum.TryParse<ProgramFunctionCheckResult>(desp, out tmpResult))
+                if (!Enum.TryParse<ProgramFunctionCheckResult>(items[0], out tmpResult))
                 {
                     throw new iException(iErrorCode.Fault1006, "解析错误");
                 }
-                return tmpResult;
+                desp = tmpResult;
+                return true;
             };
 
             var cmd = "DIAGnostic:SCREen:CHECker 3";
@@ -224,7 +225,7 @@ namespace Selbera.Comm.Devices
         public iResponse<BatteryValue> GetBatteryCurrentVolt()
         {
             var cmd = "DIAGnostic:BAttery:CurrentVolt?";
-            return OnExecute<BatteryValue>(iAnalyzer.ICStringToBatteryValue, cmd);
+            return OnExecute<BatteryValue>(TryParseHIOUT, cmd);
         }
 
         public iResponse<bool> UpdateInit()
@@ -420,7 +421,7 @@ namespace Selbera.Comm.Devices
         {
             var policy = new iPolicy(4000, 50, 1, Policy.Eof);
             var cmd = "HART:ONLDEVice:PROCess?";
-            return OnExecute<HartProcessItem>(iAnalyzer.ICStringToHartProcessItem, policy, cmd);
+            return OnExecute<HartProcessItem>(GetHartChannel, policy, cmd);
         }
 
         public iResponse SetHartDeviceProcess(HartProcessItem item)
@@ -459,7 +460,7 @@ namespace Selbera.Comm.Devices
         public iResponse<FieldBusConnectType> GetFieldBusConnectType()
         {
             var cmd = "FIELDBUS:LINKMODE?";
-            return OnExecute<FieldBusConnectType>(iAnalyzer.ICStringToLinkMode, cmd);
+            return OnExecute<FieldBusConnectType>(GetMA1FieldStatus, cmd);
         }
 
 
@@ -489,7 +490,7 @@ namespace Selbera.Comm.Devices
         public iResponse<List<PADeviceInfo>> GetPADeviceList()
         {
             var cmd = "PROFIBUS:DEVICES?";
-            return OnExecute<List<PADeviceInfo>>(ICStringToPADeviceList, cmd);
+            return OnExecute<List<PADeviceInfo>>(GetPfidevicelist, cmd);
 
         }
 
@@ -555,7 +556,7 @@ namespace Selbera.Comm.Devices
             if (!string.IsNullOrWhiteSpace(address)) cmd += " " + address;
 
             var policy = new iPolicy(4000, 50, 1, Policy.Eof);
-            return OnExecute<PAProcessItem>(ICStringToPAProcessItem, policy, cmd);
+            return OnExecute<PAProcessItem>(GetPDM4100PICKITEM, policy, cmd);
         }
 
         public iResponse<bool> SetPADeviceProcess(PAProcessItem item, string address = "")

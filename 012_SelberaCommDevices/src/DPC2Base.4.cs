@@ -156,7 +156,7 @@ namespace Selbera.Comm.Devices
         public iResponse<string> GetLiveDataCom()
         {
             var scCommand = "Data:Live?";
-            return OnExecute(AnalyDATAlive, scCommand);
+            return OnExecute<string>(HartFastReadhardwareVersion, scCommand);
         }
 
         /// <summary>
@@ -758,7 +758,7 @@ namespace Selbera.Comm.Devices
             // Reads the switch state as open or closed, so it is meant for use after switching to
             // the switch measure function.
             var scCommand = "CALibrator:MEASure:VALUE?";
-            return OnExecute<OpenCloseState>(new AnalyseReturnValueHandler<OpenCloseState>(DPC2ValueAnalyser.AnalyCALibraorMeasureValueSwitch), scCommand);
+            return OnExecute<OpenCloseState>(new AnalyseReturnValueHandler<OpenCloseState>(TryParseMeasJumperSwitchB), scCommand);
         }
 
         #endregion

@@ -10,6 +10,7 @@ using Selbera.Domain.DataProcessing;
 using Selbera.Domain.Instruments;
 using Selbera.Domain.Mechanics;
 using Selbera.IO.USB;
+using CJCType = Selbera.Comm.Devices.DPC2.CJCType;
 
 namespace Selbera.Comm.Devices
 {

@@ -11,6 +11,7 @@ using Selbera.Domain;
 using Selbera.Comm.Common;
 using Selbera.Domain.DataProcessing;
 using Selbera.Domain.Mechanics;
+using CJCType = Selbera.Comm.Devices.DPC2.CJCType;
 
 namespace Selbera.Comm.Devices
 {

@@ -8,7 +8,7 @@ using Selbera.Comm.Devices.DPC2;
 using Selbera.Comm.Devices.TCPClient;
 using Selbera.Domain.Chemistry;
 using Selbera.Domain.DataProcessing;
-using Selbera.Json;
+using Newtonsoft.Json;
 using Selbera.Protobuf.IM50;
 using Selbera.IO.USB;
 using Cypress.USB;
@@ -21,6 +21,7 @@ using Selbera.Comm.Usb;
 using Selbera.Domain.Thermology;
 using System.Net.Sockets;
 using System.Net.NetworkInformation;
+using HartProcessItem = Selbera.Comm.Devices.DPC2.HartProcessItem;
 namespace Selbera.Comm.Devices
 {
     public partial class DPC2Base : SCPI_ECHO_BaseDevice,

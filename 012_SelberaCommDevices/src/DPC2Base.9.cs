@@ -10,7 +10,9 @@ using Selbera.Comm.Devices.Interface;
 using Selbera.Domain;
 using Selbera.Domain.DataProcessing;
 using Selbera.Domain.Mechanics;
-using Selbera.Json;
+using Newtonsoft.Json;
+using UserCalibrationData = Selbera.Comm.Devices.PGC2.UserCalibrationData;
+using UserCalibrationPoint = Selbera.Comm.Devices.PGC2.UserCalibrationPoint;
 
 namespace Selbera.Comm.Devices
 {

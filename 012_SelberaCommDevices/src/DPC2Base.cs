@@ -455,7 +455,7 @@ namespace Selbera.Comm.Devices
     public iResponse<List<string>> GetDeviceInfos()
     {
       string cmd = "*IDN?";
-      return OnExecute<List<string>>(ProtocolAnalyzer.ParseDeviceInfos,cmd);
+      return OnExecute<List<string>>(ParseModuleFunctionList,cmd);
     }
 
     /// <summary>
@@ -465,7 +465,7 @@ namespace Selbera.Comm.Devices
     public iResponse<Tuple<string, iVersion>> GetDeviceIDN()
     {
       string cmd = "*IDN?";
-      return OnExecute<Tuple<string, iVersion>>(ProtocolAnalyzer.ParseDeviceIDN, cmd);
+      return OnExecute<Tuple<string, iVersion>>(ParseVersionInfo, cmd);
     }
 
     /// <summary>
@@ -475,7 +475,7 @@ namespace Selbera.Comm.Devices
     public iResponse<DeviceModel> GetDeviceModel()
     {
       string cmd = "*IDN?";
-      return OnExecute<DeviceModel>(ProtocolAnalyzer.ParseDeviceModel, cmd);
+      return OnExecute<DeviceModel>(ParseDeviceModel, cmd);
     }
 
     /// <summary>
@@ -485,7 +485,7 @@ namespace Selbera.Comm.Devices
     public  iResponse<bool> GetCalibratorModeState()
     {
       string cmd = "Diagnosis:Mode:CAlIbrator?";
-      return OnExecute<bool>(ProtocolAnalyzer.ParseCalibratorModeState, cmd);
+      return OnExecute<bool>(ParseBoolFlag, cmd);
     }
 
     /// <summary>
@@ -507,7 +507,7 @@ namespace Selbera.Comm.Devices
     public iResponse<MeasureStruct> GetCalibratorMeasureValue()
     {
       string cmd = "CALibrator:MEASure:VALUE?";
-      return OnExecute<MeasureStruct>(ProtocolAnalyzer.ParseCalibratorMeasureValue, cmd);
+      return OnExecute<MeasureStruct>(ParseMeasureValue, cmd);
     }
 
     /// <summary>
@@ -517,7 +517,7 @@ namespace Selbera.Comm.Devices
     public iResponse<MeasureStruct> GetAllCalibratorMeasureValue()
     {
       string cmd = "DIAGnostic:CALIbrator:UPPEr:VALUe?";
-      return OnExecute<MeasureStruct>(ProtocolAnalyzer.ParseAllCalibratorMeasureValue, cmd);
+      return OnExecute<MeasureStruct>(ParseMeasureFullValue, cmd);
     }
 
     /// <summary>
@@ -527,7 +527,7 @@ namespace Selbera.Comm.Devices
     public iResponse<MeasureACMStruct> GetACMCalibratorMeasureValue()
     {
       string cmd = "DIAGnostic:CALIbrator:UPPEr:VALUe?";
-      return OnExecute<MeasureACMStruct>(ProtocolAnalyzer.ParseACMCalibratorMeasureValue, cmd);
+      return OnExecute<MeasureACMStruct>(ReadMeasureACM, cmd);
     }
 
     /// <summary>
@@ -537,7 +537,7 @@ namespace Selbera.Comm.Devices
     public iResponse<TCValue> GetTCMeasureValue()
     {
       string cmd = "CALibrator:MEASure:VALUE?";
-      return OnExecute<TCValue>(ProtocolAnalyzer.ParseTCMeasureValue, cmd);
+      return OnExecute<TCValue>(ReadTCMeasure, cmd);
     }
 
     /// <summary>
@@ -547,7 +547,7 @@ namespace Selbera.Comm.Devices
     public iResponse<RTDValue> GetRTDMeasureValue()
     {
       string cmd = "CALibrator:MEASure:VALUE?";
-      return OnExecute<RTDValue>(ProtocolAnalyzer.ParseRTDMeasureValue, cmd);
+      return OnExecute<RTDValue>(ReadRTDMeasure, cmd);
     }
 
     /// <summary>
@@ -569,14 +569,13 @@ namespace Selbera.Comm.Devices
       // A disconnected reading is always accepted. Otherwise the reply must agree with the
       // configured type, voltage or not, so a reading taken while the mode is changing is
       // rejected.
-      return this.OnExecute<ACMValue>((r)=>
+      return this.OnExecute<ACMValue>((string[] r, out ACMValue value)=>
       {
-        ACMValue value;
         bool isVoltage,expectedVoltage;
-        ProtocolAnalyzer.ParseACMValue(r, out value, out isVoltage);
+        ParseACMValue(r, out value, out isVoltage);
         if(value.isDisconnect==false)
         {
-          expectedVoltage =ProtocolAnalyzer.IsVoltageType(response.Result.ACMType);
+          expectedVoltage =IsVoltageType(response.Result.ACMType);
           if(isVoltage==expectedVoltage)
           {
             return true;
@@ -596,7 +595,7 @@ namespace Selbera.Comm.Devices
     public iResponse<MeasureChannelType> GetCalibratorMeasureFunction()
     {
       string cmd = "CALibrator:MEASure:FUNCtion?";
-      return OnExecute<MeasureChannelType>(ProtocolAnalyzer.ParseCalibratorMeasureFunction, cmd);
+      return OnExecute<MeasureChannelType>(ReadMeasureChannelType, cmd);
     }
 
     /// <summary>
@@ -617,7 +616,7 @@ namespace Selbera.Comm.Devices
     public iResponse<PhysicalQuantityRange> GetCalibrationMeasureRange()
     {
       string cmd = "CALibrator:MEASure:RANGe?";
-      return OnExecute<PhysicalQuantityRange>(ProtocolAnalyzer.ParseMeasureRange, cmd);
+      return OnExecute<PhysicalQuantityRange>(ReadPhysicalQuantityRange, cmd);
     }
 
     /// <summary>
@@ -627,7 +626,7 @@ namespace Selbera.Comm.Devices
     public iResponse<TCConfig> GetCalibrationMeasureTCConfig()
     {
       string cmd = "CALibrator:MEASure:TCConfig?";
-      return OnExecute<TCConfig>(ProtocolAnalyzer.ParseTCConfig, cmd);
+      return OnExecute<TCConfig>(ReadTCSetting, cmd);
     }
 
     /// <summary>
@@ -664,7 +663,7 @@ namespace Selbera.Comm.Devices
     public iResponse<ACMConfig> GetCalibrationMeasureACMConfig()
     {
       string cmd = "CALibrator:ACM:Config?";
-      return OnExecute<ACMConfig>(ProtocolAnalyzer.ParseACMConfig, cmd);
+      return OnExecute<ACMConfig>(ReadACMSetting, cmd);
     }
 
     /// <summary>
@@ -685,7 +684,7 @@ namespace Selbera.Comm.Devices
     public iResponse<RTDConfig> GetCalibrationMeasureRTDConfig()
     {
       string cmd = "CALibrator:MEASure:RTDConfig?";
-      return OnExecute<RTDConfig>(ProtocolAnalyzer.ParseRTDConfig, cmd);
+      return OnExecute<RTDConfig>(ReadRTDSetting, cmd);
     }
 
     /// <summary>
@@ -706,7 +705,7 @@ namespace Selbera.Comm.Devices
     public iResponse<PulseEdge> GetCalibrationMeasurePulseConfig()
     {
       string cmd = "CALibrator:MEASure:PULSeconfig?";
-      return OnExecute<PulseEdge>(ProtocolAnalyzer.ParsePulseConfig, cmd);
+      return OnExecute<PulseEdge>(ReadPulseCountEdge, cmd);
     }
 
     /// <summary>
@@ -736,7 +735,7 @@ namespace Selbera.Comm.Devices
 
       // Seven queries go in one call, and the parser depends on this order: unit, resolution,
       // type, stable enable, stable config, tare enable, tare config.
-      return OnExecute<PressureModuleConfig>(ProtocolAnalyzer.ParsePressureModuleConfig, cmd0, cmd1, cmd2, cmd3, cmd4, cmd5, cmd6);
+      return OnExecute<PressureModuleConfig>(ReadPressureModuleSetting, cmd0, cmd1, cmd2, cmd3, cmd4, cmd5, cmd6);
     }
 
     /// <summary>
@@ -794,7 +793,7 @@ namespace Selbera.Comm.Devices
     public iResponse<Unit> GetCalibrationMeasurePressureUnit()
     {
       string cmd = "CALibrator:MEASure:PRESsure:UNIT?";
-      return OnExecute<Unit>(ProtocolAnalyzer.ParsePressureUnit, cmd);
+      return OnExecute<Unit>(ReadUnit, cmd);
     }
 
     /// <summary>
@@ -815,7 +814,7 @@ namespace Selbera.Comm.Devices
     public iResponse<int> GetCalibrationMeasurePressureResolution()
     {
       string cmd = "CALibrator:MEASure:PRESsure:RESolution?";
-      return OnExecute<int>(ProtocolAnalyzer.ParsePressureResolution, cmd);
+      return OnExecute<int>(ReadInt32, cmd);
     }
 
     /// <summary>
@@ -836,7 +835,7 @@ namespace Selbera.Comm.Devices
     public iResponse<PressureType> GetCalibrationMeasurePressurePType()
     {
       string cmd = "CALibrator:MEASure:PRESsure:PTYPe?";
-      return OnExecute<PressureType>(ProtocolAnalyzer.ParsePressureType, cmd);
+      return OnExecute<PressureType>(ReadPressureType, cmd);
     }
 
     /// <summary>
@@ -868,7 +867,7 @@ namespace Selbera.Comm.Devices
     public iResponse<bool?>  GetCalibrationMeasurePressureStable()
     {
       string cmd = "CALibrator:MEASure:PRESsure:STABle?";
-      return OnExecute<bool?>(ProtocolAnalyzer.ParsePressureStable, cmd);
+      return OnExecute<bool?>(ReadZeroEnable, cmd);
     }
 
     /// <summary>
@@ -878,7 +877,7 @@ namespace Selbera.Comm.Devices
     public iResponse<bool?> GetCalibrationMeasurePressureStableEnable()
     {
       string cmd = "CALibrator:MEASure:PRESsure:STABle:ENABle?";
-      return OnExecute<bool?>(ProtocolAnalyzer.ParsePressureStableEnable, cmd);
+      return OnExecute<bool?>(ReadRefEnable, cmd);
     }
 
     /// <summary>
@@ -900,7 +899,7 @@ namespace Selbera.Comm.Devices
     public iResponse<StableConfig> GetCalibrationMeasurePressureStableConfigure()
     {
       string cmd = "CALibrator:MEASure:PRESsure:STABle:CONFigure?";
-      return OnExecute<StableConfig>(ProtocolAnalyzer.ParsePressureStableConfigure, cmd);
+      return OnExecute<StableConfig>(ReadStable, cmd);
     }
 
     /// <summary>
@@ -921,7 +920,7 @@ namespace Selbera.Comm.Devices
     public iResponse<bool?> GetCalibrationMeasurePressureTareEnable()
     {
       string cmd = "CALibrator:MEASure:PRESsure:TARE:ENABle?";
-      return OnExecute<bool?>(ProtocolAnalyzer.ParsePressureTareEnable, cmd);
+      return OnExecute<bool?>(ReadTareEnable, cmd);
     }
 
     /// <summary>
@@ -946,7 +945,7 @@ namespace Selbera.Comm.Devices
       // Resolution is read together with the tare value because the parser needs it to build the
       // Pressure result.
       string cmd1 = "CALibrator:MEASure:PRESsure:RESolution?";
-      return OnExecute<Pressure>(ProtocolAnalyzer.ParsePressureTareConfigure, cmd, cmd1);
+      return OnExecute<Pressure>(ReadPressure, cmd, cmd1);
     }
 
     /// <summary>

@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices.DPC2;
-using Selbera.Comm.Devices.DPS;
 using Selbera.Comm.Devices.Interface;
 using Selbera.Comm.HartProtocal;
 using Selbera.Comm.HartProtocal.Data;
 using Selbera.Domain;
 using Selbera.Domain.Mechanics;
 using Policy = Selbera.Comm.Commander;
+using HartProcessItem = Selbera.Comm.Devices.DPC2.HartProcessItem;
 
 namespace Selbera.Comm.Devices
 {
@@ -46,10 +46,7 @@ namespace Selbera.Comm.Devices
         public iResponse<bool> SetPADeviceAddress(string oldAdress, string newAddress)
         {
             string SEND = string.Format("PROFIBUS:SETAddr {0},{1}", oldAdress, newAddress);
-            return OnExecute<bool>(new AnalyseReturnValueHandler<bool>(delegate(iResult result, object param, Policy.iAnalyparam analyparam, string sendMessage, out int actualDataStartIndex, out int actualDataEndIndex, out bool isErrorReceive, out bool isLineReceive, out bool isDotReceive, out bool isHashReceive)
-            {
-                return DPC2BaseDeviceHelper.AnalyseReturnValue_Boolean(result, out isErrorReceive, out isLineReceive, out isDotReceive, out isHashReceive, out actualDataStartIndex, out actualDataEndIndex);
-            }), new Policy.iPolicy(20000, 3000, 1, this.Policy.Eof), new string[1] { SEND });
+            return OnExecute<bool>(TryParseAcceptedReplyA, new Policy.iPolicy(20000, 3000, 1, this.Policy.Eof), new string[1] { SEND });
         }
 
         #endregion
@@ -62,10 +59,7 @@ namespace Selbera.Comm.Devices
         public iResponse<bool> SearchFF()
         {
             string SEND = "FF:SEARCH Start";
-            return OnExecute<bool>(new AnalyseReturnValueHandler<bool>(delegate(iResult result, object param, Policy.iAnalyparam analyparam, string sendMessage, out int actualDataStartIndex, out int actualDataEndIndex, out bool isErrorReceive, out bool isLineReceive, out bool isDotReceive, out bool isHashReceive)
-            {
-                return DPC2BaseDeviceHelper.AnalyseReturnValue_Boolean(result, out isErrorReceive, out isLineReceive, out isDotReceive, out isHashReceive, out actualDataStartIndex, out actualDataEndIndex);
-            }), new Policy.iPolicy(20000, 3000, 3), new string[1] { SEND });
+            return OnExecute<bool>(TryParseAcceptedReplyA, new Policy.iPolicy(20000, 3000, 3), new string[1] { SEND });
         }
 
         /// <summary>
@@ -79,19 +73,13 @@ namespace Selbera.Comm.Devices
             // The start and end of the range are sent as given; their order and valid range are
             // not checked here.
             string SEND = string.Format("FF:SEARCH Start,{0},{1}", startIndex, endIndex);
-            return OnExecute<bool>(new AnalyseReturnValueHandler<bool>(delegate(iResult result, object param, Policy.iAnalyparam analyparam, string sendMessage, out int actualDataStartIndex, out int actualDataEndIndex, out bool isErrorReceive, out bool isLineReceive, out bool isDotReceive, out bool isHashReceive)
-            {
-                return DPC2BaseDeviceHelper.AnalyseReturnValue_Boolean(result, out isErrorReceive, out isLineReceive, out isDotReceive, out isHashReceive, out actualDataStartIndex, out actualDataEndIndex);
-            }), new Policy.iPolicy(20000, 3000, 3), new string[1] { SEND });
+            return OnExecute<bool>(TryParseAcceptedReplyA, new Policy.iPolicy(20000, 3000, 3), new string[1] { SEND });
         }
 
         public iResponse<List<FFDeviceInfo>> GetFFDeviceList()
         {
             string SEND = "FF:DEVICES?";
-            return OnExecute<List<FFDeviceInfo>>(new AnalyseReturnValueHandler<List<FFDeviceInfo>>(delegate(iResult result, object param, Policy.iAnalyparam analyparam, string sendMessage, out int actualDataStartIndex, out int actualDataEndIndex, out bool isErrorReceive, out bool isLineReceive, out bool isDotReceive, out bool isHashReceive)
-            {
-                return DPC2BaseDeviceHelper.AnalyseReturnValue_FFDeviceInfo(result, out isErrorReceive, out isLineReceive, out isDotReceive, out isHashReceive, out actualDataStartIndex, out actualDataEndIndex);
-            }), SEND);
+            return OnExecute<List<FFDeviceInfo>>(GetFfdevicelist, SEND);
         }
 
 
@@ -103,10 +91,7 @@ namespace Selbera.Comm.Devices
         public iResponse<bool> ConnectFFDevice(string address)
         {
             string SEND = string.Format("FF:CONnect {0}", address);
-            return OnExecute<bool>(new AnalyseReturnValueHandler<bool>(delegate(iResult result, object param, Policy.iAnalyparam analyparam, string sendMessage, out int actualDataStartIndex, out int actualDataEndIndex, out bool isErrorReceive, out bool isLineReceive, out bool isDotReceive, out bool isHashReceive)
-            {
-                return DPC2BaseDeviceHelper.AnalyseReturnValue_Boolean(result, out isErrorReceive, out isLineReceive, out isDotReceive, out isHashReceive, out actualDataStartIndex, out actualDataEndIndex);
-            }), new Policy.iPolicy(10000, 3000, 3), new string[1] { SEND });
+            return OnExecute<bool>(TryParseAcceptedReplyA, new Policy.iPolicy(10000, 3000, 3), new string[1] { SEND });
         }
 
 
@@ -120,10 +105,7 @@ namespace Selbera.Comm.Devices
             // The address is always added after a space, so an empty address sends the header with
             // a trailing space rather than a bare command.
             string SEND = string.Format("FF:DISconnect {0}", address);
-            return OnExecute<bool>(new AnalyseReturnValueHandler<bool>(delegate(iResult result, object param, Policy.iAnalyparam analyparam, string sendMessage, out int actualDataStartIndex, out int actualDataEndIndex, out bool isErrorReceive, out bool isLineReceive, out bool isDotReceive, out bool isHashReceive)
-            {
-                return DPC2BaseDeviceHelper.AnalyseReturnValue_Boolean(result, out isErrorReceive, out isLineReceive, out isDotReceive, out isHashReceive, out actualDataStartIndex, out actualDataEndIndex);
-            }), SEND);
+            return OnExecute<bool>(TryParseAcceptedReplyA, SEND);
         }
 
         /// <summary>
@@ -136,10 +118,7 @@ namespace Selbera.Comm.Devices
             string SEND = "FF:ONLDEVice:CONNected?";
             if (!string.IsNullOrWhiteSpace(address))
                 SEND += " " + address;
-            return OnExecute<bool>(new AnalyseReturnValueHandler<bool>(delegate(iResult result, object param, Policy.iAnalyparam analyparam, string sendMessage, out int actualDataStartIndex, out int actualDataEndIndex, out bool isErrorReceive, out bool isLineReceive, out bool isDotReceive, out bool isHashReceive)
-            {
-                return DPC2BaseDeviceHelper.AnalyseReturnValue_Boolean(result, out isErrorReceive, out isLineReceive, out isDotReceive, out isHashReceive, out actualDataStartIndex, out actualDataEndIndex);
-            }), new Policy.iPolicy(4000, 50, 1, this.Policy.Eof), new string[1] { SEND });
+            return OnExecute<bool>(GetMA1Status, new Policy.iPolicy(4000, 50, 1, this.Policy.Eof), new string[1] { SEND });
         }
 
         /// <summary>
@@ -178,10 +157,7 @@ namespace Selbera.Comm.Devices
             string SEND = "FF:ONLDEVice:PROCess?";
             if (!string.IsNullOrWhiteSpace(address))
                 SEND += " " + address;
-            return OnExecute<FFProcessItem>(new AnalyseReturnValueHandler<FFProcessItem>(delegate(iResult result, object param, Policy.iAnalyparam analyparam, string sendMessage, out int actualDataStartIndex, out int actualDataEndIndex, out bool isErrorReceive, out bool isLineReceive, out bool isDotReceive, out bool isHashReceive)
-            {
-                return DPC2BaseDeviceHelper.AnalyseReturnValue_FFProcessItem(result, out isErrorReceive, out isLineReceive, out isDotReceive, out isHashReceive, out actualDataStartIndex, out actualDataEndIndex);
-            }), new Policy.iPolicy(4000, 50, 1, this.Policy.Eof), new string[1] { SEND });
+            return OnExecute<FFProcessItem>(GetFFPICKITEM, new Policy.iPolicy(4000, 50, 1, this.Policy.Eof), new string[1] { SEND });
         }
         /// <summary>
         /// 设置过程参数
@@ -200,10 +176,7 @@ namespace Selbera.Comm.Devices
             string SEND = "FF:ONLDEVice:PROCess " + item.ToString();
             if (!string.IsNullOrWhiteSpace(address))
                 SEND += "," + address;
-            return OnExecute<bool>(new AnalyseReturnValueHandler<bool>(delegate(iResult result, object param, Policy.iAnalyparam analyparam, string sendMessage, out int actualDataStartIndex, out int actualDataEndIndex, out bool isErrorReceive, out bool isLineReceive, out bool isDotReceive, out bool isHashReceive)
-            {
-                return DPC2BaseDeviceHelper.AnalyseReturnValue_FFProcessItem_Boolean(result, out isErrorReceive, out isLineReceive, out isDotReceive, out isHashReceive, out actualDataStartIndex, out actualDataEndIndex);
-            }), new Policy.iPolicy(4000, 50, 1, this.Policy.Eof), new string[1] { SEND });
+            return OnExecute<bool>(TryParseAcceptedReplyB, new Policy.iPolicy(4000, 50, 1, this.Policy.Eof), new string[1] { SEND });
         }
         /// <summary>
         /// 获取过程参数值，
@@ -215,10 +188,7 @@ namespace Selbera.Comm.Devices
             string SEND = "FF:ONLDEVice:PROCess:VALue?";
             if (!string.IsNullOrWhiteSpace(address))
                 SEND += " " + address;
-            return OnExecute<ValueAndUnit>(new AnalyseReturnValueHandler<ValueAndUnit>(delegate(iResult result, object param, Policy.iAnalyparam analyparam, string sendMessage, out int actualDataStartIndex, out int actualDataEndIndex, out bool isErrorReceive, out bool isLineReceive, out bool isDotReceive, out bool isHashReceive)
-            {
-                return DPC2BaseDeviceHelper.AnalyseReturnValue_ValueAndUnit(result, out isErrorReceive, out isLineReceive, out isDotReceive, out isHashReceive, out actualDataStartIndex, out actualDataEndIndex);
-            }), SEND);
+            return OnExecute<ValueAndUnit>(GetFFMeasureValue, SEND);
         }
 
         /// <summary>
@@ -232,10 +202,7 @@ namespace Selbera.Comm.Devices
             string SEND = string.Format("FF:ONLDEVice:PROCess:VALue? {0}",item.ToString());
             if (!string.IsNullOrWhiteSpace(address))
                 SEND += "," + address;
-            return OnExecute<ValueAndUnit>(new AnalyseReturnValueHandler<ValueAndUnit>(delegate(iResult result, object param, Policy.iAnalyparam analyparam, string sendMessage, out int actualDataStartIndex, out int actualDataEndIndex, out bool isErrorReceive, out bool isLineReceive, out bool isDotReceive, out bool isHashReceive)
-            {
-                return DPC2BaseDeviceHelper.AnalyseReturnValue_ValueAndUnit(result, out isErrorReceive, out isLineReceive, out isDotReceive, out isHashReceive, out actualDataStartIndex, out actualDataEndIndex);
-            }), SEND);
+            return OnExecute<ValueAndUnit>(GetFFMeasureValue, SEND);
         }
 
         #region FFDD
@@ -264,10 +231,7 @@ namespace Selbera.Comm.Devices
         public iResponse<bool> SetFFDeviceAddress(string oldAdress, string newAddress)
         {
             string SEND = string.Format("FF:SETAddr {0},{1}", oldAdress, newAddress);
-            return OnExecute<bool>(new AnalyseReturnValueHandler<bool>(delegate(iResult result, object param, Policy.iAnalyparam analyparam, string sendMessage, out int actualDataStartIndex, out int actualDataEndIndex, out bool isErrorReceive, out bool isLineReceive, out bool isDotReceive, out bool isHashReceive)
-            {
-                return DPC2BaseDeviceHelper.AnalyseReturnValue_Boolean(result, out isErrorReceive, out isLineReceive, out isDotReceive, out isHashReceive, out actualDataStartIndex, out actualDataEndIndex);
-            }), new Policy.iPolicy(20000, 3000, 1, this.Policy.Eof), new string[1] { SEND });
+            return OnExecute<bool>(TryParseAcceptedReplyA, new Policy.iPolicy(20000, 3000, 1, this.Policy.Eof), new string[1] { SEND });
         }
 
         #endregion
@@ -479,10 +443,7 @@ namespace Selbera.Comm.Devices
         public iResponse<OpenCloseState> GetDiagnosticAPPlication(APPlicationEnum feature)
         {
             string SEND = string.Format("DIAGnostic:APPlication:VISible? \"{0}\"", feature);
-            return OnExecute<OpenCloseState>(new AnalyseReturnValueHandler<OpenCloseState>(delegate(iResult result, object param, Policy.iAnalyparam analyparam, string sendMessage, out int actualDataStartIndex, out int actualDataEndIndex, out bool isErrorReceive, out bool isLineReceive, out bool isDotReceive, out bool isHashReceive)
-            {
-                return DPC2BaseDeviceHelper.AnalyseReturnValue_OpenCloseState(result, out isErrorReceive, out isLineReceive, out isDotReceive, out isHashReceive, out actualDataStartIndex, out actualDataEndIndex);
-            }), SEND);
+            return OnExecute<OpenCloseState>(TryParseSwitchState, SEND);
         }
 
         public iResponse SetDiagnosticAPPlication(APPlicationEnum feature, bool isEnable)
@@ -505,10 +466,7 @@ namespace Selbera.Comm.Devices
         public iResponse<bool> SetFFSearch()
         {
             string SEND = "FF:SEARCH Start";
-            return OnExecute<bool>(new AnalyseReturnValueHandler<bool>(delegate(iResult result, object param, Policy.iAnalyparam analyparam, string sendMessage, out int actualDataStartIndex, out int actualDataEndIndex, out bool isErrorReceive, out bool isLineReceive, out bool isDotReceive, out bool isHashReceive)
-            {
-                return DPC2BaseDeviceHelper.AnalyseReturnValue_Boolean(result, out isErrorReceive, out isLineReceive, out isDotReceive, out isHashReceive, out actualDataStartIndex, out actualDataEndIndex);
-            }), new Policy.iPolicy(10000, 200, 3), new string[1] { SEND });
+            return OnExecute<bool>(TryParseAcceptedReplyA, new Policy.iPolicy(10000, 200, 3), new string[1] { SEND });
         }
 
         public iResponse<String> GetFFDevices()
@@ -522,19 +480,13 @@ namespace Selbera.Comm.Devices
             // The state is sent as its integer value, so the OpenCloseState numbering must match
             // what the instrument expects.
             string SEND = string.Format("DIAGnostic:FEATures:ENABle FieldBus,{0}", (int)state);
-            return OnExecute<bool>(new AnalyseReturnValueHandler<bool>(delegate(iResult result, object param, Policy.iAnalyparam analyparam, string sendMessage, out int actualDataStartIndex, out int actualDataEndIndex, out bool isErrorReceive, out bool isLineReceive, out bool isDotReceive, out bool isHashReceive)
-            {
-                return DPC2BaseDeviceHelper.AnalyseReturnValue_Boolean(result, out isErrorReceive, out isLineReceive, out isDotReceive, out isHashReceive, out actualDataStartIndex, out actualDataEndIndex);
-            }), new Policy.iPolicy(5000, 200, 3), new string[1] { SEND });
+            return OnExecute<bool>(TryParseAcceptedReplyA, new Policy.iPolicy(5000, 200, 3), new string[1] { SEND });
         }
 
         public iResponse<OpenCloseState> GetFildBusState()
         {
             string SEND = "DIAGnostic:FEATures:ENABle? FieldBus";
-            return OnExecute<OpenCloseState>(new AnalyseReturnValueHandler<OpenCloseState>(delegate(iResult result, object param, Policy.iAnalyparam analyparam, string sendMessage, out int actualDataStartIndex, out int actualDataEndIndex, out bool isErrorReceive, out bool isLineReceive, out bool isDotReceive, out bool isHashReceive)
-            {
-                return DPC2BaseDeviceHelper.AnalyseReturnValue_OpenCloseState(result, out isErrorReceive, out isLineReceive, out isDotReceive, out isHashReceive, out actualDataStartIndex, out actualDataEndIndex);
-            }), new Policy.iPolicy(5000, 200, 3), new string[1] { SEND });
+            return OnExecute<OpenCloseState>(TryParseSwitchState, new Policy.iPolicy(5000, 200, 3), new string[1] { SEND });
         }
 
         /// <summary>
@@ -544,10 +496,7 @@ namespace Selbera.Comm.Devices
         public iResponse<bool> SetPASearch()
         {
             string SEND = "PROFIBUS:SEARCH Start";
-            return OnExecute<bool>(new AnalyseReturnValueHandler<bool>(delegate(iResult result, object param, Policy.iAnalyparam analyparam, string sendMessage, out int actualDataStartIndex, out int actualDataEndIndex, out bool isErrorReceive, out bool isLineReceive, out bool isDotReceive, out bool isHashReceive)
-            {
-                return DPC2BaseDeviceHelper.AnalyseReturnValue_Boolean(result, out isErrorReceive, out isLineReceive, out isDotReceive, out isHashReceive, out actualDataStartIndex, out actualDataEndIndex);
-            }), new Policy.iPolicy(10000, 200, 3), new string[1] { SEND });
+            return OnExecute<bool>(TryParseAcceptedReplyA, new Policy.iPolicy(10000, 200, 3), new string[1] { SEND });
         }
 
         public iResponse<String> GetPADevices()
@@ -566,20 +515,14 @@ namespace Selbera.Comm.Devices
             // The data is put into the command as is, with nothing quoted or escaped, so it must
             // not contain a comma or line break that would split the command.
             string SEND = string.Format("PROFIBUS:FMWDownload {0},{1},{2},{3}", apiCode, seqNo, seqDataLength, data);
-            return OnExecute<bool>(new AnalyseReturnValueHandler<bool>(delegate(iResult result, object param, Policy.iAnalyparam analyparam, string sendMessage, out int actualDataStartIndex, out int actualDataEndIndex, out bool isErrorReceive, out bool isLineReceive, out bool isDotReceive, out bool isHashReceive)
-            {
-                return DPC2BaseDeviceHelper.AnalyseReturnValue_Boolean(result, out isErrorReceive, out isLineReceive, out isDotReceive, out isHashReceive, out actualDataStartIndex, out actualDataEndIndex);
-            }), new Policy.iPolicy(apiCode == 2 ? 2000 : 10000, 200, 3), new string[1] { SEND });
+            return OnExecute<bool>(TryParseAcceptedReplyA, new Policy.iPolicy(apiCode == 2 ? 2000 : 10000, 200, 3), new string[1] { SEND });
         }
 
         public iResponse<bool> FFFMWDownload(int apiCode, int seqNo, int seqDataLength, string data)
         {
             // Same chunk layout and timeout rule as PAFMWDownload, sent to the FF module.
             string SEND = string.Format("FF:FMWDownload {0},{1},{2},{3}", apiCode, seqNo, seqDataLength, data);
-            return OnExecute<bool>(new AnalyseReturnValueHandler<bool>(delegate(iResult result, object param, Policy.iAnalyparam analyparam, string sendMessage, out int actualDataStartIndex, out int actualDataEndIndex, out bool isErrorReceive, out bool isLineReceive, out bool isDotReceive, out bool isHashReceive)
-            {
-                return DPC2BaseDeviceHelper.AnalyseReturnValue_Boolean(result, out isErrorReceive, out isLineReceive, out isDotReceive, out isHashReceive, out actualDataStartIndex, out actualDataEndIndex);
-            }), new Policy.iPolicy(apiCode == 2 ? 2000 : 10000, 200, 3), new string[1] { SEND });
+            return OnExecute<bool>(TryParseAcceptedReplyA, new Policy.iPolicy(apiCode == 2 ? 2000 : 10000, 200, 3), new string[1] { SEND });
         }
 
 
@@ -646,10 +589,7 @@ namespace Selbera.Comm.Devices
             // Channel 0 is the EM measurement. GetCalibratorEMMeasureSwitchState sends the same
             // query and only reads the reply differently.
             string SEND = "CALibrator:MEASure:VALUE? 0";
-            return OnExecute(new AnalyseReturnValueHandler<MeasureStruct>(delegate(iResult result, object param, Policy.iAnalyparam analyparam, string sendMessage, out int actualDataStartIndex, out int actualDataEndIndex, out bool isErrorReceive, out bool isLineReceive, out bool isDotReceive, out bool isHashReceive)
-            {
-                return DPC2BaseDeviceHelper.AnalyseReturnValue_MeasureStruct(result, out isErrorReceive, out isLineReceive, out isDotReceive, out isHashReceive, out actualDataStartIndex, out actualDataEndIndex);
-            }), SEND);
+            return OnExecute<MeasureStruct>(TryParseMEASureJuncTemperature, SEND);
         }
 
         /// <summary>
@@ -666,10 +606,7 @@ namespace Selbera.Comm.Devices
             else if (pressureModelType == PressureModelType.Ext_B)
                 index = "2";
             string SEND = "CALibrator:MEASure:VALUE? " + index;
-            return OnExecute(new AnalyseReturnValueHandler<Pressure>(delegate(iResult result, object param, Policy.iAnalyparam analyparam, string sendMessage, out int actualDataStartIndex, out int actualDataEndIndex, out bool isErrorReceive, out bool isLineReceive, out bool isDotReceive, out bool isHashReceive)
-            {
-                return DPC2BaseDeviceHelper.AnalyseReturnValue_Pressure(result, out isErrorReceive, out isLineReceive, out isDotReceive, out isHashReceive, out actualDataStartIndex, out actualDataEndIndex);
-            }), SEND);
+            return OnExecute<Pressure>(TryParseMeasExtPreA, SEND);
         }
 
         /// <summary>
@@ -679,10 +616,7 @@ namespace Selbera.Comm.Devices
         public iResponse<OpenCloseState> GetCalibratorEMMeasureSwitchState()
         {
             string SEND = "CALibrator:MEASure:VALUE? 0";
-            return OnExecute(new AnalyseReturnValueHandler<OpenCloseState>(delegate(iResult result, object param, Policy.iAnalyparam analyparam, string sendMessage, out int actualDataStartIndex, out int actualDataEndIndex, out bool isErrorReceive, out bool isLineReceive, out bool isDotReceive, out bool isHashReceive)
-            {
-                return DPC2BaseDeviceHelper.AnalyseReturnValue_OpenCloseState(result, out isErrorReceive, out isLineReceive, out isDotReceive, out isHashReceive, out actualDataStartIndex, out actualDataEndIndex);
-            }), SEND);
+            return OnExecute<OpenCloseState>(TryParseMeasJumperSwitchB, SEND);
         }
 
 
@@ -696,10 +630,7 @@ namespace Selbera.Comm.Devices
         public iResponse<MeasureChannelType> GetCalibratorEMMeasureFunction()
         {
             string SEND = string.Format("CALibrator:MEASure:EM:FUNCtion?");
-            return OnExecute(new AnalyseReturnValueHandler<MeasureChannelType>(delegate(iResult result, object param, Policy.iAnalyparam analyparam, string sendMessage, out int actualDataStartIndex, out int actualDataEndIndex, out bool isErrorReceive, out bool isLineReceive, out bool isDotReceive, out bool isHashReceive)
-            {
-                return DPC2BaseDeviceHelper.AnalyseReturnValue_MeasureChannelType(result, out isErrorReceive, out isLineReceive, out isDotReceive, out isHashReceive, out actualDataStartIndex, out actualDataEndIndex);
-            }), SEND);
+            return OnExecute<MeasureChannelType>(GetMeasureMode, SEND);
         }
 
 
@@ -735,10 +666,7 @@ namespace Selbera.Comm.Devices
             else if (pressureModelType == PressureModelType.Ext_B)
                 index = "B";
             string SEND = "CALibrator:MEASure:PRESsure:UNIT? " + index;
-            return OnExecute(new AnalyseReturnValueHandler<Unit>(delegate(iResult result, object param, Policy.iAnalyparam analyparam, string sendMessage, out int actualDataStartIndex, out int actualDataEndIndex, out bool isErrorReceive, out bool isLineReceive, out bool isDotReceive, out bool isHashReceive)
-            {
-                return DPC2BaseDeviceHelper.AnalyseReturnValue_Unit(result, out isErrorReceive, out isLineReceive, out isDotReceive, out isHashReceive, out actualDataStartIndex, out actualDataEndIndex);
-            }), SEND);
+            return OnExecute<Unit>(GetMEASMILLIIN_VDISPLAYUNIT, SEND);
         }
         #endregion
 
@@ -755,10 +683,7 @@ namespace Selbera.Comm.Devices
             // The type is sent as its enum name followed by the zero-based start index and the
             // count. The count is passed on without any check, including its 100 upper limit.
             string SEND = string.Format("DATamanager:INFo? {0},{1},{2}", DataManagerType.SnapShot,index, count);
-            return this.OnExecute(new AnalyseReturnValueHandler<List<SnapShotFileInfo>>(delegate(iResult result, object param, Policy.iAnalyparam analyparam, string sendMessage, out int actualDataStartIndex, out int actualDataEndIndex, out bool isErrorReceive, out bool isLineReceive, out bool isDotReceive, out bool isHashReceive)
-            {
-                return DPC2BaseDeviceHelper.AnalyseReturnValue_SnapShotFileInfos(result, out isErrorReceive, out isLineReceive, out isDotReceive, out isHashReceive, out actualDataStartIndex, out actualDataEndIndex);
-            }), SEND);
+            return this.OnExecute<List<SnapShotFileInfo>>(GetSnapShotByKeyWords, SEND);
         }
 
         /// <summary>
@@ -772,10 +697,7 @@ namespace Selbera.Comm.Devices
             // Same query as the snapshot listing with the other DataManagerType, parsed into data
             // logger entries.
             string SEND = string.Format("DATamanager:INFo? {0},{1},{2}", DataManagerType.DataLogger, index, count);
-            return this.OnExecute(new AnalyseReturnValueHandler<List<DataLoggerFileInfo>>(delegate(iResult result, object param, Policy.iAnalyparam analyparam, string sendMessage, out int actualDataStartIndex, out int actualDataEndIndex, out bool isErrorReceive, out bool isLineReceive, out bool isDotReceive, out bool isHashReceive)
-            {
-                return DPC2BaseDeviceHelper.AnalyseReturnValue_DataLoggerFileInfos(result, out isErrorReceive, out isLineReceive, out isDotReceive, out isHashReceive, out actualDataStartIndex, out actualDataEndIndex);
-            }), SEND);
+            return this.OnExecute<List<DataLoggerFileInfo>>(DPC2ValueAnalyser.AnalyDataLoggerINFo, SEND);
         }
 
         #endregion

@@ -10,6 +10,8 @@ using Selbera.Comm.Devices.DPC2;
 using Selbera.Domain;
 using Selbera.Domain.Mechanics;
 using Selbera.Domain.DataProcessing;
+using UserCalibrationData = Selbera.Comm.Devices.PGC2.UserCalibrationData;
+using UserCalibrationPoint = Selbera.Comm.Devices.PGC2.UserCalibrationPoint;
 
 namespace Selbera.Comm.Devices
 {
@@ -40,7 +42,7 @@ namespace Selbera.Comm.Devices
             // The query form "FUNCtion?" is used even though this is a setter, because the reply
             // is parsed into a MeasureStruct.
             string command = string.Format("OUTPut:FUNCtion? {0}", channelType);
-            return OnExecute<MeasureStruct>(AnalyseHelper.Analyse_MeasureStruct, command);
+            return OnExecute<MeasureStruct>(ReadMeasureValue, command);
 
         }
 
@@ -64,7 +66,7 @@ namespace Selbera.Comm.Devices
         public iResponse<OpenCloseState> GetLockState()
         {
             string command = string.Format("SYSTem:LOCK?");
-            return OnExecute<OpenCloseState>(AnalyseHelper.Analyse_OpenCloseState, command);
+            return OnExecute<OpenCloseState>(HartFastReadSetPumpOnOff, command);
         }
 
         /// <summary>
@@ -93,7 +95,7 @@ namespace Selbera.Comm.Devices
             // The enum name becomes the version key, with every '_' turned into ':'. For example,
             // a member named A_B is sent as "A:B", quoted as one string argument.
             string command = string.Format("SYSTem:VERSion? \"{0}\"", versionType.ToString().Replace('_', ':'));
-            return OnExecute<iVersion>(AnalyseHelper.Analyse_iVersion, command);
+            return OnExecute<iVersion>(HartFastReadProduceVersion, command);
 
         }
 
@@ -127,7 +129,7 @@ namespace Selbera.Comm.Devices
         public iResponse<string> GetVersion_DD()
         {
             string command = string.Format("HART:DDVersion?");
-            return OnExecute<string>(AnalyseHelper.Analyse_DDVersion, command);
+            return OnExecute<string>(HartFastReadhardwareVersion, command);
         }
 
         #endregion
@@ -140,7 +142,7 @@ namespace Selbera.Comm.Devices
         public iResponse<DateTime> GetSystemDate()
         {
             string command = string.Format("SYSTem:DATE?");
-            return OnExecute<DateTime>(AnalyseHelper.Analyse_SystemDateTime, command);
+            return OnExecute<DateTime>(HartFastReadManufactureTime, command);
         }
 
         /// <summary>
@@ -163,7 +165,7 @@ namespace Selbera.Comm.Devices
         public iResponse<DateTime> GetSystemTime()
         {
             string command = string.Format("SYSTem:TIME?");
-            return OnExecute<DateTime>(AnalyseHelper.Analyse_SystemDateTime, command);
+            return OnExecute<DateTime>(HartFastReadSystemDateRead, command);
         }
 
         /// <summary>
@@ -211,7 +213,7 @@ namespace Selbera.Comm.Devices
         public iResponse<OpenCloseState> GetSystemTBeep()
         {
             string command = string.Format("SYSTem:TBEEp?");
-            return OnExecute(AnalyseHelper.Analyse_OpenCloseState, command);
+            return OnExecute<OpenCloseState>(HartFastReadSetPumpOnOff, command);
         }
 
         /// <summary>
@@ -234,7 +236,7 @@ namespace Selbera.Comm.Devices
         public iResponse<OpenCloseState> GetSystemPBeep()
         {
             string command = string.Format("SYSTem:PBEEp?");
-            return OnExecute(AnalyseHelper.Analyse_OpenCloseState, command);
+            return OnExecute<OpenCloseState>(HartFastReadSetPumpOnOff, command);
         }
 
         /// <summary>
@@ -256,7 +258,7 @@ namespace Selbera.Comm.Devices
         public iResponse<OpenCloseState> GetSystemORBeep()
         {
             string command = string.Format("SYSTem:ORBEep?");
-            return OnExecute(AnalyseHelper.Analyse_OpenCloseState, command);
+            return OnExecute<OpenCloseState>(HartFastReadSetPumpOnOff, command);
         }
 
         /// <summary>
@@ -277,7 +279,7 @@ namespace Selbera.Comm.Devices
         public iResponse<OpenCloseState> GetSystemSTBeep()
         {
             string command = string.Format("SYSTem:STBEep?");
-            return OnExecute(AnalyseHelper.Analyse_OpenCloseState, command);
+            return OnExecute<OpenCloseState>(HartFastReadSetPumpOnOff, command);
         }
 
         /// <summary>
@@ -325,7 +327,7 @@ namespace Selbera.Comm.Devices
         public iResponse<Languages> GetSystemLanguage()
         {
             string command = string.Format("SYSTem:LANGuage?");
-            return OnExecute(AnalyseHelper.Analyse_Languages, command);
+            return OnExecute<Languages>(HartFastReadLanguageRead, command);
         }
 
         /// <summary>
@@ -375,7 +377,7 @@ namespace Selbera.Comm.Devices
         public iResponse<OpenCloseState> GetSystemBluetoothState()
         {
             string command = string.Format("SYSTem:BLUEtooth:STATe?");
-            return OnExecute(AnalyseHelper.Analyse_OpenCloseState, command);
+            return OnExecute<OpenCloseState>(HartFastReadSetPumpOnOff, command);
         }
 
         /// <summary>
@@ -450,7 +452,7 @@ namespace Selbera.Comm.Devices
         public iResponse<OpenCloseState> GetSystemBatteryOnline()
         {
             string command = string.Format("SYSTem:BATTery:ONLIne?");
-            return OnExecute<OpenCloseState>(AnalyseHelper.Analyse_OpenCloseState, command);
+            return OnExecute<OpenCloseState>(HartFastReadSetPumpOnOff, command);
 
         }
 
@@ -461,7 +463,7 @@ namespace Selbera.Comm.Devices
         public iResponse<OpenCloseState> GetSystemBatteryStatus()
         {
             string command = string.Format("SYSTem:BATTery:STATus?");
-            return OnExecute<OpenCloseState>(AnalyseHelper.Analyse_OpenCloseState, command);
+            return OnExecute<OpenCloseState>(HartFastReadSetPumpOnOff, command);
 
         }
 
@@ -495,7 +497,7 @@ namespace Selbera.Comm.Devices
         public iResponse<int> GetFileCount(DataManagerType managerType)
         {
             string command = string.Format("DATamanager:COUNt? {0}", managerType);
-            return OnExecute<int>(AnalyseHelper.Analyse_Int, command);
+            return OnExecute<int>(ReadInt32, command);
 
         }
         /// <summary>
@@ -511,7 +513,7 @@ namespace Selbera.Comm.Devices
             // The enum arguments are sent by their member names and the GUID is sent unquoted, so
             // the names must match the device's keywords exactly.
             string command = string.Format("DATamanager:LENGth? {0},{1},{2}", managerType, fileType, fileGuid);
-            return OnExecute<int>(AnalyseHelper.Analyse_Int, command);
+            return OnExecute<int>(ReadInt32, command);
         }
         /// <summary>
         /// 删除指定文件（文件Guid数组）
@@ -530,7 +532,7 @@ namespace Selbera.Comm.Devices
             }
             // The bool parse result is returned, but the method's declared type is the non-generic
             // iResponse.
-            return OnExecute<bool>(AnalyseHelper.Analyse_Bool, command);
+            return OnExecute<bool>(TryParseAcceptedReplyC, command);
         }
 
         /// <summary>
@@ -541,7 +543,7 @@ namespace Selbera.Comm.Devices
         public iResponse<bool> DeleteAllFile(DataManagerType managerType)
         {
             string command = string.Format("DATamanager:DEL:ALL {0}", managerType);
-            return OnExecute<bool>(AnalyseHelper.Analyse_Bool, command);
+            return OnExecute<bool>(TryParseAcceptedReplyC, command);
         }
 
         /// <summary>
@@ -574,7 +576,7 @@ namespace Selbera.Comm.Devices
             // readDataStart and readDataLength select a slice of the file. For large files the
             // total length comes from GetFileDataLength first.
             string command = string.Format("DATamanager:DATa? {0},{1},{2},{3},{4}", managerType, fileType, fileGuid, readDataStart, readDataLength);
-            return OnExecute<string>(AnalyseHelper.Analyse_String, command);
+            return OnExecute<string>(HartFastReadhardwareVersion, command);
         }
         #endregion
 
@@ -839,7 +841,7 @@ namespace Selbera.Comm.Devices
             string command = string.Format("CALibration:BARosensor:DATA? 123456,{0}", (int)type);
             return OnExecute<UserCalibrationData>((devCmndResponse) =>
             {
-                UserCalibrationData calData = new UserCalibrationData();
+                UserCalibrationData calData = new UserCalibrationData() { CalDatas = new List<UserCalibrationPoint>() };
                 if (devCmndResponse.Values == null || devCmndResponse.Values.Length < 10)
                     return calData;
                 // Values[0] gives how many pressure pairs follow. It is read before the length
@@ -861,11 +863,9 @@ namespace Selbera.Comm.Devices
                     // Both pressures are decoded with ICStringToDouble and are always tagged as
                     // kPa. The writer converts to kPa before sending, so the two directions use
                     // the same unit.
-                    calPoint.ReferencePressure.Value = Convert.ToDouble(DataConverter.ICStringToDouble(devCmndResponse.Values[i * 2 + 1]));
-                    calPoint.ReferencePressure.Unit = Selbera.Domain.Mechanics.PressureUnit.kPa;
+                    calPoint.ReferencePressure = new Selbera.Domain.Mechanics.Pressure(Convert.ToDouble(DataConverter.ICStringToDouble(devCmndResponse.Values[i * 2 + 1])), Selbera.Domain.Mechanics.PressureUnit.kPa);
 
-                    calPoint.ActualPressure.Value = Convert.ToDouble(DataConverter.ICStringToDouble(devCmndResponse.Values[i * 2 + 2]));
-                    calPoint.ActualPressure.Unit = Selbera.Domain.Mechanics.PressureUnit.kPa;
+                    calPoint.ActualPressure = new Selbera.Domain.Mechanics.Pressure(Convert.ToDouble(DataConverter.ICStringToDouble(devCmndResponse.Values[i * 2 + 2])), Selbera.Domain.Mechanics.PressureUnit.kPa);
 
                     calData.CalDatas.Add(calPoint);
                 }
@@ -1034,7 +1034,7 @@ namespace Selbera.Comm.Devices
         public iResponse<DeviceGUID> GetDiagnosticGuid()
         {
             string command = "DIAGnostic:GUID?";
-            return OnExecute<DeviceGUID>(AnalyseHelper.Analyse_DeviceGUID, command);
+            return OnExecute<DeviceGUID>(HartFastReadDevGUID, command);
         }
 
         /// <summary>
@@ -1059,7 +1059,7 @@ namespace Selbera.Comm.Devices
         public iResponse GetDiagnosticProfile()
         {
             string command = "DIAGnostic:PROFile?";
-            return OnExecute<ProfileStruct>(AnalyseHelper.Analyse_Profile, command);
+            return OnExecute<ProfileStruct>(HartFastReadProfileRead, command);
         }
 
         /// <summary>
@@ -1099,7 +1099,7 @@ namespace Selbera.Comm.Devices
             // The feature is sent by its integer value, so reordering FeatureEnum members changes
             // which feature the device addresses.
             string command = string.Format("DIAGnostic:FEATures:ENABle? {0}", (int)feature);
-            return OnExecute<OpenCloseState>(AnalyseHelper.Analyse_OpenCloseState, command);
+            return OnExecute<OpenCloseState>(HartFastReadSetPumpOnOff, command);
         }
 
         /// <summary>

@@ -2,8 +2,6 @@ using Selbera.Domain;
 using Selbera.Domain.Mechanics;
 using Selbera.Domain.Thermology;
 using Selbera.Comm.Core;
-using Selbera.Comm.Devices.DPS;
-using Selbera.Comm.Devices.CDP;
 
 namespace Selbera.Comm.Devices.DPC2
 {

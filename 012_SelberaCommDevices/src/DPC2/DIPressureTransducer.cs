@@ -24,7 +24,7 @@ namespace Selbera.Comm.Devices.DPC2
             DIXferFunction xferFunction, DITError error, DITTestInfo testInfo,
             Guid groupID, int resultCount, DITaskFuzzySearchKey searchKey,
             DateTime createTime, DateTime updateTime, DIPressureType pType)
-            : base(id, name, sn, note, owner, location, model, creationFlag, category, input, output, xferFunction, error, testInfo, groupID, resultCount, searchKey, createTime, updateTime, pType)
+            : base(id, name, sn, note, owner, location, model, creationFlag, category, input, output, xferFunction, error, testInfo, groupID, resultCount, searchKey, string.Empty, createTime, updateTime, pType)
         { }
     }
 }

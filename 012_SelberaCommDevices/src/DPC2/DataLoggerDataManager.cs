@@ -1,6 +1,5 @@
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Data.SADS_DataLogger;
-using Selbera.Comm.Devices.CDP;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

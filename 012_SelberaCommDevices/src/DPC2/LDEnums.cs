@@ -93,6 +93,11 @@ namespace Selbera.Comm.Devices.DPC2
         TV,
         FV,
         LoopCurrent,
+        // The items GetHARTProcessValue reads: percent of range and current from the device,
+        // the loop current from the calibrator.
+        PV_PercentRange,
+        PV_Current,
+        Loop_Current,
     }
 
     /// <summary>

@@ -150,5 +150,6 @@ namespace Selbera.Comm.Devices.DPC2
         [System.ComponentModel.Description("测试通过")]   TestPass = 1,
         [System.ComponentModel.Description("测试未通过")] TestFail = 2,
         [System.ComponentModel.Description("测试异常")]   Unknow   = 3,
+        NotTest = NoTest,
     }
 }

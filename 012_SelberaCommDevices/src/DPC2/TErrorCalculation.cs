@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Selbera.Comm.Devices.DPS;
-using Selbera.Comm.Devices.DPS.Models;
 
 namespace Selbera.Comm.Devices.DPC2
 {

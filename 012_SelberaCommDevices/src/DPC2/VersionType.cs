@@ -37,5 +37,15 @@ namespace Selbera.Comm.Devices.DPC2
         OS_FIRMware,
         //OS硬件
         OS_HARDware,
+        // The names the test bench asks the host for: application, boards and system package.
+        Host,
+        ES,
+        EM,
+        TMS,
+        TMSHardWare,
+        ACM,
+        ACMHardWare,
+        DTM,
+        SYS,
     }
 }

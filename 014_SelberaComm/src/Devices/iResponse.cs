@@ -22,6 +22,15 @@ namespace Selbera.Comm.Devices
         {
         }
 
+        /// <summary>
+        /// A response whose outcome the caller states (DPC2's task upload refuses an instrument
+        /// category it cannot send this way, with nothing sent).
+        /// </summary>
+        public iResponse(List<iResult> content, bool isCorrect, iErrorCode errorCode)
+            : this(content, errorCode, isCorrect)
+        {
+        }
+
         protected iResponse(List<iResult> content, iErrorCode errorCode, bool isCorrect)
         {
             Content = content ?? new List<iResult>();

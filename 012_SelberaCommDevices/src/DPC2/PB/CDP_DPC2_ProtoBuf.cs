@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Data.Instrument;
 using Selbera.Comm.HartProtocal;
-using Selbera.Comm.Devices.CDP;
-using Selbera.Comm.Devices.DPS;
 using Selbera.Comm.Devices.DPSEx;
 
 namespace Selbera.Comm.Devices.DPC2.PB

@@ -1,10 +1,8 @@
 using Selbera.Comm.Core;
-using Selbera.Comm.Devices.DPS;
 using Selbera.Comm.Devices.DPSEx;
 using System;
 using ProtoBuf;
 using Selbera.Comm.Data.Common;
-using Selbera.Comm.Devices.CDP;
 using Selbera.Comm.Data.Instrument;
 
 namespace Selbera.Comm.Devices.DPC2.PB

@@ -14,5 +14,9 @@ namespace Selbera.Comm.Data.Common
         AO,         //2_模拟量
         CA,         //3_测量电流
         All,        //4_所有
+        // The device's loop current as HART reports it (with the percent of range), and the loop
+        // current the calibrator measures.
+        CURRRENT = AO,
+        LoopCurrent = CA,
     }
 }

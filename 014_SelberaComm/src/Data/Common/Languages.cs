@@ -31,6 +31,12 @@ namespace Selbera.Comm.Data.Common
         //9 日语	Japanese	//9	//00001001
         Japanese,
         //10 繁体中文	TChinese	//10	//00001010
-        TChinese
+        TChinese,
+
+        // Short names the drivers use.
+        CN = Chinese,
+        CHN = Chinese,
+        中文 = Chinese,
+        EN = English
     }
 }

@@ -11,6 +11,7 @@ namespace Selbera.Comm.Data.Common
     {
         W2 = 2,
         W3 = 3,
-        W4 = 4
+        W4 = 4,
+        tree = W3
     }
 }

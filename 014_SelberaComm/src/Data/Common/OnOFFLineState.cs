@@ -16,5 +16,14 @@ namespace Selbera.Comm.Data.Common
         Offline = 0,
         [Description("在线")]
         Online = 1,
+
+        // Spellings the drivers use for the same states; a module not selected is offline.
+        On = Online,
+        ON = Online,
+        Off = Offline,
+        OFF = Offline,
+        NoSelected = Offline,
+        unknown = UnKnown,
+        Unknow = UnKnown,
     }
 }

@@ -32,6 +32,12 @@ namespace Selbera.Comm.Data.Common
         /// <summary>
         /// 总线模式
         /// </summary>
-        Bus = 4
+        Bus = 4,
+
+        // Spellings the drivers use: the 24 V supply switched on or off.
+        Open24V = Open,
+        Close24V = Close,
+        Pressed = Open,
+        Released = Close,
     }
 }

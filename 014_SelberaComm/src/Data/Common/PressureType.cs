@@ -56,5 +56,7 @@ namespace Selbera.Comm.Data.Common
         gg = S,
         v = V,
         GAUGE = G, ABSOLUTE = A, DIP = D, SEALED = S,
+        // A pressure whose type is not given (PGC2's integral pressures).
+        IndividualPress = 6,
     }
 }

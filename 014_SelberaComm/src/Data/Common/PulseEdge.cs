@@ -11,6 +11,7 @@ namespace Selbera.Comm.Data.Common
     {
         Unkown = -1,
         RisingEdge = 1,
-        FallingEdge = 0
+        FallingEdge = 0,
+        Unknown = Unkown
     }
 }

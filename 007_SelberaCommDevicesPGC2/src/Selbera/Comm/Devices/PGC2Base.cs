@@ -25,7 +25,7 @@ using Selbera.Domain.Thermology;
 using Selbera.Domain.DataProcessing;
 using Selbera.IO.USB;
 using Selbera.IO.USB.HID;
-using Selbera.Json;
+using Newtonsoft.Json;
 using System.Linq;
 using System.Globalization;
 using HartProcessItem = Selbera.Comm.Devices.PGC2.HartProcessItem;

@@ -1,8 +1,9 @@
+using Selbera.Comm.Data.Common;
 using Selbera.Domain;
 
 namespace Selbera.Comm.Devices.DPC2
 {
-    public struct RTDConfigStruct           //【读写分布】
+    public class RTDConfig           //【读写分布】
     {
         public RTDSensorType RTDSensorType; 
         public Unit RTDUnit;                  //温度单位
@@ -10,5 +11,6 @@ namespace Selbera.Comm.Devices.DPC2
         /// Default zero in a new instance.
         /// </summary>
         public int Resolution;
+        public OhmWires WireType;
     }
 }
