@@ -1,0 +1,86 @@
+using System;
+using System.Linq;
+using System.Net;
+using Selbera.Comm.Data.CDP;
+using Selbera.Comm.Devices;
+using Selbera.Domain.Mechanics;
+using Selbera.Stubs.Instruments;
+using Xunit;
+
+namespace Selbera.Tests.CDP
+{
+    public class CDPTests
+    {
+        private static (PressureModuleInstrument, TcpInstrumentHost, CDPV03) Start()
+        {
+            var module = new PressureModuleInstrument { IsCDP = true, Version = "CDPV03" };
+            var host = new TcpInstrumentHost(module);
+            var cdp = new Selbera.Comm.Devices.CDP(IPAddress.Loopback, host.Port);
+            cdp.V03.RetryTimeSpan = 10;
+            return (module, host, cdp.V03);
+        }
+
+        [Fact]
+        public void ReadsBarometerAndFrequency()
+        {
+            var (module, host, v03) = Start();
+            using (host)
+            {
+                Assert.True(v03.isCDP("cdpV03.1"));
+                Assert.Equal(new Pressure(101.325, PressureUnit.kPa), v03.GetAtmosphere().Result);
+                var frequency = v03.GetFrequency().Result;
+                Assert.Equal(1234.5, frequency.FrequencyData1);
+                Assert.Equal(2345.6, frequency.FrequencyData2);
+                Assert.True(v03.TestPressure().IsCorrect);
+            }
+        }
+
+        [Fact]
+        public void RangeChangeSequences()
+        {
+            var (module, host, v03) = Start();
+            using (host)
+            {
+                var range = new PressureRange(0, 300, PressureUnit.psi);
+                Assert.True(v03.SetPressureRange(range).IsCorrect);
+                Assert.Equal(range, v03.GetPressureRange().Result);
+                Assert.Equal(new[] { "ORNO", "ORS", "ORANA", "OROK" }, module.Requests.Select(r => r.Split(':')[2]).Take(4));
+
+                range = new PressureRange(-10, 20, PressureUnit.bar);
+                Assert.True(v03.ChangeToNewPressureRange(range).IsCorrect);
+                Assert.Equal(range, v03.GetPressureRange().Result);
+                Assert.True(module.RangeOpen);
+            }
+        }
+
+        [Fact]
+        public void BarometerCalibration()
+        {
+            var (module, host, v03) = Start();
+            using (host)
+            {
+                Assert.True(v03.CalibrateAtmophPressure(new Pressure(101.5, PressureUnit.kPa), BMPDataType.UserData).IsCorrect);
+                Assert.Equal(0.175, v03.GetAtmophPressureDiffer(BMPDataType.UserData).Result.Value, 9);
+                Assert.Equal(101.5, v03.GetAtmosphere().Result.Value, 9);
+                Assert.Equal(0, v03.GetAtmophPressureDiffer(BMPDataType.ManufacturerData).Result.Value);
+            }
+        }
+
+        [Fact]
+        public void ErrorReplyAndNoReply()
+        {
+            var (module, host, v03) = Start();
+            using (host)
+            {
+                // OROK with no range written is refused, and the whole sequence retried.
+                module.Handlers["ORANA"] = (mark, values) => "OK";
+                var refused = v03.SetPressureRange(new PressureRange(0, 1, PressureUnit.bar));
+                Assert.False(refused.IsCorrect);
+                Assert.Equal(3 * 3, refused.Content.Count);
+
+                module.DropRequests = 3;
+                Assert.Equal("0000", v03.GetAtmosphere().ErrorCode.Code);
+            }
+        }
+    }
+}

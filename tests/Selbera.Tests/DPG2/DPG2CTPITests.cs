@@ -1,0 +1,98 @@
+using System.Linq;
+using System.Net;
+using Selbera.Comm.Data.Common;
+using Selbera.Comm.Devices;
+using Selbera.Domain.Mechanics;
+using Selbera.Stubs.Instruments;
+using Xunit;
+
+namespace Selbera.Tests.DPG2
+{
+    public class DPG2CTPITests
+    {
+        private static (PressureModuleInstrument, TcpInstrumentHost, DPG2CTPI) Start()
+        {
+            var module = new PressureModuleInstrument { SwapMarks = true, PressurePa = 50000 };
+            var host = new TcpInstrumentHost(module);
+            return (module, host, new DPG2CTPI(IPAddress.Loopback, host.Port) { RetryTimeSpan = 10 });
+        }
+
+        [Fact]
+        public void IdentifiesReadsAndChangesUnitAndRange()
+        {
+            var (module, host, ctpi) = Start();
+            using (host)
+            {
+                Assert.Equal(1, ctpi.GetiVersion().Result.MajorVersion);
+                Assert.Equal("255:W:OVER", module.Requests.First());
+                module.Version = "DPS V1.2";
+                Assert.Equal(iErrorCode.Fault3001, ctpi.GetiVersion().ErrorCode);
+
+                Assert.Equal(new Pressure(50, PressureUnit.kPa), ctpi.GetPressure().Result);
+                Assert.True(ctpi.SetPressureUnit(PressureUnit.bar).IsCorrect);
+                Assert.Equal(new Pressure(0.5, PressureUnit.bar), ctpi.GetPressure().Result);
+
+                var range = new PressureRange(-50, 250, PressureUnit.kPa);
+                Assert.True(ctpi.ChangeToNewPressureRange(range).IsCorrect);
+                Assert.Equal(range, ctpi.GetPressureRange().Result);
+                Assert.True(module.RangeOpen);
+
+                Assert.True(ctpi.PressureZero().IsCorrect);
+                Assert.Equal(0, ctpi.GetPressure().Result.Value);
+            }
+        }
+
+        [Fact]
+        public void MemoryStateFollowsItsSettings()
+        {
+            var (module, host, ctpi) = Start();
+            using (host)
+            {
+                module.MemoryItems = 120;
+                Assert.True(ctpi.SetMemoryTimeSpan(60).IsCorrect);
+                Assert.True(ctpi.SetMemoryRun(true).IsCorrect);
+                var state = ctpi.GetMemoryState().Result;
+                Assert.Equal(60, state.TimeSpan);
+                Assert.Equal(120, state.ItemCount);
+                Assert.Equal("1", state.LogIsOpen);
+                Assert.Equal("12%", state.StorgePercentage);
+                Assert.True(ctpi.GetMemoryModuInfo().Result.IsMemoryModuOpen);
+            }
+        }
+
+        [Fact]
+        public void CalibrationStepStoresThePoint()
+        {
+            var (module, host, ctpi) = Start();
+            using (host)
+            {
+                // The first stop, outside calibration, is answered 1001 and passed over.
+                Assert.True(ctpi.PCal_CalLower(new Pressure(0.25, PressureUnit.kPa)).IsCorrect);
+                Assert.Equal("255:R:OCFOK:0", module.Requests.First());
+                Assert.False(module.InCalibration);
+                var point = ctpi.PCal_GetOneData(PressureCalItem.Lower).Result;
+                Assert.Equal(0.25, point.StandardValue);
+                Assert.Equal(50, point.MeasureValue);
+            }
+        }
+
+        [Fact]
+        public void ErrorReplyAndNoReply()
+        {
+            var (module, host, ctpi) = Start();
+            using (host)
+            {
+                // A point never taken is refused; the code's text comes from the module's fault table.
+                var refused = ctpi.PCal_GetOneData(PressureCalItem.Middle);
+                Assert.Equal("1012", refused.ErrorCode.Code);
+                Assert.Equal("线性点号超范围", refused.ErrorCode.Description);
+                Assert.Equal(iErrorCode.Fault4000, ctpi.ChangeToNewPressureRange(new PressureRange(0, 1, PressureUnit.atm)).ErrorCode);
+
+                module.DropRequests = 1;
+                var lost = ctpi.GetPressure();
+                Assert.Equal(iErrorCode.Fault0000, lost.ErrorCode);
+                Assert.Single(lost.Content);
+            }
+        }
+    }
+}
