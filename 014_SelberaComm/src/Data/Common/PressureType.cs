@@ -55,5 +55,6 @@ namespace Selbera.Comm.Data.Common
         d = D,
         gg = S,
         v = V,
+        GAUGE = G, ABSOLUTE = A, DIP = D, SEALED = S,
     }
 }
