@@ -748,7 +748,7 @@ namespace Selbera.Comm.Devices
         {
             // The save flag is written by its enum name, followed by the same three user text
             // fields as StartLogger, also unquoted.
-            string command = string.Format("LOGGer:STARt {0}, {1}, {2}, {3}",
+            string command = string.Format("LOGGer:STOP {0}, {1}, {2}, {3}",
                 isSave, fileInfo.UserConfig.RecordFileName, fileInfo.UserConfig.OperatorName, fileInfo.UserConfig.Remarks);
             iResult result = base.Execute(new iPolicy(100, 10, 1), command);
             return new iResponse(new List<iResult> { result });
