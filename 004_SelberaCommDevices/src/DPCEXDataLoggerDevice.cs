@@ -16,7 +16,6 @@ using Selbera.Comm.Common;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices.DPCEX;
-using Selbera.Comm.Devices.DPSEX;
 using Selbera.Comm.Devices.Interface;
 
 namespace Selbera.Comm.Devices
@@ -749,7 +748,7 @@ namespace Selbera.Comm.Devices
         {
             // The save flag is written by its enum name, followed by the same three user text
             // fields as StartLogger, also unquoted.
-            string command = string.Format("LOGGer:STARt {0}, {1}, {2}, {3}",
+            string command = string.Format("LOGGer:STOP {0}, {1}, {2}, {3}",
                 isSave, fileInfo.UserConfig.RecordFileName, fileInfo.UserConfig.OperatorName, fileInfo.UserConfig.Remarks);
             iResult result = base.Execute(new iPolicy(100, 10, 1), command);
             return new iResponse(new List<iResult> { result });

@@ -22,6 +22,15 @@ namespace Selbera.Comm.Devices
         {
         }
 
+        /// <summary>
+        /// A response whose outcome the caller states (DPC2's task upload refuses an instrument
+        /// category it cannot send this way, with nothing sent).
+        /// </summary>
+        public iResponse(List<iResult> content, bool isCorrect, iErrorCode errorCode)
+            : this(content, errorCode, isCorrect)
+        {
+        }
+
         protected iResponse(List<iResult> content, iErrorCode errorCode, bool isCorrect)
         {
             Content = content ?? new List<iResult>();
@@ -43,6 +52,14 @@ namespace Selbera.Comm.Devices
     [Serializable]
     public class iResponse<T> : iResponse
     {
+        /// <summary>
+        /// Nothing exchanged and nothing read.
+        /// </summary>
+        public iResponse()
+            : this(new List<iResult>(), default(T))
+        {
+        }
+
         public iResponse(List<iResult> content, T result)
             : base(content, iErrorCode.Empty, true)
         {
@@ -61,5 +78,10 @@ namespace Selbera.Comm.Devices
         }
 
         public T Result { get; private set; }
+
+        public static implicit operator iResponse<T>(iError error)
+        {
+            return new iResponse<T>(error.Content, error.ErrorCode);
+        }
     }
 }
