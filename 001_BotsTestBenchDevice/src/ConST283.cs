@@ -126,7 +126,7 @@ namespace Bots.TestBench.Device
             var resp = PGC.GetPressureModuleIsOnline();
             if (!resp.IsCorrect) return false;
 
-            return resp.Result == OpenCloseState.Open;
+            return resp.Result == OnOFFLineState.Online;
         }
 
         public override string GetDUTSN()
@@ -179,7 +179,7 @@ namespace Bots.TestBench.Device
         /// </summary>
         /// <param name="SN">编号</param>
         /// <returns>是否成功</returns>
-        public bool GetCode(out string SN)
+        public override bool GetCode(out string SN)
         {
             SN = string.Empty;
 
@@ -1129,7 +1129,7 @@ namespace Bots.TestBench.Device
                                                 }
                                                 try
                                                 {
-                                                    string[] array = Directory.GetFiles(string.Format("{0}\\Application", upgradePath), "*.exe");
+                                                    string[] array = Directory.GetFiles(Path.Combine(upgradePath, "Application"), "*.exe");
                                                     if (array != null && array.Length > 0)
                                                     {
                                                         string newSoftFile = string.Empty;
@@ -1156,7 +1156,7 @@ namespace Bots.TestBench.Device
                                                 }
                                                 try
                                                 {
-                                                    string[] array = Directory.GetFiles(string.Format("{0}\\CDP", upgradePath), "*.bin");
+                                                    string[] array = Directory.GetFiles(Path.Combine(upgradePath, "CDP"), "*.bin");
                                                     foreach (string item in array)
                                                     {
                                                         int index = 0;
@@ -1372,6 +1372,7 @@ namespace Bots.TestBench.Device
                             if (UpdateInfo(out index))
                             {
                                 position = index;
+                                length = 20480;
                                 i = position / length;
                                 flag = false;
                             }

@@ -468,7 +468,7 @@ namespace Bots.TestBench.Device
         /// As with the version readers, a caught exception still returns true with an empty serial
         /// number.
         /// </summary>
-        public bool GetCode(out string SN)
+        public override bool GetCode(out string SN)
         {
             SN = string.Empty;
             try
@@ -1866,7 +1866,7 @@ namespace Bots.TestBench.Device
                                                         try
                                                         {
 
-                                                            string[] files = Directory.GetFiles(string.Format(extractFolderName + "\\Application", extractFolderName), "*.exe");
+                                                            string[] files = Directory.GetFiles(Path.Combine(extractFolderName, "Application"), "*.exe");
                                                             if (files.Length > 0)
                                                             {
                                                                 string ver = string.Empty;
@@ -2073,10 +2073,10 @@ namespace Bots.TestBench.Device
 
                 // Binaries come from the subfolder named after the module key, and only those
                 // whose name contains the key are used.
-                string[] files = Directory.GetFiles(string.Format(extractFolderName + "\\" + modelItem.Key, extractFolderName), "*.bin");
+                string[] files = Directory.GetFiles(Path.Combine(extractFolderName, modelItem.Key), "*.bin");
                 foreach (string file in files)
                 {
-                    var relafileName = file.Split('\\').LastOrDefault();
+                    var relafileName = Path.GetFileName(file);
                     if (relafileName.Contains(modelItem.Key))
                     {
                         //  EMV0.0.0.21-20211109  ESV0.0.0.17-20210215  TMSV0.0.0.08-20210827-Quintic
@@ -2355,6 +2355,7 @@ namespace Bots.TestBench.Device
                             if (UpdateInfo(filePath.Substring(filePath.LastIndexOf("\\") + 1), out WriteSize))
                             {
                                 TempSize = WriteSize;
+                                TotalSize = 20 * 1024;
                                 //当前写入设备的指针定位
                                 i = TempSize / TotalSize;
                                 isRetry = false;

@@ -373,7 +373,7 @@ namespace Bots.TestBench.Device
         /// <summary>
         /// 获取序列号
         /// </summary>
-        public bool GetCode(out string SN)
+        public override bool GetCode(out string SN)
         {
             SN = string.Empty;
             var response = DPC.GetSerialNumber();
@@ -2517,11 +2517,11 @@ namespace Bots.TestBench.Device
                 {
                     BinName = "*bin";
                 }
-                string unZipFolderName = string.Format(extractFolderName + "\\" + modelItem.Key.Replace("PTR-EX", "DPC-EX").Replace("PGC-EX", "DPC-EX"));
+                string unZipFolderName = Path.Combine(extractFolderName, modelItem.Key.Replace("PTR-EX", "DPC-EX").Replace("PGC-EX", "DPC-EX"));
                 string[] fileNames = Directory.GetFiles(unZipFolderName, BinName);
                 foreach (string fileName in fileNames)
                 {
-                    string binName = fileName.Split('\\').LastOrDefault();
+                    string binName = Path.GetFileName(fileName);
                     if (binName.Contains(modelItem.Key))
                     {
 

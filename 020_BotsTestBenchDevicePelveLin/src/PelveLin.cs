@@ -8,7 +8,7 @@ using Selbera.Comm.Core;
 using Selbera.Tool;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Data.Common;
-using Selbera.Json;
+using Newtonsoft.Json;
 
 using Bots.TestBench.Device.Base;
 using Bots.TestBench.Device.Upgrade;
@@ -99,7 +99,7 @@ namespace Bots.TestBench.Device.PelveLin
                                                                     , StopBits.One
                                                                     , (commSettings as SerialPortCommSettings).Parity);
                 else if (commSettings is SocketCommSettings)
-                    baseDevice = new LoaderUpgradeBase((commSettings as SocketCommSettings).IPAddress, (commSettings as SocketCommSettings).IPPort);
+                    baseDevice = new LoaderUpgradeBase((commSettings as SocketCommSettings).Address, (commSettings as SocketCommSettings).IPPort);
 
 
                 bool setOK = false;
@@ -265,8 +265,7 @@ namespace Bots.TestBench.Device.PelveLin
                                                             List<string> split = new List<string>();
                                                             split.AddRange(version.Split('V').ToList());
                                                             int majorVersion = int.Parse(Regex.Replace(split[1].Split('.')[0], "[a-z]", "", RegexOptions.IgnoreCase));
-                                                            // For major version 4 this pattern is "DPCV04*".
-                                                            file = directory.GetFiles($"DPCV0{majorVersion}*")//符合命名规则
+                                                            file = directory.GetFiles($"DPG V0{majorVersion}*")//符合命名规则
                                                                     .OrderByDescending(file => file.LastWriteTime).FirstOrDefault();//最新时间
                                                         }
                                                         else
@@ -750,7 +749,7 @@ namespace Bots.TestBench.Device.PelveLin
                         return UpgradeInfo;
                     }
                     string version = string.Empty;
-                    if (!baseDevice.GetLoaderVersion(ref version))
+                    if (baseDevice.GetLoaderVersion(ref version))
                     {
                         ShowUpgradeMsg(BaseResources.Host + " Loader " + BaseResources.Version, version);
                     }

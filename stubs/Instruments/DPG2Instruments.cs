@@ -160,7 +160,7 @@ namespace Selbera.Stubs.Instruments
         public string ModuleVersion { get; set; } = "DPSEX V2.2.0.0";
         public string Idn { get; set; } = "ConST,DPG2,SN0001,V1.2";
         /// <summary>Set once the gauge was told to start its loader (DIAGnostic:SYSTem:LOADer).</summary>
-        public bool InLoader { get; private set; }
+        public bool InLoader { get; set; }
         /// <summary>Logger files by index: content ("Pressure|Temperature"), interval (s) and the records' floats.</summary>
         public Dictionary<int, (string Content, double Interval, float[] Values)> LoggerFiles { get; } = new Dictionary<int, (string, double, float[])>();
 

@@ -1,11 +1,10 @@
-// Stand-in for a PelveLin (a DPG controller with a DPS-EX pressure module) on one link. While the
-// controller's application runs, SCPI requests go to Dpg (its SCPI-with-echo instrument) and
-// ConST requests to an address ("129:R:OVER") go to the module. DIAGnostic:SYSTem:LOADer starts
-// the controller's CPPI-V3 bootloader (MainLoader), which has the link until it runs the
-// application again; SYSTem:PMUpdateRun passes the link through to the module's CST loader V2
-// until the module runs its application. The versions reported afterwards are read from what was
-// flashed ("DPG Va.b.c.d", "DPS-EX Va.b.c.d").
-using System;
+// Stand-in for a PelveLin (a DPG controller with a DPS-EX pressure module at ConST address 129)
+// on one link. While the controller's application runs, requests go to Dpg (the DPG2 gauge
+// stand-in), and ConST requests to address 129 to the module. Once the gauge has received
+// DIAGnostic:SYSTem:LOADer, the link belongs to the controller's CPPI-V3 bootloader
+// (MainLoader) until it runs the application again; SYSTem:PMUpdateRun passes the link through
+// to the module's CST loader V2 until the module runs its application. The versions reported
+// afterwards are read from what was flashed ("DPG Va.b.c.d", "DPS-EX Va.b.c.d").
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -16,26 +15,24 @@ namespace Selbera.Stubs.Instruments
     public class PelveLinInstrument : Instrument
     {
         private readonly List<byte> line = new List<byte>();
-        private enum Mode { Application, MainLoader, PassThrough }
-        private Mode mode = Mode.Application;
+        private bool passThrough;
 
-        public PelveLinInstrument(string appVersion, string moduleVersion)
+        public PelveLinInstrument()
         {
-            Dpg.Values["APP"] = appVersion;
             Dpg.Values["DIAGnostic:IDN"] = "SN0001";
             Dpg.Values["DIAGnostic:MODel"] = "DPG-4";
-            Dpg.Handlers["SYSTem:VERSion?"] = type => type == "PM" ? (ModuleOnline ? Module.Values["OVER"] : throw new InstrumentException("-200", "No module")) : Dpg.Values[type];
             Dpg.Handlers["PRESsure:ONLine?"] = _ => ModuleOnline ? "1" : "0";
-            Dpg.Handlers["DIAGnostic:SYSTem:LOADer"] = _ => { mode = Mode.MainLoader; return null; };
-            Dpg.Handlers["SYSTem:PMUpdateRun"] = _ => { if (ModuleLoader.InLoader) mode = Mode.PassThrough; return null; };
-            Dpg.Handlers["PM_UPDATE_RESET"] = _ => null;
-            Module.Values["OVER"] = moduleVersion;
+            Dpg.Handlers["SYSTem:PMUpdateRun"] = _ => { passThrough = ModuleLoader.InLoader; return null; };
             Module.Handlers["OBOOT"] = (mark, values) => { ModuleLoader.InLoader = true; return "OK"; };
             ModuleLoader = new CstLoaderV2Device(Module);
-            ModuleLoader.Run += () => { mode = Mode.Application; Module.Values["OVER"] = Flashed(ModuleLoader.Flash.OrderBy(c => c.Key).Select(c => c.Value), "DPS-EX") ?? Module.Values["OVER"]; };
+            ModuleLoader.Run += () =>
+            {
+                passThrough = false;
+                Dpg.ModuleVersion = Flashed(ModuleLoader.Flash.OrderBy(c => c.Key).Select(c => c.Value), "DPS-EX") ?? Dpg.ModuleVersion;
+            };
         }
 
-        public ScpiEchoInstrument Dpg { get; } = new ScpiEchoInstrument();
+        public DPG2GaugeInstrument Dpg { get; } = new DPG2GaugeInstrument();
 
         public ConSTInstrument Module { get; } = new ConSTInstrument { Address = 129 };
 
@@ -53,14 +50,14 @@ namespace Selbera.Stubs.Instruments
         {
             lock (line)
             {
-                if (mode == Mode.PassThrough) return ModuleLoader.Receive(data, count);
-                if (mode == Mode.MainLoader)
+                if (passThrough) return ModuleLoader.Receive(data, count);
+                if (Dpg.InLoader)
                 {
                     List<byte[]> replies = MainLoader.Receive(data, count);
                     if (MainLoader.Running)
                     {
-                        mode = Mode.Application;
-                        Dpg.Values["APP"] = Flashed(MainLoader.Flash, "DPG") ?? Dpg.Values["APP"];
+                        Dpg.InLoader = false;
+                        Dpg.AppVersion = Flashed(MainLoader.Flash, "DPG") ?? Dpg.AppVersion;
                     }
                     return replies;
                 }
@@ -71,7 +68,7 @@ namespace Selbera.Stubs.Instruments
                     if (data[i] != '\n' && data[i] != 0) continue;
                     byte[] request = line.ToArray();
                     line.Clear();
-                    Instrument target = Regex.IsMatch(Encoding.ASCII.GetString(request), @"^\d+:") ? Module : Dpg;
+                    Instrument target = Encoding.ASCII.GetString(request).StartsWith("129:") ? Module : Dpg;
                     answers.AddRange(target.Receive(request, request.Length));
                 }
                 return answers;
