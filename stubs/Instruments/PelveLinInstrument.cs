@@ -4,7 +4,7 @@
 // DIAGnostic:SYSTem:LOADer, the link belongs to the controller's CPPI-V3 bootloader
 // (MainLoader) until it runs the application again; SYSTem:PMUpdateRun passes the link through
 // to the module's CST loader V2 until the module runs its application. The versions reported
-// afterwards are read from what was flashed ("DPG Va.b.c.d", "DPS-EX Va.b.c.d").
+// afterwards are read from what was flashed and confirmed ("DPG Va.b.c.d", "DPS-EX Va.b.c.d").
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -28,7 +28,7 @@ namespace Selbera.Stubs.Instruments
             ModuleLoader.Run += () =>
             {
                 passThrough = false;
-                Dpg.ModuleVersion = Flashed(ModuleLoader.Flash.OrderBy(c => c.Key).Select(c => c.Value), "DPS-EX") ?? Dpg.ModuleVersion;
+                if (ModuleLoader.Confirmed) Dpg.ModuleVersion = Flashed(ModuleLoader.Flash.OrderBy(c => c.Key).Select(c => c.Value), "DPS-EX") ?? Dpg.ModuleVersion;
             };
         }
 

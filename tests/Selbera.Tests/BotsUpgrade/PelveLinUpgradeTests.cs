@@ -1,0 +1,110 @@
+using System.Net;
+using System.Text;
+using Bots.TestBench.Device.Base.Comm;
+using Bots.TestBench.Device.PelveLin;
+using Bots.TestBench.Device.Upgrade;
+using Selbera.Stubs;
+using Selbera.Stubs.Instruments;
+using Xunit;
+
+namespace Selbera.Tests.BotsUpgrade
+{
+    /// <summary>The upgrade devices share UpgradeFile.LocalCacheRoot: their tests run one at a time.</summary>
+    [CollectionDefinition("Bots upgrade", DisableParallelization = true)]
+    public class BotsUpgradeCollection { }
+
+    [Collection("Bots upgrade")]
+    public class PelveLinUpgradeTests : IDisposable
+    {
+        private readonly string folder = Directory.CreateTempSubdirectory("pelvelin").FullName;
+        private readonly PelveLinInstrument instrument = new PelveLinInstrument();
+        private readonly TcpInstrumentHost host;
+        private readonly UpgradeFileServer server = new UpgradeFileServer();
+
+        public PelveLinUpgradeTests()
+        {
+            UpgradeFile.LocalCacheRoot = Path.Combine(folder, "cache");
+            instrument.Dpg.AppVersion = "DPG V4.2.0.0";
+            instrument.Dpg.ModuleVersion = "DPS-EX V1.0.0.0";
+            host = new TcpInstrumentHost(instrument);
+        }
+
+        public void Dispose()
+        {
+            host.Dispose();
+            server.Dispose();
+            Directory.Delete(folder, true);
+        }
+
+        /// <summary>An image of random bytes that names its version.</summary>
+        private static byte[] Image(int length, int at, string version)
+        {
+            var image = new byte[length];
+            new Random(length).NextBytes(image);
+            Encoding.ASCII.GetBytes(version).CopyTo(image, at);
+            return image;
+        }
+
+        /// <summary>The controller's firmware on the file server, the module's in a local file.</summary>
+        private (PelveLin, byte[] main, byte[] module) Device(bool mainEnabled)
+        {
+            byte[] main = Image(6000, 1000, "DPG V4.3.0.0"), module = Image(0x200 + 3000, 0x300, "DPS-EX V1.1.0.0");
+            string moduleFile = Path.Combine(folder, "DPS-EX V1.1.0.0.bin");
+            File.WriteAllBytes(moduleFile, module);
+            var setting = new UpgradeSetting
+            {
+                Name = "PELVELIN",
+                UpgradeFiles =
+                {
+                    new UpgradeFile { FileKey = "DPGUPDATE", IsMain = true, IsUpdateEnable = mainEnabled, FileExtension = ".bin", RemoteURL = "DPG",
+                        RemoteServicePath = server.Address, RemoteFilePath = server.Add("DPG", "DPG V04.3.0.0.bin", main, "DPG") },
+                    new UpgradeFile { FileKey = "DPSEXUPDATE", IsLocal = true, LocalFilePath = moduleFile, FileExtension = ".bin", RemoteURL = "DPSEX" },
+                },
+            };
+            var device = new PelveLin { CommConfig = new EthernetConfig { IP = "127.0.0.1", Port = host.Port } };
+            device.SetUpgradeSetting((UpgradeSetting)setting.Clone());
+            Assert.True(device.Open());
+            device.RefreshCurrentVersion();
+            Assert.True(device.CheckUpgradeFile());
+            device.LoadUpgradeFile();
+            device.RefreshUpdateVersion();
+            return (device, main, module);
+        }
+
+        [Fact]
+        public void UpgradesTheControllerThenItsModuleFromThePackages()
+        {
+            using var webForm = new SerialServerWebForm(IPAddress.Loopback);
+            var (device, main, module) = Device(true);
+            Assert.Equal("DPGV4.2.0.0", device.UpgradeInfo.VersionInfoDic["MainFirmware"].CurrentVersion);
+            Assert.Equal("DPG V4.3.0.0", device.UpgradeInfo.VersionInfoDic["MainFirmware"].UpgradeVersion);
+            Assert.Equal("DPS-EX V1.1.0.0", device.UpgradeInfo.VersionInfoDic["SubModule"].UpgradeVersion);
+
+            UpgradeInfo info = device.Upgrade();
+
+            Assert.Equal(UpgradeResult.UPGRADE_SUCCESS, info.UpgradeResult);
+            Assert.Equal(main, instrument.MainLoader.Flash.Take(main.Length));
+            Assert.True(instrument.MainLoader.Running);
+            Assert.Equal(module.Skip(0x200), Enumerable.Range(0x08004000, module.Length - 0x200).Select(instrument.ModuleLoader.Read));
+            Assert.Equal("DPGV4.3.0.0", info.VersionInfoDic["MainFirmware"].CurrentVersion);
+            Assert.Equal("DPS-EX V1.1.0.0", info.VersionInfoDic["SubModule"].CurrentVersion);
+            // Over the network the serial server's port runs at 115200 for the controller's loader, then at 9600.
+            Assert.Equal(new[] { "A17_0_9=115200", "A17_0_9=9600", "A17_0_9=9600" }, webForm.Posts.Select(p => p.Body));
+        }
+
+        [Fact]
+        public void AModuleReportingAnotherCrcFailsTheUpgradeAndKeepsItsVersion()
+        {
+            var (device, _, module) = Device(false);
+            instrument.ModuleLoader.BrokenCell = 0x08004000 + 0x100;
+
+            UpgradeInfo info = device.Upgrade();
+
+            Assert.Equal(UpgradeResult.UPGRADE_FAILED, info.UpgradeResult);
+            Assert.Contains(info.UpgradeMsgs, m => m.Content == Bots.TestBench.Device.Base.Properties.Resources.UpgradeUpdateCRCFail);
+            Assert.False(instrument.MainLoader.Running);
+            Assert.False(instrument.ModuleLoader.Confirmed);
+            Assert.Equal("DPS-EX V1.0.0.0", instrument.Dpg.ModuleVersion);
+        }
+    }
+}
