@@ -805,7 +805,7 @@ namespace Selbera.Comm.Devices
             iErrorCode err = new iErrorCode();
             PressureRangeDetailedInfo info = new PressureRangeDetailedInfo();
             PressureRange range = new PressureRange();
-            PressureType type = PressureType.unknown;
+            PressureType type = PressureType.UnKnown;
             Accuracy precision = new Accuracy();
             int currentTryTimes = 0;
 
@@ -866,22 +866,22 @@ namespace Selbera.Comm.Devices
                     switch (result[2])
                     {
                         case "G":
-                            type = PressureType.Gague;
+                            type = PressureType.G;
                             break;
                         case "A":
-                            type = PressureType.Absolute;
+                            type = PressureType.A;
                             break;
                         case "D":
-                            type = PressureType.Differential;
+                            type = PressureType.D;
                             break;
                         case "S":
-                            type = PressureType.Sealed;
+                            type = PressureType.S;
                             break;
                         case "V":
-                            type = PressureType.Vacuum;
+                            type = PressureType.V;
                             break;
                         default:
-                            type = PressureType.unknown;
+                            type = PressureType.UnKnown;
                             b = false;
                             break;
                     }

@@ -38,12 +38,8 @@ namespace Selbera.Comm.Data.Common
         /// 表绝压
         /// </summary>
         GA = 5,
-        // The names the drivers use for the members above (DPS-EX reads S as 真空表, V as 微压表).
-        unknown = UnKnown,
-        Gague = G, 缺省正压表 = G,
-        Absolute = A, 绝压表 = A,
-        Differential = D, 差压表 = D,
-        Sealed = S, 真空表 = S,
-        Vacuum = V, 微压表 = V,
+        // The names DPS-EX uses for the members above (it reads S as 真空表, V as 微压表). With more
+        // than 16 members ToString could print an alias, and SetPressureType sends the name.
+        缺省正压表 = G, 绝压表 = A, 差压表 = D, 真空表 = S, 微压表 = V,
     }
 }
