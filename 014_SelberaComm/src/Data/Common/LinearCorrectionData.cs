@@ -11,18 +11,18 @@ namespace Selbera.Comm.Data.Common
     /// One linearity point: the pressure the module measured against the standard's.
     /// </summary>
     [Serializable]
-    public class LinearCorrectionData
+    public class LinearCorrectionData : IComparable<LinearCorrectionData>
     {
         public LinearCorrectionData()
             : this(-1, double.NaN, double.NaN, Unit.unknown)
         {
         }
 
-        public LinearCorrectionData(int index, double measureValue, double standardValue, Unit unit)
+        public LinearCorrectionData(int index, double standardValue, double measureValue, Unit unit)
         {
             Index = index;
-            MeasureValue = measureValue;
             StandardValue = standardValue;
+            MeasureValue = measureValue;
             Unit = unit;
         }
 
@@ -48,5 +48,20 @@ namespace Selbera.Comm.Data.Common
                 && Math.Round(a.MeasureValue, digits) == Math.Round(b.MeasureValue, digits)
                 && Math.Round(a.StandardValue, digits) == Math.Round(b.StandardValue, digits);
         }
+
+        /// <summary>
+        /// Points sort by standard value; the resume steps sort both lists before comparing.
+        /// </summary>
+        public int CompareTo(LinearCorrectionData other) { return StandardValue.CompareTo(other.StandardValue); }
+
+        public override bool Equals(object obj)
+        {
+            var o = obj as LinearCorrectionData;
+            return o is object && Index == o.Index && StandardValue.Equals(o.StandardValue) && MeasureValue.Equals(o.MeasureValue) && Equals(Unit, o.Unit);
+        }
+
+        public override int GetHashCode() { return Index; }
+        public static bool operator ==(LinearCorrectionData a, LinearCorrectionData b) { return a is null ? b is null : a.Equals(b); }
+        public static bool operator !=(LinearCorrectionData a, LinearCorrectionData b) { return !(a == b); }
     }
 }

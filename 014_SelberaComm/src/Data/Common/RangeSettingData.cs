@@ -31,5 +31,18 @@ namespace Selbera.Comm.Data.Common
         {
             return PRange.IsEmpty() || ERange.IsEmpty();
         }
+
+        /// <summary>
+        /// Same setting when both ranges are equal (as PressureRange and VoltageRange compare).
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            var o = obj as RangeSettingData;
+            return o is object && PRange == o.PRange && ERange == o.ERange;
+        }
+
+        public override int GetHashCode() { return PRange.GetHashCode(); }
+        public static bool operator ==(RangeSettingData a, RangeSettingData b) { return a is null ? b is null : a.Equals(b); }
+        public static bool operator !=(RangeSettingData a, RangeSettingData b) { return !(a == b); }
     }
 }

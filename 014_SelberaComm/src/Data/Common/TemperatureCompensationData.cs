@@ -11,7 +11,7 @@ namespace Selbera.Comm.Data.Common
     /// One temperature-compensation point: at Temperature, the upper, lower and middle pressures.
     /// </summary>
     [Serializable]
-    public class TemperatureCompensationData
+    public class TemperatureCompensationData : IComparable<TemperatureCompensationData>
     {
         public TemperatureCompensationData(int index, double temperature, double upperValue, double lowerValue, double middleValue, Unit unit)
         {
@@ -46,5 +46,21 @@ namespace Selbera.Comm.Data.Common
         {
             return Index < 0 || double.IsNaN(Temperature) || double.IsNaN(UpperValue) || double.IsNaN(LowerValue);
         }
+
+        /// <summary>
+        /// Points sort by index; the resume steps sort both lists before comparing.
+        /// </summary>
+        public int CompareTo(TemperatureCompensationData other) { return Index.CompareTo(other.Index); }
+
+        public override bool Equals(object obj)
+        {
+            var o = obj as TemperatureCompensationData;
+            return o is object && Index == o.Index && Temperature.Equals(o.Temperature) && UpperValue.Equals(o.UpperValue)
+                && LowerValue.Equals(o.LowerValue) && MiddleValue.Equals(o.MiddleValue) && Equals(Unit, o.Unit);
+        }
+
+        public override int GetHashCode() { return Index; }
+        public static bool operator ==(TemperatureCompensationData a, TemperatureCompensationData b) { return a is null ? b is null : a.Equals(b); }
+        public static bool operator !=(TemperatureCompensationData a, TemperatureCompensationData b) { return !(a == b); }
     }
 }
