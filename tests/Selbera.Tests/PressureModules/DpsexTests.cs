@@ -10,9 +10,9 @@ namespace Selbera.Tests.PressureModules
 {
     public class DpsexTests
     {
-        internal static PressureModuleInstrument Module(bool dpsex, string version)
+        internal static DpsModuleInstrument Module(bool dpsex, string version)
         {
-            var module = new PressureModuleInstrument(dpsex) { PressureKPa = 101.325, RangeLowKPa = -100, RangeHighKPa = 200 };
+            var module = new DpsModuleInstrument(dpsex) { PressureKPa = 101.325, RangeLowKPa = -100, RangeHighKPa = 200 };
             module.Values["OVER"] = version;
             return module;
         }
@@ -21,7 +21,7 @@ namespace Selbera.Tests.PressureModules
         /// Empties every calibration value the backup holds, restores the backup, and checks the
         /// module holds what it held before (numbers compared as numbers).
         /// </summary>
-        internal static void RestoreAndCompare(PressureModuleInstrument module, string[] keys, Func<iResponse> restore)
+        internal static void RestoreAndCompare(DpsModuleInstrument module, string[] keys, Func<iResponse> restore)
         {
             var before = keys.ToDictionary(k => k, k => module.Values[k]);
             var range = (module.RangeLowKPa, module.RangeHighKPa);

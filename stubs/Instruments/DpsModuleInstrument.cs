@@ -12,7 +12,7 @@ using System.Linq;
 
 namespace Selbera.Stubs.Instruments
 {
-    public class PressureModuleInstrument : ConSTInstrument
+    public class DpsModuleInstrument : ConSTInstrument
     {
         // Code on the DPS-EX wire, name on the DPS wire, name in replies, kPa per unit.
         private static readonly (string Code, string Name, string Display, double KPa)[] Units =
@@ -41,7 +41,7 @@ namespace Selbera.Stubs.Instruments
         /// <summary>What the module reads now, in kPa: zeroed, then corrected by its calibration.</summary>
         public double ReadingKPa => gain * (PressureKPa - zero) + offset;
 
-        public PressureModuleInstrument(bool dpsex)
+        public DpsModuleInstrument(bool dpsex)
         {
             this.dpsex = dpsex;
             Values["OTEMP"] = "23.50:C";
