@@ -1,0 +1,63 @@
+using System.Net;
+using Selbera.Comm.Commander;
+using Selbera.Comm.Data.Common;
+using Selbera.Comm.Devices;
+using Selbera.Comm.Devices.PGC2;
+using Selbera.Domain;
+using Selbera.Domain.Mechanics;
+using Selbera.Stubs.Instruments;
+using Xunit;
+
+namespace Selbera.Tests.DPC2
+{
+    public class PGC2DriverTests
+    {
+        [Fact]
+        public void IdentifiesAndReadsPressureAndElectricalMeasurement()
+        {
+            var pgc = new DPC2Instrument("PGC V1.0.0.0");
+            pgc.Values["VERSion:Customer"] = "PGC 3.1.0";
+            pgc.Values["Measure"] = "1:101.325:" + PressureUnit.kPa.Value + ":A,2:100.9:" + PressureUnit.kPa.Value;
+            pgc.Values["ELECtricity:MEASure"] = "1,12.003,mA";
+            using var host = new TcpInstrumentHost(pgc);
+            var device = new PGC2Device(IPAddress.Loopback, host.Port);
+
+            Assert.True(device.IsExist());
+            Assert.Equal("PGC 3.1.0", device.GetVersion(VersionType.Customer).Result);
+
+            PressureStruct pressure = device.GetPressureStruct().Result;
+            Assert.Equal(new Pressure(101.325, PressureUnit.kPa), pressure.Pressure);
+            Assert.Equal(PressureType.A, pressure.PressureType);
+            Assert.Equal(new Pressure(100.9, PressureUnit.kPa), pressure.AtmPressure);
+
+            MeasureStruct electrical = device.GetElectricityMeasure().Result;
+            Assert.Equal((MeasureItem.I, 12.003, "mA"), (electrical.MeasureItem, electrical.MeasureValue, electrical.MeasureUnit.Symbol));
+        }
+
+        /// <summary>
+        /// The gauge upgrade as the test bench (ConST283) runs it: init, the data blocks with the
+        /// CRC of each, the size check, then the start.
+        /// </summary>
+        [Fact]
+        public void FirmwareGoesDownInBlocksThatTheDeviceChecks()
+        {
+            var pgc = new DPC2Instrument("PGC V1.0.0.0");
+            using var host = new TcpInstrumentHost(pgc);
+            var device = new PGC2Device(IPAddress.Loopback, host.Port);
+            byte[] package = Enumerable.Range(0, 30000).Select(i => (byte)(i * 3)).ToArray();
+            var crc = new CRCEntity(CRCCoding.Little_Endian);
+
+            Assert.True(device.UpdateInit().Result);
+            foreach (var block in package.Chunk(10240))
+                Assert.True(device.UpdateDataDownload("PGC.pgcupdate", Convert.ToBase64String(block), ((ushort)crc.Sum(block)).ToString()).Result);
+            Assert.Equal(30000, device.UpdateInfo().Result);
+
+            Assert.False(device.UpdateDataDownload("PGC.pgcupdate", Convert.ToBase64String(new byte[] { 9 }), "1").Result);
+            Assert.Equal(30000, device.UpdateInfo().Result);
+
+            Assert.True(device.UpdateStart("PGC.pgcupdate", true, false).IsCorrect);
+            Assert.Equal(package, pgc.Firmware["PGC.pgcupdate"].ToArray());
+            Assert.Equal("-256", device.UpdateStart("other.pgcupdate", true, false).ErrorCode.Code);
+        }
+    }
+}
