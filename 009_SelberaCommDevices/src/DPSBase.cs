@@ -294,15 +294,15 @@ namespace Selbera.Comm.Devices
 
         public iResponse SetManufactureDate(DateTime date)
         {
-            string cmdName = "OMFRDATE";
+            string cmdName = "OPRDA";
             List<iResult> list = new List<iResult>();
             string dataStr = string.Empty;
             iErrorCode correctErrorCode = new iErrorCode();
             int num = 0;
             while (true)
             {
-                // The date is always sent as yyyy-MM-dd, for example 2020-03-05. It is written
-                // with OMFRDATE, while it is read back with OPRDA.
+                // The date is always sent as yyyy-MM-dd, for example 2020-03-05, with the OPRDA
+                // that GetManufactureDate reads.
                 iResult item = this.Execute(RWMark.Write, cmdName, new string[] { date.ToString("yyyy-MM-dd") });
                 list.Add(item);
                 if (base.AnalyseResult(out dataStr, out correctErrorCode, item, cmdName, 4, 3))

@@ -97,6 +97,17 @@ namespace Selbera.Stubs.Instruments
             Handlers["OPOYCOE"] = (mark, v) => mark == "W" ? StoreCoefficients(v) : ReadCoefficients(v);
         }
 
+        /// <summary>A request whose values the module can't read gets its "parameter wrong" fault.</summary>
+        protected override string Answer(string request)
+        {
+            try { return base.Answer(request); }
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is KeyNotFoundException)
+            {
+                string[] fields = request.Split(':');
+                return fields[0] + ":E:" + fields[2] + ":1007\0\r\n";
+            }
+        }
+
         private static string Text(double value) => value.ToString("0.######", CultureInfo.InvariantCulture);
 
         private static double Number(string text) => double.Parse(text, CultureInfo.InvariantCulture);

@@ -23,6 +23,8 @@ namespace Selbera.Tests.PressureModules
             var range = dps.GetPressureRange().Result;
             Assert.Equal((-100d, 200d, PressureUnit.kPa), (range.LowerValue, range.UpperValue, range.Unit));
             Assert.Equal(23.5, dps.GetTemperature().Result.Value);
+            Assert.True(dps.SetManufactureDate(new DateTime(2020, 3, 5)).IsCorrect);
+            Assert.Equal(new DateTime(2020, 3, 5), dps.GetManufactureDate().Result);
 
             Assert.True(dps.SetPressureUnit(PressureUnit.bar).IsCorrect);
             Assert.Contains("255:W:OUNIT:BAR", module.Requests);
