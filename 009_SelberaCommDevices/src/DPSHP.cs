@@ -1765,8 +1765,8 @@ namespace Selbera.Comm.Devices
                         double pMeasureValue = double.NaN;
                         double pStandardValue = double.NaN;
                         Unit pUnit = Unit.unknown;
-                        // The reply order is measured value then standard value, the reverse of
-                        // the write order in LC_SetOneData.
+                        // The fields come back in LC_SetOneData's write order, standard value
+                        // first, and the constructor takes them in that order.
                         if (iAnalyzer.ICStringToDouble(feedback[1], out pMeasureValue) &&
                             iAnalyzer.ICStringToDouble(feedback[2], out pStandardValue) &&
                             PressureUnit.TryParse(feedback[3], out pUnit))

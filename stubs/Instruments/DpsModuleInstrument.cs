@@ -1,0 +1,173 @@
+// Stand-in for the ConST pressure modules (no instrument exists on these machines): the DPS-EX
+// module (unit codes, ranges as "0kPa:100kPa:G:3") and the DPS / DPS100 / DPSHP sensors (unit
+// names, ranges as "0:100:kPa"). It holds the pressure the sensor sees, the unit, the zero, the
+// range and the user calibration it computes from the points a calibration gives it, and answers
+// readings from them. Calibration data (AD, range K/B, linearity, temperature compensation,
+// multi-temperature polynomial, DPS100 points and tables) is kept in Values as written: keyed by
+// command, or "command:index" for the indexed tables, and read back from there.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+
+namespace Selbera.Stubs.Instruments
+{
+    public class DpsModuleInstrument : ConSTInstrument
+    {
+        // Code on the DPS-EX wire, name on the DPS wire, name in replies, kPa per unit.
+        private static readonly (string Code, string Name, string Display, double KPa)[] Units =
+        {
+            ("6", "PSI", "psi", 6.894757293168), ("8", "BAR", "bar", 100), ("9", "PA", "Pa", 0.001),
+            ("10", "KPA", "kPa", 1), ("11", "MPA", "MPa", 1000),
+        };
+
+        private readonly bool dpsex;
+        private (string Code, string Name, string Display, double KPa) unit = Units[3];
+        private double zero, gain = 1, offset;
+        private List<(string Item, double Reading, double Standard)> calPoints;
+
+        /// <summary>The pressure the sensor sees, in kPa.</summary>
+        public double PressureKPa { get; set; }
+
+        public double RangeLowKPa { get; set; }
+
+        public double RangeHighKPa { get; set; } = 100;
+
+        /// <summary>The DPS-EX accuracy code ORAN reports.</summary>
+        public string AccuracyCode { get; set; } = "3";
+
+        public string UnitName => unit.Display;
+
+        /// <summary>What the module reads now, in kPa: zeroed, then corrected by its calibration.</summary>
+        public double ReadingKPa => gain * (PressureKPa - zero) + offset;
+
+        public DpsModuleInstrument(bool dpsex)
+        {
+            this.dpsex = dpsex;
+            Values["OTEMP"] = "23.50:C";
+            Values["OSENS"] = "G";
+            Values["ORKB"] = "1:0";
+            Handlers["MRMD"] = (mark, v) => Text(ReadingKPa / unit.KPa) + ":" + unit.Display;
+            Handlers["ORAN"] = (mark, v) => dpsex
+                ? Text(RangeLowKPa / unit.KPa) + unit.Display + ":" + Text(RangeHighKPa / unit.KPa) + unit.Display + ":" + Values["OSENS"] + ":" + AccuracyCode
+                : Text(RangeLowKPa / unit.KPa) + ":" + Text(RangeHighKPa / unit.KPa) + ":" + unit.Display;
+            Handlers["OUNIT"] = (mark, v) =>
+            {
+                if (mark == "R") return unit.Code;
+                unit = FindUnit(v[0]);
+                return "OK";
+            };
+            Handlers["OZERO"] = (mark, v) => { zero = PressureKPa + offset / gain; return "OK"; };
+            Handlers["MZERO"] = (mark, v) => { zero = 0; return "OK"; };
+            Handlers["OCFS"] = (mark, v) => { calPoints = new List<(string, double, double)>(); return "OK"; };
+            Handlers["OCFCL"] = (mark, v) => { calPoints = null; return "OK"; };
+            Handlers["OCF"] = (mark, v) =>
+            {
+                if (calPoints == null) throw new InstrumentException("1001");
+                double standard = Number(v[1]) * (v.Length > 2 ? FindUnit(v[2]) : unit).KPa;
+                calPoints.Add((v[0], ReadingKPa, standard));
+                return "OK";
+            };
+            Handlers["OCFOK"] = (mark, v) => { if (v.Length > 0 && v[0] == "1" && calPoints != null) Calibrate(); calPoints = null; return "OK"; };
+            Handlers["ORANF"] = (mark, v) => { RangeHighKPa = Number(v[0]); return v[0] + ":" + Ad(RangeHighKPa); };
+            Handlers["ORANZ"] = (mark, v) => { RangeLowKPa = Number(v[0]); return v[0] + ":" + Ad(RangeLowKPa); };
+            Handlers["ORKB"] = (mark, v) => mark == "W" ? Store("ORKB", v) : string.Join(":", Values["ORKB"].Split(':').Select(x => x.Contains('E') ? x : x + "E0"));
+            Handlers["ORANA"] = (mark, v) =>
+            {
+                if (dpsex || mark == "R")
+                    return dpsex ? Values["ORKB"] : Text(RangeLowKPa / unit.KPa) + ":" + Text(RangeHighKPa / unit.KPa) + ":" + unit.Display + ":" + Values["ORKB"];
+                var named = FindUnit(v[2]);
+                RangeLowKPa = Number(v[0]) * named.KPa;
+                RangeHighKPa = Number(v[1]) * named.KPa;
+                return Store("ORKB", v.Skip(3).ToArray());
+            };
+            // Counts read back with a flag: 1 when the table holds data.
+            Handlers["OLSUM"] = (mark, v) => mark == "W" ? Store("OLSUM", v) : Read("OLSUM", "1012") + ":1";
+            Handlers["OTSR"] = (mark, v) => mark == "W" ? Store("OTSR", v) : Read("OTSR", "1009") + ":1";
+            Handlers["OLRAM"] = (mark, v) => mark == "W" ? Store("OLRAM:" + v[0], v.Skip(1).ToArray())
+                : v[0] + ":" + Read("OLRAM:" + v[0], "1012") + ":" + (dpsex ? "kPa" : unit.Display);
+            Handlers["OTRAM"] = (mark, v) => mark == "W" ? Store("OTRAM:" + v[0], v.Skip(1).Take(4).ToArray())
+                : v[0] + ":" + Read("OTRAM:" + v[0], "1011");
+            Handlers["OPD"] = (mark, v) => mark == "W" ? Store("OPD:" + v[0], v.Skip(1).ToArray()) : Read("OPD:" + v[0], "1007");
+            Handlers["ORD"] = (mark, v) => mark == "W" ? Store("ORD:" + v[0], v.Skip(1).ToArray()) : Read("ORD:" + v[0], "1007");
+            // DPS100 holds five points, so it reports 5 ahead of them.
+            Handlers["OPSTD"] = (mark, v) => mark == "W"
+                ? Store("OPSTD", new[] { "5" }.Concat(v.Skip(1).Take(5)).Append(FindUnit(v[6]).Display).ToArray())
+                : Read("OPSTD", "1007");
+            Handlers["OPOYCOE"] = (mark, v) => mark == "W" ? StoreCoefficients(v) : ReadCoefficients(v);
+        }
+
+        /// <summary>A request whose values the module can't read gets its "parameter wrong" fault.</summary>
+        protected override string Answer(string request)
+        {
+            try { return base.Answer(request); }
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is KeyNotFoundException)
+            {
+                string[] fields = request.Split(':');
+                return fields[0] + ":E:" + fields[2] + ":1007\0\r\n";
+            }
+        }
+
+        private static string Text(double value) => value.ToString("0.######", CultureInfo.InvariantCulture);
+
+        private static double Number(string text) => double.Parse(text, CultureInfo.InvariantCulture);
+
+        private static (string Code, string Name, string Display, double KPa) FindUnit(string codeOrName)
+        {
+            foreach (var u in Units)
+                if (u.Code == codeOrName || u.Name == codeOrName) return u;
+            throw new InstrumentException("1005");
+        }
+
+        private string Ad(double pressureKPa)
+        {
+            string[] kb = Values["ORKB"].Split(':');
+            return Text(Number(kb[0]) * pressureKPa + Number(kb[1]));
+        }
+
+        private string Store(string key, string[] values)
+        {
+            Values[key] = string.Join(":", values);
+            return "OK";
+        }
+
+        private string Read(string key, string code)
+        {
+            if (!Values.TryGetValue(key, out string value)) throw new InstrumentException(code);
+            return value;
+        }
+
+        /// <summary>
+        /// A saved calibration makes the module read the standard at each point given: the upper
+        /// point (F) scales the reading about zero, the others shift it.
+        /// </summary>
+        private void Calibrate()
+        {
+            foreach (var (item, reading, standard) in calPoints)
+            {
+                double k = item == "F" ? standard / reading : 1;
+                gain *= k;
+                offset = item == "F" ? offset * k : offset + standard - reading;
+            }
+        }
+
+        // The polynomial's coefficients are 8-character texts, sent and read in pairs, three
+        // pairs a frame: "first:count:pair:pair:pair".
+        private string StoreCoefficients(string[] v)
+        {
+            int index = int.Parse(v[0]);
+            foreach (string pair in v.Skip(2))
+                for (int i = 0; i + 8 <= pair.Length; i += 8)
+                    Values["OPOYCOE:" + index++] = pair.Substring(i, 8);
+            return "OK";
+        }
+
+        private string ReadCoefficients(string[] v)
+        {
+            int first = int.Parse(v[0]), count = int.Parse(v[1]);
+            var coefficients = Enumerable.Range(first, count).Select(i => Read("OPOYCOE:" + i, "1007")).ToList();
+            var pairs = Enumerable.Range(0, 3).Select(p => string.Concat(coefficients.Skip(p * 2).Take(2)));
+            return v[0] + ":" + v[1] + ":" + string.Join(":", pairs);
+        }
+    }
+}
