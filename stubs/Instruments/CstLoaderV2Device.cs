@@ -10,6 +10,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using Bots.TestBench.Device.Upgrade;
 using Bots.TestBench.Util;
 
@@ -78,6 +79,14 @@ namespace Selbera.Stubs.Instruments
         }
 
         public byte Read(int address) => Flash.TryGetValue(address, out byte b) ? b : (byte)0xFF;
+
+        /// <summary>The last "name Va.b.c.d" in the flash; null when there is none.</summary>
+        public string FlashedVersion(string name)
+        {
+            string text = Encoding.ASCII.GetString(Flash.OrderBy(c => c.Key).Select(c => c.Value).ToArray());
+            MatchCollection found = Regex.Matches(text, Regex.Escape(name) + @" V\d+\.\d+\.\d+\.\d+");
+            return found.Count > 0 ? found[found.Count - 1].Value : null;
+        }
 
         private byte Handle(byte function, byte[] data, out byte[] reply)
         {

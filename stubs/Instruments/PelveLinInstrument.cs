@@ -28,7 +28,7 @@ namespace Selbera.Stubs.Instruments
             ModuleLoader.Run += () =>
             {
                 passThrough = false;
-                if (ModuleLoader.Confirmed) Dpg.ModuleVersion = Flashed(ModuleLoader.Flash.OrderBy(c => c.Key).Select(c => c.Value), "DPS-EX") ?? Dpg.ModuleVersion;
+                if (ModuleLoader.Confirmed) Dpg.ModuleVersion = ModuleLoader.FlashedVersion("DPS-EX") ?? Dpg.ModuleVersion;
             };
         }
 
