@@ -74,17 +74,6 @@ namespace Selbera.Comm.Devices.DPC2
     [ProtoContract]
     public class DIPressureDialGauge : DIPressureInstrument
     {
-        public DIPressureDialGauge() { }
-
-        public DIPressureDialGauge(Guid id, string name, string sn, string note, string owner, string location, string model,
-            CreationFlag creationFlag, InstrumentCategory category, DITRange input, DITRange output,
-            DIXferFunction xferFunction, DITError error, DITTestInfo testInfo,
-            Guid groupId, int resultCount, DITaskFuzzySearchKey searchKey, string manufacturer,
-            DateTime createTime, DateTime updateTime, DIPressureType pType)
-            : base(id, name, sn, note, owner, location, model, creationFlag, category, input, output,
-                  xferFunction, error, testInfo, groupId, resultCount, searchKey, manufacturer, createTime, updateTime, pType)
-        {
-        }
     }
 
     /// <summary>
@@ -93,17 +82,6 @@ namespace Selbera.Comm.Devices.DPC2
     [ProtoContract]
     public class DIPressureDigitalGauge : DIPressureInstrument
     {
-        public DIPressureDigitalGauge() { }
-
-        public DIPressureDigitalGauge(Guid id, string name, string sn, string note, string owner, string location, string model,
-            CreationFlag creationFlag, InstrumentCategory category, DITRange input, DITRange output,
-            DIXferFunction xferFunction, DITError error, DITTestInfo testInfo,
-            Guid groupId, int resultCount, DITaskFuzzySearchKey searchKey, string manufacturer,
-            DateTime createTime, DateTime updateTime, DIPressureType pType)
-            : base(id, name, sn, note, owner, location, model, creationFlag, category, input, output,
-                  xferFunction, error, testInfo, groupId, resultCount, searchKey, manufacturer, createTime, updateTime, pType)
-        {
-        }
     }
 
     /// <summary>
@@ -112,17 +90,6 @@ namespace Selbera.Comm.Devices.DPC2
     [ProtoContract]
     public class DIIPConverter : DIPressureInstrument
     {
-        public DIIPConverter() { }
-
-        public DIIPConverter(Guid id, string name, string sn, string note, string owner, string location, string model,
-            CreationFlag creationFlag, InstrumentCategory category, DITRange input, DITRange output,
-            DIXferFunction xferFunction, DITError error, DITTestInfo testInfo,
-            Guid groupId, int resultCount, DITaskFuzzySearchKey searchKey, string manufacturer,
-            DateTime createTime, DateTime updateTime, DIPressureType pType)
-            : base(id, name, sn, note, owner, location, model, creationFlag, category, input, output,
-                  xferFunction, error, testInfo, groupId, resultCount, searchKey, manufacturer, createTime, updateTime, pType)
-        {
-        }
     }
 
     /// <summary>
@@ -131,7 +98,6 @@ namespace Selbera.Comm.Devices.DPC2
     [ProtoContract]
     public class DILoopInstrument : DIInstrument
     {
-        public DILoopInstrument() { }
     }
 
     /// <summary>
@@ -140,6 +106,5 @@ namespace Selbera.Comm.Devices.DPC2
     [ProtoContract]
     public class DIFlowInstrument : DIInstrument
     {
-        public DIFlowInstrument() { }
     }
 }

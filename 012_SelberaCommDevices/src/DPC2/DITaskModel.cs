@@ -10,16 +10,6 @@ namespace Selbera.Comm.Devices.DPC2
     [ProtoContract]
     public class DITRange
     {
-        public DITRange() { }
-
-        public DITRange(double lrv, double urv, string unit, int digits)
-        {
-            LRV = lrv;
-            URV = urv;
-            Unit = unit;
-            Digits = digits;
-        }
-
         [ProtoMember(1)] public double LRV { get; set; }
         [ProtoMember(2)] public double URV { get; set; }
         [ProtoMember(3)] public string Unit { get; set; }

@@ -104,17 +104,20 @@ namespace Selbera.Tests.DPC2
 
         private static DIPressureDigitalGauge Gauge()
         {
-            var input = new DITRange(0, 700, "kPa", 2);
-            var output = new DITRange(4, 20, "mA", 3);
-            var error = new DITError
+            var input = new DITRange { LRV = 0, URV = 700, Unit = "kPa", Digits = 2 };
+            var output = new DITRange { LRV = 4, URV = 20, Unit = "mA", Digits = 3 };
+            return new DIPressureDigitalGauge
             {
-                CalType = ErrorCalType.Output,
-                Errors = new[] { new DISegmentError { SegmentInfo = new DITSegment { Lower = 0, Upper = 100 }, Tolerace = new DISpanErrorTolerance { Accuracy = 0.25 }, ErrorType = ErrorType.RELATIVETOSPAN } }
+                Id = Guid.NewGuid(), Name = "PT-101", Manufacturer = "ACME", Category = InstrumentCategory.PressureDigitalGauge,
+                InputRange = input, OutputRange = output, XferFunction = new DIStandardXferFunction(XferFunType.Linear, input, output),
+                TError = new DITError
+                {
+                    CalType = ErrorCalType.Output,
+                    Errors = new[] { new DISegmentError { SegmentInfo = new DITSegment { Lower = 0, Upper = 100 }, Tolerace = new DISpanErrorTolerance { Accuracy = 0.25 }, ErrorType = ErrorType.RELATIVETOSPAN } }
+                },
+                TestInfo = new DITTestInfo { ProcessSetting = new DITProcessSetting { Repeats = 2 } },
+                PType = DIPressureType.G
             };
-            return new DIPressureDigitalGauge(Guid.NewGuid(), "PT-101", "SN1", "", "", "", "", CreationFlag.Remote, InstrumentCategory.PressureDigitalGauge,
-                input, output, new DIStandardXferFunction(XferFunType.Linear, input, output), error,
-                new DITTestInfo { ProcessSetting = new DITProcessSetting { Repeats = 2 } }, Guid.Empty, 0, null, "ACME",
-                new DateTime(2024, 5, 17), new DateTime(2024, 5, 18), DIPressureType.G);
         }
 
         [Fact]
