@@ -571,7 +571,7 @@ namespace Bots.Terminal.App
                                             if (device.Open())
                                             {
                                                 string code = string.Empty;
-                                                if (!device.GetCode(ref code)) return;
+                                                if (!device.GetCode(out code)) return;
                                                 UpgradeDevice upgrade = device as UpgradeDevice;
                                                 if (upgrade != null)
                                                 {
@@ -593,7 +593,7 @@ namespace Bots.Terminal.App
                                                             module.SelectedItem = "PGCEX";
                                                         }
                                                     }
-                                                    else if (upgrade is Bots.TestBench.Device.ConST326.ConST326)
+                                                    else if (upgrade is Bots.TestBench.Device.ConST326)
                                                     {
                                                         if (version.ToUpper().Contains("DPC-P"))
                                                             module = ModuleUpgradeSettings.FirstOrDefault(file => file.FileSettingPath.Contains("DPC-P"));

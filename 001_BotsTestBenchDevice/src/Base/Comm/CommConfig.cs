@@ -1,6 +1,5 @@
 using System.IO.Ports;
 using System.Net;
-using System.Xml.Serialization;
 using Selbera.Comm.Core;
 using Selbera.Comm.Scanister;
 
@@ -10,7 +9,6 @@ namespace Bots.TestBench.Device.Base.Comm
     /// One port the terminal scans: it builds the Selbera comm settings of the port and names the
     /// port by a key that is the same for the same port.
     /// </summary>
-    [XmlInclude(typeof(USBConfig)), XmlInclude(typeof(SerialPortConfig)), XmlInclude(typeof(EthernetConfig))]
     public abstract class CommConfig
     {
         public abstract CommSettings GetCommSettings();
