@@ -76,7 +76,7 @@ namespace Selbera.Tests.BotsUpgrade
         {
             using var webForm = new SerialServerWebForm(IPAddress.Loopback);
             var (device, main, module) = Device(true);
-            Assert.Equal("DPGV4.2.0.0", device.UpgradeInfo.VersionInfoDic["MainFirmware"].CurrentVersion);
+            Assert.Equal("DPG V4.2.0.0", device.UpgradeInfo.VersionInfoDic["MainFirmware"].CurrentVersion);
             Assert.Equal("DPG V4.3.0.0", device.UpgradeInfo.VersionInfoDic["MainFirmware"].UpgradeVersion);
             Assert.Equal("DPS-EX V1.1.0.0", device.UpgradeInfo.VersionInfoDic["SubModule"].UpgradeVersion);
 
@@ -86,7 +86,7 @@ namespace Selbera.Tests.BotsUpgrade
             Assert.Equal(main, instrument.MainLoader.Flash.Take(main.Length));
             Assert.True(instrument.MainLoader.Running);
             Assert.Equal(module.Skip(0x200), Enumerable.Range(0x08004000, module.Length - 0x200).Select(instrument.ModuleLoader.Read));
-            Assert.Equal("DPGV4.3.0.0", info.VersionInfoDic["MainFirmware"].CurrentVersion);
+            Assert.Equal("DPG V4.3.0.0", info.VersionInfoDic["MainFirmware"].CurrentVersion);
             Assert.Equal("DPS-EX V1.1.0.0", info.VersionInfoDic["SubModule"].CurrentVersion);
             // Over the network the serial server's port runs at 115200 for the controller's loader, then at 9600.
             Assert.Equal(new[] { "A17_0_9=115200", "A17_0_9=9600", "A17_0_9=9600" }, webForm.Posts.Select(p => p.Body));

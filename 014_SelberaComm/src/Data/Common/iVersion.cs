@@ -79,14 +79,14 @@ namespace Selbera.Comm.Data.Common
         }
 
         /// <summary>
-        /// "PrefixVmajor.minor.build.revisionSuffix", the form CSTVersionToiVersion reads; parts
-        /// not set are left out.
+        /// "Prefix Vmajor.minor.build.revisionSuffix" (e.g. "DPG V4.2.0.0"), the form
+        /// CSTVersionToiVersion reads; parts not set are left out.
         /// </summary>
         public override string ToString()
         {
             string numbers = MajorVersion + "." + MinorVersion;
             if (BuildNumber >= 0) numbers += "." + BuildNumber + "." + Revision;
-            return Prefix + "V" + numbers + Suffix;
+            return (string.IsNullOrEmpty(Prefix) ? "" : Prefix + " ") + "V" + numbers + Suffix;
         }
     }
 }
