@@ -67,37 +67,37 @@ namespace Selbera.Comm.Devices
             {
                 var str = string.Format("DIAGnostic:FEATures:ENABle {0},{1},{2},{3}"
                     , isEnable ? "1" : "0"
-                    , DataloggerResponse.Result == OpenCloseState.打开 ? "1" : "0"
-                    , Datalogger2Response.Result== OpenCloseState.打开 ? "1" : "0"
-                    , ATMResponse.Result== OpenCloseState.打开 ? "1" : "0");
+                    , DataloggerResponse.Result == OpenCloseState.Open ? "1" : "0"
+                    , Datalogger2Response.Result== OpenCloseState.Open ? "1" : "0"
+                    , ATMResponse.Result== OpenCloseState.Open ? "1" : "0");
                 return OnExecuteCheckError(str);
             }
             if (feature == FeatureEnum.TASK)
             {
                 var str = string.Format("DIAGnostic:FEATures:ENABle {0},{1},{2},{3}"
-                    , HARTResponse.Result == OpenCloseState.打开 ? "1" : "0"
+                    , HARTResponse.Result == OpenCloseState.Open ? "1" : "0"
                     , isEnable ? "1" : "0"
-                    , Datalogger2Response.Result== OpenCloseState.打开 ? "1" : "0"
-                    , ATMResponse.Result == OpenCloseState.打开 ? "1" : "0");
+                    , Datalogger2Response.Result== OpenCloseState.Open ? "1" : "0"
+                    , ATMResponse.Result == OpenCloseState.Open ? "1" : "0");
                 return OnExecuteCheckError(str);
             }
 
             if (feature == FeatureEnum.ATM)
             {
                 var str = string.Format("DIAGnostic:FEATures:ENABle {0},{1},{2},{3}"
-                    , HARTResponse.Result == OpenCloseState.打开 ? "1" : "0"
-                    , DataloggerResponse.Result == OpenCloseState.打开 ? "1" : "0"
-                    , Datalogger2Response.Result== OpenCloseState.打开 ? "1" : "0"
+                    , HARTResponse.Result == OpenCloseState.Open ? "1" : "0"
+                    , DataloggerResponse.Result == OpenCloseState.Open ? "1" : "0"
+                    , Datalogger2Response.Result== OpenCloseState.Open ? "1" : "0"
                     , isEnable ? "1" : "0");
                 return OnExecuteCheckError(str);
             }
             else
             {
                 var str = string.Format("DIAGnostic:FEATures:ENABle {0},{1},{2},{3}"
-                    , HARTResponse.Result == OpenCloseState.打开 ? "1" : "0"
-                    , DataloggerResponse.Result == OpenCloseState.打开 ? "1" : "0"
+                    , HARTResponse.Result == OpenCloseState.Open ? "1" : "0"
+                    , DataloggerResponse.Result == OpenCloseState.Open ? "1" : "0"
                     , isEnable ? "1" : "0"
-                    , ATMResponse.Result== OpenCloseState.打开 ? "1" : "0");
+                    , ATMResponse.Result== OpenCloseState.Open ? "1" : "0");
                 return OnExecuteCheckError(str);
             }
 

@@ -784,7 +784,7 @@ namespace Selbera.Comm.Devices
             string command = "MEASure:VALUe?";
             AnalyseReturnValueHandler<OpenCloseState> handle = (string[] returnValue, out OpenCloseState result) =>
             {
-                result = OpenCloseState.UNKNOWN;
+                result = OpenCloseState.UnKnown;
                 // A null or empty reply array is rejected before any split, so no index exception
                 // is thrown here.
                 if (returnValue == null || returnValue.Length < 1)
@@ -798,7 +798,7 @@ namespace Selbera.Comm.Devices
                     // the handler returns false and the result stays UNKNOWN.
                     if ((ChannelType)Enum.Parse(typeof(ChannelType), values[0]) == ChannelType.Switch)
                     {
-                        result = values[1].Equals("1") ? OpenCloseState.OPEN : OpenCloseState.CLOSE;
+                        result = values[1].Equals("1") ? OpenCloseState.Open : OpenCloseState.Close;
                         return true;
                     }
                 }

@@ -857,7 +857,7 @@ namespace Selbera.Comm.Devices
                 case "0":
                     return OpenCloseState.Close;
                 default:
-                    return OpenCloseState.NoData;
+                    return OpenCloseState.UnKnown;
             }
         }
 

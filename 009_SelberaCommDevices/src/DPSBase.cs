@@ -935,7 +935,7 @@ namespace Selbera.Comm.Devices
                 if (allCorrect)
                 {
                     Thread.Sleep(300);
-                    response = this.PCal_Cal(PressureCalItem.Lower, p);
+                    response = this.PCal_Cal(PressureCalItem.Z, p);
                     list.AddRange(response.Content);
                     if (!response.IsCorrect)
                     {
@@ -1022,7 +1022,7 @@ namespace Selbera.Comm.Devices
                 if (allCorrect)
                 {
                     Thread.Sleep(300);
-                    response = this.PCal_Cal(PressureCalItem.Middle, p);
+                    response = this.PCal_Cal(PressureCalItem.M, p);
                     list.AddRange(response.Content);
                     if (!response.IsCorrect)
                     {
@@ -1109,7 +1109,7 @@ namespace Selbera.Comm.Devices
                 if (allCorrect)
                 {
                     Thread.Sleep(300);
-                    response = this.PCal_Cal(PressureCalItem.Upper, p);
+                    response = this.PCal_Cal(PressureCalItem.F, p);
                     list.AddRange(response.Content);
                     if (!response.IsCorrect)
                     {

@@ -286,7 +286,7 @@ namespace Selbera.Comm.Devices
         /// Sleep(300)
         /// PCal_Start()
         /// Sleep(300)
-        /// PCal_Cal(PressureCalItem.Lower, pressure)
+        /// PCal_Cal(PressureCalItem.Z, pressure)
         /// Sleep(300)
         /// PCal_SafeStopAndSave()
         /// </summary>
@@ -335,7 +335,7 @@ namespace Selbera.Comm.Devices
                 if (isSucceed)
                 {
                     Thread.Sleep(300);
-                    ir = PCal_Cal(PressureCalItem.Lower, p);
+                    ir = PCal_Cal(PressureCalItem.Z, p);
                     irStore.AddRange(ir.Content);
 
                     if (!ir.IsCorrect)
@@ -384,7 +384,7 @@ namespace Selbera.Comm.Devices
         /// Sleep(300)
         /// PCal_Start()
         /// Sleep(300)
-        /// PCal_Cal(PressureCalItem.Middle, pressure)
+        /// PCal_Cal(PressureCalItem.M, pressure)
         /// Sleep(300)
         /// PCal_SafeStopAndSave()
         /// </summary>
@@ -432,7 +432,7 @@ namespace Selbera.Comm.Devices
                 if (isSucceed)
                 {
                     Thread.Sleep(300);
-                    ir = PCal_Cal(PressureCalItem.Middle, p);
+                    ir = PCal_Cal(PressureCalItem.M, p);
                     irStore.AddRange(ir.Content);
 
                     if (!ir.IsCorrect)
@@ -481,7 +481,7 @@ namespace Selbera.Comm.Devices
         /// Sleep(300)
         /// PCal_Start()
         /// Sleep(300)
-        /// PCal_Cal(PressureCalItem.Upper, pressure)
+        /// PCal_Cal(PressureCalItem.F, pressure)
         /// Sleep(300)
         /// PCal_SafeStopAndSave()
         /// </summary>
@@ -529,7 +529,7 @@ namespace Selbera.Comm.Devices
                 if (isSucceed)
                 {
                     Thread.Sleep(300);
-                    ir = PCal_Cal(PressureCalItem.Upper, p);
+                    ir = PCal_Cal(PressureCalItem.F, p);
                     irStore.AddRange(ir.Content);
 
                     if (!ir.IsCorrect)

@@ -770,7 +770,7 @@ namespace Selbera.Comm.Devices
 
             return OnExecute<OpenCloseState>((string[] returnValue, out OpenCloseState result) =>
             {
-                result = OpenCloseState.InVaild;
+                result = OpenCloseState.UnKnown;
                 if (String.IsNullOrEmpty(returnValue[0]))
                 {
                     return false;
@@ -868,7 +868,7 @@ namespace Selbera.Comm.Devices
 
             return OnExecute<OpenCloseState>((string[] returnValue, out OpenCloseState result) =>
             {
-                result = OpenCloseState.InVaild;
+                result = OpenCloseState.UnKnown;
                 if (String.IsNullOrEmpty(returnValue[0]))
                 {
                     return false;
@@ -1042,7 +1042,7 @@ namespace Selbera.Comm.Devices
             string cmd = "MEASure:PRESsure:PTYPe? " + DDTChannelNameHelper.ChannelNameConvert(channelName);
             return OnExecute<PressureType>((string[] returnValue, out PressureType result) =>
             {
-                result = PressureType.Unknown;
+                result = PressureType.UnKnown;
                 if (String.IsNullOrEmpty(returnValue[0]))
                 {
                     return false;
@@ -1090,7 +1090,7 @@ namespace Selbera.Comm.Devices
             string cmd = "MEASure:PRESsure:STABle? " + DDTChannelNameHelper.ChannelNameConvert(channelName);
             return OnExecute<OpenCloseState>((string[] returnValue, out OpenCloseState result) =>
             {
-                result = OpenCloseState.InVaild;
+                result = OpenCloseState.UnKnown;
                 if (String.IsNullOrEmpty(returnValue[0]))
                 {
                     return false;
@@ -1115,7 +1115,7 @@ namespace Selbera.Comm.Devices
             string cmd = "MEASure:PRESsure:STABle:ENABle? " + DDTChannelNameHelper.ChannelNameConvert(channelName);
             return OnExecute<OpenCloseState>((string[] returnValue, out OpenCloseState result) =>
             {
-                result = OpenCloseState.InVaild;
+                result = OpenCloseState.UnKnown;
                 if (String.IsNullOrEmpty(returnValue[0]))
                 {
                     return false;
@@ -1143,7 +1143,7 @@ namespace Selbera.Comm.Devices
             string cmd = string.Format("MEASure:PRESsure:STABle:ENABle {0},{1}", DDTChannelNameHelper.ChannelNameConvert(channelName), (int)state);
             return OnExecute<OpenCloseState>((string[] returnValue, out OpenCloseState result) =>
             {
-                result = OpenCloseState.InVaild;
+                result = OpenCloseState.UnKnown;
                 if (String.IsNullOrEmpty(returnValue[0]))
                 {
                     return false;
@@ -1204,7 +1204,7 @@ namespace Selbera.Comm.Devices
             string cmd = "MEASure:PRESsure:TARE:ENABle? " + DDTChannelNameHelper.ChannelNameConvert(channelName);
             return OnExecute<OpenCloseState>((string[] returnValue, out OpenCloseState result) =>
             {
-                result = OpenCloseState.InVaild;
+                result = OpenCloseState.UnKnown;
                 if (String.IsNullOrEmpty(returnValue[0]))
                 {
                     return false;
@@ -1229,7 +1229,7 @@ namespace Selbera.Comm.Devices
             string cmd = string.Format("MEASure:PRESsure:TARE:ENABle {0},{1}", DDTChannelNameHelper.ChannelNameConvert(channelName), (int)state);
             return OnExecute<OpenCloseState>((string[] returnValue, out OpenCloseState result) =>
             {
-                result = OpenCloseState.InVaild;
+                result = OpenCloseState.UnKnown;
                 if (String.IsNullOrEmpty(returnValue[0]))
                 {
                     return false;

@@ -351,7 +351,7 @@ namespace Selbera.Comm.Devices
 
         private bool ReadPressureType(string[] returnValue, out PressureType result)
         {
-            result = PressureType.Unknown;
+            result = PressureType.UnKnown;
             if (string.IsNullOrEmpty(returnValue[0])) return false;
             if (!Enum.TryParse<PressureType>(returnValue[0], out result)) return false;
             return true;

@@ -501,7 +501,7 @@ namespace Selbera.Comm.Devices
                 return false;
             // Accepts "1"/"ON" and "0"/"OFF" in any case. Anything else is reported as unparsed.
             if (returnValue[0] == "1" || returnValue[0].ToUpper() == "ON")
-                result = OpenCloseState.OPEN;
+                result = OpenCloseState.Open;
             else if (returnValue[0] == "0" || returnValue[0].ToUpper() == "OFF")
                 result = OpenCloseState.Close;
             else
@@ -562,7 +562,7 @@ namespace Selbera.Comm.Devices
             {
                 // Any '1' anywhere in the reply maps to Close, and everything else to OPEN. The
                 // same mapping is used by every switch reader below.
-                result = returnValue[0].Contains("1") ? OpenCloseState.Close : OpenCloseState.OPEN;
+                result = returnValue[0].Contains("1") ? OpenCloseState.Close : OpenCloseState.Open;
                 return true;
             }
             return false;
@@ -573,7 +573,7 @@ namespace Selbera.Comm.Devices
             result = (OpenCloseState)(-1);
             if (!string.IsNullOrEmpty(returnValue[0]))
             {
-                result = returnValue[0].Contains("1") ? OpenCloseState.Close : OpenCloseState.OPEN;
+                result = returnValue[0].Contains("1") ? OpenCloseState.Close : OpenCloseState.Open;
                 return true;
             }
             return false;
@@ -584,7 +584,7 @@ namespace Selbera.Comm.Devices
             result = (OpenCloseState)(-1);
             if (!string.IsNullOrEmpty(returnValue[0]))
             {
-                result = returnValue[0].Contains("1") ? OpenCloseState.Close : OpenCloseState.OPEN;
+                result = returnValue[0].Contains("1") ? OpenCloseState.Close : OpenCloseState.Open;
                 return true;
             }
             return false;
@@ -595,7 +595,7 @@ namespace Selbera.Comm.Devices
             result = (OpenCloseState)(-1);
             if (!string.IsNullOrEmpty(returnValue[0]))
             {
-                result = returnValue[0].Contains("1") ? OpenCloseState.Close : OpenCloseState.OPEN;
+                result = returnValue[0].Contains("1") ? OpenCloseState.Close : OpenCloseState.Open;
                 return true;
             }
             return false;
@@ -620,7 +620,7 @@ namespace Selbera.Comm.Devices
             result = (OpenCloseState)(-1);
             if (!string.IsNullOrEmpty(returnValue[0]))
             {
-                result = returnValue[0].Contains("1") ? OpenCloseState.Close : OpenCloseState.OPEN;
+                result = returnValue[0].Contains("1") ? OpenCloseState.Close : OpenCloseState.Open;
                 return true;
             }
             return false;
@@ -631,7 +631,7 @@ namespace Selbera.Comm.Devices
             result = (OpenCloseState)(-1);
             if (!string.IsNullOrEmpty(returnValue[0]))
             {
-                result = returnValue[0].Contains("1") ? OpenCloseState.Close : OpenCloseState.OPEN;
+                result = returnValue[0].Contains("1") ? OpenCloseState.Close : OpenCloseState.Open;
                 return true;
             }
             return false;
@@ -648,7 +648,7 @@ namespace Selbera.Comm.Devices
             result = (OpenCloseState)(-1);
             if (!string.IsNullOrEmpty(returnValue[0]))
             {
-                result = returnValue[0].Contains("1") ? OpenCloseState.Close : OpenCloseState.OPEN;
+                result = returnValue[0].Contains("1") ? OpenCloseState.Close : OpenCloseState.Open;
                 return true;
             }
             return false;
@@ -760,7 +760,7 @@ namespace Selbera.Comm.Devices
             result = default(OpenCloseState);
             if (!string.IsNullOrWhiteSpace(returnValue[0]))
             {
-                result = returnValue[0].Contains("1") ? OpenCloseState.Close : OpenCloseState.OPEN;
+                result = returnValue[0].Contains("1") ? OpenCloseState.Close : OpenCloseState.Open;
                 return true;
             }
             return false;

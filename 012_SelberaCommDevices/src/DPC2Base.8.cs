@@ -914,12 +914,12 @@ namespace Selbera.Comm.Devices
 
         public bool TryParseSwitchContainsOne(string[] returnValue, out OpenCloseState result)
         {
-            result = OpenCloseState.OpenState;
+            result = OpenCloseState.Open;
             if (!String.IsNullOrWhiteSpace(returnValue[0]))
             {
                 // Any "1" anywhere in the text counts as closed. For example "10" or "0,1" both
                 // read as CloseState.
-                result = returnValue[0].Contains("1") ? OpenCloseState.CloseState : OpenCloseState.OpenState;
+                result = returnValue[0].Contains("1") ? OpenCloseState.Close : OpenCloseState.Open;
                 return true;
             }
             else
@@ -943,12 +943,12 @@ namespace Selbera.Comm.Devices
 
         public bool TryParseSwitchState(string[] returnValue, out OpenCloseState result)
         {
-            result = OpenCloseState.unknown;
+            result = OpenCloseState.UnKnown;
             // Exact match only. Whitespace or any other text returns false with result unknown.
             if (returnValue[0] == "1")
-                result = OpenCloseState.CloseState;
+                result = OpenCloseState.Close;
             else if (returnValue[0] == "0")
-                result = OpenCloseState.OpenState;
+                result = OpenCloseState.Open;
             else
                 return false;
             return true;
@@ -1087,7 +1087,7 @@ namespace Selbera.Comm.Devices
         [ConnectionInvokeAttribute("SOURce:MEASURE:EXT:SW?", null, ValueReturnMode.AtReceiveData)]
         public bool TryParseMeasJumperSwitchB(string[] returnValue, out OpenCloseState result)
         {
-            result = OpenCloseState.unknown;
+            result = OpenCloseState.UnKnown;
             if (String.IsNullOrEmpty(returnValue[0])) return false;
 
             var vals = returnValue[0].Split(',');
@@ -1097,7 +1097,7 @@ namespace Selbera.Comm.Devices
             if (measType != MeasureChannelType.EM_Switch) { return false; }
             // Same mapping as the switch case in the measure parser: only "Open" or "0" means
             // open, and anything else means closed.
-            result = (vals[1].Equals("Open", StringComparison.OrdinalIgnoreCase) || vals[1] == "0") ? OpenCloseState.OpenState : OpenCloseState.CloseState;
+            result = (vals[1].Equals("Open", StringComparison.OrdinalIgnoreCase) || vals[1] == "0") ? OpenCloseState.Open : OpenCloseState.Close;
             return true;
         }
 

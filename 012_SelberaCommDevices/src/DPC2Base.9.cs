@@ -249,7 +249,7 @@ namespace Selbera.Comm.Devices
             if (emChannel != MeasureChannelType.EM_Switch) return false;
 
             // "Open", in any letter case, or "0" means Open. Any other value means Closed.
-            result = resultArray[1].Equals("Open", StringComparison.OrdinalIgnoreCase) || resultArray[1] == "0" ? OpenCloseState.Open : OpenCloseState.Closed;
+            result = resultArray[1].Equals("Open", StringComparison.OrdinalIgnoreCase) || resultArray[1] == "0" ? OpenCloseState.Open : OpenCloseState.Close;
             return true;
         }
 

@@ -82,7 +82,7 @@ namespace Selbera.Comm.Devices
             iErrorCode returnErrorCode = new iErrorCode();
             PressureRangeDetailedInfo info = new PressureRangeDetailedInfo();
             PressureRange range = new PressureRange();
-            PressureType type = PressureType.unknow;
+            PressureType type = PressureType.UnKnown;
             Accuracy accuracy = new Accuracy();
             int retry = 0;
             while (true)
@@ -132,27 +132,27 @@ namespace Selbera.Comm.Devices
                     if (rUnit == PressureUnit.unknown) success = false;
                     range = new PressureRange(rL, rU, rUnit);
 
-                    // "S" maps to PressureType.gg; any letter outside G, A, D, S, V fails the
+                    // "S" maps to PressureType.S; any letter outside G, A, D, S, V fails the
                     // read.
                     switch (requestInfo[2])
                     {
                         case "G":
-                            type = PressureType.g;
+                            type = PressureType.G;
                             break;
                         case "A":
-                            type = PressureType.a;
+                            type = PressureType.A;
                             break;
                         case "D":
-                            type = PressureType.d;
+                            type = PressureType.D;
                             break;
                         case "S":
-                            type = PressureType.gg;
+                            type = PressureType.S;
                             break;
                         case "V":
-                            type = PressureType.v;
+                            type = PressureType.V;
                             break;
                         default:
-                            type = PressureType.unknow;
+                            type = PressureType.UnKnown;
                             success = false;
                             break;
                     }
@@ -522,7 +522,7 @@ namespace Selbera.Comm.Devices
             iErrorCode returnErrorCode = new iErrorCode();
             PressureRangeDetailedInfo info = new PressureRangeDetailedInfo();
             PressureRange range = new PressureRange();
-            PressureType type = PressureType.unknow;
+            PressureType type = PressureType.UnKnown;
             // The accuracy unit is fixed to percent here, but GetPressureRangeDetailedInfo leaves
             // it at its default.
             Accuracy accuracy = new Accuracy() { Unit=AccuracyUnit.Percent};
@@ -554,22 +554,22 @@ namespace Selbera.Comm.Devices
                     switch (requestInfo[3])
                     {
                         case "G":
-                            type = PressureType.g;
+                            type = PressureType.G;
                             break;
                         case "A":
-                            type = PressureType.a;
+                            type = PressureType.A;
                             break;
                         case "D":
-                            type = PressureType.d;
+                            type = PressureType.D;
                             break;
                         case "S":
-                            type = PressureType.gg;
+                            type = PressureType.S;
                             break;
                         case "V":
-                            type = PressureType.v;
+                            type = PressureType.V;
                             break;
                         default:
-                            type = PressureType.unknow;
+                            type = PressureType.UnKnown;
                             success = false;
                             break;
                     }

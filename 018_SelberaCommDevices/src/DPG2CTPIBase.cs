@@ -932,11 +932,11 @@ namespace Selbera.Comm.Devices
                 {
                     if ((revString.Trim() == "0"))
                     {
-                        return new iResponse<PressureType>(resultList, PressureType.Relative);
+                        return new iResponse<PressureType>(resultList, PressureType.G);
                     }
                     else if ((revString.Trim() == "1"))
                     {
-                        return new iResponse<PressureType>(resultList, PressureType.Absolute);
+                        return new iResponse<PressureType>(resultList, PressureType.A);
                     }
                     else
                     {
@@ -953,7 +953,7 @@ namespace Selbera.Comm.Devices
                     System.Threading.Thread.Sleep(this.RetryTimeSpan);
                 }
             }
-            return new iResponse<PressureType>(resultList, errorCode, PressureType.Unknown);
+            return new iResponse<PressureType>(resultList, errorCode, PressureType.UnKnown);
         }
 
         /// <summary>
@@ -1556,7 +1556,7 @@ namespace Selbera.Comm.Devices
                     System.Threading.Thread.Sleep(300);
                     // Only the lower point is written here. The middle and upper methods repeat
                     // the same sequence with their own item.
-                    response = this.PCal_Cal(PressureCalItem.Lower, p);
+                    response = this.PCal_Cal(PressureCalItem.Z, p);
                     resultList.AddRange(response.Content);
                     if (!response.IsCorrect)
                     {
@@ -1663,7 +1663,7 @@ namespace Selbera.Comm.Devices
                 if (result)
                 {
                     System.Threading.Thread.Sleep(300);
-                    response = this.PCal_Cal(PressureCalItem.Middle, p);
+                    response = this.PCal_Cal(PressureCalItem.M, p);
                     resultList.AddRange(response.Content);
                     if (!response.IsCorrect)
                     {
@@ -1769,7 +1769,7 @@ namespace Selbera.Comm.Devices
                 if (result)
                 {
                     System.Threading.Thread.Sleep(300);
-                    response = this.PCal_Cal(PressureCalItem.Upper, p);
+                    response = this.PCal_Cal(PressureCalItem.F, p);
                     resultList.AddRange(response.Content);
                     if (!response.IsCorrect)
                     {

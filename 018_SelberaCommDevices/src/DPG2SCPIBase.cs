@@ -304,7 +304,7 @@ namespace Selbera.Comm.Devices
             string item = "DIAGnostic:PTYPe?";
             AnalyseReturnValueHandler<PressureType> analysHandler = delegate(string[] returnValue, out PressureType result)
             {
-                result = PressureType.Gauge;
+                result = PressureType.G;
                 if (!string.IsNullOrWhiteSpace(returnValue[0]))
                 {
                     result = (PressureType)Enum.Parse(typeof(PressureType), returnValue[0]);
@@ -327,7 +327,7 @@ namespace Selbera.Comm.Devices
             string item = "PRESsure:PTYPe?";
             AnalyseReturnValueHandler<PressureType> analysHandler = delegate(string[] returnValue, out PressureType result)
             {
-                result = PressureType.Gauge;
+                result = PressureType.G;
                 if (!string.IsNullOrWhiteSpace(returnValue[0]))
                 {
                     result = (PressureType)Enum.Parse(typeof(PressureType), returnValue[0]);
@@ -1556,11 +1556,11 @@ namespace Selbera.Comm.Devices
                 if (temp1.Count<string>() > 13)
                 {
                     // "1" means absolute. Any other value means gauge.
-                    result.PressureType = temp1[13].Equals("1") ? Selbera.Comm.Data.Common.PressureType.Absolute : Selbera.Comm.Data.Common.PressureType.Gauge;
+                    result.PressureType = temp1[13].Equals("1") ? Selbera.Comm.Data.Common.PressureType.A : Selbera.Comm.Data.Common.PressureType.G;
                 }
                 else
                 {
-                    result.PressureType = Selbera.Comm.Data.Common.PressureType.Gauge;
+                    result.PressureType = Selbera.Comm.Data.Common.PressureType.G;
                 }
                 if (temp1.Count<string>() > 14)
                 {
@@ -2610,7 +2610,7 @@ namespace Selbera.Comm.Devices
                 if (isContinue)
                 {
                     Thread.Sleep(300);
-                    response = PCal_Cal(Selbera.Comm.Data.Common.PressureCalItem.Lower, p);
+                    response = PCal_Cal(Selbera.Comm.Data.Common.PressureCalItem.Z, p);
                     item.AddRange(response.Content);
                     if (!response.IsCorrect)
                     {
@@ -2685,7 +2685,7 @@ namespace Selbera.Comm.Devices
                 if (isContinue)
                 {
                     Thread.Sleep(300);
-                    response = PCal_Cal(Selbera.Comm.Data.Common.PressureCalItem.Middle, p);
+                    response = PCal_Cal(Selbera.Comm.Data.Common.PressureCalItem.M, p);
                     item.AddRange(response.Content);
                     if (!response.IsCorrect)
                     {
@@ -2758,7 +2758,7 @@ namespace Selbera.Comm.Devices
                 if (isContinue)
                 {
                     Thread.Sleep(300);
-                    response = PCal_Cal(Selbera.Comm.Data.Common.PressureCalItem.Upper, p);
+                    response = PCal_Cal(Selbera.Comm.Data.Common.PressureCalItem.F, p);
                     item.AddRange(response.Content);
                     if (!response.IsCorrect)
                     {

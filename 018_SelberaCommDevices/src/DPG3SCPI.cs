@@ -122,7 +122,7 @@ namespace Selbera.Comm.Devices
             var analyser = new AnalyseReturnValueHandler<PressureType>(
                 (string[] returnValue, out PressureType result) =>
                 {
-                    result = PressureType.Gauge;
+                    result = PressureType.G;
                     if (!string.IsNullOrWhiteSpace(returnValue[0]))
                     {
                         result = (PressureType)Enum.Parse(typeof(PressureType), returnValue[0]);

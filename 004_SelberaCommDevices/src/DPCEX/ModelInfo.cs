@@ -533,10 +533,10 @@ namespace Selbera.Comm.Devices.DPCEX
         /// </summary>
         private static PressureTypeDict[] dicts = new PressureTypeDict[]
        {
-        new PressureTypeDict(PressureType.GAUGE, "G", "0"),
-        new PressureTypeDict(PressureType.ABSOLUTE, "A", "1"),
-        new PressureTypeDict(PressureType.DIP,"D", "2"),
-        new PressureTypeDict(PressureType.SEALED,"S", "3")
+        new PressureTypeDict(PressureType.G, "G", "0"),
+        new PressureTypeDict(PressureType.A, "A", "1"),
+        new PressureTypeDict(PressureType.D,"D", "2"),
+        new PressureTypeDict(PressureType.S,"S", "3")
        };
 
         public static PressureType Convert(string value)
@@ -552,7 +552,7 @@ namespace Selbera.Comm.Devices.DPCEX
             }
             // Unmatched input returns GAUGE, so a caller cannot tell real gauge data from
             // unrecognised text.
-            return PressureType.GAUGE; //不存在就返回表压
+            return PressureType.G; //不存在就返回表压
         }
 
     }

@@ -457,7 +457,7 @@ namespace Selbera.Comm.Devices
                 if (isOK)
                 {
                     System.Threading.Thread.Sleep(300);
-                    response = this.PCal_Cal(PressureCalItem.Lower, p);
+                    response = this.PCal_Cal(PressureCalItem.Z, p);
                     commandResult.AddRange(response.Content);
                     if (!response.IsCorrect)
                     {
@@ -555,7 +555,7 @@ namespace Selbera.Comm.Devices
                 if (isOK)
                 {
                     System.Threading.Thread.Sleep(300);
-                    response = this.PCal_Cal(PressureCalItem.Middle, p);
+                    response = this.PCal_Cal(PressureCalItem.M, p);
                     commandResult.AddRange(response.Content);
                     if (!response.IsCorrect)
                     {
@@ -652,7 +652,7 @@ namespace Selbera.Comm.Devices
                 if (isOK)
                 {
                     System.Threading.Thread.Sleep(300);
-                    response = this.PCal_Cal(PressureCalItem.Upper, p);
+                    response = this.PCal_Cal(PressureCalItem.F, p);
                     commandResult.AddRange(response.Content);
                     if (!response.IsCorrect)
                     {

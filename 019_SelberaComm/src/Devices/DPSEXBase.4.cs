@@ -720,10 +720,10 @@ namespace Selbera.Comm.Devices
             // T1, uses the default command set above.
             switch (type)
             {
-                case PressureCalItem.T2:
+                case PressureCalItem.M:
                     command = "MCPAM";
                     break;
-                case PressureCalItem.T3:
+                case PressureCalItem.F:
                     command = "MCPAF";
                     break;
                 default:

@@ -106,17 +106,17 @@ namespace Selbera.Comm.Devices
                     // here.
                     if (resultStr.Trim().ToUpper() == "G")
                     {
-                        data = PressureType.缺省正压表;
+                        data = PressureType.G;
                         return new iResponse<PressureType>(resultList, data);
                     }
                     else if (resultStr.Trim().ToUpper() == "D")
                     {
-                        data = PressureType.差压表;
+                        data = PressureType.D;
                         return new iResponse<PressureType>(resultList, data);
                     }
                     else if (resultStr.Trim().ToUpper() == "A")
                     {
-                        data = PressureType.绝压表;
+                        data = PressureType.A;
                         return new iResponse<PressureType>(resultList, data);
                     }
                     else
@@ -246,11 +246,11 @@ namespace Selbera.Comm.Devices
                     // The same letter mapping as GetPressureType is used, but it is read through
                     // OSENS. Unknown letters give Fault2003 and a retry.
                     if (resultStr.Trim().ToUpper() == "G")
-                        return new iResponse<PressureType>(resultList, PressureType.缺省正压表);
+                        return new iResponse<PressureType>(resultList, PressureType.G);
                     else if (resultStr.Trim().ToUpper() == "D")
-                        return new iResponse<PressureType>(resultList, PressureType.差压表);
+                        return new iResponse<PressureType>(resultList, PressureType.D);
                     else if (resultStr.Trim().ToUpper() == "A")
-                        return new iResponse<PressureType>(resultList, PressureType.绝压表);
+                        return new iResponse<PressureType>(resultList, PressureType.A);
                     else
                         errorCode = iErrorCode.Fault2003;
                 }
@@ -463,11 +463,11 @@ namespace Selbera.Comm.Devices
                     //量程类型参数解析
                     switch ((string)paraArry[3])
                     {
-                        case "G": type = PressureType.缺省正压表; break;
-                        case "A": type = PressureType.绝压表; break;
-                        case "D": type = PressureType.差压表; break;
-                        case "S": type = PressureType.真空表; break;
-                        case "V": type = PressureType.微压表; break;
+                        case "G": type = PressureType.G; break;
+                        case "A": type = PressureType.A; break;
+                        case "D": type = PressureType.D; break;
+                        case "S": type = PressureType.S; break;
+                        case "V": type = PressureType.V; break;
                         default:
                             type = (PressureType)(-1);
                             isGood = false;

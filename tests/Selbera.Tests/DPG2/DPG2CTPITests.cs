@@ -70,7 +70,7 @@ namespace Selbera.Tests.DPG2
                 Assert.True(ctpi.PCal_CalLower(new Pressure(0.25, PressureUnit.kPa)).IsCorrect);
                 Assert.Equal("255:R:OCFOK:0", module.Requests.First());
                 Assert.False(module.InCalibration);
-                var point = ctpi.PCal_GetOneData(PressureCalItem.Lower).Result;
+                var point = ctpi.PCal_GetOneData(PressureCalItem.Z).Result;
                 Assert.Equal(0.25, point.StandardValue);
                 Assert.Equal(50, point.MeasureValue);
             }
@@ -83,7 +83,7 @@ namespace Selbera.Tests.DPG2
             using (host)
             {
                 // A point never taken is refused; the code's text comes from the module's fault table.
-                var refused = ctpi.PCal_GetOneData(PressureCalItem.Middle);
+                var refused = ctpi.PCal_GetOneData(PressureCalItem.M);
                 Assert.Equal("1012", refused.ErrorCode.Code);
                 Assert.Equal("线性点号超范围", refused.ErrorCode.Description);
                 Assert.Equal(iErrorCode.Fault4000, ctpi.ChangeToNewPressureRange(new PressureRange(0, 1, PressureUnit.atm)).ErrorCode);

@@ -83,10 +83,10 @@ namespace Selbera.Tests.DPG2
             var telveria = new Telveria601(IPAddress.Loopback, host.Port);
 
             Assert.True(telveria.PCal_Start().IsCorrect);
-            Assert.True(telveria.PCal_Cal(PressureCalItem.Upper, new Pressure(100, PressureUnit.kPa)).IsCorrect);
+            Assert.True(telveria.PCal_Cal(PressureCalItem.F, new Pressure(100, PressureUnit.kPa)).IsCorrect);
             Assert.True(telveria.PCal_Stop(true).IsCorrect);
             Assert.False(gauge.Module.InCalibration);
-            var point = telveria.PCal_GetOneData(PressureCalItem.Upper).Result;
+            var point = telveria.PCal_GetOneData(PressureCalItem.F).Result;
             Assert.Equal(100, point.StandardValue);
             Assert.Equal(99.8, point.MeasureValue, 9);
             Assert.Equal(PressureUnit.kPa, point.Unit);

@@ -1,8 +1,8 @@
 namespace Selbera.Comm.Commander.ConST
 {
     /// <summary>
-    /// ConST commands write the member name, not its number. The long names are the callers'
-    /// spellings of R and W, and print as R and W, so "255:R:OVER" stays the wire form.
+    /// ConST commands write the member's letter, not its number. The long names are the callers'
+    /// spellings of R and W; iConSTCommand writes the letter by value, so they send R and W too.
     /// </summary>
     public enum RWMark
     {

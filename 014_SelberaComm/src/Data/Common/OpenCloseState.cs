@@ -19,14 +19,5 @@ namespace Selbera.Comm.Data.Common
 
         [Description("开启")]
         Open = 1,
-
-        // The names the DPCEX drivers use for the members above.
-        UNKNOWN = UnKnown, NoData = UnKnown, CLOSE = Close, OPEN = Open, 打开 = Open,
-        // Spellings the drivers use for the same states.
-        OpenState = Open,
-        CloseState = Close,
-        Closed = Close,
-        unknown = UnKnown,
-        InVaild = UnKnown,
     }
 }

@@ -20,8 +20,6 @@ namespace Selbera.Comm.Data.Common
         /// <summary>
         /// 量程上限
         /// </summary>
-        F,
-        // The names the drivers use for the members above.
-        Lower = Z, Middle = M, T2 = M, Upper = F, T3 = F,
+        F
     }
 }

@@ -38,24 +38,6 @@ namespace Selbera.Comm.Data.Common
         /// 表绝压
         /// </summary>
         GA = 5,
-        // The names the drivers use for the members above (DPS-EX reads S as 真空表, V as 微压表).
-        unknown = UnKnown,
-        Gague = G, 缺省正压表 = G,
-        Absolute = A, 绝压表 = A,
-        Differential = D, 差压表 = D,
-        Sealed = S, 真空表 = S,
-        Vacuum = V, 微压表 = V,
-        // The names the DPG2 and CDP drivers use for the types above (CDP's S is a sealed gauge).
-        Unknown = UnKnown,
-        unknow = UnKnown,
-        Gauge = G,
-        Relative = G,
-        g = G,
-        a = A,
-        d = D,
-        gg = S,
-        v = V,
-        GAUGE = G, ABSOLUTE = A, DIP = D, SEALED = S,
         // A pressure whose type is not given (PGC2's integral pressures).
         IndividualPress = 6,
     }
