@@ -128,6 +128,14 @@ namespace Selbera.Stubs.Instruments
             Handlers["OFRUN"] = Write(v => MemoryRunning = v[0] == "1");
             Handlers["OFSTA"] = Read(() => (MemoryRunning ? 1 : 0) + ":" + MemoryInterval + ":" + MemoryItems * 100 / MemoryCapacity + "%:" + MemoryItems);
             Handlers["OFEN"] = Read(() => "1:" + (MemoryRunning ? 1 : 0));
+            // CDP V07 range records: RANGE:id:lower:upper:UNIT:type:accuracy is kept as
+            // Values["RANGE:id"] and acknowledged "id:OK"; RANGE:id reads the record back.
+            Handlers["RANGE"] = (mark, v) =>
+            {
+                if (!IsWrite(mark)) return Values.TryGetValue("RANGE:" + v[0], out var record) ? record : throw new InstrumentException("1007");
+                Values["RANGE:" + v[0]] = string.Join(":", v);
+                return v[0] + ":OK";
+            };
         }
 
         private bool IsWrite(string mark) => (mark == "W") != SwapMarks;

@@ -2,7 +2,9 @@ using System;
 using System.Linq;
 using System.Net;
 using Selbera.Comm.Data.CDP;
+using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;
+using Selbera.Domain.Mathematics;
 using Selbera.Domain.Mechanics;
 using Selbera.Stubs.Instruments;
 using Xunit;
@@ -50,6 +52,19 @@ namespace Selbera.Tests.CDP
                 Assert.True(v03.ChangeToNewPressureRange(range).IsCorrect);
                 Assert.Equal(range, v03.GetPressureRange().Result);
                 Assert.True(module.RangeOpen);
+            }
+        }
+
+        [Fact]
+        public void ARangeRecordCarriesItsTypeLetter()
+        {
+            var (module, host, _) = Start();
+            using (host)
+            {
+                var v07 = new Selbera.Comm.Devices.CDP(IPAddress.Loopback, host.Port).V07;
+                var info = new PressureRangeDetailedInfo(new PressureRange(0, 300, PressureUnit.psi), PressureType.S, new Accuracy(0.05, AccuracyUnit.Percent));
+                Assert.True(v07.SetManyRangeInfo(1, info).IsCorrect);
+                Assert.Equal("1:0:300:PSI:S:3", module.Values["RANGE:1"]);
             }
         }
 

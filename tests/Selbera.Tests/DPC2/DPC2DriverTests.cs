@@ -100,6 +100,8 @@ namespace Selbera.Tests.DPC2
             PressureModuleConfig back = device.GetCalibrationMeasurePressureModuleConfig().Result;
             Assert.Equal((PressureUnit.kPa, 3, PressureType.A, 5, 0.02, 1.5, PressureUnit.kPa),
                 (back.Unit, back.Resolution, back.PressureType, back.stableConfig.Time, back.stableConfig.Tolerance, back.tareConfig.Value, back.tareConfig.Unit));
+            // The type goes out by its name.
+            Assert.Equal("A", dpc.Values["CALibrator:MEASure:PRESsure:PTYPe"]);
         }
 
         private static DIPressureDigitalGauge Gauge()

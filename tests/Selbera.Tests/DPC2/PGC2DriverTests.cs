@@ -29,6 +29,8 @@ namespace Selbera.Tests.DPC2
             Assert.Equal(new Pressure(101.325, PressureUnit.kPa), pressure.Pressure);
             Assert.Equal(PressureType.A, pressure.PressureType);
             Assert.Equal(new Pressure(100.9, PressureUnit.kPa), pressure.AtmPressure);
+            Assert.True(device.SetPressureType(PressureType.G).IsCorrect);
+            Assert.Equal("G", pgc.Values["DIAGnostic:PTYPe"]);
 
             MeasureStruct electrical = device.GetElectricityMeasure().Result;
             Assert.Equal((MeasureItem.I, 12.003, "mA"), (electrical.MeasureItem, electrical.MeasureValue, electrical.MeasureUnit.Symbol));

@@ -9,6 +9,7 @@ using Selbera.Domain.Mechanics;
 using Selbera.Stubs.Instruments;
 using Xunit;
 using PressureCalItem = Selbera.Comm.Data.Common.PressureCalItem;
+using PressureType = Selbera.Comm.Data.Common.PressureType;
 
 namespace Selbera.Tests.DPG2
 {
@@ -52,6 +53,8 @@ namespace Selbera.Tests.DPG2
             var withTemperature = dpg4.GetPressureStruct(DPG4PressureStructType.PressureAndID).Result;
             Assert.Equal(0.12345, withTemperature.Pressure.Value, 9);
             Assert.Equal(PressureUnit.bar, withTemperature.Pressure.Unit);
+            Assert.True(dpg4.SetPressureType(PressureType.A).IsCorrect);
+            Assert.Equal("A", gauge.Values["DIAGnostic:PTYPe"]);
 
             Assert.True(dpg4.PressureZero().IsCorrect);
             Assert.Equal(0, dpg4.GetPressure().Result.Value);

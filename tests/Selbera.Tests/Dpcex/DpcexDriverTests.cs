@@ -83,6 +83,8 @@ namespace Selbera.Tests.Dpcex
             var controller = Device<DPCEXDevice>(host);
             Assert.True(controller.SetPressureControlMode(DevicePressureControlMode.VENT).IsCorrect);
             Assert.Equal(DevicePressureControlMode.VENT, controller.GetPressureControlMode().Result);
+            Assert.True(controller.SetPressureModelPressureType(PressureModel.ControllerModule, PressureType.G).IsCorrect);
+            Assert.Equal("G", dpc.Values["PRESsure:MODule1:PTYPe"]);
         }
 
         [Fact]

@@ -57,6 +57,8 @@ namespace Selbera.Tests.PressureModules
             var info = dpsex.GetPressureRangeDetailedInfo().Result;
             Assert.Equal((PressureType.G, 0.05), (info.Type, info.Accuracy.Value));
             Assert.Equal(23.5, dpsex.GetTemperature().Result.Value);
+            Assert.True(dpsex.SetPressureType(PressureType.A).IsCorrect);
+            Assert.Equal("A", module.Values["OSENS"]);
             Assert.Equal("255:R:OVER", module.Requests.First());
             dpsex.Close();
         }
