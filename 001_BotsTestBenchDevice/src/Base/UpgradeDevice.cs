@@ -44,7 +44,8 @@ namespace Bots.TestBench.Device.Base
         public void SaveInUpgradingLog(DateTime beginTime) => LogClass.WriteLog(UpgradeLog(beginTime, "upgrading"));
 
         /// <summary>保存升级后日志</summary>
-        public void SaveUpgradedLog(DateTime beginTime) => LogClass.WriteLog(UpgradeLog(beginTime, UpgradeInfo.UpgradeResult.ToString()));
+        // UpgradeResult has several names per value, so the log word is taken by value.
+        public void SaveUpgradedLog(DateTime beginTime) => LogClass.WriteLog(UpgradeLog(beginTime, new[] { "Unknown", "Failed", "Completed" }[(int)UpgradeInfo.UpgradeResult]));
 
         private string UpgradeLog(DateTime beginTime, string state)
         {
