@@ -188,7 +188,10 @@ namespace Selbera.Comm.Devices
             return Parse(values, (string[] v, out T r) => (r = analyseReturnValue(v)) != null, out returnValue, ref errCode);
         }
 
-        private static bool Parse<T>(string[] values, AnalyseReturnValueHandler<T> analyse, out T returnValue, ref iErrorCode errCode)
+        /// <summary>
+        /// Hands the values to the handler; Fault3001 when it refuses or throws (CDP's base too).
+        /// </summary>
+        internal static bool Parse<T>(string[] values, AnalyseReturnValueHandler<T> analyse, out T returnValue, ref iErrorCode errCode)
         {
             returnValue = default(T);
             try

@@ -716,8 +716,8 @@ namespace Selbera.Comm.Devices
             List<iResult> resultList = new List<iResult>();
             iErrorCode errorCode = new iErrorCode();
             string command = "MCPAZ";
-            // T2 and T3 choose their own read commands. Every other calibration item, including
-            // T1, uses the default command set above.
+            // M and F choose their own read commands. Every other calibration item, including
+            // Z, uses the default command set above.
             switch (type)
             {
                 case PressureCalItem.M:

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Net;
+using Selbera.Comm.Commander;
 using Selbera.Comm.Data.CDP;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;
@@ -94,6 +95,7 @@ namespace Selbera.Tests.CDP
                 Assert.Equal(3 * 3, refused.Content.Count);
 
                 module.DropRequests = 3;
+                v03.Policy = new iPolicy(300, 50, 1);
                 Assert.Equal("0000", v03.GetAtmosphere().ErrorCode.Code);
             }
         }

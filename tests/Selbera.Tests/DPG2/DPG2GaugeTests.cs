@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Net;
 using System.Threading;
+using Selbera.Comm.Commander;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.DPG2;
 using Selbera.Comm.Devices.DPG2.Data.Enums;
@@ -100,7 +101,7 @@ namespace Selbera.Tests.DPG2
         {
             var gauge = new DPG2GaugeInstrument();
             using var host = new TcpInstrumentHost(gauge);
-            var dpg2 = new DPG2SCPI(IPAddress.Loopback, host.Port) { RetryTimeSpan = 10 };
+            var dpg2 = new DPG2SCPI(IPAddress.Loopback, host.Port) { RetryTimeSpan = 10, Policy = new iPolicy(300, 50, 1, new[] { '\n' }) };
 
             var refused = dpg2.SetPressureUnit("furlong");
             Assert.Equal("-224", refused.ErrorCode.Code);
