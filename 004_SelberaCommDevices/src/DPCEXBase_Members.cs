@@ -49,9 +49,12 @@ namespace Selbera.Comm.Devices
             return OnExecute<ChannelType>(ParseChannelType, "SOUR:CHAN?");
         }
 
+        /// <summary>
+        /// The measuring channel: the first of CHANnel:LIST?, which ChangeToMeasure_* write.
+        /// </summary>
         public iResponse<ChannelType> GetChannelType()
         {
-            return OnExecute<ChannelType>(ParseChannelType, "MEAS:CHAN?");
+            return ConvertResponse(GetChannelList(), list => list.Count > 0 ? list[0] : ChannelType.Unknown);
         }
 
         private static bool ParseChannelType(string[] v, out ChannelType r)

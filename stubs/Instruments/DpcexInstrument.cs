@@ -38,7 +38,7 @@ namespace Selbera.Stubs.Instruments
                 .Where(r => args.Length == 0 || Fields(args.Trim('"')).Contains(r.Split(',')[0])));
             Handlers["SYSTem:VERSion?"] = part => Value("VERSion:" + Unquote(part));
             Handlers["SYSTem:VERSion"] = args => Store("VERSion:" + Unquote(args.Split(',')[0]), Unquote(args.Split(',')[1]));
-            foreach (var key in new[] { "SYSTem:SYStem:DATE", "SYSTem:SYStem:TIME", "SYSTem:LANG", "SYSTem:SYStem:SERIal" })
+            foreach (var key in new[] { "SYSTem:SYStem:DATE", "SYSTem:SYStem:TIME", "SYSTem:LANG", "SYSTem:SYStem:SERIal", "CHANnel:LIST" })
                 Handlers[key] = args => Store(key, Unquote(args));
             // The TC channel as CHAN:TCTYPE? reports it, from what the CHAN:TC* commands set.
             Handlers["CHAN:TCTYPE?"] = _ => string.Join(",", new[] { "CHAN:TCTYPE", "CHAN:TCU", "CHAN:TCRJTYPE", "CHAN:TCRES", "CHAN:TCSF" }.Select(k => Values.TryGetValue(k, out var v) ? v : "0"));

@@ -54,7 +54,7 @@ namespace Selbera.Tests.Dpcex
         public void LiveReadingsComeWithTheirUnits()
         {
             var dpc = new DpcexInstrument();
-            dpc.Values["MEAS:VAL:CURR"] = "4.0125 " + CurrentUnit.mA.Value;
+            dpc.Values["MEAS:VAL:CURR"] = dpc.Values["MEAS"] = "4.0125 " + CurrentUnit.mA.Value;
             dpc.Values["MEASure:VALUe"] = "V,1.5," + VoltageUnit.V.Value + ";EPMA,101.3," + PressureUnit.kPa.Value;
             dpc.Values["Data:Live"] = Pb(new LiveDataCalibrator { Electric = new ElectricChannel { baseInfo = new BaseChannel { mbIsOnline = true } } });
             using var host = new TcpInstrumentHost(dpc);
@@ -63,6 +63,8 @@ namespace Selbera.Tests.Dpcex
             var current = calibrator.GetMeasureValue_mA();
             Assert.Equal(new Current(4.0125, CurrentUnit.mA), current.Result);
             Assert.True(calibrator.GetLiveData().Electric.baseInfo.mbIsOnline);
+            calibrator.ChangeToMeasure_mA();
+            Assert.Equal(ChannelType.mA, calibrator.GetChannelReading().Result.ChannelType);
 
             var logged = Device<DPCEXDataLoggerDevice>(host).GetMeasureValue(new List<ChannelType> { ChannelType.EPMA });
             Assert.Equal(101.3, logged.Result.PressureValueA.Value);
