@@ -43,6 +43,18 @@ namespace Selbera.Comm.Devices
                   .Failed)
                 return false;
 
+            List<DataLoggerFileInfo> files;
+            bool parsed = ParseDataLoggerFiles(returnValue, out files);
+            result = files;
+            return parsed;
+        }
+
+        /// <summary>
+        /// The data-logger records of a catalogue or DATamanager:INFo? reply.
+        /// </summary>
+        private static bool ParseDataLoggerFiles(string[] returnValue, out List<DataLoggerFileInfo> result)
+        {
+            result = new List<DataLoggerFileInfo>();
             if (!string.IsNullOrEmpty(returnValue[0]))
             {
                 // Records in the catalog reply are separated by a comma followed by U+00A0
@@ -298,7 +310,7 @@ namespace Selbera.Comm.Devices
                     isSuccess = true;
                     break;
                 case "3":
-                    result = BackLightOFFTime._15Minutes;
+                    result = BackLightOFFTime._5Minutes;
                     isSuccess = true;
                     break;
                 case "4":

@@ -697,7 +697,7 @@ namespace Selbera.Comm.Devices
             // Same query as the snapshot listing with the other DataManagerType, parsed into data
             // logger entries.
             string SEND = string.Format("DATamanager:INFo? {0},{1},{2}", DataManagerType.DataLogger, index, count);
-            return this.OnExecute<List<DataLoggerFileInfo>>(DPC2ValueAnalyser.AnalyDataLoggerINFo, SEND);
+            return this.OnExecute<List<DataLoggerFileInfo>>(ParseDataLoggerFiles, SEND);
         }
 
         #endregion

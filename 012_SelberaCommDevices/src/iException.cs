@@ -3,7 +3,7 @@ using System;
 namespace Selbera.Comm.Devices
 {
     /// <summary>
-    /// A device call that failed, with its error code.
+    /// A device call that failed (the reply the parser could not take).
     /// </summary>
     [Serializable]
     public class iException : Exception
@@ -11,9 +11,6 @@ namespace Selbera.Comm.Devices
         public iException(iErrorCode errorCode, string message)
             : base(message)
         {
-            ErrorCode = errorCode;
         }
-
-        public iErrorCode ErrorCode { get; private set; }
     }
 }

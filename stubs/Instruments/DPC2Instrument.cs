@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using Selbera.Comm.Commander;
 using Selbera.Comm.Devices.DPC2;
 using Selbera.Comm.HartProtocal;
 
@@ -55,7 +56,7 @@ namespace Selbera.Stubs.Instruments
             Handlers["TASK:FOLDER:ADD"] = args =>
             {
                 var f = Fields(args);
-                Folders.Add(new DITGroup { Id = Guid.NewGuid(), Name = f[0], ParentId = Guid.Parse(f[1]) });
+                Folders.Add(new DITGroup { Name = f[0], ParentId = Guid.Parse(f[1]) });
                 return null;
             };
             Handlers["TASK:FOLDER:COUNt?"] = _ => Folders.Count.ToString();
@@ -107,7 +108,8 @@ namespace Selbera.Stubs.Instruments
 
             Handlers["DIAGnostic:HART:FORWard"] = args => "1,\"" + Convert.ToBase64String(HartReply(Convert.FromBase64String(Unquote(args)))) + "\"";
 
-            Handlers["UPDate:INIt"] = _ => "1";
+            // Init starts a new download: what was received before is dropped.
+            Handlers["UPDate:INIt"] = _ => { Firmware.Clear(); return "1"; };
             Handlers[Download] = args =>
             {
                 var f = args.Split(',');
@@ -161,18 +163,8 @@ namespace Selbera.Stubs.Instruments
             return Convert.ToBase64String(stream.ToArray()) + "," + Crc(stream.ToArray());
         }
 
-        /// <summary>CRC16-CCITT: polynomial 0x1021, initial 0xFFFF, no reflection.</summary>
-        public static int Crc(byte[] data)
-        {
-            int crc = 0xFFFF;
-            foreach (byte b in data)
-            {
-                crc ^= b << 8;
-                for (int i = 0; i < 8; i++)
-                    crc = (crc & 0x8000) != 0 ? ((crc << 1) ^ 0x1021) & 0xFFFF : (crc << 1) & 0xFFFF;
-            }
-            return crc;
-        }
+        /// <summary>CRC16-CCITT, as the product's CRCEntity computes it.</summary>
+        private static int Crc(byte[] data) => new CRCEntity(CRCCoding.CRC16CCITT).SumCcitt(data);
 
         /// <summary>
         /// The transmitter's answer to a forwarded request frame: the same address and command,

@@ -150,7 +150,6 @@ namespace Selbera.Comm.Devices.DPC2
     [ProtoContract]
     public class DITGroup
     {
-        [ProtoMember(1)] public Guid Id { get; set; }
         [ProtoMember(2)] public string Name { get; set; }
         [ProtoMember(3)] public Guid ParentId { get; set; }
     }
@@ -161,9 +160,6 @@ namespace Selbera.Comm.Devices.DPC2
     [ProtoContract]
     public class DITTaskHeader
     {
-        [ProtoMember(1)] public Guid Id { get; set; }
-        [ProtoMember(2)] public string Name { get; set; }
-        [ProtoMember(3)] public InstrumentCategory Category { get; set; }
     }
 
     /// <summary>
@@ -172,19 +168,14 @@ namespace Selbera.Comm.Devices.DPC2
     [ProtoContract]
     public class DITRsultInfoHeader
     {
-        [ProtoMember(1)] public Guid Id { get; set; }
-        [ProtoMember(2)] public Guid TaskId { get; set; }
-        [ProtoMember(3)] public string Name { get; set; }
     }
 
     /// <summary>
-    /// A task result: its header and its readings.
+    /// A task result.
     /// </summary>
     [ProtoContract]
     public class DITResultInfo
     {
-        [ProtoMember(1)] public DITRsultInfoHeader Header { get; set; }
-        [ProtoMember(2)] public DITResultData ResultData { get; set; }
     }
 
     /// <summary>
@@ -193,8 +184,6 @@ namespace Selbera.Comm.Devices.DPC2
     [ProtoContract]
     public class DITStandardInfo
     {
-        [ProtoMember(1)] public string Name { get; set; }
-        [ProtoMember(2)] public string SN { get; set; }
     }
 
     /// <summary>
@@ -203,8 +192,6 @@ namespace Selbera.Comm.Devices.DPC2
     [ProtoContract]
     public class DITResultData
     {
-        [ProtoMember(1)] public Guid TaskId { get; set; }
-        [ProtoMember(2)] public DITResultProcessPointList Points { get; set; }
     }
 
     [ProtoContract]

@@ -79,24 +79,6 @@ namespace Selbera.Comm.Devices.DPC2
         }
 
         /// <summary>
-        /// Data-logger records: the logger's JSON record with its channel names split out (a tab
-        /// separates them when DecimalSymbolIndex is "44").
-        /// </summary>
-        public static bool AnalyDataLoggerINFo(string[] returnValue, out List<DataLoggerFileInfo> result)
-        {
-            List<JsonLoggerInfo> infos;
-            bool ok = AnalyDATamanagerINFo(returnValue, out infos);
-            result = infos.Select(i => new DataLoggerFileInfo
-            {
-                JsonLoggerInfo = i,
-                Channels = (i.Channels ?? string.Empty).Split(i.DecimalSymbolIndex == "44" ? '\t' : ',').ToList(),
-                ChannelColors = new List<string>(),
-                ChannelMinMaxs = new List<ChannelRange>()
-            }).ToList();
-            return ok;
-        }
-
-        /// <summary>
         /// "1" is the 24 V supply on, "0" off.
         /// </summary>
         public static bool AnalyDIAGnostic24V(string[] returnValue, out Power24VState result)

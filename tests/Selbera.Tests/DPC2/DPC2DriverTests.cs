@@ -1,5 +1,8 @@
 using System.Net;
 using System.Text;
+using Bots.TestBench.Device;
+using Bots.TestBench.Device.Base.Comm;
+using Selbera.Comm.Commander;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.DPC2;
@@ -154,13 +157,14 @@ namespace Selbera.Tests.DPC2
         public void ADataLoggerFileIsListedAndRead()
         {
             var dpc = new DPC2Instrument("DPC-HOST V1.2.3.4");
-            string json = "{\"Guid\":\"g1\",\"Name\":\"run\",\"ActualCount\":\"2\",\"DecimalSymbolIndex\":\"46\",\"Channels\":\"P\"}";
+            string json = "{\"Guid\":\"g1\",\"Name\":\"run\",\"ActualCount\":\"2\",\"DecimalSymbolIndex\":\"46\",\"Channels\":\"P\",\"ChannelColors\":\"red\",\"ChannelMinMaxs\":\"0,1,0.5,1,0.1,kPa\"}";
             dpc.Files["DataLogger"] = new List<(string, string, byte[])> { ("g1", json, Encoding.UTF8.GetBytes("Time,P (0~100)kPa\r10:00,1.5\r10:01,1.6")) };
             using var host = new TcpInstrumentHost(dpc);
             var device = Device<DPC2Device>(host);
 
             DataLoggerFileInfo info = Assert.Single(device.GetDataLoggerInfos(0, 10).Result);
             Assert.Equal(("g1", "run"), (info.JsonLoggerInfo.Guid, info.JsonLoggerInfo.Name));
+            Assert.Equal(("P", "red", 1.0, "kPa"), (info.Channels[0], info.ChannelColors[0], info.ChannelMinMaxs[0].MaxValue, info.ChannelMinMaxs[0].ChannelUnit));
             DataLoggerStruct file = device.GetDataLoggerDatas(info);
             Assert.Equal(("P", "(0~100)", "kPa"), (file.DataLoggerHeader[1].HeaderText, file.DataLoggerHeader[1].HeaderRange, file.DataLoggerHeader[1].HeaderUnit));
             Assert.Equal(new[] { 1.5, 1.6 }, file.DataLoggerFileData.Select(r => r.ChnnelDatas[0]));
@@ -197,36 +201,32 @@ namespace Selbera.Tests.DPC2
         }
 
         /// <summary>
-        /// The host upgrade as the test bench (ConST326) runs it: init, the data lines written
-        /// raw with the CRC of each block, the size check, then the start.
+        /// The host upgrade through the test bench's own calls (ConST326): init, the data lines
+        /// written raw with the CRC of each block, the size check, then the start.
         /// </summary>
         [Fact]
         public void FirmwareGoesDownInBlocksThatTheDeviceChecks()
         {
             var dpc = new DPC2Instrument("DPC-HOST V1.2.3.4");
+            dpc.Values["VERSion:Host"] = "DPC-HOST V1.2.3.4";
             using var host = new TcpInstrumentHost(dpc);
-            var device = Device<DPC2Device>(host);
+            var bench = new ConST326 { CommConfig = new EthernetConfig { IP = "127.0.0.1", Port = host.Port } };
+            Assert.True(bench.Open());
             byte[] package = Enumerable.Range(0, 50000).Select(i => (byte)(i * 7)).ToArray();
+            var crc = new CRCEntity(CRCCoding.加密与非加密模式);
 
-            Assert.True(device.UpdateInit().Result);
-            string Line(byte[] block, int crc) => "3721UPDATE:UPDate:DATa:DOWNload DPC.dpcupdate," + Convert.ToBase64String(block) + "," + crc + "\r\n";
-            string Send(string line)
-            {
-                device.CommInstance.ClearInBuffer();
-                device.CommInstance.Write(Encoding.ASCII.GetBytes(line));
-                for (int i = 0; i < 200 && device.CommInstance.Available == 0; i++) Thread.Sleep(10);
-                device.CommInstance.Read(out byte[] reply);
-                return Encoding.UTF8.GetString(reply);
-            }
+            Assert.True(bench.UpdateInit());
             foreach (var block in package.Chunk(20480))
-                Assert.Contains("1", Send(Line(block, new Selbera.Comm.Commander.CRCEntity(Selbera.Comm.Commander.CRCCoding.加密与非加密模式).SumCcitt(block))));
-            Assert.Equal(50000, device.UpdateInfo("DPC.dpcupdate").Result);
+                Assert.True(bench.DownloadFile("DPC.dpcupdate", Convert.ToBase64String(block), ((ushort)crc.Sum(block)).ToString()));
+            Assert.True(bench.UpdateInfo("DPC.dpcupdate", out int length));
+            Assert.Equal(50000, length);
 
             // A block whose CRC does not match is refused and not kept.
-            Assert.DoesNotContain("1", Send(Line(new byte[] { 1, 2, 3 }, 0)));
-            Assert.Equal(50000, device.UpdateInfo("DPC.dpcupdate").Result);
+            Assert.False(bench.DownloadFile("DPC.dpcupdate", Convert.ToBase64String(new byte[] { 1, 2, 3 }), "0"));
+            Assert.True(bench.UpdateInfo("DPC.dpcupdate", out length));
+            Assert.Equal(50000, length);
 
-            Assert.True(device.UpdateStart("DPC.dpcupdate", true, true).IsCorrect);
+            Assert.True(bench.UpdateStart("DPC.dpcupdate", true, true));
             Assert.Equal(package, dpc.Firmware["DPC.dpcupdate"].ToArray());
             Assert.Equal("DPC.dpcupdate", dpc.Started);
         }

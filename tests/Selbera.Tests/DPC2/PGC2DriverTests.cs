@@ -1,4 +1,6 @@
 using System.Net;
+using Bots.TestBench.Device;
+using Bots.TestBench.Device.Base.Comm;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;
@@ -37,29 +39,33 @@ namespace Selbera.Tests.DPC2
         }
 
         /// <summary>
-        /// The gauge upgrade as the test bench (ConST283) runs it: init, the data blocks with the
-        /// CRC of each, the size check, then the start.
+        /// The gauge upgrade through the test bench's own calls (ConST283): init, the data blocks
+        /// with the CRC of each, the size check, then the start.
         /// </summary>
         [Fact]
         public void FirmwareGoesDownInBlocksThatTheDeviceChecks()
         {
             var pgc = new DPC2Instrument("PGC V1.0.0.0");
+            pgc.Values["VERSion:Customer"] = "PGC-HOST 1.2.0.0";
             using var host = new TcpInstrumentHost(pgc);
-            var device = new PGC2Device(IPAddress.Loopback, host.Port);
+            var bench = new ConST283 { CommConfig = new EthernetConfig { IP = "127.0.0.1", Port = host.Port } };
+            Assert.True(bench.Open());
             byte[] package = Enumerable.Range(0, 30000).Select(i => (byte)(i * 3)).ToArray();
             var crc = new CRCEntity(CRCCoding.Little_Endian);
 
-            Assert.True(device.UpdateInit().Result);
+            Assert.True(bench.UpdateInit());
             foreach (var block in package.Chunk(10240))
-                Assert.True(device.UpdateDataDownload("PGC.pgcupdate", Convert.ToBase64String(block), ((ushort)crc.Sum(block)).ToString()).Result);
-            Assert.Equal(30000, device.UpdateInfo().Result);
+                Assert.True(bench.DownloadFile("PGC.pgcupdate", Convert.ToBase64String(block), ((ushort)crc.Sum(block)).ToString()));
+            Assert.True(bench.UpdateInfo(out int length));
+            Assert.Equal(30000, length);
 
-            Assert.False(device.UpdateDataDownload("PGC.pgcupdate", Convert.ToBase64String(new byte[] { 9 }), "1").Result);
-            Assert.Equal(30000, device.UpdateInfo().Result);
+            Assert.False(bench.DownloadFile("PGC.pgcupdate", Convert.ToBase64String(new byte[] { 9 }), "1"));
+            Assert.True(bench.UpdateInfo(out length));
+            Assert.Equal(30000, length);
 
-            Assert.True(device.UpdateStart("PGC.pgcupdate", true, false).IsCorrect);
+            Assert.True(bench.UpdateStart("PGC.pgcupdate", true, false));
             Assert.Equal(package, pgc.Firmware["PGC.pgcupdate"].ToArray());
-            Assert.Equal("-256", device.UpdateStart("other.pgcupdate", true, false).ErrorCode.Code);
+            Assert.False(bench.UpdateStart("other.pgcupdate", true, false));
         }
     }
 }

@@ -805,8 +805,7 @@ namespace Selbera.Comm.Devices
         public iResponse<iVersion> GetiVersion(VersionType versionType)
         {
             // Underscores in the VersionType name become colons inside the quoted argument. For
-            // example, a member named A_B would be sent as "A:B". None of the members shown
-            // contain an underscore, so they go through unchanged.
+            // example, OS_FIRMware is sent as "OS:FIRMware".
             string WriteCmd = string.Format("SYSTem:VERSion? \"{0}\"", versionType.ToString().Replace('_', ':'));
             AnalyseReturnValueHandler<iVersion> analyseHandle = (string[] returnValue, out iVersion result) =>
                 {
