@@ -47,16 +47,18 @@ namespace Bots.Terminal.App.Models
             Type type = Assembly.Load(DeviceAssembly).GetTypes().FirstOrDefault(t => t.Name == DeviceName);
             Bitmap bitmap = type == null ? null : (Activator.CreateInstance(type) as BaseDevice)?.GetDeviceMainImage();
             if (bitmap == null) return;
-            MemoryStream stream = new MemoryStream();
-            bitmap.Save(stream, ImageFormat.Png);
-            stream.Position = 0;
-            BitmapImage image = new BitmapImage();
-            image.BeginInit();
-            image.CacheOption = BitmapCacheOption.OnLoad;
-            image.StreamSource = stream;
-            image.EndInit();
-            image.Freeze();
-            ModuleImage = image;
+            using (MemoryStream stream = new MemoryStream())
+            {
+                bitmap.Save(stream, ImageFormat.Png);
+                stream.Position = 0;
+                BitmapImage image = new BitmapImage();
+                image.BeginInit();
+                image.CacheOption = BitmapCacheOption.OnLoad;
+                image.StreamSource = stream;
+                image.EndInit();
+                image.Freeze();
+                ModuleImage = image;
+            }
         }
 
         /// <summary>

@@ -21,5 +21,7 @@ namespace Bots.Terminal.App.Properties
         public static string CurrentVersion => "当前版本";
         public static string UpgradeVersion => "升级版本";
         public static string Result => "升级结果";
+        /// <summary>By UpgradeResult value: unknown (not finished), failed, completed.</summary>
+        public static string[] UpgradeResults => new[] { string.Empty, "升级失败", "升级成功" };
     }
 }

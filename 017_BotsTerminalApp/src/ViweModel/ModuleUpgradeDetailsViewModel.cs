@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Input;
 using Bots.Terminal.App.Models;
+using Bots.Terminal.App.Properties;
 using Bots.TestBench.Device.Upgrade;
 using Bots.TestBench.MVVM.Windows.Mvvm;
 using Selbera.Resources.Base;
@@ -59,7 +60,8 @@ namespace Bots.Terminal.App.ViweModel
 
         public string ProgressBarValueStr => UpgradeInfo.ProgressBarValueStr;
 
-        public UpgradeResult UpgradeResult => UpgradeInfo.UpgradeResult;
+        /// <summary>The result by value (UpgradeResult has several names for each value).</summary>
+        public string UpgradeResult => Resources.UpgradeResults[(int)UpgradeInfo.UpgradeResult];
 
         /// <summary>Reads the device's upgrade info again into every binding.</summary>
         public void Refresh()
