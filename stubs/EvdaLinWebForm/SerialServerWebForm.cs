@@ -17,6 +17,10 @@ namespace Selbera.Stubs
         private readonly HttpListener listener = new HttpListener();
         public List<(string Page, string Body)> Posts { get; } = new List<(string Page, string Body)>();
 
+        /// <summary>A random loopback address (not 127.0.0.x), which keeps runs that share port 80 apart.</summary>
+        public static IPAddress AnyLoopbackAddress() =>
+            new IPAddress(new byte[] { 127, (byte)Random.Shared.Next(1, 255), (byte)Random.Shared.Next(1, 255), (byte)Random.Shared.Next(2, 255) });
+
         public SerialServerWebForm(IPAddress loopbackAddress)
         {
             listener.Prefixes.Add("http://" + loopbackAddress + ":80/");

@@ -1,6 +1,7 @@
-// Stand-in links for the simulated instruments: a TCP server and a UDP responder on 127.0.0.1
-// (free ports), and a pseudo-terminal pair (openpty from libc) whose slave, /dev/pts/N, a
-// serial client opens as its port while the instrument answers on the master.
+// Stand-in links for the simulated instruments: a TCP server (on 127.0.0.1 or another loopback
+// address) and a UDP responder on 127.0.0.1 (free ports), and a pseudo-terminal pair (openpty
+// from libc) whose slave, /dev/pts/N, a serial client opens as its port while the instrument
+// answers on the master.
 using System;
 using System.IO;
 using System.Net;
@@ -13,10 +14,11 @@ namespace Selbera.Stubs.Instruments
 {
     public sealed class TcpInstrumentHost : IDisposable
     {
-        private readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        private readonly TcpListener listener;
 
-        public TcpInstrumentHost(Instrument instrument)
+        public TcpInstrumentHost(Instrument instrument, IPAddress address = null)
         {
+            listener = new TcpListener(address ?? IPAddress.Loopback, 0);
             listener.Start();
             new Thread(() =>
             {

@@ -52,8 +52,6 @@ namespace Bots.TestBench.Device.Upgrade
 
         public string Name { get; set; }
         public string Content { get; set; }
-
-        public override string ToString() => Name + ":" + Content;
     }
 
     /// <summary>

@@ -8,8 +8,8 @@ namespace Bots.TestBench.Util
 {
     public static class USBHelper
     {
-        /// <summary>The serial ports behind USB, by where they plug in.</summary>
-        public const string SerialByPath = "/dev/serial/by-path";
+        /// <summary>The serial ports behind USB, by where they plug in (elsewhere than Windows).</summary>
+        public static string SerialByPath { get; set; } = "/dev/serial/by-path";
 
         /// <summary>
         /// USB serial ports: location → port name. On Windows the location is the device's

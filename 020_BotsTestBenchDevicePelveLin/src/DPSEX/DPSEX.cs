@@ -27,10 +27,10 @@ namespace Bots.TestBench.Device.DPSEX
         public Action<string, string> messageAction;
 
         /// <summary>The ConST command that starts the module's loader (no file of the tree names it).</summary>
-        public const string BootloaderCommand = "OBOOT";
+        private const string BootloaderCommand = "OBOOT";
 
         /// <summary>Times a download is sent again while the module reports another CRC.</summary>
-        public const int DownloadTries = 3;
+        private const int DownloadTries = 3;
 
         private const byte Head = 0xC0;
         private const byte LoaderAddress = 0x01;

@@ -10,8 +10,9 @@ using Resources = Bots.TestBench.Device.Base.Properties.Resources;
 namespace Selbera.Tests.BotsUpgrade
 {
     /// <summary>
-    /// A PGC-EX on a serial port (a pseudo-terminal). The upgrade finds the port again after the
-    /// reboot by its USB location, so the pty is given one under /dev/serial/by-path (root).
+    /// A PGC-EX on a serial port (a pseudo-terminal). SerialPort.GetPortNames never lists a pty, so
+    /// the upgrade finds the port again after the reboot by its USB location: the pty is given one
+    /// in a by-path folder of the test's own.
     /// </summary>
     [Collection("Bots upgrade")]
     public class ConST320EXUpgradeTests : IDisposable
@@ -22,7 +23,6 @@ namespace Selbera.Tests.BotsUpgrade
         private readonly CstLoaderV2Device loader;
         private readonly PtyInstrumentHost pty;
         private readonly ConST320EX device;
-        private readonly bool byPathCreated = !Directory.Exists(USBHelper.SerialByPath);
         private readonly byte[] internalImage, externalImage;
 
         public ConST320EXUpgradeTests()
@@ -32,7 +32,7 @@ namespace Selbera.Tests.BotsUpgrade
             dpc.Values["VERSion:APPLication"] = "PGC-EX V1.0.0.1";
             loader = new CstLoaderV2Device(dpc) { External = new CSTLoaderV2ExternalFlash { PackageMaxLength = 1024, PackageMaxTimeout = 500, ErasureFlashTimeoutFor1M = 1000, FlashAddress = 0x60000000, FlashUsableLength = 0x100000, FlashOffset = 0 } };
             pty = new PtyInstrumentHost(loader);
-            Directory.CreateDirectory(USBHelper.SerialByPath);
+            USBHelper.SerialByPath = Directory.CreateDirectory(Path.Combine(folder, "by-path")).FullName;
             File.CreateSymbolicLink(Path.Combine(USBHelper.SerialByPath, location), pty.SlaveName);
 
             internalImage = new byte[0x200 + 5000];
@@ -49,8 +49,6 @@ namespace Selbera.Tests.BotsUpgrade
 
         public void Dispose()
         {
-            File.Delete(Path.Combine(USBHelper.SerialByPath, location));
-            if (byPathCreated) Directory.Delete("/dev/serial", true);
             pty.Dispose();
             Directory.Delete(folder, true);
         }
@@ -77,7 +75,9 @@ namespace Selbera.Tests.BotsUpgrade
             loader.Run += () =>
             {
                 dpc.Values["VERSion:APPLication"] = loader.FlashedVersion("PGC-EX");
-                // Back on its own port name, which a pty is not listed under, the device needs no location.
+                // After the run the device polls until GetPortNames lists its port, which a pty never
+                // is: with a location it would poll 500 × 2 s, without one it stops at once; the new
+                // version is read as the upgrade ends.
                 device.DeviceLocation = null;
             };
 

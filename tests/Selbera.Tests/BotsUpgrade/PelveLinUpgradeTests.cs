@@ -19,6 +19,8 @@ namespace Selbera.Tests.BotsUpgrade
         private readonly string folder = Directory.CreateTempSubdirectory("pelvelin").FullName;
         private readonly PelveLinInstrument instrument = new PelveLinInstrument();
         private readonly TcpInstrumentHost host;
+        // Over the network the module's baud rate is posted to port 80 of the controller's address.
+        private readonly IPAddress address = SerialServerWebForm.AnyLoopbackAddress();
         private readonly UpgradeFileServer server = new UpgradeFileServer();
 
         public PelveLinUpgradeTests()
@@ -26,7 +28,7 @@ namespace Selbera.Tests.BotsUpgrade
             UpgradeFile.LocalCacheRoot = Path.Combine(folder, "cache");
             instrument.Dpg.AppVersion = "DPG V4.2.0.0";
             instrument.Dpg.ModuleVersion = "DPS-EX V1.0.0.0";
-            host = new TcpInstrumentHost(instrument);
+            host = new TcpInstrumentHost(instrument, address);
         }
 
         public void Dispose()
@@ -61,7 +63,7 @@ namespace Selbera.Tests.BotsUpgrade
                     new UpgradeFile { FileKey = "DPSEXUPDATE", IsLocal = true, LocalFilePath = moduleFile, FileExtension = ".bin", RemoteURL = "DPSEX" },
                 },
             };
-            var device = new PelveLin { CommConfig = new EthernetConfig { IP = "127.0.0.1", Port = host.Port } };
+            var device = new PelveLin { CommConfig = new EthernetConfig { IP = address.ToString(), Port = host.Port } };
             device.SetUpgradeSetting((UpgradeSetting)setting.Clone());
             Assert.True(device.Open());
             device.RefreshCurrentVersion();
@@ -74,7 +76,7 @@ namespace Selbera.Tests.BotsUpgrade
         [Fact]
         public void UpgradesTheControllerThenItsModuleFromThePackages()
         {
-            using var webForm = new SerialServerWebForm(IPAddress.Loopback);
+            using var webForm = new SerialServerWebForm(address);
             var (device, main, module) = Device(true);
             Assert.Equal("DPG V4.2.0.0", device.UpgradeInfo.VersionInfoDic["MainFirmware"].CurrentVersion);
             Assert.Equal("DPG V4.3.0.0", device.UpgradeInfo.VersionInfoDic["MainFirmware"].UpgradeVersion);

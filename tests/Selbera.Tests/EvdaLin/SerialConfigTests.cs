@@ -8,14 +8,10 @@ namespace Selbera.Tests.EvdaLin
 {
     public class SerialConfigTests
     {
-        // The code posts to port 80 of the address; a random loopback address keeps runs apart.
-        private static IPAddress AnyLoopbackAddress() =>
-            new IPAddress(new byte[] { 127, (byte)Random.Shared.Next(1, 255), (byte)Random.Shared.Next(1, 255), (byte)Random.Shared.Next(2, 255) });
-
         [Fact]
         public void ConfigCompleteThenExecutePostsThePortSettingsToTheForm()
         {
-            IPAddress ip = AnyLoopbackAddress();
+            IPAddress ip = SerialServerWebForm.AnyLoopbackAddress();
             using var server = new SerialServerWebForm(ip);
             var config = new SerialConfig();
 
@@ -30,7 +26,7 @@ namespace Selbera.Tests.EvdaLin
         {
             var config = new SerialConfig();
 
-            Assert.False(config.Execute(AnyLoopbackAddress(), "sav=1"));
+            Assert.False(config.Execute(SerialServerWebForm.AnyLoopbackAddress(), "sav=1"));
             Assert.Contains("refused", config.ExceptionInfo, StringComparison.OrdinalIgnoreCase);
         }
     }

@@ -20,8 +20,6 @@ namespace Bots.TestBench.Device.Base.Comm
         {
             return ConSTScanister.ScanVersionStr(CommBuilder.CreateCommClient(GetCommSettings()));
         }
-
-        public override string ToString() => ToCommConfigKey();
     }
 
     public class USBConfig : CommConfig
@@ -30,12 +28,9 @@ namespace Bots.TestBench.Device.Base.Comm
 
         public ushort Pid { get; set; }
 
-        /// <summary>USB location; empty for the first device with this VID and PID.</summary>
-        public string Location { get; set; }
+        public override CommSettings GetCommSettings() => new UsbCommSettings(Vid, Pid);
 
-        public override CommSettings GetCommSettings() => new UsbCommSettings(Vid, Pid, Location);
-
-        public override string ToCommConfigKey() => string.Format("USB:{0:X4}:{1:X4}:{2}", Vid, Pid, Location);
+        public override string ToCommConfigKey() => string.Format("USB:{0:X4}:{1:X4}", Vid, Pid);
     }
 
     public class SerialPortConfig : CommConfig
@@ -44,13 +39,7 @@ namespace Bots.TestBench.Device.Base.Comm
 
         public int Bauds { get; set; } = 9600;
 
-        public int DataBits { get; set; } = 8;
-
-        public StopBits StopBits { get; set; } = StopBits.One;
-
-        public Parity Parity { get; set; } = Parity.None;
-
-        public override CommSettings GetCommSettings() => new SerialPortCommSettings(SPName, Bauds, DataBits, StopBits, Parity);
+        public override CommSettings GetCommSettings() => new SerialPortCommSettings(SPName, Bauds, 8, StopBits.One, Parity.None);
 
         public override string ToCommConfigKey() => SPName;
     }
