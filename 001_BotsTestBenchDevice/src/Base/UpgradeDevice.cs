@@ -21,8 +21,12 @@ namespace Bots.TestBench.Device.Base
 
         public bool RequestStopUpgrade { get; set; }
 
-        /// <summary>Set by LoadUpgradeFile from the package's Update.ini.</summary>
-        public bool IsMatchVersion { get; set; }
+        /// <summary>
+        /// Whether the package suits the device: the terminal lists a device only when it does. True
+        /// unless LoadUpgradeFile reads otherwise from a package's Update.ini (the ConST320EX and the
+        /// PelveLin have none).
+        /// </summary>
+        public bool IsMatchVersion { get; set; } = true;
 
         /// <summary>The last upgrade message, "name:content".</summary>
         public string CurrentPosition { get; set; }

@@ -60,6 +60,7 @@ namespace Selbera.Tests.BotsUpgrade
             device.RefreshCurrentVersion();
             Assert.True(device.CheckUpgradeFile());
             device.LoadUpgradeFile();
+            Assert.True(device.IsVersionMatching() && device.IsUpgradable());
             Assert.Equal(0, device.UpgradeFileCheck());
             Assert.Equal("PGC-EX V1.0.0.1", device.UpgradeInfo.VersionInfoDic["MainFirmware"].CurrentVersion);
             Assert.Equal("PGC-EX V1.0.0.2", device.UpgradeInfo.VersionInfoDic["MainFirmware"].UpgradeVersion);

@@ -34,7 +34,7 @@ namespace Selbera.Tests.BotsUpgrade
             var program = Packages.Program();
             var device = new ConST283 { CommConfig = new EthernetConfig { IP = "127.0.0.1", Port = host.Port } };
             device.SetUpgradeSetting(Setting("DPCv1.3.0.0.pgcupdate", "showmethemoney",
-                ("Update.ini", Packages.Text("{\"MatchFirmware\":false,\"MatchHardware\":true}")),
+                ("Update.ini", Packages.Text("{\"MatchFirmware\":false,\"MatchHardware\":false}")),
                 ("Application/PGC.exe", program.Content),
                 ("CDP/IPM.bin", Packages.Text("DPS-EX V1.0.0.9\0 DPS-EX V1.0.0.9\0"))));
 
@@ -44,7 +44,7 @@ namespace Selbera.Tests.BotsUpgrade
             device.LoadUpgradeFile();
 
             Assert.Equal("PGC-HOST V1.2.0.0", device.UpgradeInfo.VersionInfoDic["MainFirmware"].CurrentVersion);
-            Assert.True(device.IsVersionMatching());
+            Assert.False(device.IsVersionMatching());
             UpgradeFile package = device.UpgradeSetting.GetMainUpgradeFile();
             Assert.Equal("PGC-HOST V" + program.Version, package.Versions["MainFirmware"]);
             Assert.Equal("DPS-EX V1.0.0.9", package.Versions["CDP"]);
@@ -79,7 +79,7 @@ namespace Selbera.Tests.BotsUpgrade
         }
 
         [Fact]
-        public void APackageThatDoesNotOpenWithItsPasswordGivesNoVersionAndNoMatch()
+        public void APackageThatDoesNotOpenWithItsPasswordGivesNoVersion()
         {
             var pgc = new DPC2Instrument("PGC V1.0.0.0");
             pgc.Values["VERSion:Customer"] = "PGC-HOST 1.2.0.0";
@@ -92,7 +92,6 @@ namespace Selbera.Tests.BotsUpgrade
             Assert.True(device.CheckUpgradeFile());
             device.LoadUpgradeFile();
 
-            Assert.False(device.IsVersionMatching());
             Assert.Empty(device.UpgradeSetting.GetMainUpgradeFile().Versions);
         }
     }

@@ -69,6 +69,7 @@ namespace Selbera.Tests.BotsUpgrade
             device.RefreshCurrentVersion();
             Assert.True(device.CheckUpgradeFile());
             device.LoadUpgradeFile();
+            Assert.True(device.IsVersionMatching() && device.IsUpgradable());
             device.RefreshUpdateVersion();
             return (device, main, module);
         }
