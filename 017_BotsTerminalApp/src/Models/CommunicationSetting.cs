@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO.Ports;
 using System.Linq;
 using Bots.TestBench.Device.Base.Comm;
-using Selbera.IO.USB;
 
 namespace Bots.Terminal.App.Models
 {
@@ -42,17 +41,15 @@ namespace Bots.Terminal.App.Models
         public int Priority { get; set; }
 
         /// <summary>
-        /// The ports of this entry: each attached USB device with the VID and PID (by its USB
-        /// location), each serial port, or the one network address.
+        /// The ports of this entry: the USB device with the VID and PID, each serial port, or the
+        /// one network address.
         /// </summary>
         public List<CommConfig> ToCommConfigs()
         {
             switch (CommType)
             {
                 case CommType.USB:
-                    List<USBClass.DeviceProperties> devices = new List<USBClass.DeviceProperties>();
-                    USBClass.GetUSBDevice(Vid, Pid, ref devices, false);
-                    return devices.Select(d => (CommConfig)new USBConfig { Vid = Vid, Pid = Pid, Location = d.DeviceLocation }).ToList();
+                    return new List<CommConfig> { new USBConfig { Vid = Vid, Pid = Pid } };
                 case CommType.SerialPort:
                     string[] names = string.IsNullOrEmpty(SPName) ? SerialPort.GetPortNames() : new string[] { SPName };
                     return names.Select(n => (CommConfig)new SerialPortConfig { SPName = n, Bauds = Bauds }).ToList();

@@ -10,6 +10,9 @@ namespace Bots.Terminal.App.Models
     {
         public UpgradeDevice UpgradeDevice { get; set; }
 
+        /// <summary>端口: the key of the device's port.</summary>
+        public string Port => UpgradeDevice.CommConfig.ToCommConfigKey();
+
         private bool _ISelected;
 
         /// <summary>
