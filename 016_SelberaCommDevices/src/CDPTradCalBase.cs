@@ -123,7 +123,7 @@ namespace Selbera.Comm.Devices
                 string text;
                 value = default(T);
                 if (!AnalyseResult(out text, out err, r, COMMANDNAME, receiveEnd, receiveCrlf)) return false;
-                return Handle(analyseReturnValue, new[] { text }, out value, ref err);
+                return Parse(new[] { text }, analyseReturnValue, out value, ref err);
             });
         }
 
@@ -147,22 +147,8 @@ namespace Selbera.Comm.Devices
                 string text;
                 value = default(T);
                 if (!AnalyseResult(out text, out err, r, command, fieldCount, valueIndex)) return false;
-                return Handle(analyseReturnValue, new[] { text }, out value, ref err);
+                return Parse(new[] { text }, analyseReturnValue, out value, ref err);
             });
-        }
-
-        private static bool Handle<T>(AnalyseReturnValueHandler<T> analyse, string[] values, out T value, ref iErrorCode err)
-        {
-            value = default(T);
-            try
-            {
-                if (analyse(values, out value)) return true;
-            }
-            catch (Exception)
-            {
-            }
-            err = iErrorCode.Fault3001;
-            return false;
         }
 
         #endregion

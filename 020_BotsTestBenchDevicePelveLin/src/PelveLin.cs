@@ -99,7 +99,7 @@ namespace Bots.TestBench.Device.PelveLin
                                                                     , StopBits.One
                                                                     , (commSettings as SerialPortCommSettings).Parity);
                 else if (commSettings is SocketCommSettings)
-                    baseDevice = new LoaderUpgradeBase((commSettings as SocketCommSettings).Address, (commSettings as SocketCommSettings).IPPort);
+                    baseDevice = new LoaderUpgradeBase((commSettings as SocketCommSettings).IPAddress, (commSettings as SocketCommSettings).IPPort);
 
 
                 bool setOK = false;

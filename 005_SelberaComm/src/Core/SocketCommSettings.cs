@@ -11,12 +11,6 @@ namespace Selbera.Comm.Core
     [Serializable]
     public class SocketCommSettings : CommSettings
     {
-        public SocketCommSettings()
-        {
-            ReadTimeout = WriteTimeout = 1000;
-            WorkMode = CommMode.TCP;
-        }
-
         public SocketCommSettings(IPAddress address, int port, bool isConnectionOriented)
             : this(address, port, isConnectionOriented, TimeSpan.FromMilliseconds(-1))
         {
@@ -24,7 +18,7 @@ namespace Selbera.Comm.Core
 
         public SocketCommSettings(IPAddress address, int port, bool isConnectionOriented, TimeSpan connectTimeout)
         {
-            IPAddress = address;
+            IPAddress = address.ToString();
             IPPort = port;
             SocketConnectTimeout = connectTimeout;
             // A TcpClient takes no -1 (no timeout) on Linux; reads run only on data that arrived.
@@ -33,41 +27,27 @@ namespace Selbera.Comm.Core
         }
 
         /// <summary>
-        /// Kept as text so the settings can be written to XML.
+        /// The address as text, as the loader devices take it.
         /// </summary>
-        public string Address { get; set; }
-
-        [System.Xml.Serialization.XmlIgnore]
-        public IPAddress IPAddress
-        {
-            get { return string.IsNullOrEmpty(Address) ? null : IPAddress.Parse(Address); }
-            set { Address = value == null ? null : value.ToString(); }
-        }
+        public string IPAddress { get; set; }
 
         public int IPPort { get; set; }
 
-        [System.Xml.Serialization.XmlIgnore]
         public IPEndPoint IpEndPoint
         {
-            get { return new IPEndPoint(IPAddress, IPPort); }
+            get { return new IPEndPoint(System.Net.IPAddress.Parse(IPAddress), IPPort); }
         }
 
         /// <summary>
         /// Zero or less means a plain blocking connect.
         /// </summary>
-        [System.Xml.Serialization.XmlIgnore]
         public TimeSpan SocketConnectTimeout { get; set; }
 
         public int MaxConnectRetryCount { get; set; } = 1;
 
-        public bool IsConnectionOriented
-        {
-            get { return WorkMode != CommMode.UDP; }
-        }
-
         public override string ToString()
         {
-            return string.Format("{0}:{1}", Address, IPPort);
+            return string.Format("{0}:{1}", IPAddress, IPPort);
         }
     }
 }

@@ -6,6 +6,7 @@ using Selbera.Comm.Commander;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
 using Selbera.Domain.Mechanics;
+using Selbera.IO.CP2110HID;
 
 namespace Selbera.Comm.Devices
 {
@@ -62,12 +63,19 @@ namespace Selbera.Comm.Devices
         public BaseDevice(string serialPortName, DefaultDeviceCommSettings defaultDeviceCommSetting, bool dtr, bool rts, Handshake handshake)
             : this(new SerialPortCommSettings(serialPortName, defaultDeviceCommSetting.Baudrate, defaultDeviceCommSetting.DataBits, defaultDeviceCommSetting.StopBits, defaultDeviceCommSetting.Parity, dtr, rts, handshake))
         {
-            DefaultDeviceCommSettings = defaultDeviceCommSetting;
             isDefaultSerialLink = true;
         }
 
         public BaseDevice(ushort vid, ushort pid, string location)
             : this(new UsbCommSettings(vid, pid, location))
+        {
+        }
+
+        /// <summary>
+        /// A device behind a CP2110 HID-to-UART bridge talks through the bridge's client.
+        /// </summary>
+        public BaseDevice(HidToUartCommSettings settings)
+            : this(new Cp2110CommClient(settings))
         {
         }
 
@@ -101,15 +109,12 @@ namespace Selbera.Comm.Devices
         /// </summary>
         public char[] CmdPostfixs { get; set; } = new char[0];
 
-        public DefaultDeviceCommSettings DefaultDeviceCommSettings { get; private set; }
-
         /// <summary>
-        /// Stores the family's serial defaults. A link opened by port name alone takes them at
-        /// once; a link given its own settings keeps them.
+        /// A link opened by port name alone takes the family's serial defaults at once; a link
+        /// given its own settings keeps them.
         /// </summary>
         public void SetDefaultDeviceCommSettings(DefaultDeviceCommSettings settings)
         {
-            DefaultDeviceCommSettings = settings;
             SerialPortCommSettings serial = CommInstance.Settings as SerialPortCommSettings;
             if (!isDefaultSerialLink || serial == null || settings == null || !settings.Enabled) return;
             serial.Baudrate = settings.Baudrate;
@@ -181,6 +186,23 @@ namespace Selbera.Comm.Devices
         public virtual string GetSN()
         {
             return SN;
+        }
+
+        /// <summary>
+        /// Hands the reply's values to a parser; one that refuses or throws gives Fault3001.
+        /// </summary>
+        protected static bool Parse<T>(string[] values, AnalyseReturnValueHandler<T> analyse, out T returnValue, ref iErrorCode errCode)
+        {
+            returnValue = default(T);
+            try
+            {
+                if (analyse(values, out returnValue)) return true;
+            }
+            catch (Exception)
+            {
+            }
+            errCode = iErrorCode.Fault3001;
+            return false;
         }
 
         #region Calibration steps a family may offer

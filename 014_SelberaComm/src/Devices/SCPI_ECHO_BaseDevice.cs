@@ -188,20 +188,6 @@ namespace Selbera.Comm.Devices
             return Parse(values, (string[] v, out T r) => (r = analyseReturnValue(v)) != null, out returnValue, ref errCode);
         }
 
-        private static bool Parse<T>(string[] values, AnalyseReturnValueHandler<T> analyse, out T returnValue, ref iErrorCode errCode)
-        {
-            returnValue = default(T);
-            try
-            {
-                if (analyse(values, out returnValue)) return true;
-            }
-            catch (Exception)
-            {
-            }
-            errCode = iErrorCode.Fault3001;
-            return false;
-        }
-
         #endregion
 
         #region OnExecute: exchange, parse and retry

@@ -11,7 +11,7 @@ namespace Selbera.Tool
     {
         private static readonly object locker = new object();
 
-        public static string LogFolder { get; set; } = Path.Combine(AppContext.BaseDirectory, "Log");
+        private static readonly string LogFolder = Path.Combine(AppContext.BaseDirectory, "Log");
 
         public static void WriteLog(string message)
         {

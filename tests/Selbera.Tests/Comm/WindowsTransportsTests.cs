@@ -1,6 +1,5 @@
 using Selbera.Comm.Commander;
 using Selbera.Comm.Core;
-using Selbera.Comm.Core.Hid;
 using Selbera.IO.CP2110HID;
 using Selbera.IO.USB;
 using Xunit;
@@ -11,19 +10,6 @@ namespace Selbera.Tests.Comm
     // without them.
     public class WindowsTransportsTests
     {
-        [Fact]
-        public void AHidReportIsSentAsItsIdThenItsDataPaddedToTheReportLength()
-        {
-            var sent = new HidReport(0, new byte[] { 0x31, 0x32 }, 5);
-            Assert.Equal(new byte[] { 0, 0x31, 0x32, 0, 0 }, sent.GetBytes());
-
-            var read = new HidReport(new byte[] { 2, 0x4F, 0x4B, 0 });
-            Assert.Equal((2, 4), (read.Id, read.Size));
-            Assert.Equal(new byte[] { 0x4F, 0x4B, 0 }, read.Data);
-            Assert.False(read.IsIrqReport);
-            Assert.True(new HidReport(new byte[] { 1, 0, 0 }).IsIrqReport);
-        }
-
         [Fact]
         public void TheUsbAndHidFacadesAndClientsFindNoDeviceHereAndSaySo()
         {

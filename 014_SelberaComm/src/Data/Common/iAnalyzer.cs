@@ -538,7 +538,8 @@ namespace Selbera.Comm.Data.Common
         }
 
         #endregion
-            #region - Reply parsers (AnalyseReturnValueHandler shape): the first reply value
+
+        #region - Reply parsers (AnalyseReturnValueHandler shape): the first reply value
         /// <summary>
         /// "1", "ON" or "TRUE" is true; "0", "OFF" or "FALSE" is false; anything else fails.
         /// </summary>
@@ -589,11 +590,6 @@ namespace Selbera.Comm.Data.Common
         }
 
         public static bool ICStringToOnOFFLine(string[] returnValue, out OnOFFLineState result)
-        {
-            return ICStringToEnum(returnValue, out result);
-        }
-
-        public static bool ICStringToHartProcessItem(string[] returnValue, out HartProcessItem result)
         {
             return ICStringToEnum(returnValue, out result);
         }

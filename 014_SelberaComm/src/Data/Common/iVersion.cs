@@ -8,7 +8,7 @@ namespace Selbera.Comm.Data.Common
     /// caller may fill it in.
     /// </summary>
     [Serializable]
-    public class iVersion : IComparable<iVersion>
+    public class iVersion
     {
         public iVersion()
         {
@@ -45,7 +45,7 @@ namespace Selbera.Comm.Data.Common
         public int Revision { get; set; } = -1;
         public string Suffix { get; set; } = string.Empty;
 
-        public int CompareTo(iVersion other)
+        private int CompareTo(iVersion other)
         {
             if (other is null) return 1;
             int c = MajorVersion.CompareTo(other.MajorVersion);
