@@ -86,12 +86,12 @@ namespace Selbera.Tests.ProtocolDevices
         }
 
         [Fact]
-        public void CppiV2DeviceErrorsAndBadCrcFail()
+        public void CppiV2DeviceErrorsBadCrcAndLostReplies()
         {
             var instrument = new CppiInstrument();
             instrument.Codes[0x21] = new byte[] { 0x05 };
             using var host = new TcpInstrumentHost(instrument);
-            var device = new CPPIV2BaseDevice(IPAddress.Loopback, host.Port) { RetryTimeSpan = 10 };
+            var device = new CPPIV2BaseDevice(IPAddress.Loopback, host.Port) { RetryTimeSpan = 10, Policy = new iPolicy(300, 50, 1) };
 
             Assert.Equal(iErrorCode.Fault6000, device.OnExecute((byte)0x22).ErrorCode);
             Assert.Equal(iErrorCode.Fault6000, device.OnExecuteExpandedCommand(0x2222).ErrorCode);
@@ -100,6 +100,12 @@ namespace Selbera.Tests.ProtocolDevices
             instrument.CorruptReplies = 1;
             instrument.CorruptAt = -2; // the CRC16 of an extended frame
             Assert.Equal(iErrorCode.Fault2011, device.OnExecuteExpandedCommand(0x21).ErrorCode);
+
+            device.RetryCount = 1;
+            instrument.DropRequests = 1;
+            var retried = device.OnExecute((byte)0x21);
+            Assert.True(retried.IsCorrect);
+            Assert.Equal(2, retried.Content.Count);
             device.Close();
         }
 
