@@ -123,7 +123,7 @@ namespace Selbera.Comm.Devices
                 string text;
                 value = default(T);
                 if (!AnalyseResult(out text, out err, r, COMMANDNAME, receiveEnd, receiveCrlf)) return false;
-                return SCPI_ECHO_BaseDevice.Parse(new[] { text }, analyseReturnValue, out value, ref err);
+                return Parse(new[] { text }, analyseReturnValue, out value, ref err);
             });
         }
 
@@ -147,7 +147,7 @@ namespace Selbera.Comm.Devices
                 string text;
                 value = default(T);
                 if (!AnalyseResult(out text, out err, r, command, fieldCount, valueIndex)) return false;
-                return SCPI_ECHO_BaseDevice.Parse(new[] { text }, analyseReturnValue, out value, ref err);
+                return Parse(new[] { text }, analyseReturnValue, out value, ref err);
             });
         }
 
