@@ -23,16 +23,17 @@ namespace Selbera.Domain
         #region Constructor.
 
         /// <summary>
-        /// Builds the units from the Unit resource XML. An entry is skipped without any report when
+        /// Builds the units from a unit table's XML (the Unit resource for Units; a quantity's own
+        /// table for its DomainUnitCollectionBase). An entry is skipped without any report when
         /// Value or ReferenceID is not an integer, when K or B is not a number, or when the
         /// Equivalence or OtherNames node is absent. The Value, Display and Description attributes
         /// are required; only Symbol may be left out.
         /// </summary>
-        private UnitCollection()
+        internal UnitCollection(string xml)
         {
             _units = new List<Unit>();
             var xmlDoc = new XmlDocument();
-            xmlDoc.LoadXml(Resources.Unit);
+            xmlDoc.LoadXml(xml);
             foreach (XmlNode xmlNode in xmlDoc.FirstChild.ChildNodes)
             {
                 // A node with no children cannot hold Equivalence or OtherNames, so it is skipped
@@ -98,7 +99,7 @@ namespace Selbera.Domain
             {
                 if (_Units == null)
                 {
-                    _Units = new UnitCollection();
+                    _Units = new UnitCollection(Resources.Unit);
                 }
                 return _Units;
             }

@@ -167,16 +167,6 @@ namespace Selbera.Domain.DataProcessing
             return valueD.ToString(string.Format("F{0}", digits), CultureInfo.InvariantCulture);
         }
 
-        public static string IntToICString(int valueI)
-        {
-            return valueI.ToString(CultureInfo.InvariantCulture);
-        }
-
-        public static string FormalizeDoubleString(double valueD)
-        {
-            return DoubleToICString(valueD);
-        }
-
         public static string DecimalToICString(decimal valueD)
         {
             return valueD.ToString(CultureInfo.InvariantCulture);
