@@ -23,7 +23,7 @@ namespace Bots.TestBench.MVVM.Windows
             Window win = (Window)Activator.CreateInstance(windows[key]);
             win.DataContext = state;
             if (completed != null)
-                win.Closed += (s, e) => completed(win, new UICompletedEventArgs(state));
+                win.Closed += (s, e) => completed(win, new UICompletedEventArgs());
             win.Show();
             return win;
         }

@@ -9,8 +9,6 @@ namespace Bots.TestBench.MVVM.Windows.Interfaces
     /// </summary>
     public interface IUIVisualizer
     {
-        void Register(string key, Type windowType);
-
         /// <summary>
         /// Shows a new window of the key's type with state as its DataContext; completed is called
         /// when the window closes.
