@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Xml.Serialization;
+using Bots.TestBench.Util;
 
 namespace Bots.TestBench.Device.Upgrade
 {
@@ -53,8 +55,12 @@ namespace Bots.TestBench.Device.Upgrade
             IsAnalyzed = true;
         }
 
-        /// <summary>The file to load; null while no cache path was chosen for it.</summary>
-        public UpgradeFile GetFile() => string.IsNullOrEmpty(CachePath) ? null : this;
+        /// <summary>The file to load; one without a cache path is checked (found and cached) first. Null when none is cached.</summary>
+        public UpgradeFile GetFile()
+        {
+            if (string.IsNullOrEmpty(CachePath)) CheckFile();
+            return string.IsNullOrEmpty(CachePath) ? null : this;
+        }
 
         /// <summary>Copies the local file, or downloads the server's, to CachePath.</summary>
         public void CacheFile()
@@ -71,13 +77,16 @@ namespace Bots.TestBench.Device.Upgrade
         }
 
         /// <summary>
-        /// Checks a file that is not the main one and caches it: a file not to be upgraded passes.
+        /// Checks a file and caches it: a file not to be upgraded passes. A local file that is not
+        /// there is the newest of its extension in LocalCacheRoot/RemoteURL, as the devices look up theirs.
         /// </summary>
         public bool CheckFile()
         {
             if (!IsUpdateEnable) return true;
             try
             {
+                if (IsLocal && !File.Exists(LocalFilePath))
+                    LocalFilePath = FileHelper.GetFiles(Path.Combine(LocalCacheRoot, RemoteURL ?? string.Empty), "*" + FileExtension).OrderByDescending(File.GetLastWriteTime).FirstOrDefault();
                 if (IsLocal && !File.Exists(LocalFilePath)) return false;
                 if (!IsLocal && !UpgradeFileHelper.FileIsExist(UserName, Password, RemoteFilePath)) return false;
                 FileName = IsLocal ? Path.GetFileName(LocalFilePath) : UpgradeFileHelper.GetFileName(UserName, Password, RemoteFilePath);
