@@ -90,6 +90,7 @@ namespace Selbera.Stubs
             switch (functionCode)
             {
                 case 0xFD00:
+                    Running = false;   // entered again: the loader runs, not the application
                     return 0;
                 case 0xFD02:
                     data = Encoding.ASCII.GetBytes(LoaderVersion);

@@ -1,7 +1,8 @@
-// Stand-in for a DPC-EX / PGC-EX / PTR-EX instrument (SCPI with echo): identity and category,
-// versions, MEAS / SOUR / CHAN / SYST values, tasks kept as the Base64 protobuf records a
-// documentor uploads, and the HART DD library uploaded block by block. Everything is answered
-// from held state (Values, Tasks, DdFiles), which tests set and drivers write.
+// Stand-in for a DPC-EX / PGC-EX / PTR-EX instrument (SCPI with echo): identity (also to a
+// scanner's *IDN?), serial number and category, versions, MEAS / SOUR / CHAN / SYST values, tasks
+// kept as the Base64 protobuf records a documentor uploads, and the HART DD library uploaded block
+// by block. Everything is answered from held state (Values, Tasks, DdFiles), which tests set and
+// drivers write.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,6 +26,10 @@ namespace Selbera.Stubs.Instruments
         public DpcexInstrument()
         {
             Values["SYSTem:DEVice:IDN"] = "DPC-EX,DPC-EX2061,1.0.0.0";
+            Values["SYSTem:SYStem:SERIal"] = "SN0001";
+            // A scanner's *IDN? (no echo) gets the identity.
+            NoEcho.Add("*IDN?");
+            Handlers["*IDN?"] = _ => Value("SYSTem:DEVice:IDN");
             Values["DIAGnostic:CATEgory"] = "Calibrator";
             Values["SYSTem:LANG"] = "ch";
             // "value unitcode" pairs of the sourced outputs, read back as they were written.

@@ -2,7 +2,6 @@ using Bots.TestBench.Device;
 using Bots.TestBench.Device.Base.Comm;
 using Bots.TestBench.Device.Upgrade;
 using Bots.TestBench.Util;
-using Selbera.Comm.Devices.DPCEX;
 using Selbera.Stubs.Instruments;
 using Xunit;
 using Resources = Bots.TestBench.Device.Base.Properties.Resources;
@@ -10,41 +9,40 @@ using Resources = Bots.TestBench.Device.Base.Properties.Resources;
 namespace Selbera.Tests.BotsUpgrade
 {
     /// <summary>
-    /// A PGC-EX on a serial port (a pseudo-terminal). SerialPort.GetPortNames never lists a pty, so
-    /// the upgrade finds the port again after the reboot by its USB location: the pty is given one
-    /// in a by-path folder of the test's own.
+    /// A PGC-EX on a serial port (a pseudo-terminal), scanned and upgraded as the terminal does with
+    /// its PGCEX setting: the host's package and the DD library in FirmwareProgram. SerialPort.GetPortNames
+    /// never lists a pty, so the scan finds its USB location in a by-path folder of the test's own.
     /// </summary>
     [Collection("Bots upgrade")]
     public class ConST320EXUpgradeTests : IDisposable
     {
         private readonly string folder = Directory.CreateTempSubdirectory("const320ex").FullName;
-        private readonly string location = "test-" + Guid.NewGuid().ToString("N");
         private readonly DpcexInstrument dpc = new DpcexInstrument();
         private readonly CstLoaderV2Device loader;
         private readonly PtyInstrumentHost pty;
-        private readonly ConST320EX device;
         private readonly byte[] internalImage, externalImage;
 
         public ConST320EXUpgradeTests()
         {
-            UpgradeFile.LocalCacheRoot = Path.Combine(folder, "cache");
+            UpgradeFile.LocalCacheRoot = Path.Combine(folder, "FirmwareProgram");
+            dpc.Values["SYSTem:DEVice:IDN"] = "PGC-EX,PGC-EX100,1.0.0.1";
             dpc.Values["DIAGnostic:CATEgory"] = "PGCEX";
             dpc.Values["VERSion:APPLication"] = "PGC-EX V1.0.0.1";
+            dpc.Values["HART:DDVersion"] = "1.0.0.1,2025-01-01";
             loader = new CstLoaderV2Device(dpc) { External = new CSTLoaderV2ExternalFlash { PackageMaxLength = 1024, PackageMaxTimeout = 500, ErasureFlashTimeoutFor1M = 1000, FlashAddress = 0x60000000, FlashUsableLength = 0x100000, FlashOffset = 0 } };
             pty = new PtyInstrumentHost(loader);
             USBHelper.SerialByPath = Directory.CreateDirectory(Path.Combine(folder, "by-path")).FullName;
-            File.CreateSymbolicLink(Path.Combine(USBHelper.SerialByPath, location), pty.SlaveName);
+            File.CreateSymbolicLink(Path.Combine(USBHelper.SerialByPath, "test-" + Guid.NewGuid().ToString("N")), pty.SlaveName);
 
             internalImage = new byte[0x200 + 5000];
             new Random(1).NextBytes(internalImage);
             Packages.Text("PGC-EX V1.0.0.2").CopyTo(internalImage, 0x1000);
             externalImage = new byte[3000];
             new Random(2).NextBytes(externalImage);
-            string package = Path.Combine(folder, "PGCEX V1.0.0.2.zip");
-            Packages.Zip(package, "ZIP_PASSWORD_PLACEHOLDER", ("DPC-EX/PGC-EX V1.0.0.2.int", internalImage), ("DPC-EX/PGC-EX V1.0.0.2.ext", externalImage));
-
-            device = new ConST320EX { CommConfig = new SerialPortConfig { SPName = pty.SlaveName, Bauds = 115200 }, DeviceLocation = location };
-            device.SetUpgradeSetting(new UpgradeSetting { UpgradeFiles = { new UpgradeFile { FileKey = "PGCEX", IsMain = true, IsLocal = true, LocalFilePath = package, RemoteURL = "PGCEX/OS" } } });
+            Packages.Zip(Path.Combine(Directory.CreateDirectory(Path.Combine(UpgradeFile.LocalCacheRoot, "PGCEX", "OS")).FullName, "PGCEX V1.0.0.2.zip"), "ZIP_PASSWORD_PLACEHOLDER",
+                ("DPC-EX/PGC-EX V1.0.0.2.int", internalImage), ("DPC-EX/PGC-EX V1.0.0.2.ext", externalImage));
+            Packages.Zip(Path.Combine(Directory.CreateDirectory(Path.Combine(UpgradeFile.LocalCacheRoot, "PGCEX", "DD")).FullName, "DD.zip"), "ZIP_PASSWORD_PLACEHOLDER",
+                ("0026.json", Packages.Text(new string('d', 4000))), ("DD.ini", Packages.Text("1.0.0.2\n2026-12-01\n")));
         }
 
         public void Dispose()
@@ -53,36 +51,29 @@ namespace Selbera.Tests.BotsUpgrade
             Directory.Delete(folder, true);
         }
 
-        private UpgradeInfo Upgrade()
+        private ConST320EX Scan()
         {
-            Assert.True(device.Open());
-            Assert.Equal(CategoryEnum.PGCEX, device.Category);
-            device.RefreshCurrentVersion();
-            Assert.True(device.CheckUpgradeFile());
-            device.LoadUpgradeFile();
-            Assert.True(device.IsVersionMatching() && device.IsUpgradable());
-            Assert.Equal(0, device.UpgradeFileCheck());
+            var device = Terminal.Scan<ConST320EX>(new SerialPortConfig { SPName = pty.SlaveName, Bauds = 115200 }, "ConST320EX", Terminal.Setting("PGCEX"));
             Assert.Equal("PGC-EX V1.0.0.1", device.UpgradeInfo.VersionInfoDic["MainFirmware"].CurrentVersion);
             Assert.Equal("PGC-EX V1.0.0.2", device.UpgradeInfo.VersionInfoDic["MainFirmware"].UpgradeVersion);
-            Task<UpgradeInfo> upgrade = Task.Run(device.Upgrade);
-            Assert.True(upgrade.Wait(TimeSpan.FromSeconds(90)));
-            return upgrade.Result;
+            Assert.Equal("1.0.0.2", device.UpgradeInfo.VersionInfoDic["DDFirmWare"].UpgradeVersion);
+            return device;
         }
 
         [Fact]
-        public void RebootsIntoTheLoaderAndFlashesTheHostsImages()
+        public void RebootsIntoTheLoaderFlashesTheHostsImagesAndLoadsTheDDLibrary()
         {
+            ConST320EX device = Scan();
             dpc.Handlers["DIAGnostic:SYSTem:REBoot"] = _ => { loader.InLoader = true; return null; };
             loader.Run += () =>
             {
                 dpc.Values["VERSion:APPLication"] = loader.FlashedVersion("PGC-EX");
                 // After the run the device polls until GetPortNames lists its port, which a pty never
-                // is: with a location it would poll 500 × 2 s, without one it stops at once; the new
-                // version is read as the upgrade ends.
+                // is: with a location it would poll 500 × 2 s, without one it goes on at once.
                 device.DeviceLocation = null;
             };
 
-            UpgradeInfo info = Upgrade();
+            UpgradeInfo info = device.Upgrade();
 
             Assert.Equal(UpgradeResult.Completed, info.UpgradeResult);
             Assert.True(loader.Confirmed);
@@ -90,12 +81,14 @@ namespace Selbera.Tests.BotsUpgrade
             Assert.Equal(internalImage.Skip(0x200), Enumerable.Range(0x08004000, internalImage.Length - 0x200).Select(loader.Read));
             Assert.Equal(externalImage, Enumerable.Range(0x60000000, externalImage.Length).Select(loader.Read));
             Assert.Equal("PGC-EX V1.0.0.2", info.VersionInfoDic["MainFirmware"].CurrentVersion);
+            Assert.Equal(4000, dpc.DdFiles["0026.json"].Length);
+            Assert.Equal("1.0.0.2", info.VersionInfoDic["DDFirmWare"].CurrentVersion);
         }
 
         [Fact]
         public void ALoaderThatNeverAnswersFailsTheUpgrade()
         {
-            UpgradeInfo info = Upgrade();
+            UpgradeInfo info = Scan().Upgrade();
 
             Assert.Equal(UpgradeResult.Failed, info.UpgradeResult);
             Assert.Contains(info.UpgradeMsgs, m => m.Content == Resources.GetFailed);

@@ -25,7 +25,7 @@ namespace Selbera.Tests.BotsUpgrade
 
         public PelveLinUpgradeTests()
         {
-            UpgradeFile.LocalCacheRoot = Path.Combine(folder, "cache");
+            UpgradeFile.LocalCacheRoot = Path.Combine(folder, "FirmwareProgram");
             instrument.Dpg.AppVersion = "DPG V4.2.0.0";
             instrument.Dpg.ModuleVersion = "DPS-EX V1.0.0.0";
             host = new TcpInstrumentHost(instrument, address);
@@ -47,30 +47,22 @@ namespace Selbera.Tests.BotsUpgrade
             return image;
         }
 
-        /// <summary>The controller's firmware on the file server, the module's in a local file.</summary>
-        private (PelveLin, byte[] main, byte[] module) Device(bool mainEnabled)
+        /// <summary>
+        /// The terminal's scan with its PelveLin setting: the controller's firmware and the module's
+        /// from the file server (the setting made remote), or in FirmwareProgram's folders.
+        /// </summary>
+        private (PelveLin, byte[] main, byte[] module) Device(bool remote, bool mainEnabled = true)
         {
             byte[] main = Image(6000, 1000, "DPG V4.3.0.0"), module = Image(0x200 + 3000, 0x300, "DPS-EX V1.1.0.0");
-            string moduleFile = Path.Combine(folder, "DPS-EX V1.1.0.0.bin");
-            File.WriteAllBytes(moduleFile, module);
-            var setting = new UpgradeSetting
+            UpgradeSetting setting = Terminal.Setting("PelveLin");
+            setting.GetMainUpgradeFile().IsUpdateEnable = mainEnabled;
+            foreach (var (file, name, content) in new[] { (setting.GetMainUpgradeFile(), "DPG V04.3.0.0.bin", main), (setting.GetUpgradeFile("DPSEXUPDATE"), "DPS-EX V1.1.0.0.bin", module) })
             {
-                Name = "PELVELIN",
-                UpgradeFiles =
-                {
-                    new UpgradeFile { FileKey = "DPGUPDATE", IsMain = true, IsUpdateEnable = mainEnabled, FileExtension = ".bin", RemoteURL = "DPG",
-                        RemoteServicePath = server.Address, RemoteFilePath = server.Add("DPG", "DPG V04.3.0.0.bin", main, "DPG") },
-                    new UpgradeFile { FileKey = "DPSEXUPDATE", IsLocal = true, LocalFilePath = moduleFile, FileExtension = ".bin", RemoteURL = "DPSEX" },
-                },
-            };
-            var device = new PelveLin { CommConfig = new EthernetConfig { IP = address.ToString(), Port = host.Port } };
-            device.SetUpgradeSetting((UpgradeSetting)setting.Clone());
-            Assert.True(device.Open());
-            device.RefreshCurrentVersion();
-            Assert.True(device.CheckUpgradeFile());
-            device.LoadUpgradeFile();
-            Assert.True(device.IsVersionMatching() && device.IsUpgradable());
-            device.RefreshUpdateVersion();
+                file.IsLocal = !remote;
+                if (remote) (file.RemoteServicePath, file.RemoteFilePath) = (server.Address, server.Add(file.RemoteURL, name, content, "DPG"));
+                else File.WriteAllBytes(Path.Combine(Directory.CreateDirectory(Path.Combine(UpgradeFile.LocalCacheRoot, file.RemoteURL)).FullName, name), content);
+            }
+            var device = Terminal.Scan<PelveLin>(new EthernetConfig { IP = address.ToString(), Port = host.Port }, "PELVELIN", setting);
             return (device, main, module);
         }
 
@@ -78,7 +70,7 @@ namespace Selbera.Tests.BotsUpgrade
         public void UpgradesTheControllerThenItsModuleFromThePackages()
         {
             using var webForm = new SerialServerWebForm(address);
-            var (device, main, module) = Device(true);
+            var (device, main, module) = Device(remote: true);
             Assert.Equal("DPG V4.2.0.0", device.UpgradeInfo.VersionInfoDic["MainFirmware"].CurrentVersion);
             Assert.Equal("DPG V4.3.0.0", device.UpgradeInfo.VersionInfoDic["MainFirmware"].UpgradeVersion);
             Assert.Equal("DPS-EX V1.1.0.0", device.UpgradeInfo.VersionInfoDic["SubModule"].UpgradeVersion);
@@ -98,7 +90,7 @@ namespace Selbera.Tests.BotsUpgrade
         [Fact]
         public void AModuleReportingAnotherCrcFailsTheUpgradeAndKeepsItsVersion()
         {
-            var (device, _, module) = Device(false);
+            var (device, _, module) = Device(remote: false, mainEnabled: false);
             instrument.ModuleLoader.BrokenCell = 0x08004000 + 0x100;
 
             UpgradeInfo info = device.Upgrade();
