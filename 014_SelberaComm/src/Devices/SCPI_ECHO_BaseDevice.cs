@@ -21,7 +21,7 @@ namespace Selbera.Comm.Devices
     [Serializable]
     public class SCPI_ECHO_BaseDevice : BaseDevice
     {
-        private static readonly Regex EchoRegex = new Regex("(?:^|;)([\\w\\?:*]+),(OK|ERROR),", RegexOptions.IgnoreCase);
+        private static readonly Regex EchoRegex = new Regex("(?:^|;)([\\w\\?:*\\[\\]]+),(OK|ERROR),", RegexOptions.IgnoreCase);
 
         public SCPI_ECHO_BaseDevice(IPAddress ipAddress, int port, bool isConnectionOriented) : base(ipAddress, port, isConnectionOriented) { ConstructDefaultInfo(); }
         public SCPI_ECHO_BaseDevice(IPAddress ipAddress, int port) : base(ipAddress, port) { ConstructDefaultInfo(); }
@@ -75,7 +75,7 @@ namespace Selbera.Comm.Devices
 
         public virtual iResponse<string> IDN()
         {
-            return OnExecute("*IDN?");
+            return OnExecute<string>(Joined, "*IDN?");
         }
 
         #endregion

@@ -31,6 +31,7 @@ namespace Selbera.Tests.ProtocolDevices
         {
             var meter = new AsyncScpiEchoInstrument();
             meter.Values["MEASure:PRESsure"] = "12.5";
+            meter.Values["*IDN"] = "Maker,DPC2,SN01";
             using var host = new TcpInstrumentHost(meter);
             var device = new AlarmedDevice(host.Port);
 
@@ -44,6 +45,8 @@ namespace Selbera.Tests.ProtocolDevices
 
             Assert.True(device.OnExecuteCheckError("SOURce:PRESsure 3.5").IsCorrect);
             Assert.Equal("3.5", meter.Values["SOURce:PRESsure"]);
+            meter.Unsolicited.Enqueue("ALARm LOW");
+            Assert.Equal("Maker,DPC2,SN01", device.IDN().Result);
             device.Close();
         }
 
