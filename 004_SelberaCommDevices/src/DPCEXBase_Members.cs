@@ -357,12 +357,12 @@ namespace Selbera.Comm.Devices
         public iResponse<Frequency> GetSourceValue_Hz() { return OnExecuteValue((v, u) => new Frequency(v, u), "SOUR:VAL:FREQ?"); }
         public iResponse<Resistance> GetSourceValue_OHM() { return OnExecuteValue((v, u) => new Resistance(v, u), "SOUR:VAL:RES?"); }
         public iResponse<Resistance> GetSourceValue_kOHM() { return GetSourceValue_OHM(); }
-        public iResponse SetSourceValue_mA(Current mA) { return SetCurrent_SOUR(mA.Value); }
-        public iResponse SetSourceValue_mV(Voltage mV) { return SetVoltage_SOUR(mV.Value); }
-        public iResponse SetSourceValue_V(Voltage v) { return SetVoltage_SOUR(v.Value); }
-        public iResponse SetSourceValue_Hz(Voltage amplitude, Frequency value) { return SetFrequency_SOUR(value.Value); }
-        public iResponse SetSourceValue_OHM(Resistance ohm) { return SetResistance_SOUR(ohm.Value); }
-        public iResponse SetSourceValue_kOHM(Resistance kOhm) { return SetResistance_SOUR(kOhm.Value); }
+        public iResponse SetSourceValue_mA(Current mA) { return SetCurrent_SOUR(mA.ToUnit(CurrentUnit.mA).Value); }
+        public iResponse SetSourceValue_mV(Voltage mV) { return SetVoltage_SOUR(mV.ToUnit(VoltageUnit.V).Value); }
+        public iResponse SetSourceValue_V(Voltage v) { return SetVoltage_SOUR(v.ToUnit(VoltageUnit.V).Value); }
+        public iResponse SetSourceValue_Hz(Voltage amplitude, Frequency value) { return SetFrequency_SOUR(value.ToUnit(FrequencyUnit.Hz).Value); }
+        public iResponse SetSourceValue_OHM(Resistance ohm) { return SetResistance_SOUR(ohm.ToUnit(ResistanceUnit.Ohm).Value); }
+        public iResponse SetSourceValue_kOHM(Resistance kOhm) { return SetResistance_SOUR(kOhm.ToUnit(ResistanceUnit.Ohm).Value); }
 
         public iResponse Set24VState(Power24VState state) { return OnExecuteCheckError("SOUR:LOOP:POWer " + (int)state); }
         public iResponse Open24V() { return Set24VState(Power24VState.Open); }

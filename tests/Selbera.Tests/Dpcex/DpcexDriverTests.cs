@@ -81,6 +81,8 @@ namespace Selbera.Tests.Dpcex
 
             Assert.True(calibrator.SetSourceValue_mA(new Current(12.5, CurrentUnit.mA)).IsCorrect);
             Assert.Equal(new Current(12.5, CurrentUnit.mA), calibrator.GetSourceValue_mA().Result);
+            Assert.True(calibrator.SetSourceValue_mV(new Voltage(1500, VoltageUnit.mV)).IsCorrect);
+            Assert.Equal(new Voltage(1.5, VoltageUnit.V), calibrator.GetSourceValue_V().Result);
             Assert.True(calibrator.SetmADriveMode(mADriveMode.ToDriveExternalCurrent).IsCorrect);
             Assert.Equal(mADriveMode.ToDriveExternalCurrent, calibrator.GetmADriveMode().Result);
 
