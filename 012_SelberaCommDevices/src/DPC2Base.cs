@@ -955,9 +955,7 @@ namespace Selbera.Comm.Devices
     /// <returns>操作应答</returns>
     public iResponse SetCalibrationMeasurePressureTareConfigure(Pressure pressure)
     {
-      // Value and unit are separated by a space here, while the combined setter separates them
-      // with a comma.
-      string cmd = $"CALibrator:MEASure:PRESsure:TARE:CONFigure {pressure.Value} {pressure.Unit.Value}";
+      string cmd = $"CALibrator:MEASure:PRESsure:TARE:CONFigure {pressure.Value},{pressure.Unit.Value}";
       return OnExecuteCheckError(cmd);
     }
   }

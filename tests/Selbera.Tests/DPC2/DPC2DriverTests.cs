@@ -105,6 +105,20 @@ namespace Selbera.Tests.DPC2
                 (back.Unit, back.Resolution, back.PressureType, back.stableConfig.Time, back.stableConfig.Tolerance, back.tareConfig.Value, back.tareConfig.Unit));
             // The type goes out by its name.
             Assert.Equal("A", dpc.Values["CALibrator:MEASure:PRESsure:PTYPe"]);
+            Assert.True(device.SetCalibrationMeasurePressureTareConfigure(new Pressure(2.5, PressureUnit.kPa)).IsCorrect);
+            Assert.Equal(new Pressure(2.5, PressureUnit.kPa), device.GetCalibrationMeasurePressureTareConfigure().Result);
+        }
+
+        [Fact]
+        public void ManufactureDateIsWrittenAndReadBack()
+        {
+            var dpc = new DPC2Instrument("DPC-HOST V1.2.3.4");
+            using var host = new TcpInstrumentHost(dpc);
+            var device = Device<DPC2Device>(host);
+
+            var made = new DateTime(2024, 3, 5, 14, 30, 15);
+            Assert.True(device.SetDiagnosticMFRDate(made).IsCorrect);
+            Assert.Equal(made, device.GetDiagnosticMFRDate().Result);
         }
 
         private static DIPressureDigitalGauge Gauge()

@@ -556,11 +556,11 @@ namespace Selbera.Comm.Data.Common
         }
 
         /// <summary>
-        /// A date such as "2024,5,17" or "2024/05/17 08:30:00".
+        /// A date such as "20240517083000" (yyyyMMddHHmmss), "2024,5,17" or "2024/05/17 08:30:00".
         /// </summary>
         public static bool ICStringToDate(string[] returnValue, out DateTime result)
         {
-            return DateTime.TryParse(First(returnValue).Replace(",", "/"), CultureInfo.InvariantCulture, DateTimeStyles.None, out result);
+            return DateTime.TryParseExact(First(returnValue), "yyyyMMddHHmmss", CultureInfo.InvariantCulture, DateTimeStyles.None, out result) || DateTime.TryParse(First(returnValue).Replace(",", "/"), CultureInfo.InvariantCulture, DateTimeStyles.None, out result);
         }
 
         /// <summary>
