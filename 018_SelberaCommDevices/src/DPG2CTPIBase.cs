@@ -126,7 +126,7 @@ namespace Selbera.Comm.Devices
 
                     // A reply that parses but whose prefix is not a DPG2 one is returned at once
                     // as Fault3001, with the parsed version attached and no retry.
-                    if (this.isDPG2(iversion.Prefix))
+                    if (this.isDPG2(revString))
                     {
                         return new iResponse<iVersion>(resultList, iversion);
                     }

@@ -23,7 +23,8 @@ namespace Selbera.Tests.DPG2
             var (module, host, ctpi) = Start();
             using (host)
             {
-                Assert.Equal(1, ctpi.GetiVersion().Result.MajorVersion);
+                var version = ctpi.GetiVersion();
+                Assert.Equal((true, 1), (version.IsCorrect, version.Result.MajorVersion));
                 Assert.Equal("255:W:OVER", module.Requests.First());
                 module.Version = "DPS V1.2";
                 Assert.Equal(iErrorCode.Fault3001, ctpi.GetiVersion().ErrorCode);
