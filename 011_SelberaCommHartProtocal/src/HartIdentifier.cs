@@ -163,9 +163,9 @@ namespace Selbera.Comm.HartProtocal
         /// </summary>
         public byte Hardware_Revision
         {
-            // The upper five bits are masked but not shifted. For example, 0x2A gives 0x28 here
-            // and a signalling code of 2.
-            get { return (byte)(_MetaData[7] & 0xF8); }
+            // The upper five bits, shifted down. For example, 0x2A gives 5 here and a signalling
+            // code of 2.
+            get { return (byte)(_MetaData[7] >> 3); }
         }
 
         /// <summary>

@@ -31,7 +31,7 @@ namespace Selbera.Tests.Hart
             Assert.Equal(new byte[] { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0x02, 0x00, 0x00, 0x00, 0x02 }, HartParser.CreateRequestBytesForPolling(0));
             byte[] identity = { 254, 0x26, 0x06, 5, 5, 3, 2, 0x2A, 0, 0x01, 0x02, 0x03 };
             HartIdentifier id = HartParser.ParseResponseFrameForPolling(Reply(new byte[] { 0x80 }, 0, identity), 0);
-            Assert.Equal(("Rosemount", 0x010203u, HartRev.H5), (id.ManufacturerName, id.Device_ID, id.Universal_Revision));
+            Assert.Equal(("Rosemount", 0x010203u, HartRev.H5, 5), (id.ManufacturerName, id.Device_ID, id.Universal_Revision, id.Hardware_Revision));
             Assert.Equal(Unique, id.UniqueAddress);
 
             var parser = new HartParser(id);
