@@ -795,8 +795,7 @@ namespace Selbera.Comm.Devices
                         double double5 = double.NaN;
                         Unit unit = Unit.unknown;
                         // All six fields must parse, or the reply counts as malformed and is
-                        // retried. The last value given to the constructor is always 0, whatever
-                        // the device sent.
+                        // retried.
                         if (iAnalyzer.ICStringToDouble(result[1], out double1)
                             && iAnalyzer.ICStringToDouble(result[2], out double2)
                             && iAnalyzer.ICStringToDouble(result[3], out double3)
@@ -806,7 +805,7 @@ namespace Selbera.Comm.Devices
                             )
                             return new iResponse<DPS100CalPoints>(
                                 iResults,
-                                new DPS100CalPoints(double1, double2, double3, double4, double5, unit, 0d));
+                                new DPS100CalPoints(double1, double2, double3, double4, double5, unit, method));
                     }
                     ec = iErrorCode.Fault3001;
                 }

@@ -71,7 +71,7 @@ namespace Selbera.Tests.PressureModules
             Assert.True(backup.IsCorrect, backup.ErrorCode.Code);
             Assert.Equal(PressureCalMethodType.PureHeadINRef, backup.Result.MethodType);
             var data = backup.Result.GetAllCalibrateData_AD_MT();
-            Assert.Equal((ADTimes.x4, 150d, PressureUnit.kPa), (data.AD.Times, data.CalData.Point4Value, data.CalData.Unit));
+            Assert.Equal((ADTimes.x4, 5d, 150d, PressureUnit.kPa), (data.AD.Times, data.CalData.Count, data.CalData.Point4Value, data.CalData.Unit));
             Assert.Equal((3, -3d), (data.mVDataList[2].Index, data.mVDataList[2].Point4Value));
 
             RestoreAndCompare(module, seed.Keys.ToArray(), () => dps.ResumeAllPressureCalData(backup.Result));
