@@ -663,9 +663,7 @@ namespace Selbera.Comm.Devices {
 	/// <param name="values">数组值</param>
 	/// <returns>返回是否写入成功</returns>
 	public iResponse Write(string address, bool[] values) {
-		// The bools are packed into bytes and sent through the register write, not the coil write
-		// used by WriteCoil.
-		return Write(address, SoftBasic.BoolArrayToByte(values));
+		return WriteCoil(address, values);
 	}
 	#endregion
 

@@ -38,7 +38,8 @@ namespace Selbera.Tests.ProtocolDevices
             Assert.Equal(new short[] { -2, 300 }, device.ReadInt16("20", 2).Result);
             Assert.True(device.WriteCoil("5", new[] { true, false, true }).IsCorrect);
             Assert.True(device.WriteCoil("6", true).IsCorrect);
-            Assert.Equal(new[] { true, true, true }, device.ReadCoil("5", 3).Result);
+            Assert.True(device.Write("8", new[] { true, false, true }).IsCorrect);
+            Assert.Equal(new[] { true, true, true, true, false, true }, device.ReadCoil("5", 6).Result);
             Assert.True(device.ReadDiscrete("3").Result);
 
             // A read of more than 120 registers goes out in parts.
