@@ -23,8 +23,8 @@ namespace Selbera.Comm.Core
         {
             get
             {
-                // Replaced only when null. Close does not clear _Client, so this getter returns
-                // the same instance after Close.
+                // Replaced only when null. Close clears _Client, so the next access builds a
+                // fresh one.
                 if (_Client == null)
                 {
                     lock (this)
@@ -624,7 +624,10 @@ namespace Selbera.Comm.Core
         /// </summary>  
         public void Close()
         {
+            CommSettings connect = Settings;
             Client.Close();
+            _Client = null;
+            SetCommSettings(connect);
         }
         #endregion
 

@@ -2,6 +2,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using Selbera.Comm.Commander;
+using Selbera.Comm.Core;
 using Selbera.Comm.Scanister;
 using Selbera.Stubs.Instruments;
 using Xunit;
@@ -40,6 +41,17 @@ namespace Selbera.Tests.Comm
             Assert.Equal("DPS100", version.Prefix);
             Assert.Equal(2, version.MajorVersion);
             Assert.Equal(7, version.Revision);
+        }
+
+        [Fact]
+        public void ConSTScannerReadsTheModelOverUdp()
+        {
+            var meter = new ScpiEchoInstrument();
+            meter.NoEcho.Add("*IDN?");
+            meter.Values["*IDN"] = "DPC2,Maker,SN01";
+            using var host = new UdpInstrumentHost(meter);
+            ICommClient client = CommBuilder.CreateCommClient(new SocketCommSettings(IPAddress.Loopback, host.Port, false));
+            Assert.Equal("DPC2", ConSTScanister.ScanDeviceByCode(client));
         }
 
         [Fact]
