@@ -38,6 +38,20 @@ namespace Selbera.Tests.DPC2
             Assert.Equal((MeasureItem.I, 12.003, "mA"), (electrical.MeasureItem, electrical.MeasureValue, electrical.MeasureUnit.Symbol));
         }
 
+        [Fact]
+        public void FiltersAreWrittenAndReadBack()
+        {
+            var pgc = new DPC2Instrument("PGC V1.0.0.0");
+            using var host = new TcpInstrumentHost(pgc);
+            var device = new PGC2Device(IPAddress.Loopback, host.Port);
+
+            Assert.True(device.SetElectricityFilter(new FilterStruct { FilterMode = FilterMode.FIRST_ORDER, FilterCoefficient = 0.5 }).IsCorrect);
+            FilterStruct filter = device.GetElectricityFilter().Result;
+            Assert.Equal((FilterMode.FIRST_ORDER, 0.5), (filter.FilterMode, filter.FilterCoefficient));
+            Assert.True(device.SetPressureModuleResolution(OpenCloseState.Open).IsCorrect);
+            Assert.Equal(OpenCloseState.Open, device.GetPressureFilterIsEnable().Result);
+        }
+
         /// <summary>
         /// The gauge upgrade through the test bench's own calls (ConST283): init, the data blocks
         /// with the CRC of each, the size check, then the start.

@@ -542,7 +542,7 @@ namespace Selbera.Comm.Devices
             // The device takes 1 for open and 0 for closed; this mapping is used by every enable
             // command in this class.
             int sw = state == OpenCloseState.Open ? 1 : 0;
-            string WriteCmd = string.Format("PRESsure:FILTer:ENABle? {0}", sw);
+            string WriteCmd = string.Format("PRESsure:FILTer:ENABle {0}", sw);
             return OnExecuteCheckError(WriteCmd);
         }
         #endregion
@@ -701,12 +701,11 @@ namespace Selbera.Comm.Devices
         public iResponse SetElectricityFilter(FilterStruct filterStruct)
         {
             string WriteCmd;
-            // Both modes send 0 as the first argument whatever FilterMode holds. The mode is told
-            // apart only by the number of values after it: one coefficient, or the extremum count
-            // plus the window size.
+            // First order sends 1, as GetElectricityFilter reads it, with one coefficient; the
+            // window mode sends 0 with the extremum count and the window size.
             if (filterStruct.FilterMode == FilterMode.FIRST_ORDER)
             {
-                WriteCmd = string.Format("ELECtricity:FILTer 0,{0}", filterStruct.FilterCoefficient);
+                WriteCmd = string.Format("ELECtricity:FILTer 1,{0}", filterStruct.FilterCoefficient);
                 return OnExecuteCheckError(WriteCmd);
             }
             else
