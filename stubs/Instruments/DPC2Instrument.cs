@@ -3,12 +3,16 @@
 // Base64 with their CRC16-CCITT, data-manager files, calibration records, HART forwarding to a
 // simulated HART transmitter, and the firmware download (UPDate:INIt, the data-download line with
 // its CRC, UPDate:INFo?, UPDate:STARt), which keeps the bytes it receives and reports sizes from
-// them. Everything is answered from held state, which tests set and drivers write.
+// them, then the versions of the package it started; the files MMEMory:FILE creates.
+// Everything is answered from held state, which tests set and drivers write.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
+using ICSharpCode.SharpZipLib.Zip;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Devices.DPC2;
 using Selbera.Comm.HartProtocal;
@@ -40,6 +44,9 @@ namespace Selbera.Stubs.Instruments
         /// <summary>The unit code of each source function, for CALibrator:OUTPut:VALUE?.</summary>
         public Dictionary<string, int> SourceUnits { get; } = new Dictionary<string, int>();
 
+        /// <summary>The password the device opens its upgrade packages with (none: it reads no versions from them).</summary>
+        public string PackagePassword { get; set; }
+
         public DPC2Instrument(string application)
         {
             Encoding = Encoding.UTF8;
@@ -47,6 +54,8 @@ namespace Selbera.Stubs.Instruments
             // The firmware data line is answered bare, as the hosts send it without echo.
             NoEcho.Add(Download);
             Handlers["SYSTem:VERSion?"] = name => Value("VERSion:" + Unquote(name));
+            Handlers["MMEMory:FILE"] = name => { Values["FILE:" + Unquote(name)] = string.Empty; return null; };
+            Handlers["MMEMory:EXISt:FILE?"] = name => Values.ContainsKey("FILE:" + Unquote(name)) ? "1" : "0";
             Handlers["CALibrator:OUTPut:VALUE?"] = _ =>
             {
                 string function = Value("CALibrator:OUTPut:FUNCtion");
@@ -127,8 +136,29 @@ namespace Selbera.Stubs.Instruments
                 string name = Unquote(args.Split(',')[0]);
                 if (!Firmware.ContainsKey(name)) throw new InstrumentException("-256", "File name not found");
                 Started = name;
+                if (PackagePassword != null) Install(Firmware[name].ToArray());
                 return null;
             };
+        }
+
+        /// <summary>
+        /// The versions the started package carries, reported from now on: Application/DPC.exe,
+        /// DDT.exe or PGC.exe gives the host's ("DPC-HOST " + its product version), a module
+        /// folder's .bin the last version text in it ("DTM V1.0.0.5").
+        /// </summary>
+        private void Install(byte[] package)
+        {
+            string folder = Directory.CreateTempSubdirectory("package").FullName;
+            new FastZip { Password = PackagePassword }.ExtractZip(new MemoryStream(package), folder, FastZip.Overwrite.Always, null, null, null, false, true);
+            foreach (string file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
+            {
+                string part = Path.GetFileName(Path.GetDirectoryName(file)), name = Path.GetFileNameWithoutExtension(file);
+                if (part == "Application" && file.EndsWith(".exe"))
+                    Values[name == "PGC" ? "VERSion:Customer" : "VERSion:Host"] = name + "-HOST " + FileVersionInfo.GetVersionInfo(file).ProductVersion;
+                else if (file.EndsWith(".bin") && Regex.Matches(System.IO.File.ReadAllText(file), @"[A-Z][\w-]* V\d+(\.\d+)*").LastOrDefault() is Match text)
+                    Values["VERSion:" + part] = text.Value;
+            }
+            Directory.Delete(folder, true);
         }
 
         private string Value(string key)

@@ -12,6 +12,7 @@ using Selbera.Domain.Electricity;
 using Selbera.Domain.Mechanics;
 using Selbera.Domain.Thermology;
 using Selbera.Stubs.Instruments;
+using Selbera.Tests.BotsUpgrade;
 using Xunit;
 using CJCType = Selbera.Comm.Devices.DPC2.CJCType;
 using HartProcessItem = Selbera.Comm.Devices.DPC2.HartProcessItem;
@@ -207,28 +208,37 @@ namespace Selbera.Tests.DPC2
         [Fact]
         public void FirmwareGoesDownInBlocksThatTheDeviceChecks()
         {
-            var dpc = new DPC2Instrument("DPC-HOST V1.2.3.4");
+            var dpc = new DPC2Instrument("DPC-HOST V1.2.3.4") { PackagePassword = "<zip-password>" };
             dpc.Values["VERSion:Host"] = "DPC-HOST V1.2.3.4";
             using var host = new TcpInstrumentHost(dpc);
             var bench = new ConST326 { CommConfig = new EthernetConfig { IP = "127.0.0.1", Port = host.Port } };
             Assert.True(bench.Open());
-            byte[] package = Enumerable.Range(0, 50000).Select(i => (byte)(i * 7)).ToArray();
+            var program = Packages.Program();
+            string path = Path.GetTempFileName();
+            Packages.Zip(path, "<zip-password>", ("Application/DPC.exe", program.Content));
+            byte[] package = File.ReadAllBytes(path);
+            File.Delete(path);
             var crc = new CRCEntity(CRCCoding.加密与非加密模式);
 
             Assert.True(bench.UpdateInit());
             foreach (var block in package.Chunk(20480))
                 Assert.True(bench.DownloadFile("DPC.dpcupdate", Convert.ToBase64String(block), ((ushort)crc.Sum(block)).ToString()));
             Assert.True(bench.UpdateInfo("DPC.dpcupdate", out int length));
-            Assert.Equal(50000, length);
+            Assert.Equal(package.Length, length);
 
             // A block whose CRC does not match is refused and not kept.
             Assert.False(bench.DownloadFile("DPC.dpcupdate", Convert.ToBase64String(new byte[] { 1, 2, 3 }), "0"));
             Assert.True(bench.UpdateInfo("DPC.dpcupdate", out length));
-            Assert.Equal(50000, length);
+            Assert.Equal(package.Length, length);
 
             Assert.True(bench.UpdateStart("DPC.dpcupdate", true, true));
             Assert.Equal(package, dpc.Firmware["DPC.dpcupdate"].ToArray());
             Assert.Equal("DPC.dpcupdate", dpc.Started);
+            // The bench leaves its marker; the host started reports the package's version.
+            bench.DPC.CreateFile();
+            Assert.True(bench.DPC.IsExistsFile().Result);
+            Assert.True(bench.GetVersion(out string version));
+            Assert.Equal("DPC-HOST " + program.Version, version);
         }
 
         [Fact]
