@@ -3,8 +3,8 @@
 // Base64 with their CRC16-CCITT, data-manager files, calibration records, HART forwarding to a
 // simulated HART transmitter, and the firmware download (UPDate:INIt, the data-download line with
 // its CRC, UPDate:INFo?, UPDate:STARt), which keeps the bytes it receives and reports sizes from
-// them, then the versions of the package it started; the files MMEMory:FILE creates.
-// Everything is answered from held state, which tests set and drivers write.
+// them, then the versions of the package it started; the files MMEMory:FILE creates; a PGC2's
+// pressure module at ConST address 129. Everything is answered from held state, which tests set and drivers write.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -47,6 +47,9 @@ namespace Selbera.Stubs.Instruments
         /// <summary>The password the device opens its upgrade packages with (none: it reads no versions from them).</summary>
         public string PackagePassword { get; set; }
 
+        /// <summary>A PGC2's pressure module (ConST address 129); online while there is one.</summary>
+        public DpsModuleInstrument Module { get; set; }
+
         public DPC2Instrument(string application)
         {
             Encoding = Encoding.UTF8;
@@ -54,6 +57,7 @@ namespace Selbera.Stubs.Instruments
             // The firmware data line is answered bare, as the hosts send it without echo.
             NoEcho.Add(Download);
             Handlers["SYSTem:VERSion?"] = name => Value("VERSion:" + Unquote(name));
+            Handlers["PRESsure:ONLine?"] = _ => Module == null ? "0" : "1";
             Handlers["MMEMory:FILE"] = name => { Values["FILE:" + Unquote(name)] = string.Empty; return null; };
             Handlers["MMEMory:EXISt:FILE?"] = name => Values.ContainsKey("FILE:" + Unquote(name)) ? "1" : "0";
             Handlers["CALibrator:OUTPut:VALUE?"] = _ =>
@@ -142,9 +146,21 @@ namespace Selbera.Stubs.Instruments
         }
 
         /// <summary>
+        /// ConST lines for the pressure module (129) are answered by it: as it answers when sent as
+        /// ConST (ended with NUL, FW_IPM), echoed when sent as SCPI (the PGC2's DPS calls).
+        /// </summary>
+        protected override string Answer(string request)
+        {
+            if (Module == null || !request.StartsWith("129:")) return base.Answer(request);
+            byte[] line = Module.Encoding.GetBytes(request + "\0");
+            string reply = string.Concat(Module.Receive(line, line.Length).Select(Module.Encoding.GetString));
+            return Terminator == '\0' ? reply : request + ",OK," + reply.TrimEnd('\0', '\r', '\n') + "\n";
+        }
+
+        /// <summary>
         /// The versions the started package carries, reported from now on: Application/DPC.exe,
         /// DDT.exe or PGC.exe gives the host's ("DPC-HOST " + its product version), a module
-        /// folder's .bin the last version text in it ("DTM V1.0.0.5").
+        /// folder's .bin the last version text in it ("DTM V1.0.0.5"), CDP's the pressure module's.
         /// </summary>
         private void Install(byte[] package)
         {
@@ -156,7 +172,10 @@ namespace Selbera.Stubs.Instruments
                 if (part == "Application" && file.EndsWith(".exe"))
                     Values[name == "PGC" ? "VERSion:Customer" : "VERSion:Host"] = name + "-HOST " + FileVersionInfo.GetVersionInfo(file).ProductVersion;
                 else if (file.EndsWith(".bin") && Regex.Matches(System.IO.File.ReadAllText(file), @"[A-Z][\w-]* V\d+(\.\d+)*").LastOrDefault() is Match text)
-                    Values["VERSion:" + part] = text.Value;
+                {
+                    if (part == "CDP") Module.Values["OVER"] = text.Value;
+                    else Values["VERSion:" + part] = text.Value;
+                }
             }
             Directory.Delete(folder, true);
         }

@@ -42,6 +42,9 @@ namespace Selbera.Stubs.Instruments
         /// <summary>Bytes that end a request.</summary>
         protected abstract char[] Terminators { get; }
 
+        /// <summary>The byte that ended the request being answered.</summary>
+        protected char Terminator { get; private set; }
+
         /// <summary>The reply to one request, terminator included, or null for none.</summary>
         protected abstract string Answer(string request);
 
@@ -56,6 +59,7 @@ namespace Selbera.Stubs.Instruments
                 for (int i = 0; i < count; i++)
                 {
                     if (Array.IndexOf(Terminators, (char)data[i]) < 0) { pending.Add(data[i]); continue; }
+                    Terminator = (char)data[i];
                     if (pending.Count == 0) continue;
                     string request = Encoding.GetString(pending.ToArray());
                     pending.Clear();

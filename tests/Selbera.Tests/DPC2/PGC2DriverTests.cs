@@ -17,8 +17,9 @@ namespace Selbera.Tests.DPC2
         [Fact]
         public void IdentifiesAndReadsPressureAndElectricalMeasurement()
         {
-            var pgc = new DPC2Instrument("PGC V1.0.0.0");
+            var pgc = new DPC2Instrument("PGC V1.0.0.0") { Module = new DpsModuleInstrument(true) { Address = 129 } };
             pgc.Values["VERSion:Customer"] = "PGC 3.1.0";
+            pgc.Module.Values["OVER"] = "DPS-EX V1.0.0.8";
             pgc.Values["Measure"] = "1:101.325:" + PressureUnit.kPa.Value + ":A,2:100.9:" + PressureUnit.kPa.Value;
             pgc.Values["ELECtricity:MEASure"] = "1,12.003,mA";
             using var host = new TcpInstrumentHost(pgc);
@@ -26,6 +27,7 @@ namespace Selbera.Tests.DPC2
 
             Assert.True(device.IsExist());
             Assert.Equal("PGC 3.1.0", device.GetVersion(VersionType.Customer).Result);
+            Assert.Equal("DPS-EX V1.0.0.8", device.GetDPSversion().Result);
 
             PressureStruct pressure = device.GetPressureStruct().Result;
             Assert.Equal(new Pressure(101.325, PressureUnit.kPa), pressure.Pressure);
