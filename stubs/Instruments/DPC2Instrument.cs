@@ -3,8 +3,9 @@
 // Base64 with their CRC16-CCITT, data-manager files, calibration records, HART forwarding to a
 // simulated HART transmitter, and the firmware download (UPDate:INIt, the data-download line with
 // its CRC, UPDate:INFo?, UPDate:STARt), which keeps the bytes it receives and reports sizes from
-// them, then the versions of the package it started; the files MMEMory:FILE creates; a PGC2's
-// pressure module at ConST address 129. Everything is answered from held state, which tests set and drivers write.
+// them, then the versions of the package it started; the files MMEMory:FILE creates; the scanners'
+// *IDN? (unechoed) with the host's version; a PGC2's pressure module at ConST address 129.
+// Everything is answered from held state, which tests set and drivers write.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -57,6 +58,10 @@ namespace Selbera.Stubs.Instruments
             // The firmware data line is answered bare, as the hosts send it without echo.
             NoEcho.Add(Download);
             Handlers["SYSTem:VERSion?"] = name => Value("VERSion:" + Unquote(name));
+            // The scanners send *IDN? without echo and take its second field: the host's version
+            // (the PGC2's customer version).
+            NoEcho.Add("*IDN?");
+            Handlers["*IDN?"] = _ => "ConST," + Value(Values.ContainsKey("VERSion:Host") ? "VERSion:Host" : "VERSion:Customer");
             Handlers["PRESsure:ONLine?"] = _ => Module == null ? "0" : "1";
             Handlers["MMEMory:FILE"] = name => { Values["FILE:" + Unquote(name)] = string.Empty; return null; };
             Handlers["MMEMory:EXISt:FILE?"] = name => Values.ContainsKey("FILE:" + Unquote(name)) ? "1" : "0";

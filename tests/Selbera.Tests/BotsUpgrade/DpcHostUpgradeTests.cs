@@ -1,56 +1,62 @@
-using System.Net;
 using Bots.TestBench.Device;
+using Bots.TestBench.Device.Base;
 using Bots.TestBench.Device.Base.Comm;
 using Bots.TestBench.Device.Upgrade;
 using Selbera.Stubs.Instruments;
 using Xunit;
+using Resources = Bots.TestBench.Device.Base.Properties.Resources;
 
 namespace Selbera.Tests.BotsUpgrade
 {
-    /// <summary>ConST283 (PGC2 host) and ConST326/602 (DPC2 or DDT host) over TCP; their upgrade runs over USB only.</summary>
+    /// <summary>
+    /// ConST283 (PGC2 host) and ConST326/602 (DPC2 or DDT host) over TCP, scanned as the terminal
+    /// scans them; their upgrade runs over USB only.
+    /// </summary>
     [Collection("Bots upgrade")]
     public class DpcHostUpgradeTests : IDisposable
     {
         private readonly string folder = Directory.CreateTempSubdirectory("dpchost").FullName;
+        private readonly (string Version, byte[] Content) program = Packages.Program();
 
-        public DpcHostUpgradeTests() => UpgradeFile.LocalCacheRoot = Path.Combine(folder, "cache");
+        public DpcHostUpgradeTests() => UpgradeFile.LocalCacheRoot = folder;
 
         public void Dispose() => Directory.Delete(folder, true);
 
-        private UpgradeSetting Setting(string fileName, string password, params (string, byte[])[] entries)
+        /// <summary>A package in LocalCacheRoot/&lt;RemoteURL&gt;/, where the devices look for it.</summary>
+        private void Package(string path, string password, params (string, byte[])[] entries)
         {
-            string package = Path.Combine(folder, fileName);
-            Packages.Zip(package, password, entries);
-            return new UpgradeSetting { UpgradeFiles = { new UpgradeFile { FileKey = "MAIN", IsMain = true, IsLocal = true, LocalFilePath = package, RemoteURL = "DPC2/OS" } } };
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(folder, path)));
+            Packages.Zip(Path.Combine(folder, path), password, entries);
+        }
+
+        /// <summary>The terminal's upgrade (StartUpgrade) fails at its USB check, before any UPDate command.</summary>
+        private static void UpgradesOnlyOverUsb(UpgradeDevice device, DPC2Instrument host)
+        {
+            UpgradeInfo info = Task.Run(device.Upgrade).Result;
+            Assert.Equal(UpgradeResult.Failed, info.UpgradeResult);
+            Assert.Contains(info.UpgradeMsgs, m => m.Content == Resources.UpgradeModuleConnectFail_Msg3);
+            Assert.DoesNotContain(host.Requests, r => r.StartsWith("UPDate"));
         }
 
         [Fact]
-        public void ConST283ReadsItsVersionAndPackageButUpgradesOnlyOverUsb()
+        public void ConST283ReadsItsVersionsAndPackageButUpgradesOnlyOverUsb()
         {
-            var pgc = new DPC2Instrument("PGC V1.0.0.0");
+            var pgc = new DPC2Instrument("PGC V1.0.0.0") { Module = new DpsModuleInstrument(true) { Address = 129 } };
             pgc.Values["VERSion:Customer"] = "PGC-HOST 1.2.0.0";
-            pgc.Values["PRESsure:ONLine"] = "0";
+            pgc.Values["DIAGnostic:IDN"] = "PGC0001";
+            pgc.Module.Values["OVER"] = "DPS-EX V1.0.0.8";
             using var host = new TcpInstrumentHost(pgc);
-            var program = Packages.Program();
-            var device = new ConST283 { CommConfig = new EthernetConfig { IP = "127.0.0.1", Port = host.Port } };
-            device.SetUpgradeSetting(Setting("DPCv1.3.0.0.pgcupdate", "showmethemoney",
-                ("Update.ini", Packages.Text("{\"MatchFirmware\":false,\"MatchHardware\":false}")),
+            Package("PGC2/OS/DPCv1.3.0.0.pgcupdate", "showmethemoney",
+                ("Update.ini", Packages.Text("{\"MatchFirmware\":false,\"MatchHardware\":true}")),
                 ("Application/PGC.exe", program.Content),
-                ("CDP/IPM.bin", Packages.Text("DPS-EX V1.0.0.9\0 DPS-EX V1.0.0.9\0"))));
+                ("CDP/IPM.bin", Packages.Text("DPS-EX V1.0.0.9\0 DPS-EX V1.0.0.9\0")));
 
-            Assert.True(device.Open());
-            device.RefreshCurrentVersion();
-            Assert.True(device.CheckUpgradeFile());
-            device.LoadUpgradeFile();
+            var device = Terminal.Scan<ConST283>(new EthernetConfig { IP = "127.0.0.1", Port = host.Port }, "ConST283", Terminal.Setting("ConST283"));
 
-            Assert.Equal("PGC-HOST V1.2.0.0", device.UpgradeInfo.VersionInfoDic["MainFirmware"].CurrentVersion);
-            Assert.False(device.IsVersionMatching());
-            UpgradeFile package = device.UpgradeSetting.GetMainUpgradeFile();
-            Assert.Equal("PGC-HOST V" + program.Version, package.Versions["MainFirmware"]);
-            Assert.Equal("DPS-EX V1.0.0.9", package.Versions["CDP"]);
-            Assert.Equal(1, device.UpgradeCheck());
-            Assert.Equal(UpgradeResult.UpgradeFail, device.Upgrade().UpgradeResult);
-            Assert.DoesNotContain(pgc.Requests, r => r.StartsWith("UPDate"));
+            var versions = device.UpgradeInfo.VersionInfoDic;
+            Assert.Equal(("PGC-HOST V1.2.0.0", "PGC-HOST V" + program.Version), (versions["MainFirmware"].CurrentVersion, versions["MainFirmware"].UpgradeVersion));
+            Assert.Equal(("DPS-EX V1.0.0.8", "DPS-EX V1.0.0.9"), (versions["SubModule"].CurrentVersion, versions["SubModule"].UpgradeVersion));
+            UpgradesOnlyOverUsb(device, pgc);
         }
 
         [Fact]
@@ -59,40 +65,45 @@ namespace Selbera.Tests.BotsUpgrade
             var ddt = new DPC2Instrument("DDT V1.0.0.0");
             ddt.Values["VERSion:Host"] = "DDT-HOST 0.0.0.30";
             ddt.Values["VERSion:DTM"] = "DTM V1.0.0.4";
+            ddt.Values["VERSion:SYS"] = "SYS V1.0.0.1";
+            ddt.Values["DIAGnostic:IDN"] = "DDT0001";
             using var host = new TcpInstrumentHost(ddt);
-            var device = new ConST326 { CommConfig = new EthernetConfig { IP = "127.0.0.1", Port = host.Port } };
-            device.SetUpgradeSetting(Setting("DDTv0.0.0.31.ddtupdate", "<zip-password>",
+            var config = new EthernetConfig { IP = "127.0.0.1", Port = host.Port };
+            Package("DDT/OS/DDTv0.0.0.31.ddtupdate", "<zip-password>",
                 ("Update.ini", Packages.Text("{\"MatchFirmware\":True,\"MatchHardware\":False}")),
-                ("Application/DDT.exe", Packages.Program().Content),
-                ("DTM/DTM.bin", Packages.Text("DTM V1.0.0.5\0 DTM V1.0.0.5\0"))));
+                ("Application/DDT.exe", program.Content),
+                ("DTM/DTM.bin", Packages.Text("DTM V1.0.0.5\0 DTM V1.0.0.5\0")));
+            Package("DDT/NK/DDT.nkupdate", "<zip-password>", ("NK.bin", new byte[16]), ("NK.txt", Packages.Text("SYS V1.0.0.2")));
+            Package("DDT/DD/DD.zip", null, ("DD.lib", new byte[16]));
 
-            Assert.True(device.Open());
+            // The terminal gives a host whose reply starts with DDT-HOST the ConST602 setting.
+            Assert.StartsWith("DDT-HOST", config.GetScanResult());
+            var device = Terminal.Scan<ConST326>(config, "ConST602", Terminal.Setting("ConST602"));
+
             Assert.Equal(ConST326Category.ConST602, device.Category);
-            device.RefreshCurrentVersion();
-            device.RefreshUpdateVersion();
-
-            Assert.True(device.IsVersionMatching());
-            Assert.Equal("DDT-HOST V0.0.0.30", device.UpgradeInfo.VersionInfoDic["MainFirmware"].CurrentVersion);
-            Assert.Equal("DTM V1.0.0.4", device.UpgradeInfo.VersionInfoDic["DTMFirmware"].CurrentVersion);
-            Assert.Equal("DTM V1.0.0.5", device.UpgradeInfo.VersionInfoDic["DTMFirmware"].UpgradeVersion);
-            Assert.Equal(1, device.UpgradeCheck());
+            var versions = device.UpgradeInfo.VersionInfoDic;
+            Assert.Equal(("DDT-HOST V0.0.0.30", "DDT-HOST V" + program.Version), (versions["MainFirmware"].CurrentVersion, versions["MainFirmware"].UpgradeVersion));
+            Assert.Equal(("DTM V1.0.0.4", "DTM V1.0.0.5"), (versions["DTMFirmware"].CurrentVersion, versions["DTMFirmware"].UpgradeVersion));
+            Assert.Equal(("SYS V1.0.0.1", "SYS V1.0.0.2"), (versions["SYSFirmware"].CurrentVersion, versions["SYSFirmware"].UpgradeVersion));
+            UpgradesOnlyOverUsb(device, ddt);
         }
 
         [Fact]
         public void APackageThatDoesNotOpenWithItsPasswordGivesNoVersion()
         {
-            var pgc = new DPC2Instrument("PGC V1.0.0.0");
-            pgc.Values["VERSion:Customer"] = "PGC-HOST 1.2.0.0";
-            using var host = new TcpInstrumentHost(pgc);
-            var device = new ConST283 { CommConfig = new EthernetConfig { IP = "127.0.0.1", Port = host.Port } };
-            device.SetUpgradeSetting(Setting("DPCv1.3.0.0.pgcupdate", "another password",
-                ("Update.ini", Packages.Text("{\"MatchFirmware\":true,\"MatchHardware\":true}"))));
+            var dpc = new DPC2Instrument("DPC-HOST V0.0.0.40");
+            dpc.Values["VERSion:Host"] = "DPC-HOST 0.0.0.40";
+            dpc.Values["DIAGnostic:IDN"] = "DPC0001";
+            using var host = new TcpInstrumentHost(dpc);
+            Package("DPC2/OS/DPCv0.0.0.41.dpcupdate", "another password",
+                ("Update.ini", Packages.Text("{\"MatchFirmware\":true,\"MatchHardware\":true}")),
+                ("Application/DPC.exe", program.Content));
 
-            Assert.True(device.Open());
-            Assert.True(device.CheckUpgradeFile());
-            device.LoadUpgradeFile();
+            var device = Terminal.Scan<ConST326>(new EthernetConfig { IP = "127.0.0.1", Port = host.Port }, "ConST326", Terminal.Setting("DPC2"));
 
-            Assert.Empty(device.UpgradeSetting.GetMainUpgradeFile().Versions);
+            UpgradeFile package = device.UpgradeSetting.GetMainUpgradeFile();
+            Assert.True(package.IsAnalyzed);
+            Assert.Empty(package.Versions);
         }
     }
 }
