@@ -68,7 +68,6 @@ namespace Selbera.Tests.BotsUpgrade
             ddt.Values["VERSion:SYS"] = "SYS V1.0.0.1";
             ddt.Values["DIAGnostic:IDN"] = "DDT0001";
             using var host = new TcpInstrumentHost(ddt);
-            var config = new EthernetConfig { IP = "127.0.0.1", Port = host.Port };
             Package("DDT/OS/DDTv0.0.0.31.ddtupdate", "<zip-password>",
                 ("Update.ini", Packages.Text("{\"MatchFirmware\":True,\"MatchHardware\":False}")),
                 ("Application/DDT.exe", program.Content),
@@ -76,9 +75,7 @@ namespace Selbera.Tests.BotsUpgrade
             Package("DDT/NK/DDT.nkupdate", "<zip-password>", ("NK.bin", new byte[16]), ("NK.txt", Packages.Text("SYS V1.0.0.2")));
             Package("DDT/DD/DD.zip", null, ("DD.lib", new byte[16]));
 
-            // The terminal gives a host whose reply starts with DDT-HOST the ConST602 setting.
-            Assert.StartsWith("DDT-HOST", config.GetScanResult());
-            var device = Terminal.Scan<ConST326>(config, "ConST602", Terminal.Setting("ConST602"));
+            var device = Terminal.Scan<ConST326>(new EthernetConfig { IP = "127.0.0.1", Port = host.Port }, "ConST602", Terminal.Setting("ConST602"), "DDT-HOST");
 
             Assert.Equal(ConST326Category.ConST602, device.Category);
             var versions = device.UpgradeInfo.VersionInfoDic;

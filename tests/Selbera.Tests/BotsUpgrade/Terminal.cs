@@ -24,13 +24,16 @@ namespace Selbera.Tests.BotsUpgrade
         }
 
         /// <summary>
-        /// AppManager.ScanModule on one port: the module its scan reply names; then the device opened,
-        /// its code read, a clone of its setting given and loaded, and, as it is listed, its info and
-        /// update versions read before it is closed.
+        /// AppManager.ScanModule on one port: the module its scan reply names (a reply that starts
+        /// with replyStart, as AppManager gives "DDT-HOST" the ConST602 setting); then the device
+        /// opened, its code read, a clone of its setting given and loaded, and, as it is listed, its
+        /// info and update versions read before it is closed.
         /// </summary>
-        public static T Scan<T>(CommConfig config, string module, UpgradeSetting setting) where T : UpgradeDevice, new()
+        public static T Scan<T>(CommConfig config, string module, UpgradeSetting setting, string replyStart = "") where T : UpgradeDevice, new()
         {
-            Assert.Equal(module, DeviceVerTypeToModule.Parse(config.GetScanResult()));
+            string reply = config.GetScanResult();
+            Assert.Equal(module, DeviceVerTypeToModule.Parse(reply));
+            Assert.StartsWith(replyStart, reply);
             var device = new T { CommConfigs = { config }, CommConfig = config };
             if (config is SerialPortConfig serial)
                 device.DeviceLocation = USBHelper.GatherUsbInformation()?.Where(key => key.Value == serial.SPName).FirstOrDefault().Key;
