@@ -55,7 +55,10 @@ namespace Bots.TestBench.Device.Upgrade
             IsAnalyzed = true;
         }
 
-        /// <summary>The file to load; one without a cache path is checked (found and cached) first. Null when none is cached.</summary>
+        /// <summary>
+        /// The file to load; one without a cache path is checked (found and cached) first. Null when
+        /// none is cached.
+        /// </summary>
         public UpgradeFile GetFile()
         {
             if (string.IsNullOrEmpty(CachePath)) CheckFile();
@@ -78,7 +81,8 @@ namespace Bots.TestBench.Device.Upgrade
 
         /// <summary>
         /// Checks a file and caches it: a file not to be upgraded passes. A local file that is not
-        /// there is the newest of its extension in LocalCacheRoot/RemoteURL, as the devices look up theirs.
+        /// there is the newest of its extension in LocalCacheRoot/RemoteURL, as the devices look up
+        /// theirs.
         /// </summary>
         public bool CheckFile()
         {
