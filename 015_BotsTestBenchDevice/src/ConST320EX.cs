@@ -1288,7 +1288,7 @@ namespace Bots.TestBench.Device
                             if (delaytime > 500) break;
                             delaytime++;
                         }
-                        if (Category == DPCEX.CategoryEnum.DPCEX_A)
+                        if (Category == DPCEX.CategoryEnum.DPCEX_A && this.UpdateModules.Contains(UpdateModuleStruct326Ex.TMS))
                         {
                             var TMSinfo = this.UpdateModules.Where(o => o == UpdateModuleStruct326Ex.TMS).FirstOrDefault();
                             var HardVersion = TMSinfo.HardVersion.Replace("TMS-EX V", "");

@@ -2,11 +2,13 @@
 // scanner's *IDN?), serial number and category, versions, MEAS / SOUR / CHAN / SYST values, tasks
 // kept as the Base64 protobuf records a documentor uploads, and the HART DD library uploaded block
 // by block. Everything is answered from held state (Values, Tasks, DdFiles), which tests set and
-// drivers write.
+// drivers write. Its reboot (DIAGnostic:SYSTem:REBoot) starts its CST loader V2 (Loader, with an
+// internal and an external flash); the program the loader runs then reports the version flashed.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Bots.TestBench.Device.Upgrade;
 using Selbera.Comm.Devices.DPCEX;
 using Selbera.Domain.Electricity;
 
@@ -23,8 +25,15 @@ namespace Selbera.Stubs.Instruments
         private string ddName;
         private MemoryStream ddData;
 
+        /// <summary>The CST loader V2 its reboot starts.</summary>
+        public CstLoaderV2Device Loader { get; }
+
         public DpcexInstrument()
         {
+            Loader = new CstLoaderV2Device(this) { External = new CSTLoaderV2ExternalFlash { PackageMaxLength = 1024, PackageMaxTimeout = 500, ErasureFlashTimeoutFor1M = 1000, FlashAddress = 0x60000000, FlashUsableLength = 0x100000, FlashOffset = 0 } };
+            Handlers["DIAGnostic:SYSTem:REBoot"] = _ => { Loader.InLoader = true; return null; };
+            // "PGC-EX V1.0.0.1" runs as the last "PGC-EX Va.b.c.d" of the images confirmed.
+            Loader.Run += () => { if (Loader.Confirmed && Loader.FlashedVersion(Value("VERSion:APPLication").Split(" V")[0]) is string flashed) Values["VERSion:APPLication"] = flashed; };
             Values["SYSTem:DEVice:IDN"] = "DPC-EX,DPC-EX2061,1.0.0.0";
             Values["SYSTem:SYStem:SERIal"] = "SN0001";
             // A scanner's *IDN? (no echo) gets the identity.
@@ -83,6 +92,8 @@ namespace Selbera.Stubs.Instruments
             Handlers["HART:DDFile:COUNt?"] = _ => DdFiles.Count.ToString();
             Handlers["HART:DDVersion:SET?"] = args => { Values["HART:DDVersion"] = string.Join(",", Fields(args)); return "1"; };
         }
+
+        public override List<byte[]> Receive(byte[] data, int count) => Loader.InLoader ? Loader.Receive(data, count) : base.Receive(data, count);
 
         private string Value(string key)
         {

@@ -4,7 +4,9 @@
 // range and the user calibration it computes from the points a calibration gives it, and answers
 // readings from them. Calibration data (AD, range K/B, linearity, temperature compensation,
 // multi-temperature polynomial, DPS100 points and tables) is kept in Values as written: keyed by
-// command, or "command:index" for the indexed tables, and read back from there.
+// command, or "command:index" for the indexed tables, and read back from there. A DPS-EX's OBOOT
+// starts its CST loader V2 (Loader); the program the loader runs then reports (OVER) the version
+// flashed.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -41,9 +43,15 @@ namespace Selbera.Stubs.Instruments
         /// <summary>What the module reads now, in kPa: zeroed, then corrected by its calibration.</summary>
         public double ReadingKPa => gain * (PressureKPa - zero) + offset;
 
+        /// <summary>The CST loader V2 that OBOOT starts.</summary>
+        public CstLoaderV2Device Loader { get; }
+
         public DpsModuleInstrument(bool dpsex)
         {
             this.dpsex = dpsex;
+            Loader = new CstLoaderV2Device(this);
+            if (dpsex) Handlers["OBOOT"] = (mark, v) => { Loader.InLoader = true; return "OK"; };
+            Loader.Run += () => { if (Loader.Confirmed && Loader.FlashedVersion("DPS-EX") is string flashed) Values["OVER"] = flashed; };
             Values["OTEMP"] = "23.50:C";
             Values["OSENS"] = "G";
             Values["ORKB"] = "1:0";
@@ -96,6 +104,8 @@ namespace Selbera.Stubs.Instruments
                 : Read("OPSTD", "1007");
             Handlers["OPOYCOE"] = (mark, v) => mark == "W" ? StoreCoefficients(v) : ReadCoefficients(v);
         }
+
+        public override List<byte[]> Receive(byte[] data, int count) => Loader.InLoader ? Loader.Receive(data, count) : base.Receive(data, count);
 
         /// <summary>A request whose values the module can't read gets its "parameter wrong" fault.</summary>
         protected override string Answer(string request)

@@ -1,10 +1,12 @@
 // Stand-in for a PelveLin (a DPG controller with a DPS-EX pressure module at ConST address 129)
 // on one link. While the controller's application runs, requests go to Dpg (the DPG2 gauge
-// stand-in), and ConST requests to address 129 to the module. Once the gauge has received
+// stand-in, which answers a scanner's ConST OVER with the controller's version), and ConST
+// requests to address 129 to the module (a DpsModuleInstrument). Once the gauge has received
 // DIAGnostic:SYSTem:LOADer, the link belongs to the controller's CPPI-V3 bootloader
 // (MainLoader) until it runs the application again; SYSTem:PMUpdateRun passes the link through
-// to the module's CST loader V2 until the module runs its application. The versions reported
-// afterwards are read from what was flashed and confirmed ("DPG Va.b.c.d", "DPS-EX Va.b.c.d").
+// to the module's CST loader V2 (which its OBOOT started) until the module runs its application.
+// The versions reported afterwards are read from what was flashed and confirmed ("DPG Va.b.c.d",
+// "DPS-EX Va.b.c.d").
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -23,20 +25,19 @@ namespace Selbera.Stubs.Instruments
             Dpg.Values["DIAGnostic:MODel"] = "DPG-4";
             Dpg.Handlers["PRESsure:ONLine?"] = _ => ModuleOnline ? "1" : "0";
             Dpg.Handlers["SYSTem:PMUpdateRun"] = _ => { passThrough = ModuleLoader.InLoader; return null; };
-            Module.Handlers["OBOOT"] = (mark, values) => { ModuleLoader.InLoader = true; return "OK"; };
-            ModuleLoader = new CstLoaderV2Device(Module);
+            Dpg.Module.Handlers["OVER"] = (mark, values) => Dpg.AppVersion;
             ModuleLoader.Run += () =>
             {
                 passThrough = false;
-                if (ModuleLoader.Confirmed) Dpg.ModuleVersion = ModuleLoader.FlashedVersion("DPS-EX") ?? Dpg.ModuleVersion;
+                if (Module.Values.TryGetValue("OVER", out string version)) Dpg.ModuleVersion = version;
             };
         }
 
         public DPG2GaugeInstrument Dpg { get; } = new DPG2GaugeInstrument();
 
-        public ConSTInstrument Module { get; } = new ConSTInstrument { Address = 129 };
+        public DpsModuleInstrument Module { get; } = new DpsModuleInstrument(true) { Address = 129 };
 
-        public CstLoaderV2Device ModuleLoader { get; }
+        public CstLoaderV2Device ModuleLoader => Module.Loader;
 
         public CppiV3Bootloader MainLoader { get; } = new CppiV3Bootloader(0x08030000, 0x60000, false);
 

@@ -33,7 +33,15 @@ namespace Bots.TestBench.Device.Base
 
         public void SetUpgradeInfo(UpgradeInfo upgradeInfo) => UpgradeInfo = upgradeInfo;
 
-        public void SetUpgradeSetting(UpgradeSetting upgradeSetting) => UpgradeSetting = upgradeSetting;
+        /// <summary>
+        /// Takes the setting and lets the device's own lookup choose and cache its files, so that
+        /// LoadUpgradeFile loads the files that the upgrade flashes.
+        /// </summary>
+        public void SetUpgradeSetting(UpgradeSetting upgradeSetting)
+        {
+            UpgradeSetting = upgradeSetting;
+            CheckUpgradeFile();
+        }
 
         public bool IsVersionMatching() => IsMatchVersion;
 

@@ -55,15 +55,8 @@ namespace Bots.TestBench.Device.Upgrade
             IsAnalyzed = true;
         }
 
-        /// <summary>
-        /// The file to load; one without a cache path is checked (found and cached) first. Null when
-        /// none is cached.
-        /// </summary>
-        public UpgradeFile GetFile()
-        {
-            if (string.IsNullOrEmpty(CachePath)) CheckFile();
-            return string.IsNullOrEmpty(CachePath) ? null : this;
-        }
+        /// <summary>The file to load; null while no cache path was chosen for it.</summary>
+        public UpgradeFile GetFile() => string.IsNullOrEmpty(CachePath) ? null : this;
 
         /// <summary>Copies the local file, or downloads the server's, to CachePath.</summary>
         public void CacheFile()

@@ -9,8 +9,8 @@ namespace Bots.TestBench.Device.Upgrade
     /// internal (.int) and external (.ext) flash images, and the modules behind the host (.bin,
     /// flashed through the host as slave devices). Key names the part's folder in the package and
     /// its files, FirmwareVersionFile the pattern its file name gives the version by; the host's
-    /// two are set per device category when a package is read. The instances are shared, with the
-    /// package content and hardware version last read.
+    /// two are set per device category when a package is read, from the DPC-EX's each time. The
+    /// instances are shared, with the package content and hardware version last read.
     /// </summary>
     public class UpdateModuleStruct326Ex
     {
@@ -31,6 +31,7 @@ namespace Bots.TestBench.Device.Upgrade
             Name = name;
             Key = key;
             FirmwareVersionFile = key + @" V\d+.\d+.\d+.\d+" + extension;
+            defaultNames = (Key, FirmwareVersionFile);
             SlaveDeviceID = slaveDeviceID;
             VestInDevice = vestInDevice.ToList();
         }
@@ -43,19 +44,27 @@ namespace Bots.TestBench.Device.Upgrade
         public int SlaveDeviceID { get; }
         /// <summary>The device categories that hold this part.</summary>
         public List<CategoryEnum> VestInDevice { get; }
+        private readonly (string Key, string FirmwareVersionFile) defaultNames;
         public string HardVersion { get; private set; }
         public byte[] FileContent { get; private set; }
 
-        public static List<UpdateModuleStruct326Ex> GetAll() => new List<UpdateModuleStruct326Ex> { Host, Host_ext, EM, ES, TMS, DRTD, IPM, EPMA };
+        private static UpdateModuleStruct326Ex[] Parts => new[] { Host, Host_ext, EM, ES, TMS, DRTD, IPM, EPMA };
+
+        /// <summary>The parts, named again as the DPC-EX's (a PGC-EX or PTR-EX package renames the host's).</summary>
+        public static List<UpdateModuleStruct326Ex> GetAll()
+        {
+            foreach (UpdateModuleStruct326Ex part in Parts) (part.Key, part.FirmwareVersionFile) = part.defaultNames;
+            return Parts.ToList();
+        }
 
         public static void InitHardVersion(string identification, string hardVersion)
         {
-            GetAll().Where(m => m.FirmwareVersionIdentification == identification).ToList().ForEach(m => m.HardVersion = hardVersion);
+            Parts.Where(m => m.FirmwareVersionIdentification == identification).ToList().ForEach(m => m.HardVersion = hardVersion);
         }
 
         public static void InitFileContent(string identification, byte[] content)
         {
-            GetAll().Where(m => m.FirmwareVersionIdentification == identification).ToList().ForEach(m => m.FileContent = content);
+            Parts.Where(m => m.FirmwareVersionIdentification == identification).ToList().ForEach(m => m.FileContent = content);
         }
     }
 }

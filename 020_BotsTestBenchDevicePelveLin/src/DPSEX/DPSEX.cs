@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Bots.TestBench.Device.Base;
 using Bots.TestBench.Device.Base.Comm;
@@ -17,9 +19,10 @@ using Resources = Bots.TestBench.Device.Base.Properties.Resources;
 namespace Bots.TestBench.Device.DPSEX
 {
     /// <summary>
-    /// The DPS-EX pressure module of a PelveLin, flashed through the CST loader V2. It is reached
-    /// through its controller's link (the same comm config): ConST frames to its address send it
-    /// to its loader, and once the controller passes the link through, the loader's frames.
+    /// The DPS-EX pressure module, flashed through the CST loader V2: a PelveLin's, reached through
+    /// its controller's link (the same comm config), where ConST frames to its address send it to
+    /// its loader and, once the controller passes the link through, the loader's frames; or one on
+    /// its own port, which the terminal lists and upgrades by itself (its setting's DPSEXUPDATE).
     /// </summary>
     public class DPSEX : UpgradeDevice
     {
@@ -40,12 +43,12 @@ namespace Bots.TestBench.Device.DPSEX
             DeviceType = DeviceType.PRESSURE_CONSTOR;
         }
 
-        private ConSTBaseDevice Module => CommInstance as ConSTBaseDevice;
+        private Selbera.Comm.Devices.DPSEX Module => CommInstance as Selbera.Comm.Devices.DPSEX;
 
         public override bool Open()
         {
             Close();
-            CommInstance = new ConSTBaseDevice(CommConfig.GetCommSettings());
+            CommInstance = new Selbera.Comm.Devices.DPSEX(CommConfig.GetCommSettings());
             try
             {
                 return CommInstance.Open();
@@ -54,6 +57,149 @@ namespace Bots.TestBench.Device.DPSEX
             {
                 return false;
             }
+        }
+
+        /// <summary>编号: the module's serial number.</summary>
+        public override bool GetCode(out string code)
+        {
+            iResponse<string> response = Module.GetCode();
+            code = response.Result;
+            return response.IsCorrect;
+        }
+
+        /// <summary>Reads the module's image and the version it names (its last "DPS-EX Va.b.c.d" or "DS-n Va.b.c.d").</summary>
+        public override void LoadUpgradeFile()
+        {
+            UpgradeFile file = UpgradeSetting.GetUpgradeFile("DPSEXUPDATE")?.GetFile();
+            if (file == null) return;
+            file.FileContent = File.ReadAllBytes(file.CachePath);
+            MatchCollection found = Regex.Matches(File.ReadAllText(file.CachePath), @"(DS\-\d+ V\d+\.\d+\.\d+\.\d+)|(DPS-EX V\d+\.\d+\.\d+\.\d+)");
+            file.AddVersion("DPSEX", found.Count > 0 ? found[found.Count - 1].Value : string.Empty);
+        }
+
+        public override UpgradeInfo GetUpgradeInfo()
+        {
+            if (IsOpen)
+            {
+                RefreshCurrentVersion();
+                Close();
+            }
+            return UpgradeInfo;
+        }
+
+        /// <summary>The module's version, as its firmware version (MainFirmware).</summary>
+        public override UpgradeInfo RefreshCurrentVersion()
+        {
+            bool close = !IsConnected;
+            if (!IsOpen) return UpgradeInfo;
+            iResponse<string> version = Module.GetVersion();
+            if (version.IsCorrect)
+            {
+                if (!UpgradeInfo.VersionInfoIsContains("MainFirmware"))
+                    UpgradeInfo.AddVersionInfo(new VersionInfo { Key = "MainFirmware", Name = Resources.FirmwareVersion });
+                UpgradeInfo.VersionInfoDic["MainFirmware"].CurrentVersion = version.Result;
+            }
+            if (close) Close();
+            return UpgradeInfo;
+        }
+
+        /// <summary>The image's version where it differs from the module's; otherwise no upgrade is needed.</summary>
+        public override UpgradeInfo RefreshUpdateVersion()
+        {
+            UpgradeFile file = UpgradeSetting.GetUpgradeFile("DPSEXUPDATE");
+            if (UpgradeInfo.VersionInfoIsContains("MainFirmware") && file != null && file.Versions.TryGetValue("DPSEX", out string version) && version != string.Empty)
+            {
+                VersionInfo info = UpgradeInfo.VersionInfoDic["MainFirmware"];
+                info.UpgradeVersion = file.IsUpdateEnable && version != info.CurrentVersion ? version : Resources.NotNeedUpgrade;
+            }
+            return UpgradeInfo;
+        }
+
+        /// <summary>
+        /// Upgrades a module on its own port: its loader entered (OBOOT at the address it is talked
+        /// to at), the loader's version, the flash parameters, erase, vector table, program, confirm
+        /// and run; then the module must report the image's version.
+        /// </summary>
+        public override UpgradeInfo Upgrade()
+        {
+            IsUpgrading = true;
+            UpgradeInfo.IsProgress = true;
+            UpgradeInfo.ProgressIsIndeterminate = true;
+            UpgradeInfo.UpgradeResult = UpgradeResult.NONE;
+            UpgradeInfo.ClearUpgradeMsgs();
+            DateTime beginTime = DateTime.Now;
+            SaveInUpgradingLog(beginTime);
+            try
+            {
+                VersionInfo info = UpgradeInfo.VersionInfoDic["MainFirmware"];
+                if (info.UpgradeVersion != Resources.NotNeedUpgrade)
+                {
+                    ShowUpgradeMsg(Resources.BeginUpgrade, beginTime.ToString());
+                    if (!IsOpen || !EnterBootloder(Module.Address))
+                    {
+                        ShowUpgradeMsg(Resources.Bootloader, Resources.GetFailed);
+                        UpgradeInfo.UpgradeResult = UpgradeResult.UPGRADE_FAILED;
+                        return UpgradeInfo;
+                    }
+                    if (!Flash(out string failure))
+                    {
+                        RunApplication();
+                        ShowUpgradeMsg(Resources.Bootloader, failure);
+                        UpgradeInfo.UpgradeResult = UpgradeResult.UPGRADE_FAILED;
+                        return UpgradeInfo;
+                    }
+                    RunApplication();
+                    Thread.Sleep(1000);
+                    string updateVersion = info.UpgradeVersion;
+                    if (RefreshCurrentVersion().VersionInfoDic["MainFirmware"].CurrentVersion != updateVersion)
+                    {
+                        UpgradeInfo.UpgradeResult = UpgradeResult.UPGRADE_FAILED;
+                        return UpgradeInfo;
+                    }
+                }
+                ShowUpgradeMsg(Resources.UpgradeComplete, DateTime.Now.ToString());
+                UpgradeInfo.UpgradeResult = UpgradeResult.UPGRADE_SUCCESS;
+                return UpgradeInfo;
+            }
+            catch
+            {
+                UpgradeInfo.UpgradeResult = UpgradeResult.UPGRADE_FAILED;
+                return UpgradeInfo;
+            }
+            finally
+            {
+                UpgradeInfo.ProgressIsIndeterminate = false;
+                UpgradeInfo.IsProgress = false;
+                SaveUpgradedLog(beginTime);
+                Close();
+                IsUpgrading = false;
+                RequestStopUpgrade = false;
+            }
+        }
+
+        /// <summary>The loader's steps once it was entered; false with the step's failure message.</summary>
+        private bool Flash(out string failure)
+        {
+            DateTime startTime = DateTime.Now;
+            string version = string.Empty;
+            while (!GetLoaderVersion(out version))
+            {
+                failure = Resources.GetFailed;
+                if ((DateTime.Now - startTime).TotalSeconds > 15) return false;
+                Thread.Sleep(2000);
+            }
+            ShowUpgradeMsg(Resources.Bootloader + " " + Resources.Version, version);
+            failure = Resources.UpgradeGetDownloadParametersFail1;
+            if (!GetInternalFlashParameters(out CSTLoaderV2InternalFlash flash)) return false;
+            failure = Resources.UpgradeFileReadFailed;
+            if (!ReadUpgradeFile(UpgradeSetting.GetUpgradeFile("DPSEXUPDATE"), flash, Resources.UpgradePackage, out byte[] vectorTable, out ushort vectorTableCRC, out byte[] code, out ushort codeCRC)) return false;
+            failure = Resources.EraseInternalFlashFailed;
+            if (!ErasureInternalFlash(flash.ErasureFlashTimeout)) return false;
+            ShowUpgradeMsg(Resources.Bootloader, Resources.EraseInternalFlashOk);
+            failure = Resources.UpgradeDownloadError;
+            return DownloadVectorTableData(vectorTable, vectorTableCRC, flash, Resources.Bootloader, Resources.DownloadInternalFlash1)
+                && DownloadCodeData(code, codeCRC, flash, Resources.Bootloader, Resources.DownloadInternalFlash2)
+                && DownloadConfirm();
         }
 
         /// <summary>
@@ -205,10 +351,12 @@ namespace Bots.TestBench.Device.DPSEX
             return false;
         }
 
+        /// <summary>To the device that drives the module, or else to the module's own upgrade messages.</summary>
         private void ShowUpgradeMsg(string name, string content)
         {
             CurrentPosition = name + ":" + content;
-            messageAction?.Invoke(name, content);
+            if (messageAction != null) messageAction(name, content);
+            else UpgradeInfo.AddUpgradeMsgs(new UpgradeMsg(name, content));
         }
     }
 }

@@ -22,7 +22,10 @@ namespace Selbera.Tests.BotsUpgrade
 
         public void Dispose() => Directory.Delete(folder, true);
 
-        /// <summary>A package in LocalCacheRoot/&lt;RemoteURL&gt;/, where the devices look for it.</summary>
+        /// <summary>
+        /// A package in LocalCacheRoot/&lt;RemoteURL&gt;/, where the devices look for it: a DPC2 or PGC2
+        /// host's named DPCv&lt;the version it runs&gt;, a DDT host's by its extension.
+        /// </summary>
         private void Package(string path, string password, params (string, byte[])[] entries)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(folder, path)));
@@ -46,7 +49,7 @@ namespace Selbera.Tests.BotsUpgrade
             pgc.Values["DIAGnostic:IDN"] = "PGC0001";
             pgc.Module.Values["OVER"] = "DPS-EX V1.0.0.8";
             using var host = new TcpInstrumentHost(pgc);
-            Package("PGC2/OS/DPCv1.3.0.0.pgcupdate", "showmethemoney",
+            Package("PGC2/OS/DPCv1.2.0.0.pgcupdate", "showmethemoney",
                 ("Update.ini", Packages.Text("{\"MatchFirmware\":false,\"MatchHardware\":true}")),
                 ("Application/PGC.exe", program.Content),
                 ("CDP/IPM.bin", Packages.Text("DPS-EX V1.0.0.9\0 DPS-EX V1.0.0.9\0")));
@@ -92,7 +95,7 @@ namespace Selbera.Tests.BotsUpgrade
             dpc.Values["VERSion:Host"] = "DPC-HOST 0.0.0.40";
             dpc.Values["DIAGnostic:IDN"] = "DPC0001";
             using var host = new TcpInstrumentHost(dpc);
-            Package("DPC2/OS/DPCv0.0.0.41.dpcupdate", "another password",
+            Package("DPC2/OS/DPCv0.0.0.40.dpcupdate", "another password",
                 ("Update.ini", Packages.Text("{\"MatchFirmware\":true,\"MatchHardware\":true}")),
                 ("Application/DPC.exe", program.Content));
 

@@ -49,9 +49,10 @@ namespace Selbera.Tests.BotsUpgrade
 
         /// <summary>
         /// The terminal's scan with its PelveLin setting: the controller's firmware and the module's
-        /// from the file server (the setting made remote), or in FirmwareProgram's folders.
+        /// from the file server (the setting made remote), or in FirmwareProgram's folders, where
+        /// before the scan a newer package for another major version may have come.
         /// </summary>
-        private (PelveLin, byte[] main, byte[] module) Device(bool remote, bool mainEnabled = true)
+        private (PelveLin, byte[] main, byte[] module) Device(bool remote, bool mainEnabled = true, bool newerMajor = false)
         {
             byte[] main = Image(6000, 1000, "DPG V4.3.0.0"), module = Image(0x200 + 3000, 0x300, "DPS-EX V1.1.0.0");
             UpgradeSetting setting = Terminal.Setting("PelveLin");
@@ -61,6 +62,12 @@ namespace Selbera.Tests.BotsUpgrade
                 file.IsLocal = !remote;
                 if (remote) (file.RemoteServicePath, file.RemoteFilePath) = (server.Address, server.Add(file.RemoteURL, name, content, "DPG"));
                 else File.WriteAllBytes(Path.Combine(Directory.CreateDirectory(Path.Combine(UpgradeFile.LocalCacheRoot, file.RemoteURL)).FullName, name), content);
+            }
+            if (newerMajor)
+            {
+                string newer = Path.Combine(UpgradeFile.LocalCacheRoot, "DPG", "DPG V05.0.1.0.bin");
+                File.WriteAllBytes(newer, Image(7000, 1000, "DPG V5.0.1.0"));
+                File.SetLastWriteTime(newer, DateTime.Now.AddMinutes(1));
             }
             var device = Terminal.Scan<PelveLin>(new EthernetConfig { IP = address.ToString(), Port = host.Port }, "PELVELIN", setting);
             return (device, main, module);
@@ -85,6 +92,20 @@ namespace Selbera.Tests.BotsUpgrade
             Assert.Equal("DPS-EX V1.1.0.0", info.VersionInfoDic["SubModule"].CurrentVersion);
             // Over the network the serial server's port runs at 115200 for the controller's loader, then at 9600.
             Assert.Equal(new[] { "A17_0_9=115200", "A17_0_9=9600", "A17_0_9=9600" }, webForm.Posts.Select(p => p.Body));
+        }
+
+        [Fact]
+        public void TheScanShowsAndTheUpgradeFlashesThePackageOfTheControllersMajorVersion()
+        {
+            var (device, main, _) = Device(remote: false, newerMajor: true);
+            Assert.Equal("DPG V04.3.0.0.bin", device.UpgradeSetting.GetMainUpgradeFile().FileName);
+            Assert.Equal("DPG V4.3.0.0", device.UpgradeInfo.VersionInfoDic["MainFirmware"].UpgradeVersion);
+
+            UpgradeInfo info = device.Upgrade();
+
+            Assert.Equal(UpgradeResult.UPGRADE_SUCCESS, info.UpgradeResult);
+            Assert.Equal(main, instrument.MainLoader.Flash.Take(main.Length));
+            Assert.Equal("DPG V4.3.0.0", info.VersionInfoDic["MainFirmware"].CurrentVersion);
         }
 
         [Fact]
