@@ -21,7 +21,7 @@ namespace Selbera.Comm.Devices
     [Serializable]
     public class SCPI_ECHO_BaseDevice : BaseDevice
     {
-        private static readonly Regex EchoRegex = new Regex("(?:^|;)([\\w\\?:*\\[\\]]+),(OK|ERROR),", RegexOptions.IgnoreCase);
+        private static readonly Regex EchoRegex = new Regex("(?:^|;)([\\w\\?:*\\[\\].+\\-]+),(OK|ERROR),", RegexOptions.IgnoreCase);
 
         public SCPI_ECHO_BaseDevice(IPAddress ipAddress, int port, bool isConnectionOriented) : base(ipAddress, port, isConnectionOriented) { ConstructDefaultInfo(); }
         public SCPI_ECHO_BaseDevice(IPAddress ipAddress, int port) : base(ipAddress, port) { ConstructDefaultInfo(); }
@@ -235,7 +235,7 @@ namespace Selbera.Comm.Devices
 
         public iResponse<string> OnExecute(iPolicy policy, params string[] commands)
         {
-            return Retry<string>(policy, commands, IsSupportECHO, 0, Joined);
+            return OnExecute<string>(Joined, policy, commands);
         }
 
         public virtual iResponse<T> OnExecute<T>(AnalyseReturnValueHandler<T> analyseReturnValue, params string[] commands)

@@ -40,6 +40,21 @@ namespace Selbera.Tests.DPC2
             Assert.Equal((MeasureItem.I, 12.003, "mA"), (electrical.MeasureItem, electrical.MeasureValue, electrical.MeasureUnit.Symbol));
         }
 
+        /// <summary>
+        /// A ConST line passed through to the pressure module is echoed whole, values included.
+        /// </summary>
+        [Fact]
+        public void PressureModuleTakesTheFixValueOnce()
+        {
+            var pgc = new DPC2Instrument("PGC V1.0.0.0") { Module = new DpsModuleInstrument(true) { Address = 129 } };
+            using var host = new TcpInstrumentHost(pgc);
+            var device = new PGC2Device(IPAddress.Loopback, host.Port);
+
+            Assert.True(device.SetDPSFixValue(true, 1600.5, 0, -95).IsCorrect);
+            Assert.Single(pgc.Module.Requests);
+            Assert.Equal("1:1600.5:0:-95", pgc.Module.Values["OGTC"]);
+        }
+
         [Fact]
         public void FiltersAreWrittenAndReadBack()
         {

@@ -39,6 +39,7 @@ namespace Selbera.Tests.ProtocolDevices
             meter.Unsolicited.Enqueue("ALARm HIGH ALARm");
             meter.Unsolicited.Enqueue("MEASure:TEMPerature?,OK,99");
             Assert.Equal(12.5, device.OnExecute<double>(ToDouble, "MEASure:PRESsure?").Result);
+            Assert.Equal("12.5", device.OnExecute("MEASure:PRESsure?").Result);
             Assert.True(device.Alarms.TryTake(out AsyncSCPIEventArgs alarm, 2000));
             Assert.Equal("ALARm", alarm.SCPICommand);
             Assert.Equal("HIGH ALARm", alarm.Data);
