@@ -109,9 +109,10 @@ namespace Selbera.Comm.Devices
             AnalyseReturnValueHandler<DateTime> handler = (string[] returnValue, out DateTime resultValue) =>
             {
                 // The device reports a two-digit year, so 24,3,5 becomes 2024-03-05.
-                var year = int.Parse(returnValue[0]) + 2000;
-                var month = int.Parse(returnValue[1]);
-                var day = int.Parse(returnValue[2]);
+                var values = returnValue[0].Split(',');
+                var year = int.Parse(values[0]) + 2000;
+                var month = int.Parse(values[1]);
+                var day = int.Parse(values[2]);
 
                 // The date is rebuilt as text and parsed back, so an impossible day such as 2,30
                 // throws.
@@ -128,9 +129,10 @@ namespace Selbera.Comm.Devices
             {
                 // Unlike GetDiagnosticMFRDate, this takes the year as sent with no 2000 offset,
                 // for replies that carry a full year.
-                var year = int.Parse(returnValue[0]);
-                var month = int.Parse(returnValue[1]);
-                var day = int.Parse(returnValue[2]);
+                var values = returnValue[0].Split(',');
+                var year = int.Parse(values[0]);
+                var month = int.Parse(values[1]);
+                var day = int.Parse(values[2]);
 
                 resultValue = DateTime.Parse(string.Format("{0}-{1}-{2}", year, month, day));
                 return true;
@@ -312,7 +314,7 @@ namespace Selbera.Comm.Devices
             AnalyseReturnValueHandler<List<ChannelType>> handler = (string[] returnValue, out List<ChannelType> resultValue) =>
             {
                 resultValue = new List<ChannelType>();
-                foreach (string str in returnValue)
+                foreach (string str in returnValue[0].Split(','))
                 {
                     ChannelType type;
                     // One unknown name fails the whole reply. Enum.TryParse also accepts numeric

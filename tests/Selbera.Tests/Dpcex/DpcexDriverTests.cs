@@ -65,6 +65,9 @@ namespace Selbera.Tests.Dpcex
             Assert.True(calibrator.GetLiveData().Electric.baseInfo.mbIsOnline);
             calibrator.ChangeToMeasure_mA();
             Assert.Equal(ChannelType.mA, calibrator.GetChannelReading().Result.ChannelType);
+            calibrator.SetChannelList(new List<ChannelType> { ChannelType.mA, ChannelType.Hz });
+            Assert.Equal(new List<ChannelType> { ChannelType.mA, ChannelType.Hz }, calibrator.GetChannelList().Result);
+            Assert.Equal(ChannelType.mA, calibrator.GetChannelReading().Result.ChannelType);
 
             var logged = Device<DPCEXDataLoggerDevice>(host).GetMeasureValue(new List<ChannelType> { ChannelType.EPMA });
             Assert.Equal(101.3, logged.Result.PressureValueA.Value);
@@ -165,6 +168,20 @@ namespace Selbera.Tests.Dpcex
             Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, dpc.DdFiles["1151.json"]);
             Assert.True(dpcex.HardDDSetDate("3.1", "2024-03-05").Result);
             Assert.Equal(new List<string> { "3.1", "2024-03-05" }, dpcex.GetDDVersionInfo().Result);
+        }
+
+        [Fact]
+        public void ManufactureDateIsReadBack()
+        {
+            var dpc = new DpcexInstrument();
+            using var host = new TcpInstrumentHost(dpc);
+            var dpcex = Device<DPCEXBase>(host);
+
+            Assert.True(dpcex.SetDiagnosticMFRDate(new DateTime(2023, 10, 17)).IsCorrect);
+            Assert.Equal(new DateTime(2023, 10, 17), dpcex.GetDiagnosticMFRDate2().Result);
+            // A device that reports a two-digit year.
+            dpc.Values["DIAGnostic:MFRDate"] = "23,10,17";
+            Assert.Equal(new DateTime(2023, 10, 17), dpcex.GetDiagnosticMFRDate().Result);
         }
 
         [Fact]
