@@ -901,8 +901,7 @@ namespace Selbera.Domain.DataProcessing
         }
 
         /// <summary>
-        /// Rounds through fixed-point text, which rounds halves away from zero, then parses the
-        /// text back.
+        /// Rounds halves away from zero to fixed-point text, then parses the text back.
         /// </summary>
         public static double RoundDouble45(double gValue, int gDigits)
         {
@@ -913,11 +912,11 @@ namespace Selbera.Domain.DataProcessing
                 if (gDigits < 0)
                 {
                     gValue *= Math.Pow(10.0, (double)gDigits);
-                    str = gValue.ToString("F1");
+                    str = decimal.Round(Convert.ToDecimal(gValue), 1, MidpointRounding.AwayFromZero).ToString("F1");
                     gValue = ToDouble(str);
                     return (gValue * Math.Pow(10.0, (double)(gDigits * -1)));
                 }
-                str = gValue.ToString("F" + gDigits.ToString());
+                str = decimal.Round(Convert.ToDecimal(gValue), gDigits, MidpointRounding.AwayFromZero).ToString("F" + gDigits.ToString());
                 num = ToDouble(str);
             }
             catch
@@ -982,13 +981,13 @@ namespace Selbera.Domain.DataProcessing
                 if (gDigits < 0)
                 {
                     gValue *= Math.Pow(10.0, (double)gDigits);
-                    gValue = ToDouble(gValue.ToString("F1"));
+                    gValue = ToDouble(decimal.Round(Convert.ToDecimal(gValue), 1, MidpointRounding.AwayFromZero).ToString("F1"));
                     gValue *= Math.Pow(10.0, (double)(gDigits * -1));
                     str = gValue.ToString("F0");
                 }
                 else
                 {
-                    str = gValue.ToString("F" + gDigits.ToString());
+                    str = decimal.Round(Convert.ToDecimal(gValue), gDigits, MidpointRounding.AwayFromZero).ToString("F" + gDigits.ToString());
                 }
             }
             catch

@@ -24,5 +24,16 @@ namespace Selbera.Tests.Domain
                 CultureInfo.CurrentCulture = culture;
             }
         }
+
+        [Fact]
+        public void RoundsHalvesAwayFromZero()
+        {
+            Assert.Equal("0.13", DataConverter.Round45(0.125, 2));
+            Assert.Equal("-0.13", DataConverter.Round45(-0.125, 2));
+            Assert.Equal("130", DataConverter.Round45(125, -2));
+            Assert.Equal(3, DataConverter.RoundDouble45(2.5, 0));
+            Assert.Equal(-3, DataConverter.RoundDouble45(-2.5, 0));
+            Assert.Equal(130, DataConverter.RoundDouble45(125, -2));
+        }
     }
 }
