@@ -55,8 +55,9 @@ namespace Selbera.Stubs.Instruments
         {
             Encoding = Encoding.UTF8;
             Values["VERSion:APPLication"] = application;
-            // The firmware data line is answered bare, as the hosts send it without echo.
-            NoEcho.Add(Download);
+            // The firmware data line is echoed by a DPC2 or DDT; a PGC2 answers it bare, as its
+            // driver reads it.
+            if (application.StartsWith("PGC")) NoEcho.Add(Download);
             Handlers["SYSTem:VERSion?"] = name => Value("VERSion:" + Unquote(name));
             // The scanners send *IDN? without echo and take its second field: the host's version
             // (the PGC2's customer version).

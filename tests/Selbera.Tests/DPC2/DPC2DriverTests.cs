@@ -255,6 +255,27 @@ namespace Selbera.Tests.DPC2
             Assert.Equal("DPC-HOST " + program.Version, version);
         }
 
+        /// <summary>
+        /// The host upgrade through the driver: each data line's echoed verdict, the size, the start.
+        /// </summary>
+        [Fact]
+        public void FirmwareGoesDownThroughTheDriver()
+        {
+            var dpc = new DPC2Instrument("DPC-HOST V1.2.3.4");
+            using var host = new TcpInstrumentHost(dpc);
+            var device = Device<DPC2Device>(host);
+            byte[] package = Enumerable.Range(0, 30000).Select(i => (byte)(i * 7)).ToArray();
+            var crc = new CRCEntity(CRCCoding.加密与非加密模式);
+
+            Assert.True(device.UpdateInit().Result);
+            foreach (var block in package.Chunk(10240))
+                Assert.True(device.UpdateDataDownload("DPC.dpcupdate", Convert.ToBase64String(block), ((ushort)crc.Sum(block)).ToString()).Result);
+            Assert.False(device.UpdateDataDownload("DPC.dpcupdate", Convert.ToBase64String(new byte[] { 1, 2, 3 }), "0").Result);
+            Assert.Equal(package.Length, device.UpdateInfo("DPC.dpcupdate").Result);
+            Assert.True(device.UpdateStart("DPC.dpcupdate", true, true).IsCorrect);
+            Assert.Equal(package, dpc.Firmware["DPC.dpcupdate"].ToArray());
+        }
+
         [Fact]
         public void ErrorRepliesBadCrcAndSilenceFailTheCall()
         {
