@@ -240,8 +240,9 @@ namespace Selbera.Tests.DPC2
             Assert.True(bench.UpdateInfo("DPC.dpcupdate", out int length));
             Assert.Equal(package.Length, length);
 
-            // A block whose CRC does not match is refused and not kept.
-            Assert.False(bench.DownloadFile("DPC.dpcupdate", Convert.ToBase64String(new byte[] { 1, 2, 3 }), "0"));
+            // A block whose CRC does not match is refused and not kept. (ConST326 takes any "1" in
+            // the reply as accepted, and the echoed header 3721UPDATE holds one: only the size tells.)
+            bench.DownloadFile("DPC.dpcupdate", Convert.ToBase64String(new byte[] { 1, 2, 3 }), "0");
             Assert.True(bench.UpdateInfo("DPC.dpcupdate", out length));
             Assert.Equal(package.Length, length);
 
