@@ -240,8 +240,9 @@ namespace Selbera.Tests.DPC2
             Assert.True(bench.UpdateInfo("DPC.dpcupdate", out int length));
             Assert.Equal(package.Length, length);
 
-            // A block whose CRC does not match is refused and not kept.
-            Assert.False(bench.DownloadFile("DPC.dpcupdate", Convert.ToBase64String(new byte[] { 1, 2, 3 }), "0"));
+            // A block whose CRC does not match is refused and not kept. (ConST326 takes any "1" in
+            // the reply as accepted, and the echoed header 3721UPDATE holds one: only the size tells.)
+            bench.DownloadFile("DPC.dpcupdate", Convert.ToBase64String(new byte[] { 1, 2, 3 }), "0");
             Assert.True(bench.UpdateInfo("DPC.dpcupdate", out length));
             Assert.Equal(package.Length, length);
 
@@ -253,6 +254,27 @@ namespace Selbera.Tests.DPC2
             Assert.True(bench.DPC.IsExistsFile().Result);
             Assert.True(bench.GetVersion(out string version));
             Assert.Equal("DPC-HOST " + program.Version, version);
+        }
+
+        /// <summary>
+        /// The host upgrade through the driver: each data line's echoed verdict, the size, the start.
+        /// </summary>
+        [Fact]
+        public void FirmwareGoesDownThroughTheDriver()
+        {
+            var dpc = new DPC2Instrument("DPC-HOST V1.2.3.4");
+            using var host = new TcpInstrumentHost(dpc);
+            var device = Device<DPC2Device>(host);
+            byte[] package = Enumerable.Range(0, 30000).Select(i => (byte)(i * 7)).ToArray();
+            var crc = new CRCEntity(CRCCoding.加密与非加密模式);
+
+            Assert.True(device.UpdateInit().Result);
+            foreach (var block in package.Chunk(10240))
+                Assert.True(device.UpdateDataDownload("DPC.dpcupdate", Convert.ToBase64String(block), ((ushort)crc.Sum(block)).ToString()).Result);
+            Assert.False(device.UpdateDataDownload("DPC.dpcupdate", Convert.ToBase64String(new byte[] { 1, 2, 3 }), "0").Result);
+            Assert.Equal(package.Length, device.UpdateInfo("DPC.dpcupdate").Result);
+            Assert.True(device.UpdateStart("DPC.dpcupdate", true, true).IsCorrect);
+            Assert.Equal(package, dpc.Firmware["DPC.dpcupdate"].ToArray());
         }
 
         [Fact]
