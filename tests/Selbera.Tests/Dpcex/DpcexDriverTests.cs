@@ -153,7 +153,6 @@ namespace Selbera.Tests.Dpcex
             Assert.Equal(when.TimeOfDay, dpcex.GetSystemTime().Result.TimeOfDay);
             Assert.True(dpcex.SetLanguage(1).IsCorrect);
             Assert.Equal(1, dpcex.GetLanguageID().Result);
-            Assert.True(dpcex.SoftReboot().IsCorrect);
 
             // The DD library: files go up in Base64 blocks and count only when whole.
             var file = Path.Combine(Path.GetTempPath(), "dd", "1151.json");
@@ -168,6 +167,8 @@ namespace Selbera.Tests.Dpcex
             Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, dpc.DdFiles["1151.json"]);
             Assert.True(dpcex.HardDDSetDate("3.1", "2024-03-05").Result);
             Assert.Equal(new List<string> { "3.1", "2024-03-05" }, dpcex.GetDDVersionInfo().Result);
+            // Last: the reboot starts its loader.
+            Assert.True(dpcex.SoftReboot().IsCorrect);
         }
 
         [Fact]
