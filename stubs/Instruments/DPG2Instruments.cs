@@ -1,7 +1,7 @@
 // Stand-ins for the DPG2 family and the CDP modules (no instrument exists on these machines):
 // PressureModuleInstrument is a ConST pressure module (a CDP module, a DPG2 CTPI module, or the
 // module inside a DPG2 gauge) holding its pressure, unit, range, zero, calibration points,
-// barometer and memory state; DPG2GaugeInstrument is a DPG2/3/4 or Telveria gauge speaking SCPI
+// calibration data, barometer and memory state; DPG2GaugeInstrument is a DPG2/3/4 or Telveria gauge speaking SCPI
 // with echo, which passes "255:R|W:..." lines through to its internal module.
 using System;
 using System.Collections.Generic;
@@ -59,6 +59,7 @@ namespace Selbera.Stubs.Instruments
         public PressureModuleInstrument()
         {
             Address = 255;
+            Values["ORKB"] = "1:0";
             Handlers["OVER"] = Read(() => Version);
             Handlers["MRMD"] = Read(() => F(Reading) + ":" + Unit);
             Handlers["OTEMP"] = Read(() => F(TemperatureC) + ":C");
@@ -75,11 +76,26 @@ namespace Selbera.Stubs.Instruments
             // Range setting of the CDP modules: ORNO, ORS, ORANA, OROK.
             Handlers["ORNO"] = Write(v => { rangeSetting = false; pendingRange = null; });
             Handlers["ORS"] = Write(v => rangeSetting = true);
-            Handlers["ORANA"] = Write(v =>
+            // Read, ORANA gives the electrical range's K:B, as the DPS-EX's does.
+            Handlers["ORANA"] = (mark, v) =>
             {
+                if (!IsWrite(mark)) return Values["ORKB"];
                 if (!rangeSetting) throw new InstrumentException("1001");
                 pendingRange = (v[0], v[1], UnitOf(v[2]).Symbol);
-            });
+                return "OK";
+            };
+            // The DPS-EX's range setting (ORS, ORANF, ORANZ, ORKB, OROK): the upper and lower limit
+            // in kPa, answered with the AD value the range K/B gives them.
+            foreach (string cmd in new[] { "ORANF", "ORANZ" })
+                Handlers[cmd] = (mark, v) =>
+                {
+                    if (!rangeSetting) throw new InstrumentException("1001");
+                    var (lower, upper, unit) = pendingRange ?? (RangeLower, RangeUpper, RangeUnit);
+                    double k = UnitOf(unit).Pa / 1e3;
+                    pendingRange = cmd == "ORANF" ? (F(D(lower) * k), v[0], "kPa") : (v[0], F(D(upper) * k), "kPa");
+                    string[] kb = Values["ORKB"].Split(':');
+                    return v[0] + ":" + F(D(kb[0]) * D(v[0]) + D(kb[1]));
+                };
             Handlers["OROK"] = Write(v =>
             {
                 if (pendingRange == null) throw new InstrumentException("1001");
@@ -127,7 +143,16 @@ namespace Selbera.Stubs.Instruments
             Handlers["OFTIM"] = Write(v => MemoryInterval = int.Parse(v[0]));
             Handlers["OFRUN"] = Write(v => MemoryRunning = v[0] == "1");
             Handlers["OFSTA"] = Read(() => (MemoryRunning ? 1 : 0) + ":" + MemoryInterval + ":" + MemoryItems * 100 / MemoryCapacity + "%:" + MemoryItems);
-            Handlers["OFEN"] = Read(() => "1:" + (MemoryRunning ? 1 : 0));
+            Handlers["OFEN"] = (mark, v) =>
+            {
+                if (!IsWrite(mark)) return "1:" + (MemoryRunning ? 1 : 0);
+                MemoryRunning = v[0] == "1";
+                return "OK";
+            };
+            Handlers["OFDEL"] = Write(v => MemoryItems = 0);
+            // The records' bytes (8 each: pressure and temperature as floats), the packages of 512
+            // bytes they go up in, and the records.
+            Handlers["OFSPA"] = Read(() => MemoryItems * 8 + ":" + (MemoryItems * 8 + 511) / 512 + ":" + MemoryItems);
             // CDP V07 range records: RANGE:id:lower:upper:UNIT:type:accuracy is kept as
             // Values["RANGE:id"] and acknowledged "id:OK"; RANGE:id reads the record back.
             Handlers["RANGE"] = (mark, v) =>
@@ -136,9 +161,19 @@ namespace Selbera.Stubs.Instruments
                 Values["RANGE:" + v[0]] = string.Join(":", v);
                 return v[0] + ":OK";
             };
+            // Calibration data: AD, range K/B, linearity, temperature compensation, multi-temperature.
+            DpsModuleInstrument.AddCalibrationData(this, () => "kPa");
         }
 
-        private bool IsWrite(string mark) => (mark == "W") != SwapMarks;
+        /// <summary>A CTPI module's marks are turned round first, so every command reads them as the others do.</summary>
+        protected override string Answer(string request)
+        {
+            string[] fields = request.Split(':');
+            if (SwapMarks && fields.Length > 1) fields[1] = fields[1] == "R" ? "W" : fields[1] == "W" ? "R" : fields[1];
+            return base.Answer(string.Join(":", fields));
+        }
+
+        private bool IsWrite(string mark) => mark == "W";
 
         private Func<string, string[], string> Read(Func<string> value) => (mark, v) => value();
 

@@ -71,7 +71,6 @@ namespace Selbera.Stubs.Instruments
             Handlers["OCFOK"] = (mark, v) => { if (v.Length > 0 && v[0] == "1" && calPoints != null) Calibrate(); calPoints = null; return "OK"; };
             Handlers["ORANF"] = (mark, v) => { RangeHighKPa = Number(v[0]); return v[0] + ":" + Ad(RangeHighKPa); };
             Handlers["ORANZ"] = (mark, v) => { RangeLowKPa = Number(v[0]); return v[0] + ":" + Ad(RangeLowKPa); };
-            Handlers["ORKB"] = (mark, v) => mark == "W" ? Store("ORKB", v) : string.Join(":", Values["ORKB"].Split(':').Select(x => x.Contains('E') ? x : x + "E0"));
             Handlers["ORANA"] = (mark, v) =>
             {
                 if (dpsex || mark == "R")
@@ -79,22 +78,34 @@ namespace Selbera.Stubs.Instruments
                 var named = FindUnit(v[2]);
                 RangeLowKPa = Number(v[0]) * named.KPa;
                 RangeHighKPa = Number(v[1]) * named.KPa;
-                return Store("ORKB", v.Skip(3).ToArray());
+                return Store(this, "ORKB", v.Skip(3).ToArray());
             };
-            // Counts read back with a flag: 1 when the table holds data.
-            Handlers["OLSUM"] = (mark, v) => mark == "W" ? Store("OLSUM", v) : Read("OLSUM", "1012") + ":1";
-            Handlers["OTSR"] = (mark, v) => mark == "W" ? Store("OTSR", v) : Read("OTSR", "1009") + ":1";
-            Handlers["OLRAM"] = (mark, v) => mark == "W" ? Store("OLRAM:" + v[0], v.Skip(1).ToArray())
-                : v[0] + ":" + Read("OLRAM:" + v[0], "1012") + ":" + (dpsex ? "kPa" : unit.Display);
-            Handlers["OTRAM"] = (mark, v) => mark == "W" ? Store("OTRAM:" + v[0], v.Skip(1).Take(4).ToArray())
-                : v[0] + ":" + Read("OTRAM:" + v[0], "1011");
-            Handlers["OPD"] = (mark, v) => mark == "W" ? Store("OPD:" + v[0], v.Skip(1).ToArray()) : Read("OPD:" + v[0], "1007");
-            Handlers["ORD"] = (mark, v) => mark == "W" ? Store("ORD:" + v[0], v.Skip(1).ToArray()) : Read("ORD:" + v[0], "1007");
+            AddCalibrationData(this, () => dpsex ? "kPa" : unit.Display);
+            Handlers["OPD"] = (mark, v) => mark == "W" ? Store(this, "OPD:" + v[0], v.Skip(1).ToArray()) : Read(this, "OPD:" + v[0], "1007");
+            Handlers["ORD"] = (mark, v) => mark == "W" ? Store(this, "ORD:" + v[0], v.Skip(1).ToArray()) : Read(this, "ORD:" + v[0], "1007");
             // DPS100 holds five points, so it reports 5 ahead of them.
             Handlers["OPSTD"] = (mark, v) => mark == "W"
-                ? Store("OPSTD", new[] { "5" }.Concat(v.Skip(1).Take(5)).Append(FindUnit(v[6]).Display).ToArray())
-                : Read("OPSTD", "1007");
-            Handlers["OPOYCOE"] = (mark, v) => mark == "W" ? StoreCoefficients(v) : ReadCoefficients(v);
+                ? Store(this, "OPSTD", new[] { "5" }.Concat(v.Skip(1).Take(5)).Append(FindUnit(v[6]).Display).ToArray())
+                : Read(this, "OPSTD", "1007");
+        }
+
+        /// <summary>
+        /// The calibration data a ConST pressure module keeps as written (range K/B, linearity,
+        /// temperature compensation, multi-temperature coefficients; AD and the polynomial's order
+        /// are plain values), for this module and the DPG2 CTPI module: linearity points read back
+        /// in the unit given.
+        /// </summary>
+        public static void AddCalibrationData(ConSTInstrument module, Func<string> linearityUnit)
+        {
+            module.Handlers["ORKB"] = (mark, v) => mark == "W" ? Store(module, "ORKB", v) : string.Join(":", Read(module, "ORKB", "1007").Split(':').Select(x => x.Contains('E') ? x : x + "E0"));
+            // Counts read back with a flag: 1 when the table holds data.
+            module.Handlers["OLSUM"] = (mark, v) => mark == "W" ? Store(module, "OLSUM", v) : Read(module, "OLSUM", "1012") + ":1";
+            module.Handlers["OTSR"] = (mark, v) => mark == "W" ? Store(module, "OTSR", v) : Read(module, "OTSR", "1009") + ":1";
+            module.Handlers["OLRAM"] = (mark, v) => mark == "W" ? Store(module, "OLRAM:" + v[0], v.Skip(1).ToArray())
+                : v[0] + ":" + Read(module, "OLRAM:" + v[0], "1012") + ":" + linearityUnit();
+            module.Handlers["OTRAM"] = (mark, v) => mark == "W" ? Store(module, "OTRAM:" + v[0], v.Skip(1).Take(4).ToArray())
+                : v[0] + ":" + Read(module, "OTRAM:" + v[0], "1011");
+            module.Handlers["OPOYCOE"] = (mark, v) => mark == "W" ? StoreCoefficients(module, v) : ReadCoefficients(module, v);
         }
 
         /// <summary>A request whose values the module can't read gets its "parameter wrong" fault.</summary>
@@ -125,15 +136,15 @@ namespace Selbera.Stubs.Instruments
             return Text(Number(kb[0]) * pressureKPa + Number(kb[1]));
         }
 
-        private string Store(string key, string[] values)
+        private static string Store(Instrument module, string key, string[] values)
         {
-            Values[key] = string.Join(":", values);
+            module.Values[key] = string.Join(":", values);
             return "OK";
         }
 
-        private string Read(string key, string code)
+        private static string Read(Instrument module, string key, string code)
         {
-            if (!Values.TryGetValue(key, out string value)) throw new InstrumentException(code);
+            if (!module.Values.TryGetValue(key, out string value)) throw new InstrumentException(code);
             return value;
         }
 
@@ -153,19 +164,19 @@ namespace Selbera.Stubs.Instruments
 
         // The polynomial's coefficients are 8-character texts, sent and read in pairs, three
         // pairs a frame: "first:count:pair:pair:pair".
-        private string StoreCoefficients(string[] v)
+        private static string StoreCoefficients(Instrument module, string[] v)
         {
             int index = int.Parse(v[0]);
             foreach (string pair in v.Skip(2))
                 for (int i = 0; i + 8 <= pair.Length; i += 8)
-                    Values["OPOYCOE:" + index++] = pair.Substring(i, 8);
+                    module.Values["OPOYCOE:" + index++] = pair.Substring(i, 8);
             return "OK";
         }
 
-        private string ReadCoefficients(string[] v)
+        private static string ReadCoefficients(Instrument module, string[] v)
         {
             int first = int.Parse(v[0]), count = int.Parse(v[1]);
-            var coefficients = Enumerable.Range(first, count).Select(i => Read("OPOYCOE:" + i, "1007")).ToList();
+            var coefficients = Enumerable.Range(first, count).Select(i => Read(module, "OPOYCOE:" + i, "1007")).ToList();
             var pairs = Enumerable.Range(0, 3).Select(p => string.Concat(coefficients.Skip(p * 2).Take(2)));
             return v[0] + ":" + v[1] + ":" + string.Join(":", pairs);
         }

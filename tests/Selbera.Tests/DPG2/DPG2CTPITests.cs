@@ -58,6 +58,13 @@ namespace Selbera.Tests.DPG2
                 Assert.Equal("1", state.LogIsOpen);
                 Assert.Equal("12%", state.StorgePercentage);
                 Assert.True(ctpi.GetMemoryModuInfo().Result.IsMemoryModuOpen);
+                var info = ctpi.GetMemoryDataInfo().Result;
+                Assert.Equal((960, 2, 120), (info.ByteCount, info.PackageCount, info.ItemCount));
+
+                Assert.True(ctpi.SetMemoryModuleState(OpenCloseState.Close).IsCorrect);
+                Assert.False(ctpi.GetMemoryModuInfo().Result.IsMemoryModuOpen);
+                Assert.True(ctpi.ClearMemory().IsCorrect);
+                Assert.Equal(0, ctpi.GetMemoryState().Result.ItemCount);
             }
         }
 
