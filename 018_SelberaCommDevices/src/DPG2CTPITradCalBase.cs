@@ -1,5 +1,8 @@
 using System;
 using Selbera.Comm.Core;
+using Selbera.Comm.Commander;
+using Selbera.Comm.Commander.ConST;
+using Selbera.Domain.Mechanics;
 
 namespace Selbera.Comm.Devices
 {
@@ -13,6 +16,22 @@ namespace Selbera.Comm.Devices
         public DPG2CTPITradCalBase(ICommClient commInstance)
             : base(commInstance)
         {
+        }
+
+        /// <summary>
+        /// The CTPI module reads with W and writes with R, the other way round from the DPS-EX.
+        /// </summary>
+        public override iResult Execute(RWMark mark, string command, params string[] values)
+        {
+            return base.Execute(mark == RWMark.R ? RWMark.W : RWMark.R, command, values);
+        }
+
+        /// <summary>
+        /// The CTPI module answers ORAN as "lower:upper:unit:type", which the CTPI driver reads.
+        /// </summary>
+        public override iResponse<PressureRange> GetPressureRange()
+        {
+            return new DPG2CTPI(CommInstance) { RetryCount = RetryCount, RetryTimeSpan = RetryTimeSpan }.GetPressureRange();
         }
     }
 }

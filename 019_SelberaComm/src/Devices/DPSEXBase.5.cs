@@ -30,7 +30,7 @@ namespace Selbera.Comm.Devices
             for (int tryCount = 0; tryCount <= base.RetryCount; tryCount++)
             {
                 // Range selection 0 is written to reset the pressure range.
-                iResult result = base.Execute(RWMark.Write, code + ":0");
+                iResult result = Execute(RWMark.Write, code, "0");
                 resultList.Add(result);
                 if (base.AnalyseResult(out resultStr, out errorCode, result, code, 4, 3))
                 {

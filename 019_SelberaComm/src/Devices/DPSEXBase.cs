@@ -715,7 +715,7 @@ namespace Selbera.Comm.Devices
         /// 获取当前量程范围
         /// </summary>
         /// <returns></returns>
-        public iResponse<PressureRange> GetPressureRange()
+        public virtual iResponse<PressureRange> GetPressureRange()
         {
             string commandTxt = "ORAN";
             List<iResult> results = new List<iResult>();

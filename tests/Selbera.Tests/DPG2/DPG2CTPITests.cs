@@ -84,6 +84,34 @@ namespace Selbera.Tests.DPG2
             }
         }
 
+        [Theory]
+        [InlineData("DPG V2.1", "OLSUM=2 OLRAM:1=0:0.01 OLRAM:2=100:100.02 OTSR=2:2 OTRAM:1=20.00:200:0:100 OTRAM:2=40.00:200.1:0.1:100.05")]
+        [InlineData("DPG V4.0", "OPOYPRA=1:2 OPOYCOE:1=+1.00000 OPOYCOE:2=-0.50000 OPOYCOE:3=+0.25000 OPOYCOE:4=+3.12500 OPOYCOE:5=-1.00000 OPOYCOE:6=+0.00100")]
+        public void CalibrationBackedUpFromOneModuleRestoresAnother(string version, string calibration)
+        {
+            var (source, sourceHost, fromCtpi) = Start();
+            var (target, targetHost, toCtpi) = Start();
+            using (sourceHost)
+            using (targetHost)
+            {
+                source.Version = target.Version = version;
+                (source.RangeLower, source.RangeUpper) = ("-100", "200");
+                var seed = ("OAV=8 OIS=2.5 ORKB=0.5:1.25 " + calibration).Split(' ').Select(p => p.Split('=')).ToDictionary(p => p[0], p => p[1]);
+                foreach (var pair in seed) source.Values[pair.Key] = pair.Value;
+
+                var backup = fromCtpi.GetAllPressureCalData();
+                Assert.True(backup.IsCorrect, backup.ErrorCode.Code);
+                var restored = toCtpi.ResumeAllPressureCalData(backup.Result);
+                Assert.True(restored.IsCorrect, restored.ErrorCode.Code);
+
+                // The traditional restore first resets the range with OSRAN:0, a write, so R.
+                Assert.Equal(version == "DPG V2.1", target.Requests.Contains("255:R:OSRAN:0"));
+                Assert.Equal(("-100", "200", "kPa"), (target.RangeLower, target.RangeUpper, target.RangeUnit));
+                foreach (var pair in seed)
+                    Assert.Equal(pair.Value.Split(':').Select(double.Parse), target.Values[pair.Key].Split(':').Select(double.Parse));
+            }
+        }
+
         [Fact]
         public void ErrorReplyAndNoReply()
         {
