@@ -59,6 +59,7 @@ namespace Selbera.Stubs.Instruments
         public PressureModuleInstrument()
         {
             Address = 255;
+            Encoding = Encoding.UTF8;
             Values["ORKB"] = "1:0";
             Handlers["OVER"] = Read(() => Version);
             Handlers["MRMD"] = Read(() => F(Reading) + ":" + Unit);
@@ -125,9 +126,9 @@ namespace Selbera.Stubs.Instruments
                 if (!CalPoints.TryGetValue(n, out var p)) throw new InstrumentException("1012");
                 return n + ":" + F(p.Standard) + ":" + F(p.Measure) + ":" + p.Unit;
             };
-            // Barometer: BMP reads it (pressure, unit, temperature, unit); BMPxCAL:1:value:UNIT
+            // Barometer: BMP reads it (pressure, unit, temperature, ℃); BMPxCAL:1:value:UNIT
             // calibrates it to the standard's value and reads back the offset.
-            Handlers["BMP"] = Read(() => F(BarometerKPa + BarometerOffsets.Values.Sum()) + ":kPa:" + F(TemperatureC) + ":C");
+            Handlers["BMP"] = Read(() => F(BarometerKPa + BarometerOffsets.Values.Sum()) + ":kPa:" + F(TemperatureC) + ":℃");
             foreach (string cmd in new[] { "BMPFCAL", "BMPUCAL" })
                 Handlers[cmd] = (mark, v) =>
                 {

@@ -35,6 +35,12 @@ namespace Selbera.Tests.CDP
                 Assert.Equal(1234.5, frequency.FrequencyData1);
                 Assert.Equal(2345.6, frequency.FrequencyData2);
                 Assert.True(v03.TestPressure().IsCorrect);
+
+                // V08 reads the barometer's temperature with its unit too.
+                module.Version = "CDPV08";
+                var v08 = new Selbera.Comm.Devices.CDP(IPAddress.Loopback, host.Port).V08;
+                Assert.Equal(new Pressure(101.325, PressureUnit.kPa), v08.GetAtmosphere().Result);
+                Assert.Equal(23.5, v08.GetActuatorBoardData().Result.TemperatureValue);
             }
         }
 
