@@ -1,8 +1,8 @@
 // Stand-ins for the DPG2 family and the CDP modules (no instrument exists on these machines):
 // PressureModuleInstrument is a ConST pressure module (a CDP module, a DPG2 CTPI module, or the
 // module inside a DPG2 gauge) holding its pressure, unit, range, zero, calibration points,
-// calibration data, barometer and memory state; DPG2GaugeInstrument is a DPG2/3/4 or Telveria gauge speaking SCPI
-// with echo, which passes "255:R|W:..." lines through to its internal module.
+// calibration data, barometer and memory state; DPG2GaugeInstrument is a DPG2/3/4 or Telveria
+// gauge speaking SCPI with echo, which passes "255:R|W:..." lines through to its internal module.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
