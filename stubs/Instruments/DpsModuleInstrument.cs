@@ -26,6 +26,7 @@ namespace Selbera.Stubs.Instruments
         private readonly bool dpsex;
         private (string Code, string Name, string Display, double KPa) unit = Units[3];
         private double zero, gain = 1, offset;
+        private bool rangeOpen = true;
         private List<(string Item, double Reading, double Standard)> calPoints;
 
         /// <summary>The pressure the sensor sees, in kPa.</summary>
@@ -63,6 +64,14 @@ namespace Selbera.Stubs.Instruments
             {
                 if (mark == "R") return unit.Code;
                 unit = FindUnit(v[0]);
+                return "OK";
+            };
+            Handlers["OSRAN"] = (mark, v) => { rangeOpen = v[0] == "1"; return "OK"; };
+            Handlers["OCRAN"] = (mark, v) =>
+            {
+                if (rangeOpen) throw new InstrumentException("1001");
+                var named = FindUnit(v[2]);
+                (RangeLowKPa, RangeHighKPa) = (Number(v[0]) * named.KPa, Number(v[1]) * named.KPa);
                 return "OK";
             };
             Handlers["OZERO"] = (mark, v) => { zero = PressureKPa + offset / gain; return "OK"; };

@@ -81,6 +81,19 @@ namespace Selbera.Tests.PressureModules
         }
 
         [Fact]
+        public void ChangesToANewRange()
+        {
+            var module = Module(true, "DPS-EX V4.1.0.0");
+            using var host = new TcpInstrumentHost(module);
+            var dpsex = new DPSEX(IPAddress.Loopback, host.Port);
+
+            var range = new PressureRange(-0.8, 16, PressureUnit.bar);
+            Assert.True(dpsex.ChangeToNewPressureRange(range).IsCorrect);
+            Assert.Equal(range, dpsex.GetPressureRange().Result);
+            dpsex.Close();
+        }
+
+        [Fact]
         public void CalibratesTheLowerPoint()
         {
             var module = Module(true, "DPS-EX V4.1.0.0");
