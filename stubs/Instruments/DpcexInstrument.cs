@@ -56,6 +56,8 @@ namespace Selbera.Stubs.Instruments
                 Handlers[key] = args => Store(key, Unquote(args));
             // The TC channel as CHAN:TCTYPE? reports it, from what the CHAN:TC* commands set.
             Handlers["CHAN:TCTYPE?"] = _ => string.Join(",", new[] { "CHAN:TCTYPE", "CHAN:TCU", "CHAN:TCRJTYPE", "CHAN:TCRES", "CHAN:TCSF" }.Select(k => Values.TryGetValue(k, out var v) ? v : "0"));
+            // The RTD channel as CHAN:RTDTYPE? reports it, from what CHAN:RTDTYPE and CHAN:RTDU set.
+            Handlers["CHAN:RTDTYPE?"] = _ => string.Join(",", new[] { "CHAN:RTDTYPE", "CHAN:RTDU" }.Select(k => Values.TryGetValue(k, out var v) ? v : "0"));
             Handlers["TASK:INSTrument:CREAte?"] = args =>
             {
                 var fields = Fields(args);

@@ -12,7 +12,8 @@ namespace Selbera.Stubs.Instruments
         /// <summary>
         /// Commands with their own behaviour, by header ("MEASure:PRESsure?"): they get the
         /// arguments and return the value (null for none), or throw InstrumentException. Other
-        /// queries read Values[header without '?'], other commands store their arguments there.
+        /// queries read Values[header without '?'], other commands store their arguments there,
+        /// unquoted.
         /// </summary>
         public Dictionary<string, Func<string, string>> Handlers { get; } = new Dictionary<string, Func<string, string>>(StringComparer.OrdinalIgnoreCase);
 
@@ -42,7 +43,7 @@ namespace Selbera.Stubs.Instruments
                 }
                 else
                 {
-                    Values[key] = args;
+                    Values[key] = args.Trim('"');
                     value = string.Empty;
                 }
             }

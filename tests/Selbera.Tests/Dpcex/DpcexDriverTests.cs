@@ -110,6 +110,11 @@ namespace Selbera.Tests.Dpcex
             Assert.Equal(TCSensorTypes.K, config.TCSensorTypes);
             Assert.Equal(TC_UNIT.F, config.TCUnit);
             Assert.Equal(StateFault.High, config.StateFault);
+
+            calibrator.ChannelRTDType(RTDSensorTypes.Pt100_385);
+            calibrator.ChannelRTDUnit(TC_UNIT.F);
+            var rtd = calibrator.GetChannelRTDConfig().Result;
+            Assert.Equal((RTDSensorTypes.Pt100_385, TC_UNIT.F), (rtd.RTDSensorTypes, rtd.RTDUnit));
         }
 
         [Fact]
@@ -180,6 +185,10 @@ namespace Selbera.Tests.Dpcex
 
             Assert.True(dpcex.SetDiagnosticMFRDate(new DateTime(2023, 10, 17)).IsCorrect);
             Assert.Equal(new DateTime(2023, 10, 17), dpcex.GetDiagnosticMFRDate2().Result);
+            Assert.True(dpcex.SetManufactureDate(new DateTime(2022, 7, 19)).IsCorrect);
+            Assert.Equal(new DateTime(2022, 7, 19), dpcex.GetManufactureDate().Result);
+            Assert.True(dpcex.SetDevGUID("a1b2c3").IsCorrect);
+            Assert.Equal("a1b2c3", dpcex.GetDevGUID().Result);
             // A device that reports a two-digit year.
             dpc.Values["DIAGnostic:MFRDate"] = "23,10,17";
             Assert.Equal(new DateTime(2023, 10, 17), dpcex.GetDiagnosticMFRDate().Result);
