@@ -134,8 +134,9 @@ namespace Selbera.Stubs.Instruments
                 {
                     if (!IsWrite(mark)) return F(BarometerOffsets.TryGetValue(cmd, out double o) ? o : 0) + ":kPa";
                     if (v.Length < 3 || v[0] != "1") throw new InstrumentException("1017");
+                    double standardKPa = D(v[1]) * UnitOf(v[2]).Pa / 1e3;
                     BarometerOffsets[cmd] = 0;
-                    BarometerOffsets[cmd] = D(v[1]) * UnitOf(v[2]).Pa / 1e3 - (BarometerKPa + BarometerOffsets.Values.Sum());
+                    BarometerOffsets[cmd] = standardKPa - (BarometerKPa + BarometerOffsets.Values.Sum());
                     return "OK";
                 };
             // CDP V08 writes each frequency with its unit; the earlier firmware the bare numbers.
@@ -155,10 +156,12 @@ namespace Selbera.Stubs.Instruments
             // bytes they go up in, and the records.
             Handlers["OFSPA"] = Read(() => MemoryItems * 8 + ":" + (MemoryItems * 8 + 511) / 512 + ":" + MemoryItems);
             // CDP V07 range records: RANGE:id:lower:upper:UNIT:type:accuracy is kept as
-            // Values["RANGE:id"] and acknowledged "id:OK"; RANGE:id reads the record back.
+            // Values["RANGE:id"], its unit in the module's own spelling (as ORAN gives it), and
+            // acknowledged "id:OK"; RANGE:id reads the record back.
             Handlers["RANGE"] = (mark, v) =>
             {
                 if (!IsWrite(mark)) return Values.TryGetValue("RANGE:" + v[0], out var record) ? record : throw new InstrumentException("1007");
+                v[3] = UnitOf(v[3]).Symbol;
                 Values["RANGE:" + v[0]] = string.Join(":", v);
                 return v[0] + ":OK";
             };

@@ -71,7 +71,8 @@ namespace Selbera.Tests.CDP
                 var v07 = new Selbera.Comm.Devices.CDP(IPAddress.Loopback, host.Port).V07;
                 var info = new PressureRangeDetailedInfo(new PressureRange(0, 300, PressureUnit.psi), PressureType.S, new Accuracy(0.05, AccuracyUnit.Percent));
                 Assert.True(v07.SetManyRangeInfo(1, info).IsCorrect);
-                Assert.Equal("1:0:300:PSI:S:3", module.Values["RANGE:1"]);
+                var record = v07.GetManyRangeInfoByID(1).Result;
+                Assert.Equal((info.Range, PressureType.S, 0.05), (record.Range, record.Type, record.Accuracy.Value));
             }
         }
 
@@ -83,6 +84,8 @@ namespace Selbera.Tests.CDP
             {
                 Assert.True(v03.CalibrateAtmophPressure(new Pressure(101.5, PressureUnit.kPa), BMPDataType.UserData).IsCorrect);
                 Assert.Equal(0.175, v03.GetAtmophPressureDiffer(BMPDataType.UserData).Result.Value, 9);
+                // A unit the module refuses leaves the earlier calibration as it was.
+                Assert.False(v03.CalibrateAtmophPressure(new Pressure(30, PressureUnit.inHg), BMPDataType.UserData).IsCorrect);
                 Assert.Equal(101.5, v03.GetAtmosphere().Result.Value, 9);
                 Assert.Equal(0, v03.GetAtmophPressureDiffer(BMPDataType.ManufacturerData).Result.Value);
             }
