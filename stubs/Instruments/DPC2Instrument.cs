@@ -153,11 +153,13 @@ namespace Selbera.Stubs.Instruments
 
         /// <summary>
         /// ConST lines for the pressure module (129) are answered by it: as it answers when sent as
-        /// ConST (ended with NUL, FW_IPM), echoed when sent as SCPI (the PGC2's DPS calls).
+        /// ConST (ended with NUL, FW_IPM), echoed when sent as SCPI (the PGC2's DPS calls). With no
+        /// module they are an undefined header.
         /// </summary>
         protected override string Answer(string request)
         {
-            if (Module == null || !request.StartsWith("129:")) return base.Answer(request);
+            if (!request.StartsWith("129:")) return base.Answer(request);
+            if (Module == null) return request.Trim() + ",ERROR,-113,Undefined header\n";
             byte[] line = Module.Encoding.GetBytes(request + "\0");
             string reply = string.Concat(Module.Receive(line, line.Length).Select(Module.Encoding.GetString));
             return Terminator == '\0' ? reply : request + ",OK," + reply.TrimEnd('\0', '\r', '\n') + "\n";

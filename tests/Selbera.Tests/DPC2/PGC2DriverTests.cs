@@ -41,7 +41,8 @@ namespace Selbera.Tests.DPC2
         }
 
         /// <summary>
-        /// A ConST line passed through to the pressure module is echoed whole, values included.
+        /// A ConST line passed through to the pressure module is echoed whole, values included;
+        /// without its module the PGC2 refuses it.
         /// </summary>
         [Fact]
         public void PressureModuleTakesTheFixValueOnce()
@@ -53,6 +54,9 @@ namespace Selbera.Tests.DPC2
             Assert.True(device.SetDPSFixValue(true, 1600.5, 0, -95).IsCorrect);
             Assert.Single(pgc.Module.Requests);
             Assert.Equal("1:1600.5:0:-95", pgc.Module.Values["OGTC"]);
+
+            pgc.Module = null;
+            Assert.Equal("-113", device.SetDPSFixValue(true, 1600.5, 0, -95).ErrorCode.Code);
         }
 
         [Fact]
