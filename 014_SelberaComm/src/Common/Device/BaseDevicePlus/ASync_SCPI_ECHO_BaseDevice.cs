@@ -193,14 +193,12 @@ namespace Selbera.Comm.Common.Device.BaseDevicePlus
 
             AsyncSCPIEchoCommand command = new AsyncSCPIEchoCommand(cmd, CmdPostfixs, CommInstance.Settings.Encoding);
             command.IsWriteCommand = true;
-            // The command is sent before it is queued. A very fast reply can arrive while it is
-            // not yet in the list and be dropped, which ends in a timeout.
-            ExetuteNonQuery(command, false);
 
             lock (queuelocker)
             {
                 commandQueues.Add(command);
             }
+            ExetuteNonQuery(command, false);
             Stopwatch sw = new Stopwatch();
             sw.Start();
             do
@@ -250,11 +248,11 @@ namespace Selbera.Comm.Common.Device.BaseDevicePlus
             string cmd = commands[0];
 
             AsyncSCPIEchoCommand command = new AsyncSCPIEchoCommand(cmd, CmdPostfixs, CommInstance.Settings.Encoding);
-            ExetuteNonQuery(command, false);
             lock (queuelocker)
             {
                 commandQueues.Add(command);
             }
+            ExetuteNonQuery(command, false);
             Stopwatch sw = new Stopwatch();
             sw.Start();
             do
