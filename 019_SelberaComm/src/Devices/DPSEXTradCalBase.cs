@@ -2449,8 +2449,7 @@ namespace Selbera.Comm.Devices
 			if (index < 1)
 				return new iResponse<TemperatureCompensationData>(listResult, iErrorCode.Fault4000);
 
-			// The unit comes from the current range setting, because one reply layout carries no
-			// unit. If the range can't be read, the method fails before any point is read.
+			// If the range can't be read, the method fails before any point is read.
 			Unit unit = Unit.unknown;
 			iResponse<RangeSettingData> rSDataRsp = RS_GetRangeSettingData();
 			listResult.AddRange(rSDataRsp.Content);
@@ -2485,7 +2484,7 @@ namespace Selbera.Comm.Devices
 							iAnalyzer.ICStringToDouble(returnStr[3], out vL) &&
 							iAnalyzer.ICStringToDouble(returnStr[4], out vM))
 							return new iResponse<TemperatureCompensationData>(listResult,
-								new TemperatureCompensationData(index, vTem, vU, vL, vM, unit));//单位为KPa
+								new TemperatureCompensationData(index, vTem, vU, vL, vM, PressureUnit.kPa));//单位为KPa
 					}
 					iErrCode = iErrorCode.Fault3001;
 				}

@@ -95,7 +95,7 @@ namespace Selbera.Tests.DPG2
             using (targetHost)
             {
                 source.Version = target.Version = version;
-                (source.RangeLower, source.RangeUpper) = ("-100", "200");
+                (source.RangeLower, source.RangeUpper, source.RangeUnit) = ("-0.8", "16", "bar");
                 var seed = ("OAV=8 OIS=2.5 ORKB=0.5:1.25 " + calibration).Split(' ').Select(p => p.Split('=')).ToDictionary(p => p[0], p => p[1]);
                 foreach (var pair in seed) source.Values[pair.Key] = pair.Value;
 
@@ -106,7 +106,7 @@ namespace Selbera.Tests.DPG2
 
                 // The traditional restore first resets the range with OSRAN:0, a write, so R.
                 Assert.Equal(version == "DPG V2.1", target.Requests.Contains("255:R:OSRAN:0"));
-                Assert.Equal(("-100", "200", "kPa"), (target.RangeLower, target.RangeUpper, target.RangeUnit));
+                Assert.Equal(("-80", "1600", "kPa"), (target.RangeLower, target.RangeUpper, target.RangeUnit));
                 foreach (var pair in seed)
                     Assert.Equal(pair.Value.Split(':').Select(double.Parse), target.Values[pair.Key].Split(':').Select(double.Parse));
             }
