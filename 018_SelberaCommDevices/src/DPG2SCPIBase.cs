@@ -2920,9 +2920,8 @@ namespace Selbera.Comm.Devices
 
         /// <summary>
         /// Reads a whole logger file in fixed-size chunks, then splits the bytes into 4-byte floats
-        /// by record layout. Reading stops at the first chunk shorter than readLength. A file whose
-        /// size is an exact multiple of readLength therefore costs one more request, which returns
-        /// an empty chunk. The fileSize argument is not used to bound the loop.
+        /// by record layout. Reading stops once fileSize bytes are read, or at the first chunk
+        /// shorter than readLength.
         /// </summary>
         public DataloggerFileData GetDataLoggerFileData(int fileIndex, DataLoggerType contentType, int fileSize, int readLength)
         {
@@ -2939,10 +2938,10 @@ namespace Selbera.Comm.Devices
                 string result = this.GetDataLoggerData(fileIndex, readIndex, readLength).Result;
                 byte[] destinationArray = Convert.FromBase64String(result);
                 list.AddRange(destinationArray);
-                // A short chunk is the end-of-file signal. For example, with readLength 1024 and a
-                // 2500-byte file, reads at 0 and 1024 return 1024 bytes each, and the read at 2048
-                // returns 452 and ends the loop.
-                if (destinationArray.Length < readLength) break;
+                // The file ends at fileSize bytes or a short chunk. For example, with readLength
+                // 1024 and a 2500-byte file, reads at 0 and 1024 return 1024 bytes each, and the
+                // read at 2048 returns 452 and ends the loop.
+                if (destinationArray.Length < readLength || list.Count >= fileSize) break;
                 // The offset advances by the requested length, not by the bytes received. This is
                 // only correct because any shorter chunk has already ended the loop.
                 readIndex += readLength;

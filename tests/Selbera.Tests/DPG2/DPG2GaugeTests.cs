@@ -72,7 +72,7 @@ namespace Selbera.Tests.DPG2
             var info = dpg3.GetDataLoggerFileInfo(2);
             Assert.Equal(DataLoggerType.Logger_P_T, info.ContentType);
             Assert.Equal(3, info.DataCounts);
-            var data = dpg3.GetDataLoggerFileData(2, info.ContentType, info.FileSize, 16);
+            var data = dpg3.GetDataLoggerFileData(2, info.ContentType, info.FileSize, 12);
             Assert.Equal(new float[] { 1.5f, 2.5f, 3.5f }, data.PressureDatas);
             Assert.Equal(new float[] { 20, 21, 22 }, data.TemperatureDatas);
             Assert.Equal(2, gauge.Requests.Count(r => r.StartsWith("DATalogger:DATa? 2,")));
