@@ -9,8 +9,7 @@ namespace Bots.TestBench.Device.Upgrade
     /// internal (.int) and external (.ext) flash images, and the modules behind the host (.bin,
     /// flashed through the host as slave devices). Key names the part's folder in the package and
     /// its files, FirmwareVersionFile the pattern its file name gives the version by; the host's
-    /// two are set per device category when a package is read, from the DPC-EX's each time. The
-    /// instances are shared, with the package content and hardware version last read.
+    /// two are set per device category when a package is read, from the DPC-EX's each time.
     /// </summary>
     public class UpdateModuleStruct326Ex
     {
@@ -50,12 +49,21 @@ namespace Bots.TestBench.Device.Upgrade
 
         private static UpdateModuleStruct326Ex[] Parts => new[] { Host, Host_ext, EM, ES, TMS, DRTD, IPM, EPMA };
 
-        /// <summary>The parts, named again as the DPC-EX's (a PGC-EX or PTR-EX package renames the host's).</summary>
+        /// <summary>Copies of the parts as they stand, named again as the DPC-EX's (a PGC-EX or PTR-EX package renames the host's).</summary>
         public static List<UpdateModuleStruct326Ex> GetAll()
         {
             foreach (UpdateModuleStruct326Ex part in Parts) (part.Key, part.FirmwareVersionFile) = part.defaultNames;
-            return Parts.ToList();
+            return Parts.Select(part => (UpdateModuleStruct326Ex)part.MemberwiseClone()).ToList();
         }
+
+        /// <summary>A copy is the part it was copied from.</summary>
+        public static bool operator ==(UpdateModuleStruct326Ex a, UpdateModuleStruct326Ex b) => a?.FirmwareVersionIdentification == b?.FirmwareVersionIdentification;
+
+        public static bool operator !=(UpdateModuleStruct326Ex a, UpdateModuleStruct326Ex b) => !(a == b);
+
+        public override bool Equals(object obj) => obj is UpdateModuleStruct326Ex part && part == this;
+
+        public override int GetHashCode() => FirmwareVersionIdentification.GetHashCode();
 
         public static void InitHardVersion(string identification, string hardVersion)
         {

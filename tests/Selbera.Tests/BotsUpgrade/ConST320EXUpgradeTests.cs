@@ -19,39 +19,42 @@ namespace Selbera.Tests.BotsUpgrade
     {
         private readonly string folder = Directory.CreateTempSubdirectory("const320ex").FullName;
         private readonly DpcexInstrument dpc = new DpcexInstrument();
-        private readonly PtyInstrumentHost pty;
+        private readonly List<PtyInstrumentHost> ports = new List<PtyInstrumentHost>();
         private byte[] internalImage, externalImage;
 
         public ConST320EXUpgradeTests()
         {
             UpgradeFile.LocalCacheRoot = Path.Combine(folder, "FirmwareProgram");
-            dpc.Values["HART:DDVersion"] = "1.0.0.1,2025-01-01";
-            pty = new PtyInstrumentHost(dpc);
             USBHelper.SerialByPath = Directory.CreateDirectory(Path.Combine(folder, "by-path")).FullName;
-            File.CreateSymbolicLink(Path.Combine(USBHelper.SerialByPath, "test-" + Guid.NewGuid().ToString("N")), pty.SlaveName);
         }
 
         public void Dispose()
         {
-            pty.Dispose();
+            ports.ForEach(p => p.Dispose());
             Directory.Delete(folder, true);
         }
 
         /// <summary>
-        /// The device (product, its category) at V1.0.0.1, its setting's package with V1.0.0.2 (named
-        /// as the device looks it up) and the DD library 1.0.0.2 in FirmwareProgram, scanned as the
-        /// terminal does.
+        /// The device (product, its category; dpc unless another is given) at V1.0.0.1 on a port of
+        /// its own, its setting's package with V1.0.0.2 (named as the device looks it up) and the DD
+        /// library 1.0.0.2 in FirmwareProgram, scanned as the terminal does.
         /// </summary>
-        private ConST320EX Scan(string product, string category, string setting, string package)
+        private ConST320EX Scan(string product, string category, string setting, string package, DpcexInstrument instrument = null)
         {
-            dpc.Values["SYSTem:DEVice:IDN"] = product + "," + product + "100,1.0.0.1";
-            dpc.Values["DIAGnostic:CATEgory"] = category;
-            dpc.Values["VERSion:APPLication"] = product + " V1.0.0.1";
+            instrument ??= dpc;
+            var pty = new PtyInstrumentHost(instrument);
+            ports.Add(pty);
+            File.CreateSymbolicLink(Path.Combine(USBHelper.SerialByPath, "test-" + Guid.NewGuid().ToString("N")), pty.SlaveName);
+            instrument.Values["HART:DDVersion"] = "1.0.0.1,2025-01-01";
+            instrument.Values["SYSTem:DEVice:IDN"] = product + "," + product + "100,1.0.0.1";
+            instrument.Values["DIAGnostic:CATEgory"] = category;
+            instrument.Values["VERSion:APPLication"] = product + " V1.0.0.1";
             internalImage = new byte[0x200 + 5000];
             new Random(1).NextBytes(internalImage);
             Packages.Text(product + " V1.0.0.2").CopyTo(internalImage, 0x1000);
             externalImage = new byte[3000];
             new Random(2).NextBytes(externalImage);
+            Packages.Text(product).CopyTo(externalImage, 0);
             Packages.Zip(Path.Combine(Directory.CreateDirectory(Path.Combine(UpgradeFile.LocalCacheRoot, setting, "OS")).FullName, package), "ZIP_PASSWORD_PLACEHOLDER",
                 ("DPC-EX/" + product + " V1.0.0.2.int", internalImage), ("DPC-EX/" + product + " V1.0.0.2.ext", externalImage));
             Packages.Zip(Path.Combine(Directory.CreateDirectory(Path.Combine(UpgradeFile.LocalCacheRoot, setting, "DD")).FullName, "DD.zip"), "ZIP_PASSWORD_PLACEHOLDER",
@@ -63,8 +66,17 @@ namespace Selbera.Tests.BotsUpgrade
             Assert.Equal("1.0.0.2", device.UpgradeInfo.VersionInfoDic["DDFirmWare"].UpgradeVersion);
             // After its run the device polls until GetPortNames lists its port, which a pty never is:
             // with a location it would poll 500 × 2 s, without one it goes on at once.
-            dpc.Loader.Run += () => device.DeviceLocation = null;
+            instrument.Loader.Run += () => device.DeviceLocation = null;
             return device;
+        }
+
+        /// <summary>The loader's flash holds the images: the .int's vector table and code, the .ext.</summary>
+        private static void AssertFlashed(CstLoaderV2Device loader, byte[] internalImage, byte[] externalImage)
+        {
+            Assert.True(loader.Confirmed);
+            Assert.Equal(internalImage.Take(0x200), Enumerable.Range(0x08000000, 0x200).Select(loader.Read));
+            Assert.Equal(internalImage.Skip(0x200), Enumerable.Range(0x08004000, internalImage.Length - 0x200).Select(loader.Read));
+            Assert.Equal(externalImage, Enumerable.Range(0x60000000, externalImage.Length).Select(loader.Read));
         }
 
         [Theory]
@@ -78,21 +90,31 @@ namespace Selbera.Tests.BotsUpgrade
             UpgradeInfo info = device.Upgrade();
 
             Assert.Equal(UpgradeResult.Completed, info.UpgradeResult);
-            Assert.True(dpc.Loader.Confirmed);
-            Assert.Equal(internalImage.Take(0x200), Enumerable.Range(0x08000000, 0x200).Select(dpc.Loader.Read));
-            Assert.Equal(internalImage.Skip(0x200), Enumerable.Range(0x08004000, internalImage.Length - 0x200).Select(dpc.Loader.Read));
-            Assert.Equal(externalImage, Enumerable.Range(0x60000000, externalImage.Length).Select(dpc.Loader.Read));
+            AssertFlashed(dpc.Loader, internalImage, externalImage);
             Assert.Equal(product + " V1.0.0.2", info.VersionInfoDic["MainFirmware"].CurrentVersion);
             Assert.Equal(4000, dpc.DdFiles["0026.json"].Length);
             Assert.Equal("1.0.0.2", info.VersionInfoDic["DDFirmWare"].CurrentVersion);
         }
 
-        /// <summary>The terminal's scan of two ports: a package read for the one names nothing of the other's.</summary>
+        /// <summary>
+        /// The terminal's scan of two ports, both then upgraded: a package read for the one names
+        /// nothing of the other's, nor flashes its images.
+        /// </summary>
         [Fact]
         public void ADpcExScannedAfterAPgcExFindsItsOwnPackage()
         {
-            Scan("PGC-EX", "PGCEX", "PGCEX", "PGCEX V1.0.0.2.zip");
-            Scan("DPC-EX", "DPCEX_A", "DPCEX", "DPCV01.0.0.2.zip");
+            var pgc = new DpcexInstrument();
+            ConST320EX pgcDevice = Scan("PGC-EX", "PGCEX", "PGCEX", "PGCEX V1.0.0.2.zip", instrument: pgc);
+            byte[] pgcInternalImage = internalImage, pgcExternalImage = externalImage;
+            ConST320EX dpcDevice = Scan("DPC-EX", "DPCEX_A", "DPCEX", "DPCV01.0.0.2.zip");
+
+            Assert.Equal(UpgradeResult.Completed, pgcDevice.Upgrade().UpgradeResult);
+            Assert.Equal(UpgradeResult.Completed, dpcDevice.Upgrade().UpgradeResult);
+
+            AssertFlashed(pgc.Loader, pgcInternalImage, pgcExternalImage);
+            AssertFlashed(dpc.Loader, internalImage, externalImage);
+            Assert.Equal("PGC-EX V1.0.0.2", pgcDevice.UpgradeInfo.VersionInfoDic["MainFirmware"].CurrentVersion);
+            Assert.Equal("DPC-EX V1.0.0.2", dpcDevice.UpgradeInfo.VersionInfoDic["MainFirmware"].CurrentVersion);
         }
 
         [Fact]
