@@ -5,7 +5,11 @@
 // 0x00 handshake, 0x02 loader version, 0x01 flash parameters (0: internal, 1: external), 0x0A
 // erase (the internal flash, or address+length), 0x0B write (address+data; bits can only be
 // cleared, as on flash), 0x04 CRC16/CCITT of address+length of what the flash holds, 0x0C
-// confirm, 0x0F run (back to the application, then Run). Slave devices (0xF3) are not simulated.
+// confirm, 0x0F run (back to the application, then Run; its modules still in their loaders run
+// too). Its slave devices (Slaves: the modules behind a host, each a loader with its own internal
+// flash): 0xF3 with 0x01 and a module's id starts that module's loader, and 0xF3 with 0x02, a
+// function code and data (a retransmission) is answered by it: the host's status, 0x02, the
+// function code, its status and data.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -47,6 +51,12 @@ namespace Selbera.Stubs.Instruments
 
         public bool Confirmed { get; private set; }
 
+        /// <summary>The modules behind the host, by their id on its bus.</summary>
+        public Dictionary<int, CstLoaderV2Device> Slaves { get; } = new Dictionary<int, CstLoaderV2Device>();
+
+        /// <summary>The module whose loader 0xF3 started.</summary>
+        private CstLoaderV2Device slave;
+
         /// <summary>Called when the loader starts the application.</summary>
         public event Action Run;
 
@@ -72,10 +82,18 @@ namespace Selbera.Stubs.Instruments
                     if (!whole) continue;
                     byte status = Handle(frame[2], frame.Skip(5).ToArray(), out byte[] reply);
                     replies.Add(new CSTLoaderV2Request(frame[0], frame[1], frame[2], new[] { status }.Concat(reply).ToArray()).ToBytes().ToArray());
-                    if (frame[2] == 0x0F) { InLoader = false; Run?.Invoke(); }
+                    if (frame[2] == 0x0F) Start();
                 }
             }
             return replies;
+        }
+
+        /// <summary>Runs the application, and each module still in its loader.</summary>
+        private void Start()
+        {
+            InLoader = false;
+            foreach (CstLoaderV2Device module in Slaves.Values.Where(m => m.InLoader)) module.Start();
+            Run?.Invoke();
         }
 
         public byte Read(int address) => Flash.TryGetValue(address, out byte b) ? b : (byte)0xFF;
@@ -130,6 +148,13 @@ namespace Selbera.Stubs.Instruments
                     Confirmed = true;
                     return 0;
                 case 0x0F:
+                    return 0;
+                case CSTLoaderV2Frame.SlaveDeviceFunction:
+                    if (data.Length == 2 && data[0] == 0x01 && Slaves.TryGetValue(data[1], out slave)) { slave.InLoader = true; return 0; }
+                    if (data.Length < 2 || data[0] != CSTLoaderV2Frame.Retransmit || slave == null || !slave.InLoader) return 1;
+                    byte status = slave.Handle(data[1], data.Skip(2).ToArray(), out byte[] slaveReply);
+                    reply = new[] { CSTLoaderV2Frame.Retransmit, data[1], status }.Concat(slaveReply).ToArray();
+                    if (data[1] == 0x0F) slave.Start();
                     return 0;
                 default:
                     return 1;

@@ -3,7 +3,9 @@
 // kept as the Base64 protobuf records a documentor uploads, and the HART DD library uploaded block
 // by block. Everything is answered from held state (Values, Tasks, DdFiles), which tests set and
 // drivers write. Its reboot (DIAGnostic:SYSTem:REBoot) starts its CST loader V2 (Loader, with an
-// internal and an external flash); the program the loader runs then reports the version flashed.
+// internal and an external flash, its modules' loaders as its slave devices); the program the
+// loader runs then reports the version flashed, and so does each module it runs
+// (SYSTem:VERSion? "<module>:FIRMware").
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -34,6 +36,14 @@ namespace Selbera.Stubs.Instruments
             Handlers["DIAGnostic:SYSTem:REBoot"] = _ => { Loader.InLoader = true; return null; };
             // "PGC-EX V1.0.0.1" runs as the last "PGC-EX Va.b.c.d" of the images confirmed.
             Loader.Run += () => { if (Loader.Confirmed && Loader.FlashedVersion(Value("VERSion:APPLication").Split(" V")[0]) is string flashed) Values["VERSion:APPLication"] = flashed; };
+            // Its modules behind the host, by their id on its bus, each with its own loader: a module
+            // whose version is held ("ES-EX V1.0.0.1") runs as the last of its name confirmed.
+            foreach (var (id, module) in new[] { (1, "EM"), (2, "ES"), (3, "TMS"), (4, "DTM"), (5, "IPM"), (6, "EPMA") })
+            {
+                var slave = Loader.Slaves[id] = new CstLoaderV2Device(null);
+                string key = "VERSion:" + module + ":FIRMware";
+                slave.Run += () => { if (slave.Confirmed && Values.TryGetValue(key, out var held) && slave.FlashedVersion(held.Split(" V")[0]) is string flashed) Values[key] = flashed; };
+            }
             Values["SYSTem:DEVice:IDN"] = "DPC-EX,DPC-EX2061,1.0.0.0";
             Values["SYSTem:SYStem:SERIal"] = "SN0001";
             // A scanner's *IDN? (no echo) gets the identity.

@@ -20,7 +20,7 @@ namespace Selbera.Tests.BotsUpgrade
         private readonly string folder = Directory.CreateTempSubdirectory("const320ex").FullName;
         private readonly DpcexInstrument dpc = new DpcexInstrument();
         private readonly List<PtyInstrumentHost> ports = new List<PtyInstrumentHost>();
-        private byte[] internalImage, externalImage;
+        private byte[] internalImage, externalImage, esImage;
 
         public ConST320EXUpgradeTests()
         {
@@ -36,10 +36,11 @@ namespace Selbera.Tests.BotsUpgrade
 
         /// <summary>
         /// The device (product, its category; dpc unless another is given) at V1.0.0.1 on a port of
-        /// its own, its setting's package with V1.0.0.2 (named as the device looks it up) and the DD
-        /// library 1.0.0.2 in FirmwareProgram, scanned as the terminal does.
+        /// its own, its setting's package with V1.0.0.2 (named as the device looks it up; with an ES
+        /// module, an ES-EX V1.0.0.2 image too, after an EM-EX one, as a package holds each module's
+        /// folder) and the DD library 1.0.0.2 in FirmwareProgram, scanned as the terminal does.
         /// </summary>
-        private ConST320EX Scan(string product, string category, string setting, string package, DpcexInstrument instrument = null)
+        private ConST320EX Scan(string product, string category, string setting, string package, bool esModule = false, DpcexInstrument instrument = null)
         {
             instrument ??= dpc;
             var pty = new PtyInstrumentHost(instrument);
@@ -55,8 +56,17 @@ namespace Selbera.Tests.BotsUpgrade
             externalImage = new byte[3000];
             new Random(2).NextBytes(externalImage);
             Packages.Text(product).CopyTo(externalImage, 0);
-            Packages.Zip(Path.Combine(Directory.CreateDirectory(Path.Combine(UpgradeFile.LocalCacheRoot, setting, "OS")).FullName, package), "ZIP_PASSWORD_PLACEHOLDER",
-                ("DPC-EX/" + product + " V1.0.0.2.int", internalImage), ("DPC-EX/" + product + " V1.0.0.2.ext", externalImage));
+            var entries = new List<(string, byte[])> { ("DPC-EX/" + product + " V1.0.0.2.int", internalImage), ("DPC-EX/" + product + " V1.0.0.2.ext", externalImage) };
+            if (esModule)
+            {
+                instrument.Values["VERSion:ES:FIRMware"] = "ES-EX V1.0.0.1";
+                esImage = new byte[0x200 + 3000];
+                new Random(3).NextBytes(esImage);
+                Packages.Text("ES-EX V1.0.0.2").CopyTo(esImage, 0x800);
+                entries.Add(("EM-EX/EM-EX V1.0.0.2.bin", Packages.Text("EM-EX V1.0.0.2")));
+                entries.Add(("ES-EX/ES-EX V1.0.0.2.bin", esImage));
+            }
+            Packages.Zip(Path.Combine(Directory.CreateDirectory(Path.Combine(UpgradeFile.LocalCacheRoot, setting, "OS")).FullName, package), "ZIP_PASSWORD_PLACEHOLDER", entries.ToArray());
             Packages.Zip(Path.Combine(Directory.CreateDirectory(Path.Combine(UpgradeFile.LocalCacheRoot, setting, "DD")).FullName, "DD.zip"), "ZIP_PASSWORD_PLACEHOLDER",
                 ("0026.json", Packages.Text(new string('d', 4000))), ("DD.ini", Packages.Text("1.0.0.2\n2026-12-01\n")));
 
@@ -76,16 +86,16 @@ namespace Selbera.Tests.BotsUpgrade
             Assert.True(loader.Confirmed);
             Assert.Equal(internalImage.Take(0x200), Enumerable.Range(0x08000000, 0x200).Select(loader.Read));
             Assert.Equal(internalImage.Skip(0x200), Enumerable.Range(0x08004000, internalImage.Length - 0x200).Select(loader.Read));
-            Assert.Equal(externalImage, Enumerable.Range(0x60000000, externalImage.Length).Select(loader.Read));
+            if (externalImage != null) Assert.Equal(externalImage, Enumerable.Range(0x60000000, externalImage.Length).Select(loader.Read));
         }
 
         [Theory]
-        [InlineData("PGC-EX", "PGCEX", "PGCEX", "PGCEX V1.0.0.2.zip")]
-        // A DPC-EX without a TMS module (nor any other module behind its host).
-        [InlineData("DPC-EX", "DPCEX_A", "DPCEX", "DPCV01.0.0.2.zip")]
-        public void RebootsIntoTheLoaderFlashesTheHostsImagesAndLoadsTheDDLibrary(string product, string category, string setting, string package)
+        [InlineData("PGC-EX", "PGCEX", "PGCEX", "PGCEX V1.0.0.2.zip", false)]
+        // A DPC-EX without a TMS module, with an ES module behind its host, flashed through it.
+        [InlineData("DPC-EX", "DPCEX_A", "DPCEX", "DPCV01.0.0.2.zip", true)]
+        public void RebootsIntoTheLoaderFlashesTheHostsImagesAndLoadsTheDDLibrary(string product, string category, string setting, string package, bool esModule)
         {
-            ConST320EX device = Scan(product, category, setting, package);
+            ConST320EX device = Scan(product, category, setting, package, esModule);
 
             UpgradeInfo info = device.Upgrade();
 
@@ -94,6 +104,9 @@ namespace Selbera.Tests.BotsUpgrade
             Assert.Equal(product + " V1.0.0.2", info.VersionInfoDic["MainFirmware"].CurrentVersion);
             Assert.Equal(4000, dpc.DdFiles["0026.json"].Length);
             Assert.Equal("1.0.0.2", info.VersionInfoDic["DDFirmWare"].CurrentVersion);
+            if (!esModule) return;
+            AssertFlashed(dpc.Loader.Slaves[2], esImage, null);
+            Assert.Equal("ES-EX V1.0.0.2", info.VersionInfoDic["ESFirmware"].CurrentVersion);
         }
 
         /// <summary>
