@@ -9,7 +9,7 @@ namespace Bots.TestBench.Device.Upgrade
     /// internal (.int) and external (.ext) flash images, and the modules behind the host (.bin,
     /// flashed through the host as slave devices). Key names the part's folder in the package and
     /// its files, FirmwareVersionFile the pattern its file name gives the version by; the host's
-    /// two are set per device category when a package is read, from the DPC-EX's each time.
+    /// two are set per device category, on the device's own copies, when a package is read.
     /// </summary>
     public class UpdateModuleStruct326Ex
     {
@@ -30,7 +30,6 @@ namespace Bots.TestBench.Device.Upgrade
             Name = name;
             Key = key;
             FirmwareVersionFile = key + @" V\d+.\d+.\d+.\d+" + extension;
-            defaultNames = (Key, FirmwareVersionFile);
             SlaveDeviceID = slaveDeviceID;
             VestInDevice = vestInDevice.ToList();
         }
@@ -43,16 +42,14 @@ namespace Bots.TestBench.Device.Upgrade
         public int SlaveDeviceID { get; }
         /// <summary>The device categories that hold this part.</summary>
         public List<CategoryEnum> VestInDevice { get; }
-        private readonly (string Key, string FirmwareVersionFile) defaultNames;
         public string HardVersion { get; private set; }
         public byte[] FileContent { get; private set; }
 
         private static UpdateModuleStruct326Ex[] Parts => new[] { Host, Host_ext, EM, ES, TMS, DRTD, IPM, EPMA };
 
-        /// <summary>Copies of the parts as they stand, named again as the DPC-EX's (a PGC-EX or PTR-EX package renames the host's).</summary>
+        /// <summary>Copies of the parts as they stand, for a device to keep the package it read.</summary>
         public static List<UpdateModuleStruct326Ex> GetAll()
         {
-            foreach (UpdateModuleStruct326Ex part in Parts) (part.Key, part.FirmwareVersionFile) = part.defaultNames;
             return Parts.Select(part => (UpdateModuleStruct326Ex)part.MemberwiseClone()).ToList();
         }
 
