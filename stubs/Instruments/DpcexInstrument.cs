@@ -34,16 +34,10 @@ namespace Selbera.Stubs.Instruments
         {
             Loader = new CstLoaderV2Device(this) { External = new CSTLoaderV2ExternalFlash { PackageMaxLength = 1024, PackageMaxTimeout = 500, ErasureFlashTimeoutFor1M = 1000, FlashAddress = 0x60000000, FlashUsableLength = 0x100000, FlashOffset = 0 } };
             Handlers["DIAGnostic:SYSTem:REBoot"] = _ => { Loader.InLoader = true; return null; };
-            // "PGC-EX V1.0.0.1" runs as the last "PGC-EX Va.b.c.d" of the images confirmed.
-            Loader.Run += () => { if (Loader.Confirmed && Loader.FlashedVersion(Value("VERSion:APPLication").Split(" V")[0]) is string flashed) Values["VERSion:APPLication"] = flashed; };
-            // Its modules behind the host, by their id on its bus, each with its own loader: a module
-            // whose version is held ("ES-EX V1.0.0.1") runs as the last of its name confirmed.
+            ReportsFlashed(Loader, "VERSion:APPLication");
+            // Its modules behind the host, by their id on its bus, each with its own loader.
             foreach (var (id, module) in new[] { (1, "EM"), (2, "ES"), (3, "TMS"), (4, "DTM"), (5, "IPM"), (6, "EPMA") })
-            {
-                var slave = Loader.Slaves[id] = new CstLoaderV2Device(null);
-                string key = "VERSion:" + module + ":FIRMware";
-                slave.Run += () => { if (slave.Confirmed && Values.TryGetValue(key, out var held) && slave.FlashedVersion(held.Split(" V")[0]) is string flashed) Values[key] = flashed; };
-            }
+                ReportsFlashed(Loader.Slaves[id] = new CstLoaderV2Device(null), "VERSion:" + module + ":FIRMware");
             Values["SYSTem:DEVice:IDN"] = "DPC-EX,DPC-EX2061,1.0.0.0";
             Values["SYSTem:SYStem:SERIal"] = "SN0001";
             // A scanner's *IDN? (no echo) gets the identity.
@@ -62,12 +56,10 @@ namespace Selbera.Stubs.Instruments
                 .Where(r => args.Length == 0 || Fields(args.Trim('"')).Contains(r.Split(',')[0])));
             Handlers["SYSTem:VERSion?"] = part => Value("VERSion:" + Unquote(part));
             Handlers["SYSTem:VERSion"] = args => Store("VERSion:" + Unquote(args.Split(',')[0]), Unquote(args.Split(',')[1]));
-            foreach (var key in new[] { "SYSTem:SYStem:DATE", "SYSTem:SYStem:TIME", "SYSTem:LANG", "SYSTem:SYStem:SERIal", "CHANnel:LIST" })
-                Handlers[key] = args => Store(key, Unquote(args));
             // The TC channel as CHAN:TCTYPE? reports it, from what the CHAN:TC* commands set.
-            Handlers["CHAN:TCTYPE?"] = _ => string.Join(",", new[] { "CHAN:TCTYPE", "CHAN:TCU", "CHAN:TCRJTYPE", "CHAN:TCRES", "CHAN:TCSF" }.Select(k => Values.TryGetValue(k, out var v) ? v : "0"));
+            Handlers["CHAN:TCTYPE?"] = _ => Joined("CHAN:TCTYPE", "CHAN:TCU", "CHAN:TCRJTYPE", "CHAN:TCRES", "CHAN:TCSF");
             // The RTD channel as CHAN:RTDTYPE? reports it, from what CHAN:RTDTYPE and CHAN:RTDU set.
-            Handlers["CHAN:RTDTYPE?"] = _ => string.Join(",", new[] { "CHAN:RTDTYPE", "CHAN:RTDU" }.Select(k => Values.TryGetValue(k, out var v) ? v : "0"));
+            Handlers["CHAN:RTDTYPE?"] = _ => Joined("CHAN:RTDTYPE", "CHAN:RTDU");
             Handlers["TASK:INSTrument:CREAte?"] = args =>
             {
                 var fields = Fields(args);
@@ -118,6 +110,16 @@ namespace Selbera.Stubs.Instruments
             Values[key] = value;
             return null;
         }
+
+        /// <summary>
+        /// The program a loader runs reports, under key, the last version of the held one's name
+        /// in the images confirmed: "PGC-EX V1.0.0.1" runs as the last "PGC-EX Va.b.c.d".
+        /// </summary>
+        private void ReportsFlashed(CstLoaderV2Device loader, string key) =>
+            loader.Run += () => { if (loader.Confirmed && Values.TryGetValue(key, out var held) && loader.FlashedVersion(held.Split(" V")[0]) is string flashed) Values[key] = flashed; };
+
+        /// <summary>The values set under keys, joined by commas ("0" for one not set).</summary>
+        private string Joined(params string[] keys) => string.Join(",", keys.Select(k => Values.TryGetValue(k, out var v) ? v : "0"));
 
         private static string Unquote(string text) => text.Trim().Trim('"');
 
