@@ -98,6 +98,10 @@ namespace Selbera.Tests.BotsUpgrade
             Package("DPC2/OS/DPCv0.0.0.40.dpcupdate", "another password",
                 ("Update.ini", Packages.Text("{\"MatchFirmware\":true,\"MatchHardware\":true}")),
                 ("Application/DPC.exe", program.Content));
+            // Every file of the setting is there: ConST326's parallel check stops at the first one
+            // missing, which may come before its main package.
+            Package("DPC2/NK/DPC.nkupdate", "<zip-password>", ("NK.bin", new byte[16]), ("NK.txt", Packages.Text("SYS V1.0.0.2")));
+            Package("DPC2/DD/DD.zip", null, ("DD.lib", new byte[16]));
 
             var device = Terminal.Scan<ConST326>(new EthernetConfig { IP = "127.0.0.1", Port = host.Port }, "ConST326", Terminal.Setting("DPC2"));
 
