@@ -871,9 +871,9 @@ namespace Bots.TestBench.Device
         private bool IsUpgradeSuccess(string ver)
         {
             bool ret = true;
-            // CurrentVersion is updated only when the reformatted version equals the expected
-            // UpgradeVersion exactly, as plain text.
-            if (UpgradeInfo.VersionInfoDic["MainFirmware"].UpgradeVersion != (ver.Split(' ')[0] + " V" + ver.Split(' ')[1])) ret = false;
+            // CurrentVersion is updated when the main firmware was marked NotNeedUpgrade or the
+            // reformatted version equals the expected UpgradeVersion exactly, as plain text.
+            if (UpgradeInfo.VersionInfoDic["MainFirmware"].UpgradeVersion != Bots.TestBench.Device.Base.Properties.Resources.NotNeedUpgrade && UpgradeInfo.VersionInfoDic["MainFirmware"].UpgradeVersion != (ver.Split(' ')[0] + " V" + ver.Split(' ')[1])) ret = false;
             else UpgradeInfo.VersionInfoDic["MainFirmware"].CurrentVersion = ver.Split(' ')[0] + " V" + ver.Split(' ')[1];
 
             if (ret)
@@ -1008,7 +1008,8 @@ namespace Bots.TestBench.Device
                             Task.Delay(2000).Wait();
                             if (times > 180)
                             {
-                                break;
+                                UpgradeInfo.UpgradeResult = UpgradeResult.UpgradeFail;
+                                return UpgradeInfo;
                             }
                             times++;
                         }
@@ -1021,6 +1022,8 @@ namespace Bots.TestBench.Device
                 else
                 {
                     ShowUpgradeMsg(Resources.UpgradePackage, Resources.UpgradeError);
+                    UpgradeInfo.UpgradeResult = UpgradeResult.UpgradeFail;
+                    return UpgradeInfo;
                 }
 
                 UpgradeInfo.UpgradeResult = UpgradeResult.UpgradeComplete;

@@ -1692,8 +1692,8 @@ namespace Bots.TestBench.Device
                     Task.Delay(20 * 1000).Wait();
                     this.Close();
                     Task.Delay(30 * 1000).Wait();
-                    // Any successful host version read ends this wait. After 501 passes the loop
-                    // ends without marking failure, so the run can still report success.
+                    // Any successful host version read ends this wait. After 501 passes the run
+                    // fails.
                     int count = 0;
                     while (true)
                     {
@@ -1712,7 +1712,8 @@ namespace Bots.TestBench.Device
                         Task.Delay(2000).Wait();
                         if (count > 500)
                         {
-                            break;
+                            UpgradeInfo.UpgradeResult = UpgradeResult.Fail;
+                            return UpgradeInfo;
                         }
                         count++;
                     }

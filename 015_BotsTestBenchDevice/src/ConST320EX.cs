@@ -1285,7 +1285,11 @@ namespace Bots.TestBench.Device
                                 }
                             }
                             Task.Delay(2000).Wait();
-                            if (delaytime > 500) break;
+                            if (delaytime > 500)
+                            {
+                                UpgradeInfo.UpgradeResult = UpgradeResult.Failed;
+                                return UpgradeInfo;
+                            }
                             delaytime++;
                         }
                         if (Category == DPCEX.CategoryEnum.DPCEX_A && this.UpdateModules.Contains(UpdateModuleStruct326Ex.TMS))
