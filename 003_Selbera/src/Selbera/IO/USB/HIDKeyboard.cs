@@ -775,10 +775,11 @@ namespace Selbera.IO.USB
         /// </summary>
         public void OnKeyPressing(object sender, RawInputEventArg e)
         {
-            this.iSenderName = e.KeyPressEvent.DeviceName;
+            string senderName = e.KeyPressEvent.DeviceName;
 
-            if (this._KeyPressDevices.ContainsKey(iSenderName))
+            if (this._KeyPressDevices.ContainsKey(senderName))
             {
+                this.iSenderName = senderName;
                 uint keyCode = (uint)e.KeyPressEvent.VKey;
                 uint message = (uint)e.KeyPressEvent.Message;
 
@@ -829,7 +830,7 @@ namespace Selbera.IO.USB
             else
             {
                 HIDKeyboard hid = null;
-                HIDKeyboard.deviceList.TryGetValue(iSenderName, out hid);
+                HIDKeyboard.deviceList.TryGetValue(senderName, out hid);
 
                 if (hid != null)
                 {
