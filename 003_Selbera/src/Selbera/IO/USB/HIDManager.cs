@@ -54,17 +54,24 @@ namespace Selbera.IO.USB
         {
             add
             {
+                bool first = this._OnHidsChanged == null;
                 this._OnHidsChanged += value;
-                // Each subscriber adds another HidsChanged hookup on both managers, so n
-                // subscribers trigger the rebuild and every handler n times per change.
-                keyboards.OnDeviceChanged += this.HidsChanged;
-                hidDevies.OnDeviceChanged += this.HidsChanged;
+                // The HidsChanged hookup on both managers is made once, when the first
+                // subscriber arrives.
+                if (first && this._OnHidsChanged != null)
+                {
+                    keyboards.OnDeviceChanged += this.HidsChanged;
+                    hidDevies.OnDeviceChanged += this.HidsChanged;
+                }
             }
             remove
             {
                 this._OnHidsChanged -= value;
-                keyboards.OnDeviceChanged -= this.HidsChanged;
-                hidDevies.OnDeviceChanged -= this.HidsChanged;
+                if (this._OnHidsChanged == null)
+                {
+                    keyboards.OnDeviceChanged -= this.HidsChanged;
+                    hidDevies.OnDeviceChanged -= this.HidsChanged;
+                }
             }
         }
         private void HidsChanged(object sender, EventArgs e)
@@ -105,8 +112,6 @@ namespace Selbera.IO.USB
                 this.hids.AddRange(keyboards.Keyboards);
             }
 
-            // No null check: if the last subscriber was removed while the manager hookups remain,
-            // this throws.
             this._OnHidsChanged(u, e);
         }
         #endregion
