@@ -600,7 +600,7 @@ namespace Selbera.IO.USB
                                                 // Only a device at the wanted location sets
                                                 // deviceLocation. Otherwise it stays empty, and the
                                                 // filter below drops the entry.
-                                                if (tem == dp.DeviceLocation)
+                                                if (tem == dp.DeviceLocation && RawKeyboard.HasNodeAtLocation(deviceName, tem))
                                                 {
                                                     deviceLocation = tem;
                                                     break;

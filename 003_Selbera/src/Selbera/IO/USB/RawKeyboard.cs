@@ -40,6 +40,15 @@ namespace Selbera.IO.USB
             uint nAttributes,
             IntPtr lpTemplate);
 
+        [DllImport("cfgmgr32.dll", CharSet = CharSet.Auto)]
+        private static extern int CM_Locate_DevNode(out uint pdnDevInst, string pDeviceID, int ulFlags);
+
+        [DllImport("cfgmgr32.dll")]
+        private static extern int CM_Get_Parent(out uint pdnDevInst, uint dnDevInst, int ulFlags);
+
+        [DllImport("cfgmgr32.dll", CharSet = CharSet.Auto)]
+        private static extern int CM_Get_DevNode_Registry_Property(uint dnDevInst, int ulProperty, out uint pulRegDataType, IntPtr Buffer, ref uint pulLength, int ulFlags);
+
         /// <summary>
         /// Number of keyboards.
         /// </summary>
@@ -219,10 +228,11 @@ namespace Selbera.IO.USB
                                                 v = Marshal.PtrToStringAuto(value);
                                             }
 
-                                            // Requires exact equality with dp.DeviceLocation. With
-                                            // no match, location stays empty and the filter below
-                                            // removes the device.
-                                            if (v == dp.DeviceLocation)
+                                            // Requires exact equality with dp.DeviceLocation, on a
+                                            // node that this device sits under. With no match,
+                                            // location stays empty and the filter below removes
+                                            // the device.
+                                            if (v == dp.DeviceLocation && HasNodeAtLocation(deviceName, v))
                                             {
                                                 location = v;
                                                 break;
@@ -381,6 +391,36 @@ namespace Selbera.IO.USB
             var aa = str.ToCharArray();
             aa[index] = c;
             return new string(aa);
+        }
+
+        internal static bool HasNodeAtLocation(string deviceName, string location)
+        {
+            int end = deviceName.LastIndexOf('#');
+            if (end <= 4) return false;
+            string instanceId = deviceName.Substring(4, end - 4).Replace('#', '\\');
+            uint devInst;
+            if (CM_Locate_DevNode(out devInst, instanceId, 0) != 0) return false;
+            IntPtr buffer = Marshal.AllocHGlobal(1024);
+            try
+            {
+                while (true)
+                {
+                    uint regType;
+                    uint length = 1024;
+                    if (CM_Get_DevNode_Registry_Property(devInst, 0x0000000E, out regType, buffer, ref length, 0) == 0
+                        && Marshal.PtrToStringAuto(buffer) == location)
+                    {
+                        return true;
+                    }
+                    uint parent;
+                    if (CM_Get_Parent(out parent, devInst, 0) != 0) return false;
+                    devInst = parent;
+                }
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(buffer);
+            }
         }
 
         /// <summary>
