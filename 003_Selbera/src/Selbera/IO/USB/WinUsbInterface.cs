@@ -260,10 +260,10 @@ namespace Selbera.IO.USB
         /// <seealso cref="LibUsbDotNet.UsbEndpointReader.ReadBufferSize"/>
         public override event EventHandler<USBDataReceivedEventArgs> OnDataReceived
         {
-            // When reader is still null, which is the case before Open, the handler is stored but
-            // not attached to the reader, so it will not fire for data arriving afterwards.
-            add { _onDataReceived += value; if (reader != null) reader.DataReceived += new EventHandler<EndpointDataEventArgs>(OnRxEndPointData); }
-            remove { _onDataReceived -= value; if (reader != null) reader.DataReceived -= new EventHandler<EndpointDataEventArgs>(OnRxEndPointData); }
+            // The handler is only stored here; Open attaches the forwarding handler to the reader
+            // once, so handlers added before or after Open all receive data.
+            add { _onDataReceived += value; }
+            remove { _onDataReceived -= value; }
         }
 
         private void OnRxEndPointData(object sender, EndpointDataEventArgs e)
@@ -577,6 +577,7 @@ namespace Selbera.IO.USB
                     // and Close.
                     reader = MyUsbDevice.OpenEndpointReader((ReadEndpointID)Enum.Parse(readEndpointIDType, name));
                     reader.DataReceived += new System.EventHandler<LibUsbDotNet.Main.EndpointDataEventArgs>(OnEndPointDataReceived);
+                    reader.DataReceived += new EventHandler<EndpointDataEventArgs>(OnRxEndPointData);
                     reader.DataReceivedEnabled = true;
                     break;
                 }
@@ -612,8 +613,12 @@ namespace Selbera.IO.USB
                 {
                     // The queue handler is detached only when the device reports a successful
                     // close. If the close fails, buffering continues.
-                    reader.DataReceived -= new System.EventHandler<LibUsbDotNet.Main.EndpointDataEventArgs>(OnEndPointDataReceived);
-                    reader.DataReceivedEnabled = false;
+                    if (reader != null)
+                    {
+                        reader.DataReceived -= new System.EventHandler<LibUsbDotNet.Main.EndpointDataEventArgs>(OnEndPointDataReceived);
+                        reader.DataReceived -= new EventHandler<EndpointDataEventArgs>(OnRxEndPointData);
+                        reader.DataReceivedEnabled = false;
+                    }
                     IsOpen = false;
                     return true;
                 }
@@ -650,6 +655,11 @@ namespace Selbera.IO.USB
             // Sends from offset to the end of the buffer. Example: a 64-byte buffer with offset 4
             // sends 60 bytes starting at index 4. errorCode keeps the library's result for the
             // caller.
+            if (writer == null)
+            {
+                transferLength = 0;
+                return false;
+            }
             errorCode = writer.Write(buffer, offset, buffer.Length - offset, timeout, out transferLength);
   
             if (errorCode != ErrorCode.None)
@@ -678,7 +688,7 @@ namespace Selbera.IO.USB
         /// <returns>Return true, if successfully sends; otherwise, return false.</returns>
         public override bool Write(byte[] buffer, int timeout, out int transferLength)
         {
-            if (MyUsbDevice == null || !MyUsbDevice.IsOpen)
+            if (MyUsbDevice == null || !MyUsbDevice.IsOpen || writer == null)
             {
                 transferLength = 0;
                 return false;
