@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using System.IO.Ports;
 using Selbera.Domain;
 using Selbera.Domain.I_O;
@@ -115,8 +116,7 @@ namespace Selbera.Comm.Devices
         #endregion
 
         #region IDevTypeModifiable 成员
-        // Both branches send "DVTP 0", so any non-zero type also sets the device to type 0; only
-        // the log text differs.
+        // Both branches send the requested type; only the log text differs.
         public bool SetDevType(int type)
         {
             bool result = true;
@@ -127,7 +127,7 @@ namespace Selbera.Comm.Devices
             }
             else
             {
-                result &= RunCommandString("DVTP 0");
+                result &= RunCommandString("DVTP " + type);
                 Log.Debug("Set Device type = Unknown");
             }
             return result;
@@ -258,7 +258,7 @@ namespace Selbera.Comm.Devices
         #region ILanguageModifiable 成员
         public bool SetLanguage(Languages language)
         {
-            return RunCommandString("LANG " + (int)language);
+            return RunCommandString("LANG " + ((int)language - 1));
         }
 
         public bool ReadLanguage(out Languages result)
@@ -425,15 +425,15 @@ namespace Selbera.Comm.Devices
             return false;
         }
 
-        // After splitting on commas, rs[1] and rs[2] contain no commas, so each list gets only one
-        // value.
+        // The reply is split on double quotes, so rs[1] and rs[3] keep their commas and each list
+        // gets all of its values.
         private bool ParseMultiPointCalibrationData1(string[] returnValue, out CalibrationDataStruct result)
         {
             result = new CalibrationDataStruct();
             if (!string.IsNullOrEmpty(returnValue[0]) && !returnValue[0].Contains("No Calibration Data"))
             {
-                string[] rs = returnValue[0].Split(new char[] { ',' });
-                result.PointCount = DataConverter.ICStringToInt32(rs[0]);
+                string[] rs = returnValue[0].Split(new char[] { '"' });
+                result.PointCount = DataConverter.ICStringToInt32(rs[0].Replace(",", ""));
                 List<double> tempPoints = new List<double>();
                 rs[1].Split(new char[] { ',' }).All(t =>
                 {
@@ -443,7 +443,7 @@ namespace Selbera.Comm.Devices
                 result.ListPoints.AddRange(tempPoints);
 
                 tempPoints.Clear();
-                rs[2].Split(new char[] { ',' }).All(t =>
+                rs[3].Split(new char[] { ',' }).All(t =>
                 {
                     tempPoints.Add(DataConverter.ICStringToDouble(t));
                     return true;
@@ -451,9 +451,10 @@ namespace Selbera.Comm.Devices
                 result.ListStands.AddRange(tempPoints);
 
 
-                result.Year = DataConverter.ICStringToInt32(rs[3]);
-                result.Month = DataConverter.ICStringToInt32(rs[4]);
-                result.Day = DataConverter.ICStringToInt32(rs[5]);
+                string[] sts = rs[4].Split(new char[] { ',' });
+                result.Year = DataConverter.ICStringToInt32(sts[1]);
+                result.Month = DataConverter.ICStringToInt32(sts[2]);
+                result.Day = DataConverter.ICStringToInt32(sts[3]);
                 return true;
             }
             return false;
@@ -464,8 +465,8 @@ namespace Selbera.Comm.Devices
             result = new CalibrationDataStruct();
             if (!string.IsNullOrEmpty(returnValue[0]) && !returnValue[0].Contains("No Calibration Data"))
             {
-                string[] rs = returnValue[0].Split(new char[] { ',' });
-                result.PointCount = DataConverter.ICStringToInt32(rs[0]);
+                string[] rs = returnValue[0].Split(new char[] { '"' });
+                result.PointCount = DataConverter.ICStringToInt32(rs[0].Replace(",", ""));
                 List<double> tempPoints = new List<double>();
                 rs[1].Split(new char[] { ',' }).All(t =>
                 {
@@ -475,7 +476,7 @@ namespace Selbera.Comm.Devices
                 result.ListPoints.AddRange(tempPoints);
 
                 tempPoints.Clear();
-                rs[2].Split(new char[] { ',' }).All(t =>
+                rs[3].Split(new char[] { ',' }).All(t =>
                 {
                     tempPoints.Add(DataConverter.ICStringToDouble(t));
                     return true;
@@ -483,9 +484,10 @@ namespace Selbera.Comm.Devices
                 result.ListStands.AddRange(tempPoints);
 
 
-                result.Year = DataConverter.ICStringToInt32(rs[3]);
-                result.Month = DataConverter.ICStringToInt32(rs[4]);
-                result.Day = DataConverter.ICStringToInt32(rs[5]);
+                string[] sts = rs[4].Split(new char[] { ',' });
+                result.Year = DataConverter.ICStringToInt32(sts[1]);
+                result.Month = DataConverter.ICStringToInt32(sts[2]);
+                result.Day = DataConverter.ICStringToInt32(sts[3]);
                 return true;
             }
             return false;
@@ -512,8 +514,8 @@ namespace Selbera.Comm.Devices
             result = new CalibrationDataStruct();
             if (!string.IsNullOrEmpty(returnValue[0]) && !returnValue[0].Contains("No Calibration Data"))
             {
-                string[] rs = returnValue[0].Split(new char[] { ',' });
-                result.PointCount = DataConverter.ICStringToInt32(rs[0]);
+                string[] rs = returnValue[0].Split(new char[] { '"' });
+                result.PointCount = DataConverter.ICStringToInt32(rs[0].Replace(",", ""));
                 List<double> tempPoints = new List<double>();
                 rs[1].Split(new char[] { ',' }).All(t =>
                 {
@@ -523,7 +525,7 @@ namespace Selbera.Comm.Devices
                 result.ListPoints.AddRange(tempPoints);
 
                 tempPoints.Clear();
-                rs[2].Split(new char[] { ',' }).All(t =>
+                rs[3].Split(new char[] { ',' }).All(t =>
                 {
                     tempPoints.Add(DataConverter.ICStringToDouble(t));
                     return true;
@@ -531,9 +533,10 @@ namespace Selbera.Comm.Devices
                 result.ListStands.AddRange(tempPoints);
 
 
-                result.Year = DataConverter.ICStringToInt32(rs[3]);
-                result.Month = DataConverter.ICStringToInt32(rs[4]);
-                result.Day = DataConverter.ICStringToInt32(rs[5]);
+                string[] sts = rs[4].Split(new char[] { ',' });
+                result.Year = DataConverter.ICStringToInt32(sts[1]);
+                result.Month = DataConverter.ICStringToInt32(sts[2]);
+                result.Day = DataConverter.ICStringToInt32(sts[3]);
                 return true;
             }
             return false;
@@ -554,8 +557,8 @@ namespace Selbera.Comm.Devices
             // returnValue throws here.
             if (!string.IsNullOrEmpty(returnValue[0]) && !returnValue[0].Contains("No Calibration Data"))
             {
-                string[] rs = returnValue[0].Split(new char[] { ',' });
-                result.PointCount = DataConverter.ICStringToInt32(rs[0]);
+                string[] rs = returnValue[0].Split(new char[] { '"' });
+                result.PointCount = DataConverter.ICStringToInt32(rs[0].Replace(",", ""));
                 List<double> tempPoints = new List<double>();
 
                 // ECALP? puts the standards before the points, so the fields fill ListStands then
@@ -568,16 +571,17 @@ namespace Selbera.Comm.Devices
                 result.ListStands.AddRange(tempPoints);
 
                 tempPoints.Clear();
-                rs[2].Split(new char[] { ',' }).All(t =>
+                rs[3].Split(new char[] { ',' }).All(t =>
                 {
                     tempPoints.Add(DataConverter.ICStringToDouble(t));
                     return true;
                 });
                 result.ListPoints.AddRange(tempPoints);
 
-                result.Year = DataConverter.ICStringToInt32(rs[3]);
-                result.Month = DataConverter.ICStringToInt32(rs[4]);
-                result.Day = DataConverter.ICStringToInt32(rs[5]);
+                string[] sts = rs[4].Split(new char[] { ',' });
+                result.Year = DataConverter.ICStringToInt32(sts[1]);
+                result.Month = DataConverter.ICStringToInt32(sts[2]);
+                result.Day = DataConverter.ICStringToInt32(sts[3]);
 
                 return true;
             }
@@ -977,9 +981,9 @@ namespace Selbera.Comm.Devices
         // item, so the device decides from the value format.
         public bool SetSourceValue(int channelIndex, string unit, double value)
         {
-            // The double is converted with the current culture, so on a comma-decimal locale the
-            // value becomes a second comma-separated field.
-            return RunCommandString("SRMD " + channelIndex + "," + value);
+            // The double is converted with the invariant culture, so the decimal separator is
+            // always a point.
+            return RunCommandString("SRMD " + channelIndex + "," + value.ToString(CultureInfo.InvariantCulture));
         }
         #endregion
 
@@ -987,7 +991,7 @@ namespace Selbera.Comm.Devices
 
         public bool SetSourceValue_mV(int channelIndex, double value)
         {
-            return RunCommandString("SRMD " + channelIndex + "," + value);
+            return RunCommandString("SRMD " + channelIndex + "," + value.ToString(CultureInfo.InvariantCulture));
         }
         #endregion
 
@@ -995,7 +999,7 @@ namespace Selbera.Comm.Devices
 
         public bool SetSourceValue_mA(int channelIndex, double value)
         {
-            return RunCommandString("SRMD " + channelIndex + "," + value);
+            return RunCommandString("SRMD " + channelIndex + "," + value.ToString(CultureInfo.InvariantCulture));
         }
         #endregion
 
@@ -1003,7 +1007,7 @@ namespace Selbera.Comm.Devices
 
         public bool SetSourceValue_V(int channelIndex, double value)
         {
-            return RunCommandString("SRMD " + channelIndex + "," + value);
+            return RunCommandString("SRMD " + channelIndex + "," + value.ToString(CultureInfo.InvariantCulture));
         }
         #endregion
 
@@ -1012,7 +1016,7 @@ namespace Selbera.Comm.Devices
 
         public bool SetSourceValue_Hz(int channelIndex, double value)
         {
-            return RunCommandString("SRMD " + channelIndex + "," + value);
+            return RunCommandString("SRMD " + channelIndex + "," + value.ToString(CultureInfo.InvariantCulture));
         }
         #endregion
 
@@ -1020,7 +1024,7 @@ namespace Selbera.Comm.Devices
 
         public bool SetSourceValue_OHM(int channelIndex, double value)
         {
-            return RunCommandString("SRMD " + channelIndex + "," + value);
+            return RunCommandString("SRMD " + channelIndex + "," + value.ToString(CultureInfo.InvariantCulture));
         }
         #endregion
 
@@ -1028,7 +1032,7 @@ namespace Selbera.Comm.Devices
 
         public bool SetSourceValue_kOHM(int channelIndex, double value)
         {
-            return RunCommandString("SRMD " + channelIndex + "," + value);
+            return RunCommandString("SRMD " + channelIndex + "," + value.ToString(CultureInfo.InvariantCulture));
         }
         #endregion
 
