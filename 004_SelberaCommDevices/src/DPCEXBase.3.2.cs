@@ -374,9 +374,7 @@ namespace Selbera.Comm.Devices {
         /// <param name="value"></param>
         /// <returns></returns>
         public iResponse SetCurrent_SOUR(double value) {
-            // The double is formatted with the current culture, so on a machine that uses a comma
-            // as the decimal separator the command text holds a comma.
-            var result = Execute($"SOUR:VAL:CURR {value}");
+            var result = Execute($"SOUR:VAL:CURR {DataConverter.DoubleToICString(value)}");
             return new iResponse(new List<iResult>() { result });
         }
 
@@ -386,7 +384,7 @@ namespace Selbera.Comm.Devices {
         /// <param name="value"></param>
         /// <returns></returns>
         public iResponse SetVoltage_SOUR(double value) {
-            var result = Execute($"SOUR:VAL:VOLT {value}");
+            var result = Execute($"SOUR:VAL:VOLT {DataConverter.DoubleToICString(value)}");
             return new iResponse(new List<iResult>() { result });
         }
 
@@ -396,7 +394,7 @@ namespace Selbera.Comm.Devices {
         /// <param name="value"></param>
         /// <returns></returns>
         public iResponse SetFrequency_SOUR(double value) {
-            var result = Execute($"SOUR:VAL:FREQ {value}");
+            var result = Execute($"SOUR:VAL:FREQ {DataConverter.DoubleToICString(value)}");
             return new iResponse(new List<iResult>() { result });
         }
 
@@ -406,7 +404,7 @@ namespace Selbera.Comm.Devices {
         /// <param name="value"></param>
         /// <returns></returns>
         public iResponse SetResistance_SOUR(double value) {
-            var result = Execute($"SOUR:VAL:RES {value}");
+            var result = Execute($"SOUR:VAL:RES {DataConverter.DoubleToICString(value)}");
             return new iResponse(new List<iResult>() { result });
         }
 
@@ -417,7 +415,7 @@ namespace Selbera.Comm.Devices {
         /// <returns></returns>
         public iResponse SetResistance_TC_RTD(double value) {
             // Despite the name this writes to the measure side (MEAS), not the source side.
-            var result = Execute($"MEAS:VAL:RES {value}");
+            var result = Execute($"MEAS:VAL:RES {DataConverter.DoubleToICString(value)}");
             return new iResponse(new List<iResult>() { result });
         }
 
@@ -432,7 +430,7 @@ namespace Selbera.Comm.Devices {
         /// <param name="value"></param>
         /// <returns></returns>
         public iResponse ChannelDeadZone(double value) {
-            var result = Execute($"CHAN:DEADZONE {value}");
+            var result = Execute($"CHAN:DEADZONE {DataConverter.DoubleToICString(value)}");
             return new iResponse(new List<iResult>() { result });
         }
 
@@ -558,7 +556,7 @@ namespace Selbera.Comm.Devices {
         /// <param name="value"></param>
         /// <returns></returns>
         public iResponse Channel_TC_Resist(double value) {
-            var result = Execute($"CHAN:TCRES {value}");
+            var result = Execute($"CHAN:TCRES {DataConverter.DoubleToICString(value)}");
             return new iResponse(new List<iResult>() { result });
         }
 

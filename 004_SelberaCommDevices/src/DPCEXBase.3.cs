@@ -868,10 +868,10 @@ namespace Selbera.Comm.Devices
         public iResponse setmABySourceFunction(double value)
         {
             List<iResult> results = new List<iResult>();
-            // The number is appended with double's default formatting, which follows the current
-            // culture, so the decimal separator depends on the machine setting. The setters below
+            // The number is appended with the invariant culture, so the decimal separator is always
+            // a period whatever the machine setting. The setters below
             // format the value the same way.
-            var result = this.Execute(new string[] { ":SOURce:CURRent:IPOWer:VALue " + value });
+            var result = this.Execute(new string[] { ":SOURce:CURRent:IPOWer:VALue " + value.ToString(System.Globalization.CultureInfo.InvariantCulture) });
             results.Add(result);
 
             iErrorCode errorCode = new iErrorCode();
@@ -889,7 +889,7 @@ namespace Selbera.Comm.Devices
         {
             List<iResult> results = new List<iResult>();
             // Writes the path that GetmAValueByExternalPower reads back.
-            var result = this.Execute(new string[] { ":SOURce:CURRent:EPOWer:IMEasure " + value });
+            var result = this.Execute(new string[] { ":SOURce:CURRent:EPOWer:IMEasure " + value.ToString(System.Globalization.CultureInfo.InvariantCulture) });
             results.Add(result);
 
             iErrorCode errorCode = new iErrorCode();
@@ -907,7 +907,7 @@ namespace Selbera.Comm.Devices
         {
             List<iResult> results = new List<iResult>();
             // Writes the path that GetmVValue reads back.
-            var result = this.Execute(new string[] { ":SOURce:TCouple:VOLTage:MEASure " + value });
+            var result = this.Execute(new string[] { ":SOURce:TCouple:VOLTage:MEASure " + value.ToString(System.Globalization.CultureInfo.InvariantCulture) });
             results.Add(result);
 
             iErrorCode errorCode = new iErrorCode();
@@ -925,7 +925,7 @@ namespace Selbera.Comm.Devices
         {
             List<iResult> results = new List<iResult>();
             // Writes the path that GetVValue reads back.
-            var result = this.Execute(new string[] { ":MEASure:VOLTage " + value });
+            var result = this.Execute(new string[] { ":MEASure:VOLTage " + value.ToString(System.Globalization.CultureInfo.InvariantCulture) });
             results.Add(result);
 
             iErrorCode errorCode = new iErrorCode();
@@ -942,7 +942,7 @@ namespace Selbera.Comm.Devices
         public iResponse setHzBySourceFunction(double value)
         {
             List<iResult> results = new List<iResult>();
-            var result = this.Execute(new string[] { ":MEASure:WGENerator:[7E5F] " + value });
+            var result = this.Execute(new string[] { ":MEASure:WGENerator:[7E5F] " + value.ToString(System.Globalization.CultureInfo.InvariantCulture) });
             results.Add(result);
 
             iErrorCode errorCode = new iErrorCode();
@@ -959,7 +959,7 @@ namespace Selbera.Comm.Devices
         public iResponse setohmBySourceFunction(double value)
         {
             List<iResult> results = new List<iResult>();
-            var result = this.Execute(new string[] { ":MEASure:RENSistance:MEASure " + value });
+            var result = this.Execute(new string[] { ":MEASure:RENSistance:MEASure " + value.ToString(System.Globalization.CultureInfo.InvariantCulture) });
             results.Add(result);
 
             iErrorCode errorCode = new iErrorCode();

@@ -350,7 +350,7 @@ namespace Selbera.Comm.Devices
             return ConvertResponse(GetFullSourceInfo(), s => new ValueAndUnit(s.ElectricValue, s.ElectricUnit));
         }
 
-        public iResponse SetSourceValue(double value) { return OnExecuteCheckError("SOUR:VAL " + value); }
+        public iResponse SetSourceValue(double value) { return OnExecuteCheckError("SOUR:VAL " + DataConverter.DoubleToICString(value)); }
         public iResponse<Current> GetSourceValue_mA() { return OnExecuteValue((v, u) => new Current(v, u), "SOUR:VAL:CURR?"); }
         public iResponse<Voltage> GetSourceValue_mV() { return OnExecuteValue((v, u) => new Voltage(v, u), "SOUR:VAL:VOLT?"); }
         public iResponse<Voltage> GetSourceValue_V() { return GetSourceValue_mV(); }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Net;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;
@@ -84,6 +85,18 @@ namespace Selbera.Tests.Dpcex
 
             Assert.True(calibrator.SetSourceValue_mA(new Current(12.5, CurrentUnit.mA)).IsCorrect);
             Assert.Equal(new Current(12.5, CurrentUnit.mA), calibrator.GetSourceValue_mA().Result);
+            // A machine that writes decimal commas still sends the device a decimal point.
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.True(calibrator.SetSourceValue_mA(new Current(7.25, CurrentUnit.mA)).IsCorrect);
+                Assert.Equal(new Current(7.25, CurrentUnit.mA), calibrator.GetSourceValue_mA().Result);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
             Assert.True(calibrator.SetSourceValue_mV(new Voltage(1500, VoltageUnit.mV)).IsCorrect);
             Assert.Equal(new Voltage(1.5, VoltageUnit.V), calibrator.GetSourceValue_V().Result);
             Assert.True(calibrator.SetmADriveMode(mADriveMode.ToDriveExternalCurrent).IsCorrect);
