@@ -318,9 +318,8 @@ namespace Selbera.Comm.Devices
             AnalyseReturnValueHandler<bool> handler = (returnValue, out result) =>
                 {
                     result = false;
-                    // Any reply containing "1" counts as success here. The other create paths
-                    // require the reply to be exactly "1".
-                    if (!string.IsNullOrEmpty(returnValue[0]) && returnValue[0].Contains("1"))
+                    // Only an exact "1" counts as success here, as in the other create paths.
+                    if (!string.IsNullOrEmpty(returnValue[0]) && returnValue[0].Equals("1"))
                     {
                         result = true;
                     }
