@@ -109,10 +109,9 @@ namespace Selbera.Comm.Core
             {
                 return false;
             }
-            // A bare file name gives an empty directory name here, and creating that directory
-            // throws outside the try block.
+            // A bare file name gives an empty directory name here; no directory is created then.
             string directoryName = Path.GetDirectoryName(strPath);
-            if (!Directory.Exists(directoryName))
+            if (!string.IsNullOrEmpty(directoryName) && !Directory.Exists(directoryName))
             {
                 Directory.CreateDirectory(directoryName);
             }
