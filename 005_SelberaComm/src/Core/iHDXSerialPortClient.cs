@@ -532,13 +532,13 @@ namespace Selbera.Comm.Core
         {
             if (!(data.Length > offset))
                 return;
-            // Partial writes wait a fixed 5 ms instead of the baud-based time before switching
+            // Partial writes wait the baud-based transmit time plus 4 ms before switching
             // back to receive.
             if (SetSendStateEvent != null)
                 SetSendStateEvent();
 
             Client.Write(data, offset, data.Length - offset);
-            Thread.Sleep(5);
+            Thread.Sleep((int)Math.Ceiling((data.Length - offset) / (Client.BaudRate / CalPerByteForSerialPort(Client)) * 1000) + 4);
             if (SetRecvStateEvent != null)
                 SetRecvStateEvent();
         }
@@ -551,7 +551,7 @@ namespace Selbera.Comm.Core
             if (SetSendStateEvent != null)
                 SetSendStateEvent();
             Client.Write(data, offset, count);
-            Thread.Sleep(5);
+            Thread.Sleep((int)Math.Ceiling(count / (Client.BaudRate / CalPerByteForSerialPort(Client)) * 1000) + 4);
             if (SetRecvStateEvent != null)
                 SetRecvStateEvent();
         }
