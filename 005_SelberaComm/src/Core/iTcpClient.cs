@@ -944,12 +944,15 @@ namespace Selbera.Comm.Core
                 _queuedMsg.Clear();
             //将数据按行读取转换为字符
             List<byte> available_bytes = new List<byte>();
-            using (var ns = client.GetStream())
+            var ns = client.GetStream();
             {
                 while (ns.CanRead && client.Connected)
                 {
                     //将新数据按字节拆分到缓存中
-                    var readNum = Read(out byte[] buffer);
+                    byte[] buffer;
+                    int readNum;
+                    lock (_lock)
+                        readNum = Read(out buffer);
                     if (readNum > 0)
                     {
                         _queuedMsg.AddRange(buffer);
@@ -1022,7 +1025,7 @@ namespace Selbera.Comm.Core
             if (this._DelimiterDataReceived != null)
             {
                 AsyncReceivedEventArgs e = new AsyncReceivedEventArgs(msg);
-                // Runs on the reader thread, inside the lock-free read loop.
+                // Runs on the reader thread, outside _lock.
                 this._DelimiterDataReceived(this, e);
             }
         }

@@ -40,6 +40,9 @@ namespace Selbera.Tests.ProtocolDevices
             meter.Unsolicited.Enqueue("MEASure:TEMPerature?,OK,99");
             Assert.Equal(12.5, device.OnExecute<double>(ToDouble, "MEASure:PRESsure?").Result);
             Assert.Equal("12.5", device.OnExecute("MEASure:PRESsure?").Result);
+            // The forms that wait on the link itself get their reply while the reader runs.
+            for (int i = 0; i < 5; i++)
+                Assert.Equal(12.5, device.OnExecute<double>(ToDouble, 1, "MEASure:PRESsure?").Result);
             Assert.True(device.Alarms.TryTake(out AsyncSCPIEventArgs alarm, 2000));
             Assert.Equal("ALARm", alarm.SCPICommand);
             Assert.Equal("HIGH ALARm", alarm.Data);
