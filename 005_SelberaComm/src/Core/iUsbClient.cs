@@ -367,6 +367,11 @@ namespace Selbera.Comm.Core
                     _Client.Dispose();
                 _Client = new Selbera.IO.USB.USBDevice(hidCommSettings.Vid, hidCommSettings.Pid, hidCommSettings.Location);
             }
+            lock (synclocker)
+            {
+                if (_dataReceivedEventHandler != null)
+                    _Client.OnDataReceived += Client_OnDataReceived;
+            }
             // The device-change handler is attached only when a location is known, because that
             // handler matches devices by location.
             if (_Client.DeviceLocation != null)
