@@ -481,6 +481,15 @@ namespace Selbera.IO.CP2110HID
                     return false;
                 }
 
+                if (_plugWatcher != null)
+                {
+                    _plugWatcher.Stop();
+                    _plugWatcher.EventArrived -= new EventArrivedEventHandler(WMIEventArrived);
+                    _plugWatcher.EventArrived += new EventArrivedEventHandler(WMIEventArrived);
+                    _plugWatcher.Start();
+                    RegisterSystemPowerEvent();
+                }
+
                 //Start Receiving Timer : Slab 의 경우, 연결 후 오픈하면 수신 버퍼 초기화가 일어나며, 별도의 수신 처리 비동기 코드 또한 필요.
                 if (receivingTimer == null) receivingTimer = new Timer(RecievePolling, null, -1, -1);
                 receivingTimer.Change(0, -1);
@@ -676,8 +685,12 @@ namespace Selbera.IO.CP2110HID
             {
                 // Re-arming in finally keeps polling alive after an exception, until Close nulls
                 // the timer.
-                if (receivingTimer != null)
-                    receivingTimer.Change(0, -1);
+                Timer timer = receivingTimer;
+                if (timer != null)
+                {
+                    try { timer.Change(0, -1); }
+                    catch (ObjectDisposedException) { }
+                }
             }
 
         }
