@@ -136,6 +136,8 @@ namespace Selbera.IO.CP2110HID
                 _enable = SLABHIDTOUART.HidUart_SetUartEnable(ptr, true) == SLABHIDTOUART.NO_ERR;
             }
             SLABHIDTOUART.HidUart_Close(ptr);
+            ptr = IntPtr.Zero;
+            IsOpen = false;
         }
 
         /// <summary>
@@ -193,6 +195,7 @@ namespace Selbera.IO.CP2110HID
             catch
             {
             }
+            GC.SuppressFinalize(this);
         }
 
         #endregion
