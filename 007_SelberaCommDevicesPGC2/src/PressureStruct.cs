@@ -239,7 +239,8 @@ namespace Selbera.Comm.Devices.PGC2
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Equality converts units and allows a tolerance, so all values share one hash.
+            return 0;
         }
         /// <summary>
         /// Empty means a NaN value or an empty unit. Zero counts as a real value.
