@@ -156,24 +156,17 @@ namespace Selbera.Domain.Concentration
             return 0;
         }
 
-        /// <summary>
-        /// This delegates to ==, so an empty value throws CalculateException instead of returning
-        /// false.
-        /// </summary>
         public bool Equals(CarbonDioxide obj)
         {
-            CarbonDioxide other = obj;
-            return other == this;
+            return Equals((object)obj);
         }
 
-        /// <summary>
-        /// A non-CarbonDioxide argument returns false; an empty CarbonDioxide throws through ==.
-        /// </summary>
         public override bool Equals(object obj)
         {
             if (obj is CarbonDioxide)
             {
                 CarbonDioxide other = (CarbonDioxide)obj;
+                if (other.IsEmpty() || this.IsEmpty()) return false;
                 return other == this;
             }
             else
@@ -184,7 +177,8 @@ namespace Selbera.Domain.Concentration
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Equality allows a tolerance, so only a constant hash agrees with it.
+            return 0;
         }
 
         #endregion

@@ -121,8 +121,7 @@ namespace Selbera.Domain.Concentration
 
         public bool Equals(CarbonDioxideRange obj)
         {
-            CarbonDioxideRange other = obj;
-            return other == this;
+            return Equals((object)obj);
         }
 
         public override bool Equals(object obj)
@@ -130,7 +129,7 @@ namespace Selbera.Domain.Concentration
             if (obj is CarbonDioxideRange)
             {
                 CarbonDioxideRange other = (CarbonDioxideRange)obj;
-                return other == this;
+                return Lower.Equals(other.Lower) && Upper.Equals(other.Upper);
             }
             else
             {
@@ -140,7 +139,8 @@ namespace Selbera.Domain.Concentration
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Equality converts units and allows a tolerance, so only a constant hash agrees with it.
+            return 0;
         }
 
         #endregion
@@ -195,7 +195,7 @@ namespace Selbera.Domain.Concentration
             if (!CarbonDioxideUnitCollection.Units.Contains(unit)) return Empty;
             if (IsEmpty()) return this;
             if (!UnitConverter.HasBridge(Upper.Unit, unit)) throw new CalculateException(String.Format("Can't compare! {0} and {1} are different!", Upper.Unit.ToString(), unit.ToString()));
-            return new CarbonDioxideRange(Lower, Upper);
+            return new CarbonDioxideRange(UnitConverter.Transfer(Lower.Value, Lower.Unit, unit), UnitConverter.Transfer(Upper.Value, Upper.Unit, unit), unit);
         }
 
         public static CarbonDioxideRange ConvertTo(CarbonDioxideRange range, Unit unit)

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Selbera.Domain;
+using Selbera.Domain.Concentration;
 using Selbera.Domain.Electricity;
 using Selbera.Domain.Mechanics;
 using Selbera.Domain.Thermology;
@@ -28,6 +29,11 @@ namespace Selbera.Tests.Domain
             Assert.Equal(PressureUnit.kPa, range.Unit);
             Assert.Equal(-100, range.LowerValue, 9);
             Assert.Equal(200, range.UpperValue, 9);
+
+            var co2 = new CarbonDioxideRange(0.1, 0.5, CarbonDioxideUnit.Percent).ToUnit(CarbonDioxideUnit.ppm);
+            Assert.Equal(CarbonDioxideUnit.ppm, co2.Unit);
+            Assert.Equal(1000, co2.LowerValue, 9);
+            Assert.Equal(5000, co2.UpperValue, 9);
         }
 
         [Fact]
