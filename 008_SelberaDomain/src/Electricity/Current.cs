@@ -119,8 +119,7 @@ namespace Selbera.Domain.Electricity
         ///<returns>如果 left 等于 right，则为 true；否则为 false。</returns>
         public static bool operator ==(Current left, Current right)
         {
-            // Throws rather than returning false when either side is empty, so Equals and != throw
-            // as well.
+            // Throws rather than returning false when either side is empty, so != throws as well.
             if (left.IsEmpty())
                 throw new CalculateException(String.Format("Can't compare! {0} is illegal!", left));
             if (right.IsEmpty())
@@ -271,9 +270,7 @@ namespace Selbera.Domain.Electricity
         ///<returns></returns>
         public bool Equals(Current obj)
         {
-            // Delegates to ==, so it throws when either side is empty instead of returning false.
-            Current left = obj;
-            return left == this;
+            return Equals((object)obj);
         }
 
         ///<summary>
@@ -283,10 +280,10 @@ namespace Selbera.Domain.Electricity
         ///<returns></returns>
         public override bool Equals(Object obj)
         {
-            // A non-Current gives false, but an empty Current on either side throws through ==.
             if (obj is Current)
             {
                 Current right = (Current) obj;
+                if (right.IsEmpty() || this.IsEmpty() || !UnitConverter.HasBridge(right.Unit, this.Unit)) return false;
                 return right == this;
             }
             else
@@ -299,7 +296,8 @@ namespace Selbera.Domain.Electricity
         ///<returns></returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Equality converts units and allows a tolerance, so only a constant hash agrees with it.
+            return 0;
         }
 
         public bool IsEmpty()
