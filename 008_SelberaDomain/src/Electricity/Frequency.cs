@@ -119,8 +119,7 @@ namespace Selbera.Domain.Electricity
         ///<returns>如果 left 等于 right，则为 true；否则为 false。</returns>
         public static bool operator ==(Frequency left, Frequency right)
         {
-            // Throws rather than returning false when either side is empty, so Equals and != throw
-            // as well.
+            // Throws rather than returning false when either side is empty, so != throws as well.
             if (left.IsEmpty())
                 throw new CalculateException(String.Format("Can't compare! {0} is illegal!", left));
             if (right.IsEmpty())
@@ -270,9 +269,7 @@ namespace Selbera.Domain.Electricity
         ///<returns></returns>
         public bool Equals(Frequency obj)
         {
-            // Delegates to ==, so it throws when either side is empty instead of returning false.
-            Frequency left = obj;
-            return left == this;
+            return Equals((object)obj);
         }
 
         ///<summary>
@@ -282,11 +279,10 @@ namespace Selbera.Domain.Electricity
         ///<returns></returns>
         public override bool Equals(Object obj)
         {
-            // A non-Frequency gives false, but an empty Frequency on either side throws through
-            // ==.
             if (obj is Frequency)
             {
                 Frequency right = (Frequency) obj;
+                if (right.IsEmpty() || this.IsEmpty() || !UnitConverter.HasBridge(right.Unit, this.Unit)) return false;
                 return right == this;
             }
             else
@@ -299,7 +295,9 @@ namespace Selbera.Domain.Electricity
         ///<returns></returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Equality converts units and allows a tolerance, so no hash of the fields can agree
+            // with it; a constant keeps equal values on equal hashes.
+            return 0;
         }
 
         public bool IsEmpty()

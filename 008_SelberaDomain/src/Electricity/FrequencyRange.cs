@@ -193,8 +193,7 @@ namespace Selbera.Domain.Electricity
         ///<returns></returns>
         public bool Equals(FrequencyRange obj)
         {
-            FrequencyRange left = obj;
-            return left == this;
+            return Equals((object)obj);
         }
 
         ///<summary>
@@ -207,7 +206,7 @@ namespace Selbera.Domain.Electricity
             if (obj is FrequencyRange)
             {
                 FrequencyRange right = (FrequencyRange) obj;
-                return right == this;
+                return Lower.Equals(right.Lower) && Upper.Equals(right.Upper);
             }
             else
                 return false;
@@ -219,7 +218,8 @@ namespace Selbera.Domain.Electricity
         ///<returns></returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Equality converts units and allows a tolerance, so only a constant hash agrees with it.
+            return 0;
         }
 
         public bool IsEmpty()
