@@ -272,9 +272,7 @@ namespace Selbera.Domain.Electricity
         /// <returns>相等则返回true</returns>
         public bool Equals(Resistance obj)
         {
-            Resistance value = (Resistance)obj;
-            // Same as ==, so equality uses the 0.000001 tolerance and throws for empty operands.
-            return value == this;
+            return Equals((object)obj);
         }
         /// <summary>
         /// 比较两个对象是否相等
@@ -286,8 +284,9 @@ namespace Selbera.Domain.Electricity
             if (obj is Resistance)
             {
                 Resistance value = (Resistance)obj;
-                // Goes through ==, so Equals throws for empty operands or for units without a
-                // conversion path.
+                if (value.IsEmpty() || IsEmpty() || !UnitConverter.HasBridge(value.Unit, Unit))
+                    return false;
+                // Goes through == once both operands are known to be comparable.
                 bool isEquals = value == this;
                 return isEquals;
             }
@@ -299,7 +298,8 @@ namespace Selbera.Domain.Electricity
         /// <returns>返回哈希值</returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Equality converts units and applies a tolerance, so only a constant hash stays consistent with it.
+            return 0;
         }
         /// <summary>
         /// 检查是否为空的实例
