@@ -178,8 +178,7 @@ namespace Selbera.Domain.Electricity
         /// <returns>相等则返回true</returns>
         public bool Equals(ResistanceRange obj)
         {
-            ResistanceRange value = (ResistanceRange)obj;
-            return value == this;
+            return Equals((object)obj);
         }
         /// <summary>
         /// 比较两个对象是否相等
@@ -191,8 +190,15 @@ namespace Selbera.Domain.Electricity
             if (obj is ResistanceRange)
             {
                 ResistanceRange value = (ResistanceRange)obj;
-                bool isEquals = value == this;
-                return isEquals;
+                try
+                {
+                    bool isEquals = value == this;
+                    return isEquals;
+                }
+                catch (CalculateException)
+                {
+                    return _lowerValue.Equals(value._lowerValue) && _upperValue.Equals(value._upperValue) && _unit == value._unit;
+                }
             }
             return false;
         }
@@ -202,7 +208,8 @@ namespace Selbera.Domain.Electricity
         /// <returns>返回哈希值</returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Equality converts units and allows a tolerance, so only a constant hash agrees with it.
+            return 0;
         }
         /// <summary>
         /// 检查是否为空的实例
