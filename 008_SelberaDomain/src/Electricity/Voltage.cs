@@ -271,9 +271,7 @@ namespace Selbera.Domain.Electricity
         /// <returns>相等则返回true</returns>
         public bool Equals(Voltage obj)
         {
-            Voltage value = (Voltage)obj;
-            // Same as ==, so equality uses the 0.000001 tolerance and throws for empty operands.
-            return value == this;
+            return Equals((object)obj);
         }
         /// <summary>
         /// 比较两个对象是否相等
@@ -285,8 +283,9 @@ namespace Selbera.Domain.Electricity
             if (obj is Voltage)
             {
                 Voltage value = (Voltage)obj;
-                // Goes through ==, so Equals throws for empty operands or for units without a
-                // conversion path.
+                // Empty operands or units without a conversion path are not equal.
+                if (value.IsEmpty() || IsEmpty() || !UnitConverter.HasBridge(value.Unit, Unit))
+                    return false;
                 bool isEquals = value == this;
                 return isEquals;
             }
@@ -298,7 +297,9 @@ namespace Selbera.Domain.Electricity
         /// <returns>返回哈希值</returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Equality converts units and allows a tolerance, so equal values may differ in
+            // unit and value; a constant keeps hash codes consistent with Equals.
+            return 0;
         }
         /// <summary>
         /// 检查是否为空的实例

@@ -140,8 +140,7 @@ namespace Selbera.Domain.Electricity
 
         public bool Equals(VoltageRange obj)
         {
-            VoltageRange other = obj;
-            return other == this;
+            return Equals((object)obj);
         }
 
         public override bool Equals(object obj)
@@ -149,7 +148,7 @@ namespace Selbera.Domain.Electricity
             if (obj is VoltageRange)
             {
                 VoltageRange other = (VoltageRange)obj;
-                return other == this;
+                return Lower.Equals(other.Lower) && Upper.Equals(other.Upper);
             }
             else
             {
@@ -159,7 +158,8 @@ namespace Selbera.Domain.Electricity
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Equality converts units and allows a tolerance, so only a constant hash agrees with it.
+            return 0;
         }
 
         #endregion

@@ -37,6 +37,13 @@ namespace Selbera.Tests.Domain
         }
 
         [Fact]
+        public void EqualValuesInOtherUnitsAreOneKey()
+        {
+            Assert.Single(new HashSet<Voltage> { new Voltage(1, VoltageUnit.V), new Voltage(1000, VoltageUnit.mV) });
+            Assert.False(new List<Voltage> { new Voltage(1, VoltageUnit.V) }.Contains(Voltage.Empty));
+        }
+
+        [Fact]
         public void ParsesUnitNamesAndCodesIntoOneUnitAcrossCollections()
         {
             Assert.Equal(PressureUnit.psi, PressureUnit.Parse("psi.a"));
