@@ -324,8 +324,7 @@ namespace Selbera.Domain.Humidity
         /// </summary>
         public bool Equals(HumidityChangeRate obj)
         {
-            HumidityChangeRate c = (HumidityChangeRate)obj;
-            return (c == this);
+            return Equals((object)obj);
         }
 
         #endregion
@@ -340,6 +339,7 @@ namespace Selbera.Domain.Humidity
             if (obj is HumidityChangeRate)
             {
                 HumidityChangeRate c = (HumidityChangeRate)obj;
+                if (c.IsEmpty() || this.IsEmpty() || !UnitConverter.HasBridge(c.Unit, this.Unit)) return false;
                 return (c == this);
             }
             else
@@ -357,7 +357,9 @@ namespace Selbera.Domain.Humidity
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Equality converts between units and allows a tolerance, so only a constant hash
+            // stays consistent with Equals for every pair of equal values.
+            return 0;
         }
 
         #endregion
