@@ -405,10 +405,7 @@ namespace Selbera.Domain.Mathematics
         /// <returns>如果当前实例等于Accuracy结构，则值为true，否则为false</returns>
         public bool Equals(Accuracy obj)
         {
-            var accuracy = obj;
-            // Goes through ==, so an empty or incompatible argument throws CalculateException
-            // instead of returning false.
-            return accuracy == this;
+            return Equals((object)obj);
         }
 
         /// <summary>
@@ -418,11 +415,12 @@ namespace Selbera.Domain.Mathematics
         /// <returns>如果当前实例等于该对象，则值为true，否则为false</returns>
         public override bool Equals(object obj)
         {
-            // Only non-Accuracy objects, null included, return false; an empty Accuracy still
-            // throws through ==.
+            // Non-Accuracy objects, null included, empty instances and incompatible units return
+            // false.
             if (obj is Accuracy)
             {
                 Accuracy accuracy = ((Accuracy)obj);
+                if (accuracy.IsEmpty() || this.IsEmpty() || !UnitConverter.HasBridge(accuracy.Unit, this.Unit)) return false;
                 return accuracy == this;
             }
             return false;
@@ -434,7 +432,8 @@ namespace Selbera.Domain.Mathematics
         /// <returns>32位有符号整数哈希代码</returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Equality converts units and allows a tolerance, so only a constant hash agrees with it.
+            return 0;
         }
 
         /// <summary>

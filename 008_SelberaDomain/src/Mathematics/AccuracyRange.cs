@@ -190,8 +190,7 @@ namespace Selbera.Domain.Mathematics
 
         public bool Equals(AccuracyRange obj)
         {
-            AccuracyRange temp = (AccuracyRange)obj;
-            return temp == this;
+            return Equals((object)obj);
         }
 
         public override bool Equals(object obj)
@@ -199,7 +198,7 @@ namespace Selbera.Domain.Mathematics
             if (obj is AccuracyRange)
             {
                 AccuracyRange temp = (AccuracyRange)obj;
-                return temp == this;
+                return Lower.Equals(temp.Lower) && Upper.Equals(temp.Upper);
             }
             else
             {
@@ -209,7 +208,8 @@ namespace Selbera.Domain.Mathematics
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Equality converts units and allows a tolerance, so only a constant hash agrees with it.
+            return 0;
         }
 
         #endregion
