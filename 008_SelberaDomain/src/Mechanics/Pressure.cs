@@ -333,12 +333,7 @@ namespace Selbera.Domain.Mechanics
         /// <returns></returns>
         public bool Equals(Pressure obj)
         {
-            // Goes through == with the argument on the left, so the tolerance applies in the
-            // argument's unit. Empty values are never equal, not even to themselves. Units with no
-            // bridge throw CalculateException.
-            Pressure v = (Pressure)obj;
-
-            return v == this;
+            return Equals((object)obj);
         }
 
         /// <summary>
@@ -348,11 +343,10 @@ namespace Selbera.Domain.Mechanics
         /// <returns></returns>
         public override bool Equals(object obj)
         {
-            // A non-Pressure gives false. A Pressure goes through ==, so this can throw
-            // CalculateException when the units have no bridge.
             if (obj is Pressure)
             {
                 Pressure v = (Pressure)obj;
+                if (v.IsEmpty() || this.IsEmpty() || !UnitConverter.HasBridge(v.Unit, this.Unit)) return false;
 
                 return v == this;
             }
@@ -368,7 +362,9 @@ namespace Selbera.Domain.Mechanics
         /// <returns></returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Equality converts units and allows a tolerance, so no field-based hash can stay
+            // consistent with Equals; a constant keeps equal values in the same bucket.
+            return 0;
         }
         #endregion
 

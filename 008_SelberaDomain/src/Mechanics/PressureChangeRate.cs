@@ -315,8 +315,7 @@ namespace Selbera.Domain.Mechanics
 
         public bool Equals(PressureChangeRate obj)
         {
-            PressureChangeRate pre = (PressureChangeRate)obj;
-            return pre == this;
+            return Equals((object)obj);
         }
 
         public override bool Equals(object obj)
@@ -324,6 +323,7 @@ namespace Selbera.Domain.Mechanics
             if (obj is PressureChangeRate)
             {
                 PressureChangeRate pre = (PressureChangeRate)obj;
+                if (pre.IsEmpty() || this.IsEmpty() || !UnitConverter.HasBridge(pre.Unit, this.Unit)) return false;
                 return pre == this;
             }
             return false;
@@ -331,7 +331,8 @@ namespace Selbera.Domain.Mechanics
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Equality converts units and allows a tolerance, so only a constant hash agrees with it.
+            return 0;
         }
 
         /// <summary>

@@ -141,8 +141,7 @@ namespace Selbera.Domain.Mechanics
 
         public bool Equals(PressureChangeRateRange obj)
         {
-            PressureChangeRateRange tmp = (PressureChangeRateRange)obj;
-            return (tmp == this);
+            return Equals((object)obj);
         }
 
         public override bool Equals(object obj)
@@ -150,7 +149,7 @@ namespace Selbera.Domain.Mechanics
             if (obj is PressureChangeRateRange)
             {
                 PressureChangeRateRange tmp = (PressureChangeRateRange)obj;
-                bool result = (tmp == this);
+                bool result = Lower.Equals(tmp.Lower) && Upper.Equals(tmp.Upper);
                 return result;
 
             }
@@ -159,7 +158,8 @@ namespace Selbera.Domain.Mechanics
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Equality converts units and allows a tolerance, so only a constant hash agrees with it.
+            return 0;
         }
 
         /// <summary>

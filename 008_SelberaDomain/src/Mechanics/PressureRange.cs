@@ -221,10 +221,7 @@ namespace Selbera.Domain.Mechanics
         /// <returns></returns>
         public bool Equals(PressureRange obj)
         {
-            // Delegates to ==, so an empty range is never equal, even to itself.
-            PressureRange v = (PressureRange)obj;
-
-            return v == this;
+            return Equals((object)obj);
         }
 
         /// <summary>
@@ -237,8 +234,7 @@ namespace Selbera.Domain.Mechanics
             if (obj is PressureRange)
             {
                 PressureRange v = (PressureRange)obj;
-                // Can throw CalculateException from == when the units have no bridge.
-                bool r = (v == this);
+                bool r = Lower.Equals(v.Lower) && Upper.Equals(v.Upper);
                 return r;
             }
             else
@@ -253,7 +249,8 @@ namespace Selbera.Domain.Mechanics
         /// <returns></returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Equality converts units and allows a tolerance, so only a constant hash agrees with it.
+            return 0;
         }
         #endregion
 
