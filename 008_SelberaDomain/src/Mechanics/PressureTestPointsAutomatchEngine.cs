@@ -421,10 +421,11 @@ namespace Selbera.Domain.Mechanics
                             Math.Max(DataConverter.GetDigits(endPoint), DataConverter.GetDigits(positivePressurePoints[positivePressurePoints.Count - 1].Value)));
                         if (interval > 0)
                         {
-                            for (int i = suPointsCount; i > 0; i--)
+                            double lastGridValue = positivePressurePoints[positivePressurePoints.Count - 1].Value;
+                            for (int i = 1; i <= suPointsCount; i++)
                             {
                                 Pressure pressurePoint = new Pressure(
-                                    positivePressurePoints[positivePressurePoints.Count - 1].Value + interval * i,
+                                    lastGridValue + interval * i,
                                     range.Unit
                                     );
                                 if (pressurePoint > range.Lower && pressurePoint < range.Upper)

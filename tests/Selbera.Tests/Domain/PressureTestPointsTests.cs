@@ -20,6 +20,10 @@ namespace Selbera.Tests.Domain
             // A start near full vacuum keeps the range's own end but steps from a round vacuum value.
             Assert.Equal(new double[] { -14.7, -10, -5, 0, 4, 8, 12, 16, 20, 24, 30 },
                 new PressureRange(-14.7, 30, PressureUnit.psi).GetTestPoints(PressureTestPointsAutomatchLevel.HighResolution).Select(p => p.Value));
+
+            // Points missing below the upper end are filled in steps up from the last grid point.
+            Assert.Equal(new double[] { 0, 10, 20, 30, 40, 50, 60, 70, 80, 90, 100, 110, 111 },
+                new PressureRange(0, 111, PressureUnit.kPa).GetTestPoints(12).Select(p => p.Value));
         }
 
         [Fact]
