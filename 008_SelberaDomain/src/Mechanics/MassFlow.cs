@@ -167,8 +167,8 @@ namespace Selbera.Domain.Mechanics
 		{
 			#region 逻辑验证
 
-			// Unlike PressureChangeRate, an empty operand throws here. So !=, Equals and CompareTo
-			// also throw when either side is NaN or has an empty unit.
+			// Unlike PressureChangeRate, an empty operand throws here. So != and CompareTo also
+			// throw when either side is NaN or has an empty unit.
 			if (left.IsEmpty())
 				throw new CalculateException(string.Format("Can't compare! {0} is illegal!",
 					left.ToString()));
@@ -388,13 +388,9 @@ namespace Selbera.Domain.Mechanics
 				return 0;
 		}
 
-		/// <summary>
-		/// Delegates to ==, so comparing with an empty value throws instead of returning false.
-		/// </summary>
 		public bool Equals(MassFlow obj)
 		{
-			MassFlow pre = (MassFlow)obj;
-			return pre == this;
+			return Equals((object)obj);
 		}
 
 		public override bool Equals(object obj)
@@ -402,6 +398,7 @@ namespace Selbera.Domain.Mechanics
 			if (obj is MassFlow)
 			{
 				MassFlow pre = (MassFlow)obj;
+				if (pre.IsEmpty() || this.IsEmpty() || !UnitConverter.HasBridge(pre.Unit, this.Unit)) return false;
 				return pre == this;
 			}
 			return false;
@@ -409,7 +406,8 @@ namespace Selbera.Domain.Mechanics
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			// Equality converts units and allows a tolerance, so only a constant hash agrees with it.
+			return 0;
 		}
 
 		public bool IsEmpty()

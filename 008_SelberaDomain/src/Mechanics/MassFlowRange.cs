@@ -190,15 +190,14 @@ namespace Selbera.Domain.Mechanics
 
         public bool Equals(MassFlowRange obj)
         {
-            MassFlowRange value = (MassFlowRange)obj;
-            return value == this ? true : false;
+            return Equals((object)obj);
         }
         public override bool Equals(object obj)
         {
             if (obj is MassFlowRange)
             {
                 MassFlowRange value = (MassFlowRange)obj;
-                return value == this ? true : false;
+                return Lower.Equals(value.Lower) && Upper.Equals(value.Upper);
             }
             else
             {
@@ -207,7 +206,8 @@ namespace Selbera.Domain.Mechanics
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Equality converts units and allows a tolerance, so only a constant hash agrees with it.
+            return 0;
         }
         #endregion
 

@@ -261,20 +261,16 @@ namespace Selbera.Domain.Mechanics
 
         #region IEquatable<VolFlow> 成员
 
-        /// <summary>
-        /// Goes through ==, so Equals on an empty value, or on units that do not convert, throws
-        /// instead of returning false.
-        /// </summary>
         public bool Equals(VolFlow obj)
         {
-            VolFlow p = (VolFlow)obj;
-            return p == this ? true : false;
+            return Equals((object)obj);
         }
         public override bool Equals(object obj)
         {
             if (obj is VolFlow)
             {
                 VolFlow p = (VolFlow)obj;
+                if (p.IsEmpty() || this.IsEmpty() || !UnitConverter.HasBridge(p.Unit, this.Unit)) return false;
                 return p == this ? true : false;
             }
             else
@@ -284,7 +280,8 @@ namespace Selbera.Domain.Mechanics
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Equal values may differ in unit and within the tolerance, so all values share one hash code.
+            return 0;
         }
         #endregion
 

@@ -129,7 +129,7 @@ namespace Selbera.Domain.Mechanics
         /// <summary>
         /// Compares each bound with VolFlow ==, so bounds within 0.000001 count as equal, and
         /// ranges in different but convertible units can be equal. A range with a NaN bound throws
-        /// CalculateException; Equals and != share this behaviour.
+        /// CalculateException; != shares this behaviour.
         /// </summary>
         public static bool operator ==(VolFlowRange r1, VolFlowRange r2)
         {
@@ -192,15 +192,14 @@ namespace Selbera.Domain.Mechanics
 
         public bool Equals(VolFlowRange obj)
         {
-            VolFlowRange value = (VolFlowRange)obj;
-            return value == this ? true : false;
+            return Equals((object)obj);
         }
         public override bool Equals(object obj)
         {
             if (obj is VolFlowRange)
             {
                 VolFlowRange value = (VolFlowRange)obj;
-                return value == this ? true : false;
+                return Lower.Equals(value.Lower) && Upper.Equals(value.Upper);
             }
             else
             {
@@ -209,7 +208,8 @@ namespace Selbera.Domain.Mechanics
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Equality converts units and allows a tolerance, so only a constant hash agrees with it.
+            return 0;
         }
         #endregion
 
