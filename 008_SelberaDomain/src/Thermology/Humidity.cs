@@ -100,8 +100,8 @@ namespace Selbera.Domain.Thermology
         /// <exception cref="CalculateException">left、rightが空データの時発生</exception>
         public static bool operator ==(Humidity left, Humidity right)
         {
-            // Unlike TimeU, == throws for an empty operand instead of returning false, so Equals
-            // and CompareTo with Empty throw too. The 1E-6 tolerance is absolute: 50.0000005
+            // Unlike TimeU, == throws for an empty operand instead of returning false, so
+            // CompareTo with Empty throws too. The 1E-6 tolerance is absolute: 50.0000005
             // equals 50.
             if (left.IsEmpty()) throw new CalculateException(string.Format("Can't compare! {0} is illegal!", left.ToString()));
             if (right.IsEmpty()) throw new CalculateException(string.Format("Can't compare! {0} is illegal!", right.ToString()));
@@ -209,8 +209,7 @@ namespace Selbera.Domain.Thermology
 
         public bool Equals(Humidity obj)
         {
-            Humidity temp = (Humidity)obj;
-            return temp == this;
+            return Equals((object)obj);
         }
 
         public override bool Equals(object obj)
@@ -218,6 +217,7 @@ namespace Selbera.Domain.Thermology
             if (obj is Humidity)
             {
                 Humidity temp = (Humidity)obj;
+                if (temp.IsEmpty() || this.IsEmpty()) return false;
                 return temp == this;
             }
             else
@@ -228,7 +228,8 @@ namespace Selbera.Domain.Thermology
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Equality allows a tolerance, so only a constant hash agrees with it.
+            return 0;
         }
 
         #endregion

@@ -121,6 +121,12 @@ namespace Selbera.Domain.Thermology
         {
             // Equality goes through the Humidity operators on each bound, and both bounds must
             // match.
+            if (ReferenceEquals(r1, r2))
+                return true;
+            if ((object)r1 == null || (object)r2 == null)
+                return false;
+            if (r1.IsEmpty() || r2.IsEmpty())
+                return r1.IsEmpty() && r2.IsEmpty();
             return r1.Lower == r2.Lower && r1.Upper == r2.Upper;
         }
 
@@ -132,7 +138,7 @@ namespace Selbera.Domain.Thermology
         /// <returns></returns>
         public static bool operator !=(HumidityRange r1, HumidityRange r2)
         {
-            return r1.Lower != r2.Lower || r1.Upper != r2.Upper;
+            return !(r1 == r2);
         }
 
         /// <summary>
@@ -216,12 +222,13 @@ namespace Selbera.Domain.Thermology
         /// Equalsメソッドをオーバーライドしている場合,
         /// Equalsメソッドの指定の仕様から、
         /// GetHashCodeメソッドも再定義しなければならないので、
-        /// GetHashCodeメソッドの結果が衝突してもかまわないのでそのまま使う
+        /// GetHashCodeメソッドの結果が衝突してもかまわないので定数を返す
+        /// （等号は許容誤差を用いるため、等しい値は同じハッシュ値となる必要がある）
         /// </summary>
         /// <returns></returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return 0;
         }
 
         /// <summary>
