@@ -145,8 +145,7 @@ namespace Selbera.Domain.Thermology
             if (right.IsEmpty())
                 return false;
 
-            // Unlike the empty case, incompatible units throw here, so both Equals overloads can
-            // throw as well.
+            // Unlike the empty case, incompatible units throw here.
             if (!UnitConverter.HasBridge(left.Unit, right.Unit))
                 throw new Exceptions.Domain.CalculateException(string.Format("Can't compare! {0} and {1} are different!", left.ToString(), right.ToString()));
 
@@ -318,8 +317,7 @@ namespace Selbera.Domain.Thermology
         /// <returns></returns>
         public bool Equals(TempChangeRate obj)
         {
-            TempChangeRate p2 = obj;
-            return p2 == this;
+            return Equals((object)obj);
         }
 
         /// <summary>
@@ -332,6 +330,7 @@ namespace Selbera.Domain.Thermology
             if (obj is TempChangeRate)
             {
                 TempChangeRate p2 = (TempChangeRate)obj;
+                if (p2.IsEmpty() || this.IsEmpty() || !UnitConverter.HasBridge(p2.Unit, this.Unit)) return false;
                 return p2 == this;
             }
 
@@ -343,12 +342,13 @@ namespace Selbera.Domain.Thermology
         /// Equalsメソッドをオーバーライドしている場合,
         /// Equalsメソッドの指定の仕様から、
         /// GetHashCodeメソッドも再定義しなければならないので、
-        /// GetHashCodeメソッドの結果が衝突してもかまわないのでそのまま使う
+        /// GetHashCodeメソッドの結果が衝突してもかまわないので定数を返す
+        /// （等号は単位換算と許容誤差を用いるため、等しい値は同じハッシュ値となる必要がある）
         /// </summary>
         /// <returns></returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return 0;
         }
 
         /// <summary>

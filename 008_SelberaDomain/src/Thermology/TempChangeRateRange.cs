@@ -215,9 +215,7 @@ namespace Selbera.Domain.Thermology
         /// <returns></returns>
         public bool Equals(TempChangeRateRange obj)
         {
-            TempChangeRateRange r2 = obj;
-
-            return r2 == this;
+            return Equals((object)obj);
         }
 
         /// <summary>
@@ -230,7 +228,7 @@ namespace Selbera.Domain.Thermology
             if (obj is TempChangeRateRange)
             {
                 TempChangeRateRange r2 = (TempChangeRateRange)obj;
-                return r2 == this;
+                return Lower.Equals(r2.Lower) && Upper.Equals(r2.Upper);
             }
 
             return false;
@@ -241,12 +239,13 @@ namespace Selbera.Domain.Thermology
         /// Equalsメソッドをオーバーライドしている場合,
         /// Equalsメソッドの指定の仕様から、
         /// GetHashCodeメソッドも再定義しなければならないので、
-        /// GetHashCodeメソッドの結果が衝突してもかまわないのでそのまま使う
+        /// GetHashCodeメソッドの結果が衝突してもかまわないので定数を返す
+        /// （等号は単位換算と許容誤差を用いるため、等しい値は同じハッシュ値となる必要がある）
         /// </summary>
         /// <returns></returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return 0;
         }
 
         /// <summary>
