@@ -331,8 +331,7 @@ namespace Selbera.Domain.Thermology
         /// </summary>
         public bool Equals(Temperature obj)
         {
-            Temperature c = (Temperature)obj;
-            return (c == this);
+            return Equals((object)obj);
         }
 
         #endregion
@@ -347,6 +346,7 @@ namespace Selbera.Domain.Thermology
             if (obj is Temperature)
             {
                 Temperature c = (Temperature)obj;
+                if (c.IsEmpty() || this.IsEmpty() || !UnitConverter.HasBridge(c.Unit, this.Unit)) return false;
                 return (c == this);
             }
             else
@@ -364,7 +364,8 @@ namespace Selbera.Domain.Thermology
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Equality converts units and allows a tolerance, so all values share one hash code.
+            return 0;
         }
 
         #endregion
@@ -855,8 +856,7 @@ namespace Selbera.Domain.Thermology
         /// </summary>
         public bool Equals(TemperatureRange obj)
         {
-            TemperatureRange c = (TemperatureRange)obj;
-            return (c == this);
+            return Equals((object)obj);
         }
 
         #endregion
@@ -871,7 +871,7 @@ namespace Selbera.Domain.Thermology
             if (obj is TemperatureRange)
             {
                 TemperatureRange c = (TemperatureRange)obj;
-                bool v = (c == this);
+                bool v = Lower.Equals(c.Lower) && Upper.Equals(c.Upper);
                 return v;
             }
             else
@@ -889,7 +889,8 @@ namespace Selbera.Domain.Thermology
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Equality converts units and allows a tolerance, so all ranges share one hash code.
+            return 0;
         }
 
         #endregion
