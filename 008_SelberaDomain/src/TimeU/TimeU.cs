@@ -249,8 +249,7 @@ namespace Selbera.Domain.TimeU
 
         public bool Equals(TimeU obj)
         {
-            TimeU temp = (TimeU)obj;
-            return temp == this;
+            return Equals((object)obj);
         }
 
         public override bool Equals(object obj)
@@ -258,6 +257,7 @@ namespace Selbera.Domain.TimeU
             if (obj is TimeU)
             {
                 TimeU temp = (TimeU)obj;
+                if (temp.IsEmpty() || this.IsEmpty() || !UnitConverter.HasBridge(temp.Unit, this.Unit)) return false;
                 return temp == this;
             }
             else
@@ -268,7 +268,9 @@ namespace Selbera.Domain.TimeU
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Equality converts between units and allows a tolerance, so values that compare
+            // equal can differ in every field; a constant keeps their hash codes the same.
+            return 0;
         }
 
         #endregion

@@ -197,8 +197,7 @@ namespace Selbera.Domain.TimeU
 
         public bool Equals(TimeURange obj)
         {
-            TimeURange temp = (TimeURange)obj;
-            return temp == this;
+            return Equals((object)obj);
         }
 
         public override bool Equals(object obj)
@@ -206,7 +205,7 @@ namespace Selbera.Domain.TimeU
             if (obj is TimeURange)
             {
                 TimeURange temp = (TimeURange)obj;
-                return temp == this;
+                return Lower.Equals(temp.Lower) && Upper.Equals(temp.Upper);
             }
             else
             {
@@ -216,7 +215,8 @@ namespace Selbera.Domain.TimeU
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Equality converts units and allows a tolerance, so only a constant hash agrees with it.
+            return 0;
         }
 
         #endregion
