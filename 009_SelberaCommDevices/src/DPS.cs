@@ -227,7 +227,7 @@ namespace Selbera.Comm.Devices
                 #region <<< 要求 >>>
 
                 // The offset is sent with four decimals, so 1.5 becomes "1.5000".
-                var result = Execute(255, ConST.RWMark.Write, command, new[] { '\n' }, new[] { "1", value.ToString("F4"), "10" });
+                var result = Execute(255, ConST.RWMark.Write, command, new[] { '\n' }, new[] { "1", value.ToString("F4", System.Globalization.CultureInfo.InvariantCulture), "10" });
                 results.Add(result);
                 string retVal = string.Empty;
                 // AnalyseResult sets errCode on every attempt, so a later attempt replaces an

@@ -4,6 +4,7 @@ using System.Linq;
 using System.IO.Ports;
 using System.Net;
 using System.Threading;
+using System.Globalization;
 
 using Selbera.Comm.Core;
 using Selbera.Comm.Commander;
@@ -436,9 +437,9 @@ namespace Selbera.Comm.Devices
             for (int i = 0; ; i++)
             {
                 // The offset is sent with four decimals, so 1.23456 goes out as "1.2346".
-                // value.ToString uses the current culture, so the decimal separator depends on the
-                // machine's culture settings. The fields "1" and "10" are fixed for every call.
-                iResult iResult = this.Execute(ConST.RWMark.Write, cmdId, "1", value.ToString("F4"), "10");
+                // value.ToString uses the invariant culture, so the decimal separator is always a
+                // point. The fields "1" and "10" are fixed for every call.
+                iResult iResult = this.Execute(ConST.RWMark.Write, cmdId, "1", value.ToString("F4", CultureInfo.InvariantCulture), "10");
                 iResults.Add(iResult);
 
                 string result = string.Empty;
