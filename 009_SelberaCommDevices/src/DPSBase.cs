@@ -2,6 +2,7 @@ namespace Selbera.Comm.Devices
 {
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.IO.Ports;
     using System.Net;
     using System.Threading;
@@ -1228,7 +1229,7 @@ namespace Selbera.Comm.Devices
                 Thread.Sleep(200);
                 if (allCorrect)
                 {
-                    iResult item = this.Execute(RWMark.Write, str2, new string[] { string.Format("{0}:{1}:{2}", range.LowerValue, range.UpperValue, str4)} );
+                    iResult item = this.Execute(RWMark.Write, str2, new string[] { string.Format(CultureInfo.InvariantCulture, "{0}:{1}:{2}", range.LowerValue, range.UpperValue, str4)} );
                     list.Add(item);
                     if (base.AnalyseResult(out dataStr, out correctErrorCode, item, str2, 4, 3) && !dataStr.Contains("OK"))
                     {

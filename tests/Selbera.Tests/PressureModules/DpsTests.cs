@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Net;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Data.Common;
@@ -32,6 +33,27 @@ namespace Selbera.Tests.PressureModules
             Assert.True(dps.PressureZero().IsCorrect);
             Assert.Equal(0, dps.GetPressure().Result.Value);
             dps.Close();
+        }
+
+        [Fact]
+        public void ChangesToAFractionalRangeUnderACommaCulture()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var module = Module(false, "DPS V1.0.0.0");
+                using var host = new TcpInstrumentHost(module);
+                var dps = new DPS(IPAddress.Loopback, host.Port);
+                var range = new PressureRange(-0.5, 2.5, PressureUnit.kPa);
+                Assert.True(dps.ChangeToNewPressureRange(range).IsCorrect);
+                Assert.Equal(range, dps.GetPressureRange().Result);
+                dps.Close();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
