@@ -1938,11 +1938,10 @@ namespace Selbera.Comm.Devices
             {
                 iResult ir = this.Execute(ConST.RWMark.R, strHeader);
                 irStore.Add(ir);
-                // OTSR read: the first field is the count. The second field is compared with "1"
-                // as the presence flag.
+                // OTSR read: count, reference, then "1" when data is present.
                 if (this.AnalyseResult(out feedback, out errorCode, ir, strHeader, 6, 3, 3))
                 {
-                    if (feedback[1] == "1")
+                    if (feedback[2] == "1")
                         return new iResponse(irStore);
                     else
                         return new iResponse(irStore, iErrorCode.Fault3003);
@@ -2168,8 +2167,8 @@ namespace Selbera.Comm.Devices
         }
 
         /// <summary>
-        /// Writes the count and reference, then each entry with 300 ms spacing. Only failures of
-        /// the per-entry writes decide success.
+        /// Writes the count and reference, then each entry with 300 ms spacing. A failure of the
+        /// count/reference write or of any entry write decides failure.
         /// </summary>
         public iResponse TC_SetAllData(List<TemperatureCompensationData> tcDataList, int reference)
         {
@@ -2188,6 +2187,16 @@ namespace Selbera.Comm.Devices
                 Thread.Sleep(300);
                 iResponse ir = TC_SetCountAndReference(tcDataList.Count, reference);
                 irStore.AddRange(ir.Content);
+                if (!ir.IsCorrect)
+                {
+                    if (ir.ErrorCode == iErrorCode.Fault0000)
+                        return new iResponse(irStore, ir.ErrorCode);
+                    else
+                    {
+                        errorCode = ir.ErrorCode;
+                        isSucceed = false;
+                    }
+                }
                 for (int i = 0; i < tcDataList.Count; i++)
                 {
                     if (isSucceed)
@@ -2244,7 +2253,7 @@ namespace Selbera.Comm.Devices
                 // consistent: count > 0 and 0 < reference <= count.
                 if (this.AnalyseResult(out feedback_GetCount, out errorCode, ir_GetCount, strHeader, 6, 3, 3))
                 {
-                    if (feedback_GetCount[1] == "1")
+                    if (feedback_GetCount[2] == "1")
                     {
                         count = iAnalyzer.GetIntValue(feedback_GetCount[0], -1);
                         reference = iAnalyzer.GetIntValue(feedback_GetCount[1], -1);

@@ -2192,9 +2192,9 @@ namespace Selbera.Comm.Devices
 				if (AnalyseResult(out returnStr, out iErrCode,
 					result, dataSymbol, 6, 3, 3))
 				{
-					// The second field is "1" when temperature compensation data is present. Any
+					// The third field is "1" when temperature compensation data is present. Any
 					// other value gives Fault3003 without a retry.
-					if (returnStr[1] == "1")
+					if (returnStr[2] == "1")
 						return new iResponse(listResult);
 					else
 						return new iResponse(listResult, iErrorCode.Fault3003);

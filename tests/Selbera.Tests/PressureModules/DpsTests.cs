@@ -124,6 +124,12 @@ namespace Selbera.Tests.PressureModules
 
             RestoreAndCompare(module, seed.Keys.ToArray(), () => dps.ResumeAllPressureCalData(backup.Result));
             Assert.Equal("0", module.Values["MWORK"]);
+
+            // The second OTSR field is the reference, which may be any of the points.
+            module.Values["OTSR"] = "2:2";
+            backup = dps.GetAllPressureCalData();
+            Assert.True(backup.IsCorrect, backup.ErrorCode.Code);
+            Assert.Equal(2, backup.Result.GetAllCalibrateData_AD_RS_LC_TC().Reference);
             dps.Close();
         }
 
