@@ -1433,13 +1433,14 @@ namespace Bots.TestBench.Device
                         }
 
                         int FileSize = 0;
+                        string reserveFileName = isNeedReUpgrade ? "DPCv0.0.0.47-20220928.dpcupdate" : null;
                         if (!DownLoadFile(mainUpgradeFile, isNeedReUpgrade, out FileSize, null))
                         {
                             LogClass.RuningLog("DownLoadFile--下载程序文件失败");
                             UpgradeInfo.UpgradeResult = UpgradeResult.Fail;
                             return UpgradeInfo;
                         }
-                        if (!DownloadConfirm(mainUpgradeFile, FileSize, null))
+                        if (!DownloadConfirm(mainUpgradeFile, FileSize, reserveFileName))
                         {
                             LogClass.RuningLog("DownloadConfirm--文件验证失败");
                             UpgradeInfo.UpgradeResult = UpgradeResult.Fail;
@@ -1453,7 +1454,7 @@ namespace Bots.TestBench.Device
                         // otherwise both are on.
                         if (IsMatchVersion)
                         {
-                            if (!UpdateStart(mainUpgradeFile.FileName, false, false))
+                            if (!UpdateStart(reserveFileName ?? mainUpgradeFile.FileName, false, false))
                             {
                                 LogClass.RuningLog("UpdateStart--开始升级文件失败");
                                 ShowUpgradeMsg(Base.Properties.Resources.UpgradePackage, Base.Properties.Resources.UpgradeError, 0);
@@ -1463,7 +1464,7 @@ namespace Bots.TestBench.Device
                         }
                         else
                         {
-                            if (!UpdateStart(mainUpgradeFile.FileName, true, true))
+                            if (!UpdateStart(reserveFileName ?? mainUpgradeFile.FileName, true, true))
                             {
                                 LogClass.RuningLog("UpdateStart--开始升级文件失败");
                                 ShowUpgradeMsg(Base.Properties.Resources.UpgradePackage, Base.Properties.Resources.UpgradeError, 0);
@@ -1521,9 +1522,9 @@ namespace Bots.TestBench.Device
                     Thread.Sleep(30 * 1000);
                     if (GetVersion(out string ver))
                     {
-                        // The versions are compared as text, ignoring case. If neither comparison
-                        // holds, the system package is skipped and the run is not marked failed.
-                        if (string.Compare(ver, "DPC-HOST 0.0.0.40", true) >= 0 || string.Compare(ver, "DDT-HOST 0.0.0.30", true) >= 0)
+                        // The host name is matched ignoring case and its version compared by number. If neither
+                        // comparison holds, the system package is skipped and the run is not marked failed.
+                        if ((ver.StartsWith("DPC-HOST", StringComparison.OrdinalIgnoreCase) && iAnalyzer.CSTVersionToiVersion(ver) >= iAnalyzer.CSTVersionToiVersion("DPC-HOST 0.0.0.40")) || (ver.StartsWith("DDT-HOST", StringComparison.OrdinalIgnoreCase) && iAnalyzer.CSTVersionToiVersion(ver) >= iAnalyzer.CSTVersionToiVersion("DDT-HOST 0.0.0.30")))
                         {
                             if (!UpdateInit())
                             {
@@ -1538,6 +1539,7 @@ namespace Bots.TestBench.Device
                             // extractFolderName is repointed to the first .bin file. Later,
                             // Substring up to the last backslash recovers the folder for deletion.
                             string extractFolderName = Path.GetDirectoryName(sysLibUpgradeFile.CachePath) + "\\sysUpdatePack" + System.Guid.NewGuid().ToString();
+                            string extractRoot = extractFolderName;
                             bool bRet = zipHelper.Extract(sysLibUpgradeFile.CachePath, "<zip-password>", extractFolderName);
                             if (bRet)
                             {
@@ -1549,7 +1551,7 @@ namespace Bots.TestBench.Device
                             if (!DownLoadFile(sysLibUpgradeFile, false, out FileSize, extractFolderName))
                             {
                                 LogClass.RuningLog("sysLibUpgradeFile-DownLoadFile--下载文件失败");
-                                extractFolderName = extractFolderName.Substring(0, extractFolderName.LastIndexOf("\\"));
+                                extractFolderName = extractRoot;
                                 if (Directory.Exists(extractFolderName))
                                 {
                                     try
@@ -1744,6 +1746,7 @@ namespace Bots.TestBench.Device
             }
             finally
             {
+                isNeedReUpgrade = false;
                 RefreshCurrentVersion();
                 UpgradeInfo.ProgressIsIndeterminate = false;
                 UpgradeInfo.IsProgress = false;
