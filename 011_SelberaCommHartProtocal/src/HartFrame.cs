@@ -254,7 +254,7 @@ namespace Selbera.Comm.HartProtocal
             {
                 // Only the type bits are compared, so short and long burst frames are both treated
                 // as burst.
-                if ((this.Delimiter & 0x7f) == 0x01)
+                if ((this.Delimiter & 0x1f) == 0x01)
                     return true;
                 else
                     return false;
@@ -376,10 +376,10 @@ namespace Selbera.Comm.HartProtocal
                             parity_cal = 0x00;	// Initialise parity
                             frame.Delimiter = tmp;	// Get delimiter value
                             parity_cal ^= tmp;		//	Update parity
-                            // The long-address bit is masked off before the type check. Only 0x01,
-                            // 0x02 and 0x06 in the low seven bits are accepted, and anything else
-                            // restarts the preamble search.
-                            tmp &= 0x7F;
+                            // The long-address and expansion bits are masked off before the type
+                            // check. Only 0x01, 0x02 and 0x06 in the low five bits are accepted, and
+                            // anything else restarts the preamble search.
+                            tmp &= 0x1F;
                             switch (tmp)
                             {
                                 case 0x01:

@@ -53,6 +53,13 @@ namespace Selbera.Tests.Hart
             Assert.True(parser.ParseResponseFrameForReadingPV(reply, 0, out float value, out _));
             Assert.Equal(2.5f, value);
 
+            // A delimiter may declare expansion bytes (bits 5 and 6), which follow the address.
+            var expanded = new List<byte> { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xA6 };
+            expanded.AddRange(Unique.Concat(new byte[] { 0x00, 1, 7, 0, 0, 12 }).Concat(Float(3.5f)));
+            expanded.Add(expanded.Skip(5).Aggregate((byte)0, (x, b) => (byte)(x ^ b)));
+            Assert.True(parser.ParseResponseFrameForReadingPV(expanded.ToArray(), 0, out value, out _));
+            Assert.Equal(3.5f, value);
+
             reply[^2] ^= 0x01;
             Assert.False(parser.ParseResponseFrameForReadingPV(reply, 0, out value, out _));
             Assert.False(parser.ParseResponseFrameForReadingOutputInfo(Reply(Unique, 1, new byte[16]), 0, out _));
