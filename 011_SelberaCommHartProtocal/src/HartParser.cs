@@ -57,8 +57,10 @@ namespace Selbera.Comm.HartProtocal
 
             byte poll_add = (byte)(respFrame.Address[0] & 0x3F); //clear the primary/secondary primary bits
 
-            // Data shorter than 12 bytes still returns an identifier, but one whose MetaData is
-            // null.
+            // Data shorter than 12 bytes gives no identifier, since its MetaData would be null.
+            if (respFrame.Data == null || respFrame.Data.Length < 12)
+                return null;
+
             return new HartIdentifier(poll_add, respFrame.Data);
         }
 
