@@ -207,9 +207,9 @@ namespace Selbera.Comm.Devices.DPC2
                 case XferFunType.SquareRoot:
                     return x * x;
                 case XferFunType.Pow3SquareRoot:
-                    return Math.Pow(x, 0);
+                    return Math.Pow(Math.Abs(x), 1.0 / 1.5);
                 case XferFunType.Pow5SquareRoot:
-                    return Math.Pow(x, 0);
+                    return Math.Pow(Math.Abs(x), 1.0 / 2.5);
                 default:
                     return x;
             }
@@ -224,8 +224,8 @@ namespace Selbera.Comm.Devices.DPC2
         {
             if (errorInfo.Errors != null && errorInfo.Errors.Length > 0)
             {
-                // A value in a gap between segments, or exactly on the last Upper, keeps index 0
-                // unless clamped below.
+                // A value in a gap between segments keeps index 0 unless clamped below; a value
+                // exactly on the last Upper clamps to the last segment.
                 int index = 0;
                 for (int i = 0; i < errorInfo.Errors.Length; i++)
                 {
@@ -238,7 +238,7 @@ namespace Selbera.Comm.Devices.DPC2
                 }
                 if (inputValue < errorInfo.Errors[0].SegmentInfo.Lower)
                     index = 0;
-                if (inputValue > errorInfo.Errors[errorInfo.Errors.Length - 1].SegmentInfo.Upper)
+                if (inputValue >= errorInfo.Errors[errorInfo.Errors.Length - 1].SegmentInfo.Upper)
                     index = errorInfo.Errors.Length - 1;
                 return errorInfo.Errors[index];
             }
@@ -630,7 +630,7 @@ namespace Selbera.Comm.Devices.DPC2
                 foreach (DITResultProcessPoint point in resultList.ResultPoints)
                 {
                     TValue displacement = GetTappedDisplacement(point);
-                    if (tempValue.IsIllegalValue)
+                    if (tempValue == null || tempValue.IsIllegalValue)
                         tempValue = displacement;
                     else
                     {

@@ -166,6 +166,12 @@ namespace Selbera.Tests.DPC2
             ErrorResult result = TErrorCalculation.CalculateError(back, 350, 12.02);
             Assert.Equal(0.125, result.RealError.Value, 3);
             Assert.Equal(0.5, result.ErrorDeviation, 3);
+
+            // At the 100 % point (700 kPa) the last segment's 0.5 % holds: 0.125 % is a quarter of it.
+            DIPressureDigitalGauge twoSegments = Gauge();
+            var upper = new DISegmentError { SegmentInfo = new DITSegment { Lower = 350, Upper = 700 }, Tolerace = new DISpanErrorTolerance { Accuracy = 0.5 }, ErrorType = ErrorType.RELATIVETOSPAN };
+            twoSegments.TError.Errors = new[] { twoSegments.TError.Errors[0], upper };
+            Assert.Equal(0.25, TErrorCalculation.CalculateError(twoSegments, 700, 20.02).ErrorDeviation, 3);
         }
 
         [Fact]
