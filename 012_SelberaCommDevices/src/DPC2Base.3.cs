@@ -39,7 +39,7 @@ namespace Selbera.Comm.Devices
         /// <returns></returns>
         public iResponse<DateTime> GetDiagnosticLFRDate()
         {
-            var cmd = "DIAGnostic:MFRDate?";
+            var cmd = "DIAGnostic:LFRDate?";
             return OnExecute<DateTime>(iAnalyzer.ICStringToDate, cmd);
         }
         /// <summary>
@@ -49,7 +49,7 @@ namespace Selbera.Comm.Devices
         /// <returns></returns>
         public iResponse SetDiagnosticLFRDate(DateTime date)
         {
-            var cmd = "DIAGnostic:MFRDate " + date.ToString("yyyyMMddHHmmss");
+            var cmd = "DIAGnostic:LFRDate " + date.ToString("yyyyMMddHHmmss");
             return OnExecuteCheckError(cmd);
         }
         /// <summary>

@@ -120,6 +120,11 @@ namespace Selbera.Tests.DPC2
             var made = new DateTime(2024, 3, 5, 14, 30, 15);
             Assert.True(device.SetDiagnosticMFRDate(made).IsCorrect);
             Assert.Equal(made, device.GetDiagnosticMFRDate().Result);
+            // The entry date is kept apart: writing it leaves the manufacture date as it was.
+            var entered = new DateTime(2024, 6, 1, 9, 0, 0);
+            Assert.True(device.SetDiagnosticLFRDate(entered).IsCorrect);
+            Assert.Equal(entered, device.GetDiagnosticLFRDate().Result);
+            Assert.Equal(made, device.GetDiagnosticMFRDate().Result);
         }
 
         private static DIPressureDigitalGauge Gauge()
