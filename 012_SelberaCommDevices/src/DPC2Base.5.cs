@@ -192,8 +192,8 @@ namespace Selbera.Comm.Devices
                     {
                         if (iAnalyzer.ICStringToDouble(items[1], out value))
                         {
-                            result.TCFullInfo.Value.Temperature = value;
-                            result.TCFullInfo.Value.Unit = Unit.Parse(int.Parse(items[2]));
+                            result.RTDFullInfo.Value.Temperature = value;
+                            result.RTDFullInfo.Value.Unit = Unit.Parse(int.Parse(items[2]));
                         }
                         if (iAnalyzer.ICStringToDouble(items[3], out value))
                             result.ValueAndUnit = new ValueAndUnit(value, Unit.Parse(int.Parse(items[4])).Display);
