@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Selbera.Comm.Data.Common;
@@ -472,12 +473,12 @@ namespace Selbera.Comm.Devices
             var s = returnValue[0].Split(new char[] { ';', ',' });
             result.Enable = s[0] == "1";
             result.TransferFunction = (TransferFunction)int.Parse(s[1]);
-            // These use double.Parse, which follows the current culture, while the other readers
+            // These use double.Parse with the invariant culture, while the other readers
             // use ICStringToDouble.
-            result.InputDown = double.Parse(s[2]);
-            result.InputUpper = double.Parse(s[3]);
-            result.OutputDown = double.Parse(s[4]);
-            result.OutputUpper = double.Parse(s[5]);
+            result.InputDown = double.Parse(s[2], CultureInfo.InvariantCulture);
+            result.InputUpper = double.Parse(s[3], CultureInfo.InvariantCulture);
+            result.OutputDown = double.Parse(s[4], CultureInfo.InvariantCulture);
+            result.OutputUpper = double.Parse(s[5], CultureInfo.InvariantCulture);
             // The output unit is kept as raw text, not as a parsed Unit.
             result.OutputUnit = s[6];
             result.DecimalDigits = int.Parse(s[7]);
