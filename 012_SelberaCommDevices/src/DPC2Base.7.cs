@@ -699,7 +699,7 @@ namespace Selbera.Comm.Devices
                 result = true;
             }
 
-            return result;
+            return !string.IsNullOrEmpty(returnValue[0]);
         }
 
         internal bool HartFastReadAlarmOnOff(string[] returnValue, out bool result)
@@ -710,7 +710,7 @@ namespace Selbera.Comm.Devices
                 result = true;
             }
 
-            return result;
+            return !string.IsNullOrEmpty(returnValue[0]);
         }
 
         internal bool HartFastReadModel(string[] returnValue, out string result)
