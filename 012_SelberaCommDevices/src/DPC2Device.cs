@@ -238,10 +238,10 @@ namespace Selbera.Comm.Devices
                                     result.ACMFullInfo.Value = value;
 
                                     ACMConfig config = new ACMConfig();
-                                    // Both ACMType and ACMPV are parsed from field 5. A value that
-                                    // is not a name in both enums throws.
+                                    // ACMType is parsed from field 5 and ACMPV from field 6. A
+                                    // value that is not a name in its enum throws.
                                     config.ACMType = (ACMType)Enum.Parse(typeof(ACMType), camp[5]);
-                                    config.ACMPV = (ACMPV)Enum.Parse(typeof(ACMPV), camp[5]);
+                                    config.ACMPV = (ACMPV)Enum.Parse(typeof(ACMPV), camp[6]);
                                     result.ACMFullInfo.Config = config;
                                     break;
                                 case MeasureChannelType.PM_ExtA:
