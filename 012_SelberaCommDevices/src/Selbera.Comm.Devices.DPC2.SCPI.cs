@@ -742,11 +742,11 @@ namespace Selbera.Comm.Devices
         /// <returns></returns>
         public iResponse SetCalibrationBarosensorOffset(CalibrationDataATM calData)
         {
-            // The standard and measured values are joined with "," using the current culture's
-            // double formatting. Unlike the user write, no ICString conversion or kPa conversion
-            // is applied here.
+            // The standard and measured values are joined with ",". Unlike the user write, no kPa
+            // conversion is applied here.
             string command = string.Format("CALibration:BARosensor:DATA 3721,{0},\"{1}\",\"{2}\",{3},{4},{5}",
-                (int)calData.CalType, string.Join(",", calData.STDList), string.Join(",", calData.MeaList),
+                (int)calData.CalType, string.Join(",", calData.STDList.Select(v => DataConverter.DoubleToICString(v))),
+                string.Join(",", calData.MeaList.Select(v => DataConverter.DoubleToICString(v))),
                 calData.CalDate.Year, calData.CalDate.Month, calData.CalDate.Day);
             // This method bypasses OnExecuteCheckError and calls Execute directly with its own
             // iPolicy(100, 10, 1). The single result is then wrapped in an iResponse so that
