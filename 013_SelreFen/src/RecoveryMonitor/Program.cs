@@ -67,7 +67,7 @@ namespace RecoveryMonitor
                 }
                 else
                 {
-                    FileInfos = ZipDir.GetFiles(".bin");
+                    FileInfos = ZipDir.GetFiles("*.bin");
                 }
                 if (FileInfos != null && FileInfos.Length >= 1)
                 {
@@ -90,7 +90,7 @@ namespace RecoveryMonitor
 
             RecoveryMonitorConfig.AutoRunPath = autoPath;
             PlatformHelper.ClearRegistry();
-            // Allows two successful flashes before the update state is cleared.
+            // Allows two flash attempts before the update state is cleared.
             RecoveryMonitorConfig.RebootCount = 2;
             PlatformHelper.Reboot(5000);
         }
@@ -110,11 +110,9 @@ namespace RecoveryMonitor
                     RecoveryMonitorConfig.RebootCount > 0)
                 {
                     KillApp(RecoveryMonitorConfig.AppName, RecoveryMonitorConfig.BootName);
-                    if (PlatformHelper.UpdateSystem(RecoveryMonitorConfig.BinPath))
-                    {
-                        // Only a successful flash uses up a reboot.
-                        RecoveryMonitorConfig.RebootCount--;
-                    }
+                    // Every flash attempt uses up a reboot.
+                    RecoveryMonitorConfig.RebootCount--;
+                    PlatformHelper.UpdateSystem(RecoveryMonitorConfig.BinPath);
                     PlatformHelper.ReBoot();
                 }
             }

@@ -61,6 +61,21 @@ namespace Selbera.Tests.RecoveryMonitor
         }
 
         [Fact]
+        public void AFlashThatFailsIsTriedTwiceThenTheUpdateEnds()
+        {
+            using var handheld = new Handheld();
+            string image = Path.Combine(handheld.Dir, "nk.bin");
+            handheld.Store($"IsSystemUpdate=True\nBinPath={image}\nSystemVersion=2.1.0\nRebootCount=2\n");
+
+            handheld.Boot("CE V2.1.0");
+            handheld.Boot("CE V2.1.0");
+            handheld.Boot("CE V2.1.0");
+
+            Assert.Equal("reboot\nreboot\nreboot\n", handheld.Record);
+            Assert.Equal("False", handheld["IsSystemUpdate"]);
+        }
+
+        [Fact]
         public void ANormalBootStartsTheStoredProgramOnceAndTheRecoveryToolOnlyWhenTheAppIsNotRunning()
         {
             using var handheld = new Handheld();
