@@ -338,7 +338,7 @@ namespace Selbera.Comm.Data.Common
         /// </remarks>
         public static int GetDigits(double value, int length)
         {
-            string valueStr = Math.Abs((decimal)(value)).ToString();
+            string valueStr = Math.Abs((decimal)(value)).ToString(CultureInfo.InvariantCulture);
             string pointStr = ".";
             int digits = 0;
             if (valueStr.Contains(pointStr))
@@ -370,7 +370,7 @@ namespace Selbera.Comm.Data.Common
             if (Math.Abs(rangeDown) > valuex)
                 valuex = Math.Abs(rangeDown);
 
-            string valueStr = Math.Abs((decimal)(valuex)).ToString();
+            string valueStr = Math.Abs((decimal)(valuex)).ToString(CultureInfo.InvariantCulture);
             string pointStr = ".";
             int digits = 0;
             if (valueStr.Contains(pointStr))
