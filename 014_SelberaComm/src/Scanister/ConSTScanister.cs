@@ -422,8 +422,9 @@ namespace Selbera.Comm.Scanister
                 if (result != null && result.IsCorrect)
                 {
                     // Keeps only the first four characters; a cleaned reply shorter than four
-                    // throws ArgumentOutOfRangeException, which propagates.
-                    string rs = result.GetResultString().Replace("\0", "").Replace("\r", "").Replace("\n", "").Remove(4);
+                    // is used as it is.
+                    string rs = result.GetResultString().Replace("\0", "").Replace("\r", "").Replace("\n", "");
+                    if (rs.Length > 4) rs = rs.Remove(4);
                     // 820 and 822 share one prefix pair; isHighRange picks between the two
                     // variants. An unknown code still returns a version, just with no prefix.
                     if (rs.Contains("820") || rs.Contains("822")) 
@@ -473,7 +474,8 @@ namespace Selbera.Comm.Scanister
                 {
                     // Same four-character cut as ScanMPCTypeByCode; "670L" and "670H" map to the
                     // same prefix.
-                    string rs = result.GetResultString().Replace("\0", "").Replace("\r", "").Replace("\n", "").Remove(4);
+                    string rs = result.GetResultString().Replace("\0", "").Replace("\r", "").Replace("\n", "");
+                    if (rs.Length > 4) rs = rs.Remove(4);
                     if (rs.StartsWith("660"))
                     {
                         version.Prefix = "ATC";
