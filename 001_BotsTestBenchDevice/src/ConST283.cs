@@ -784,11 +784,11 @@ namespace Bots.TestBench.Device
                             if (!string.IsNullOrEmpty(newVersion))
                             {
                                 // With version matching on, the sub-module is offered when its
-                                // current version sorts before or equal to the package version,
-                                // compared case-insensitively as text. Equal versions are still
+                                // current version is lower than or equal to the package version,
+                                // compared by number. Equal versions are still
                                 // offered here, unlike the other branch, where any difference
                                 // triggers an upgrade.
-                                if (string.Compare(UpgradeInfo.VersionInfoDic["SubModule"].CurrentVersion, (newVersion), true) <= 0)
+                                if (iAnalyzer.CSTVersionToiVersion(UpgradeInfo.VersionInfoDic["SubModule"].CurrentVersion) <= iAnalyzer.CSTVersionToiVersion(newVersion))
                                     UpgradeInfo.VersionInfoDic["SubModule"].UpgradeVersion = (newVersion);
                                 else UpgradeInfo.VersionInfoDic["SubModule"].UpgradeVersion = Bots.TestBench.Device.Base.Properties.Resources.NotNeedUpgrade;
                                 Selbera.Tool.LogClass.WriteLog("当前dpsex将升级的软件版本为" + UpgradeInfo.VersionInfoDic["SubModule"].UpgradeVersion);

@@ -1234,12 +1234,12 @@ namespace Bots.TestBench.Device
                         if (GetFirmVersion(modelItem, out ver, out hardver))
                         {
                             // In matching mode, a module needs upgrading when its planned version
-                            // is greater, as case-insensitive text, than the device's version.
+                            // is greater, by number, than the device's version.
                             // Otherwise, any planned version differing from the device's triggers
                             // it. Entries are matched by modelItem.ToString().
                             if (IsMatchVersion)
                             {
-                                if (UpgradeInfo.VersionInfoDic.Where(o => o.Key == modelItem.ToString() && o.Value.UpgradeVersion != Base.Properties.Resources.NotNeedUpgrade && string.Compare(o.Value.UpgradeVersion, ver, true) > 0).ToDictionary(o => o.Key, o => o.Value).Count > 0)
+                                if (UpgradeInfo.VersionInfoDic.Where(o => o.Key == modelItem.ToString() && o.Value.UpgradeVersion != Base.Properties.Resources.NotNeedUpgrade && iAnalyzer.CSTVersionToiVersion(o.Value.UpgradeVersion) > iAnalyzer.CSTVersionToiVersion(ver)).ToDictionary(o => o.Key, o => o.Value).Count > 0)
                                 {
                                     bIsNeedUpgrade = true;
                                     break;

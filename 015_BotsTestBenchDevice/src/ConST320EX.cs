@@ -991,7 +991,7 @@ namespace Bots.TestBench.Device
                             if (!String.IsNullOrEmpty(version))
                             {
                                 var a = UpgradeInfo.VersionInfoDic[modelItem.FirmwareVersionIdentification].CurrentVersion;
-                                if (String.Compare(a, version, true) >= 0)
+                                if (CompareVersion(a, version) >= 0)
                                 {
                                     UpgradeInfo.VersionInfoDic[modelItem.FirmwareVersionIdentification].UpgradeVersion = Bots.TestBench.Device.Base.Properties.Resources.NotNeedUpgrade;
                                 }
@@ -1295,8 +1295,9 @@ namespace Bots.TestBench.Device
                         if (Category == DPCEX.CategoryEnum.DPCEX_A && this.UpdateModules.Contains(UpdateModuleStruct326Ex.TMS))
                         {
                             var TMSinfo = this.UpdateModules.Where(o => o == UpdateModuleStruct326Ex.TMS).FirstOrDefault();
-                            var HardVersion = TMSinfo.HardVersion.Replace("TMS-EX V", "");
-                            double tmsversion = double.Parse(HardVersion);
+                            var HardVersion = (TMSinfo.HardVersion ?? string.Empty).Replace("TMS-EX V", "");
+                            double tmsversion;
+                            double.TryParse(HardVersion, out tmsversion);
                             delaytime = 0;
                             while (true)
                             {
@@ -1423,6 +1424,19 @@ namespace Bots.TestBench.Device
                 if (this.RequestStopUpgrade)
                     this.RequestStopUpgrade = false;
             }
+        }
+        //按数字段比较版本
+        private static int CompareVersion(string a, string b)
+        {
+            var x = Regex.Matches(a ?? string.Empty, @"\d+").Cast<Match>().Select(m => m.Value.TrimStart('0')).ToList();
+            var y = Regex.Matches(b ?? string.Empty, @"\d+").Cast<Match>().Select(m => m.Value.TrimStart('0')).ToList();
+            if (x.Count == 0 || y.Count == 0) return String.Compare(a, b, true);
+            for (int i = 0; i < Math.Min(x.Count, y.Count); i++)
+            {
+                int c = x[i].Length != y[i].Length ? x[i].Length.CompareTo(y[i].Length) : String.CompareOrdinal(x[i], y[i]);
+                if (c != 0) return c;
+            }
+            return x.Count.CompareTo(y.Count);
         }
         //解压缩
         private bool UnZip(UpgradeFile ddLibUpgradeFile, string Password, string extractFolderName)
@@ -2028,6 +2042,7 @@ namespace Bots.TestBench.Device
                                 spName = USBHelper.GatherUsbInformation().Where(o => o.Key == DeviceLocation).FirstOrDefault().Value;
                                 if (!String.IsNullOrEmpty(spName))
                                 {
+                                    serialPortConfig.SPName = spName;
                                     var commSettings = CommConfig.GetCommSettings();
                                     CommInstance = new DPCEXBase(commSettings);
                                     try

@@ -35,12 +35,12 @@ namespace Selbera.Tests.BotsUpgrade
         }
 
         /// <summary>
-        /// The device (product, its category; dpc unless another is given) at V1.0.0.1 on a port of
-        /// its own, its setting's package with V1.0.0.2 (named as the device looks it up; with an ES
+        /// The device (product, its category; dpc unless another is given) at V1.0.0.1 (or from) on a port of
+        /// its own, its setting's package with V1.0.0.2 (or to; named as the device looks it up; with an ES
         /// module, an ES-EX V1.0.0.2 image too, after an EM-EX one, as a package holds each module's
         /// folder) and the DD library 1.0.0.2 in FirmwareProgram, scanned as the terminal does.
         /// </summary>
-        private ConST320EX Scan(string product, string category, string setting, string package, bool esModule = false, DpcexInstrument instrument = null)
+        private ConST320EX Scan(string product, string category, string setting, string package, bool esModule = false, DpcexInstrument instrument = null, string from = "1.0.0.1", string to = "1.0.0.2")
         {
             instrument ??= dpc;
             var pty = new PtyInstrumentHost(instrument);
@@ -49,14 +49,14 @@ namespace Selbera.Tests.BotsUpgrade
             instrument.Values["HART:DDVersion"] = "1.0.0.1,2025-01-01";
             instrument.Values["SYSTem:DEVice:IDN"] = product + "," + product + "100,1.0.0.1";
             instrument.Values["DIAGnostic:CATEgory"] = category;
-            instrument.Values["VERSion:APPLication"] = product + " V1.0.0.1";
+            instrument.Values["VERSion:APPLication"] = product + " V" + from;
             internalImage = new byte[0x200 + 5000];
             new Random(1).NextBytes(internalImage);
-            Packages.Text(product + " V1.0.0.2").CopyTo(internalImage, 0x1000);
+            Packages.Text(product + " V" + to).CopyTo(internalImage, 0x1000);
             externalImage = new byte[3000];
             new Random(2).NextBytes(externalImage);
             Packages.Text(product).CopyTo(externalImage, 0);
-            var entries = new List<(string, byte[])> { ("DPC-EX/" + product + " V1.0.0.2.int", internalImage), ("DPC-EX/" + product + " V1.0.0.2.ext", externalImage) };
+            var entries = new List<(string, byte[])> { ("DPC-EX/" + product + " V" + to + ".int", internalImage), ("DPC-EX/" + product + " V" + to + ".ext", externalImage) };
             if (esModule)
             {
                 instrument.Values["VERSion:ES:FIRMware"] = "ES-EX V1.0.0.1";
@@ -71,8 +71,8 @@ namespace Selbera.Tests.BotsUpgrade
                 ("0026.json", Packages.Text(new string('d', 4000))), ("DD.ini", Packages.Text("1.0.0.2\n2026-12-01\n")));
 
             var device = Terminal.Scan<ConST320EX>(new SerialPortConfig { SPName = pty.SlaveName, Bauds = 115200 }, "ConST320EX", Terminal.Setting(setting));
-            Assert.Equal(product + " V1.0.0.1", device.UpgradeInfo.VersionInfoDic["MainFirmware"].CurrentVersion);
-            Assert.Equal(product + " V1.0.0.2", device.UpgradeInfo.VersionInfoDic["MainFirmware"].UpgradeVersion);
+            Assert.Equal(product + " V" + from, device.UpgradeInfo.VersionInfoDic["MainFirmware"].CurrentVersion);
+            Assert.Equal(product + " V" + to, device.UpgradeInfo.VersionInfoDic["MainFirmware"].UpgradeVersion);
             Assert.Equal("1.0.0.2", device.UpgradeInfo.VersionInfoDic["DDFirmWare"].UpgradeVersion);
             // After its run the device polls until GetPortNames lists its port, which a pty never is:
             // with a location it would poll 500 × 2 s, without one it goes on at once.
@@ -128,6 +128,17 @@ namespace Selbera.Tests.BotsUpgrade
             AssertFlashed(dpc.Loader, internalImage, externalImage);
             Assert.Equal("PGC-EX V1.0.0.2", pgcDevice.UpgradeInfo.VersionInfoDic["MainFirmware"].CurrentVersion);
             Assert.Equal("DPC-EX V1.0.0.2", dpcDevice.UpgradeInfo.VersionInfoDic["MainFirmware"].CurrentVersion);
+        }
+
+        /// <summary>A package numbered higher in one place is offered and flashed, though as text it sorts first.</summary>
+        [Fact]
+        public void APackageOfTheNextTwoDigitNumberIsFlashed()
+        {
+            ConST320EX device = Scan("PGC-EX", "PGCEX", "PGCEX", "PGCEX V1.0.0.10.zip", from: "1.0.0.9", to: "1.0.0.10");
+
+            Assert.Equal(UpgradeResult.Completed, device.Upgrade().UpgradeResult);
+            AssertFlashed(dpc.Loader, internalImage, externalImage);
+            Assert.Equal("PGC-EX V1.0.0.10", device.UpgradeInfo.VersionInfoDic["MainFirmware"].CurrentVersion);
         }
 
         [Fact]
