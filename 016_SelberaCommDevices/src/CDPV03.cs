@@ -387,7 +387,7 @@ namespace Selbera.Comm.Devices
                         new string[] { DataConverter.DoubleToICString(range.LowerValue),
                                         DataConverter.DoubleToICString(range.UpperValue),
                                         range.Unit.ToString().ToUpper(),
-                                        range.Upper.ToUnit(PressureUnit.kPa).Value.ToString(),
+                                        DataConverter.DoubleToICString(range.Upper.ToUnit(PressureUnit.kPa).Value),
                                         DataConverter.DoubleToICString(range.Lower.ToUnit(PressureUnit.kPa).Value)
                         });
                     results.Add(rest);
@@ -594,9 +594,9 @@ namespace Selbera.Comm.Devices
             int retryCnt = 0;
             while (true)
             {
-                // Value.ToString() follows the current culture, so the decimal separator may be a
-                // comma.
-                iResult rest = base.Execute(RWMark.Write, COMMANDNAME, new string[] { "1", atmospherePressure.Value.ToString(), atmospherePressure.Unit.Display.ToUpper() });
+                // The value is formatted culture-independently, so the decimal separator is a
+                // point.
+                iResult rest = base.Execute(RWMark.Write, COMMANDNAME, new string[] { "1", DataConverter.DoubleToICString(atmospherePressure.Value), atmospherePressure.Unit.Display.ToUpper() });
                 results.Add(rest);
                 if (base.AnalyseResult(out returnValue, out errorCode, rest, COMMANDNAME, ReceiveEndMark, PMK.ReceiveCrlf.HasReceivedCrlf))
                 {

@@ -255,7 +255,7 @@ namespace Selbera.Comm.Devices
             while (true)
             {
                 var result = Execute(ConST.RWMark.Write, order, 
-                    new string[] { "1", atmospherePressure.Value.ToString(),atmospherePressure.Unit.Display.ToUpper()});
+                    new string[] { "1", DataConverter.DoubleToICString(atmospherePressure.Value),atmospherePressure.Unit.Display.ToUpper()});
                 results.Add(result);
 
                 if (AnalyseResult(out requestInfo, out returnErrorCode, result,
@@ -492,8 +492,8 @@ namespace Selbera.Comm.Devices
                 }
 
                 // The fields are joined with colons as id:lower:upper:UNIT:type:acc. The bounds
-                // use the current culture's number format, and the type uses the enum's name.
-                string input = String.Format("{0}:{1}:{2}:{3}:{4}:{5}",id, rangeInfo.Range.LowerValue, rangeInfo.Range.UpperValue,
+                // use the invariant number format, and the type uses the enum's name.
+                string input = String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}:{1}:{2}:{3}:{4}:{5}",id, rangeInfo.Range.LowerValue, rangeInfo.Range.UpperValue,
                     rangeInfo.Range.Unit.Display.ToUpper(), rangeInfo.Type, acc);
                 var result = Execute(ConST.RWMark.Write, order, new string[]{input});
                 string returnstr = System.Text.Encoding.UTF8.GetString(result.Data);
