@@ -178,11 +178,14 @@ namespace Selbera.Comm.Devices
                             case 5:
                                 accuracy.Value = 0.025;
                                 break;
+                            case 6:
+                                accuracy.Value = 0.008;
+                                break;
                             default:
                                 // Codes 101 to 255 hold the accuracy directly as (code - 100) /
                                 // 100, e.g. 105 gives 0.05 and 250 gives 1.5. Codes 7 to 100 read
-                                // as 0 but still count as success. Code 6 falls to the failing
-                                // branch here, unlike in GetManyRangeInfoByID.
+                                // as 0 but still count as success. Code 6 means 0.008, as in
+                                // GetManyRangeInfoByID.
                                 if (accInt>100&&accInt<=255) accuracy.Value = (accInt-100)/100.0;
                                 else if (accInt>6&&accInt<=100)accuracy.Value = 0;
                                 else 
@@ -443,13 +446,13 @@ namespace Selbera.Comm.Devices
                 if (AnalyseResult(out requestInfo, out returnErrorCode, result,
                     order, 4, 3))
                 {
-                    // A reply that is not an integer is retried without setting an error code, so
-                    // after the last attempt the code is whatever AnalyseResult left, and count
+                    // A reply that is not an integer sets Fault3001 and is retried, and count
                     // may be 0 from the failed TryParse.
                     if (Int32.TryParse(requestInfo,out count))
                     {
                         return new iResponse<int>(results, count);
                     }
+                    else returnErrorCode = iErrorCode.Fault3001;
                 }
                 retry++;
                 if (retry > RetryCount) break;
@@ -574,8 +577,7 @@ namespace Selbera.Comm.Devices
                             break;
                     }
 
-                    // Code 6 means 0.008 in this table, and 6 to 100 otherwise read as 0. So this
-                    // decoding differs from GetPressureRangeDetailedInfo.
+                    // Code 6 means 0.008, and 7 to 100 read as 0.
                     int accInt = iAnalyzer.GetIntValue(requestInfo[4], -1);
                     if (accInt > 0)
                     {

@@ -343,11 +343,12 @@ namespace Selbera.Comm.Devices
                 if (base.AnalyseResult(out resultStr, out errorCode, result, code, 4, 3))
                 {
                     // The count is returned only when the reply parses as an integer. Otherwise
-                    // data is left as TryParse sets it and the loop retries.
+                    // Fault3001 is set and the loop retries.
                     if (int.TryParse(resultStr,out data))
                     {
                         return new iResponse<int>(resultList, data);
                     }
+                    errorCode = iErrorCode.Fault3001;
                 }
                 if (tryCount >= RetryCount)
                     break;
