@@ -133,14 +133,13 @@ namespace Selbera.Comm.Devices
                     // sequence.
                     Thread.Sleep(300);
                     // Arguments go out as lower, upper, unit in upper case, then the upper and
-                    // lower bounds converted to kPa; the upper kPa value uses plain ToString
-                    // rather than DoubleToICString.
+                    // lower bounds converted to kPa.
                     var result2 = Execute(ConST.RWMark.Write, rdCmd, new string[] 
                         { 
                             DataConverter.DoubleToICString(range.LowerValue), 
                             DataConverter.DoubleToICString(range.UpperValue), 
                             range.Unit.ToString().ToUpper(),
-                            (range.Upper.ToUnit(PressureUnit.kPa).Value).ToString(),
+                            DataConverter.DoubleToICString(range.Upper.ToUnit(PressureUnit.kPa).Value),
                             DataConverter.DoubleToICString(range.Lower.ToUnit(PressureUnit.kPa).Value)
                         });
                     results.Add(result2);
