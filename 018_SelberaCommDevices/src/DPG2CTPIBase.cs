@@ -1965,8 +1965,8 @@ namespace Selbera.Comm.Devices
                 {
                     System.Threading.Thread.Sleep(300); //项目201605 减少命令间的等待时间，以优化校准过程
                     // The new range goes as "lower:upper:unitId". The numbers use their default
-                    // ToString form.
-                    iResult iresult = this.Execute(RWMark.R, cmdWithMark2, string.Format("{0}:{1}:{2}", range.LowerValue, range.UpperValue, unitId));
+                    // invariant-culture ToString form.
+                    iResult iresult = this.Execute(RWMark.R, cmdWithMark2, string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}:{1}:{2}", range.LowerValue, range.UpperValue, unitId));
                     resultList.Add(iresult);
                     String revString = String.Empty;
                     if (this.AnalyseResult(out revString, out errorCode, iresult, cmdWithMark2, 4, 3))
@@ -3183,7 +3183,7 @@ namespace Selbera.Comm.Devices
             {
                 // The offset is sent with four decimals. For example, 1.5 becomes "1.5000". The
                 // leading "1" switches the offset on.
-                iResult iresult = this.Execute(RWMark.R, cmdWithMark, "1", value.ToString("F4"), "10");
+                iResult iresult = this.Execute(RWMark.R, cmdWithMark, "1", value.ToString("F4", System.Globalization.CultureInfo.InvariantCulture), "10");
                 resultList.Add(iresult);
                 String revString = String.Empty;
                 if (this.AnalyseResult(out revString, out errorCode, iresult, cmdWithMark, 4, 3))
