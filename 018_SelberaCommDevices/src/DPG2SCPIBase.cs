@@ -460,8 +460,8 @@ namespace Selbera.Comm.Devices
                 string str2 = string.Format("PRESsure:TARE {0}", (int)pressure.TareState);
                 return OnExecuteCheckError(new string[] { str2 });
             }
-            // Format string: state, value, unit ID. The value is formatted in the current culture.
-            string str3 = string.Format("PRESsure:TARE {0},{1},{2}", new object[] { (int)pressure.TareState, pressure.TarePressure.Value, pressure.TarePressure.Unit.Value });
+            // Format string: state, value, unit ID. The value is formatted with the invariant-culture helper.
+            string str3 = string.Format("PRESsure:TARE {0},{1},{2}", new object[] { (int)pressure.TareState, DataConverter.DoubleToICString(pressure.TarePressure.Value), pressure.TarePressure.Unit.Value });
             return OnExecuteCheckError(new string[] { str3 });
         }
 
@@ -498,9 +498,9 @@ namespace Selbera.Comm.Devices
                 string str2 = string.Format("PRESsure:ALARm {0}", (int)pressureAlarm.AlarmState);
                 return OnExecuteCheckError(new string[] { str2 });
             }
-            // Format string: state, lower, upper, unit ID. Numbers are formatted in the current
-            // culture.
-            string str3 = string.Format("PRESsure:ALARm {0},{1},{2},{3}", new object[] { (int)pressureAlarm.AlarmState, pressureAlarm.AlarmRange.LowerValue, pressureAlarm.AlarmRange.UpperValue, pressureAlarm.AlarmRange.Unit.Value });
+            // Format string: state, lower, upper, unit ID. Numbers are formatted with the
+            // invariant-culture helper.
+            string str3 = string.Format("PRESsure:ALARm {0},{1},{2},{3}", new object[] { (int)pressureAlarm.AlarmState, DataConverter.DoubleToICString(pressureAlarm.AlarmRange.LowerValue), DataConverter.DoubleToICString(pressureAlarm.AlarmRange.UpperValue), pressureAlarm.AlarmRange.Unit.Value });
             return OnExecuteCheckError(new string[] { str3 });
         }
 
@@ -646,8 +646,8 @@ namespace Selbera.Comm.Devices
 
         /// <summary>
         /// Rebuilds the full custom-unit list. An existing entry with the same ID takes the new
-        /// coefficient. Every entry is sent with the new unit's RefId, and DisplayName is used for
-        /// both name fields. An unknown ID is appended at the end.
+        /// coefficient and RefId. Other entries keep their own RefId and names. An unknown ID is
+        /// appended at the end, with DisplayName used for both name fields.
         /// </summary>
         public iResponse SetCustomeUnits(List<CustomUnitStruct> oldCUnits, CustomUnitStruct customUnit)
         {
@@ -662,7 +662,7 @@ namespace Selbera.Comm.Devices
                 }
                 // The entry format is ID;RefId;Coeff;Name;Display, with entries separated by ','.
                 // GetCustomeUnits parses the same layout.
-                str = str + string.Format("{0};{1};{2};{3};{4}", new object[] { oldCUnits[i].CustomeUnitID, customUnit.CustomeUnitRefId, coefficients, oldCUnits[i].DisplayName, oldCUnits[i].DisplayName });
+                str = str + string.Format(CultureInfo.InvariantCulture, "{0};{1};{2};{3};{4}", new object[] { oldCUnits[i].CustomeUnitID, oldCUnits[i].CustomeUnitID == customUnit.CustomeUnitID ? customUnit.CustomeUnitRefId : oldCUnits[i].CustomeUnitRefId, coefficients, oldCUnits[i].CustomeUnitName, oldCUnits[i].DisplayName });
                 // No comma is added after the last existing entry.
                 if (i >= (oldCUnits.Count - 1))
                 {
@@ -675,7 +675,7 @@ namespace Selbera.Comm.Devices
                                              select t).ToList();
             if (source.Count == 0)
             {
-                str2 = string.Format("{0};{1};{2};{3};{4}", new object[] { customUnit.CustomeUnitID, customUnit.CustomeUnitRefId, customUnit.Coefficients, customUnit.DisplayName, customUnit.DisplayName });
+                str2 = string.Format(CultureInfo.InvariantCulture, "{0};{1};{2};{3};{4}", new object[] { customUnit.CustomeUnitID, customUnit.CustomeUnitRefId, customUnit.Coefficients, customUnit.DisplayName, customUnit.DisplayName });
                 if (str.Length > 0)
                 {
                     // The appended entry needs a leading comma only when existing entries precede
@@ -745,7 +745,7 @@ namespace Selbera.Comm.Devices
             }
             if (filterStruct.FilterType.Equals(FilterType.FIRST_ORDER))
             {
-                item += string.Format("{0},{1}", 1, filterStruct.FirstFilterCoefficient);
+                item += string.Format("{0},{1}", 1, DataConverter.DoubleToICString(filterStruct.FirstFilterCoefficient));
             }
             if (filterStruct.FilterType.Equals(FilterType.AVERAGE))
             {
@@ -791,7 +791,7 @@ namespace Selbera.Comm.Devices
 
         public iResponse<string> GetErrorNext()
         {
-            string item = "SYSTem:ERRor[:NEXT]?";
+            string item = "SYSTem:ERRor:NEXT?";
             return OnExecute(new string[] { item });
         }
 
@@ -1639,13 +1639,13 @@ namespace Selbera.Comm.Devices
 
         public iResponse SetCurrentSourceValue(double value, CurrentSourceType type)
         {
-            string item = string.Format("CALibration:CURRent:CalcMethod {0},{1}", value, (int)type);
+            string item = string.Format("CALibration:CURRent:CalcMethod {0},{1}", DataConverter.DoubleToICString(value), (int)type);
             return OnExecuteCheckError(new string[] { item });
         }
 
         public iResponse SetTRANsmitterRANGe(Selbera.Domain.Mechanics.PressureRange pressureRange)
         {
-            string item = string.Format("TRANsmitter:RANGe {0},{1}", pressureRange.LowerValue, pressureRange.UpperValue);
+            string item = string.Format("TRANsmitter:RANGe {0},{1}", DataConverter.DoubleToICString(pressureRange.LowerValue), DataConverter.DoubleToICString(pressureRange.UpperValue));
             return OnExecuteCheckError(new string[] { item });
         }
 
@@ -1722,7 +1722,7 @@ namespace Selbera.Comm.Devices
             string str2 = "";
             foreach (double dot in calData.StandardPoints)
             {
-                str2 = str2 + dot + ";";
+                str2 = str2 + DataConverter.DoubleToICString(dot) + ";";
             }
             // Removes the trailing ';'. An empty StandardPoints list makes Remove(-1, 1) throw.
             str2 = str2.Remove(str2.Length - 1, 1);
@@ -1730,7 +1730,7 @@ namespace Selbera.Comm.Devices
             string str3 = "";
             foreach (double dot in calData.CalculatePoints)
             {
-                str3 = str3 + dot + ";";
+                str3 = str3 + DataConverter.DoubleToICString(dot) + ";";
             }
             str3 = str3.Remove(str3.Length - 1, 1);
 
@@ -1846,7 +1846,7 @@ namespace Selbera.Comm.Devices
 
         public iResponse<DateTime> GetDiagnosticLFRDate()
         {
-            string item = "DIAGnostic:MFRDate?";
+            string item = "DIAGnostic:LFRDate?";
             AnalyseReturnValueHandler<DateTime> analysHandler = delegate(string[] returnValue, out DateTime result)
             {
                 result = new DateTime();
@@ -1870,7 +1870,7 @@ namespace Selbera.Comm.Devices
 
         public iResponse SetDiagnosticLFRDate(DateTime date)
         {
-            string item = "DIAGnostic:MFRDate " + date.ToString("yyyyMMddHHmmss");
+            string item = "DIAGnostic:LFRDate " + date.ToString("yyyyMMddHHmmss");
             return OnExecuteCheckError(new string[] { item });
         }
 
@@ -2946,14 +2946,14 @@ namespace Selbera.Comm.Devices
                 // only correct because any shorter chunk has already ended the loop.
                 readIndex += readLength;
             }
+            if (list.Count == 0) return data;
             switch (contentType)
             {
                 case DataLoggerType.Logger_P:
                     {
                         int index = 0;
-                        // The do-while runs at least once, so an empty byte list throws on
-                        // list[0]. A list whose length is not a multiple of the record size throws
-                        // on the last partial record.
+                        // A list whose length is not a multiple of the record size throws on the
+                        // last partial record.
                         do
                         {
                             byte[] value = new byte[4] { list[index], list[index + 1], list[index + 2], list[index + 3] };
@@ -3215,10 +3215,10 @@ namespace Selbera.Comm.Devices
 
         public iResponse PCalAtmos_Cal(double point1, double p1, double point2, double p2, int yy, int mm, int dd)
         {
-            string pointStr = string.Format("{0},{1}", point1, point2);
-            string pStr = string.Format("{0},{1}", p1, p2);
+            string pointStr = string.Format("{0},{1}", DataConverter.DoubleToICString(point1), DataConverter.DoubleToICString(point2));
+            string pStr = string.Format("{0},{1}", DataConverter.DoubleToICString(p1), DataConverter.DoubleToICString(p2));
             // The two points and the two pressures are each sent as a comma pair, followed by
-            // year:month:day. The numbers use the current-culture ToString.
+            // year:month:day. The numbers use the invariant-culture helper.
             string item = string.Format("133:W:DualCAL:3721:{0}:{1}:{2}:{3}:{4}", pointStr, pStr, yy, mm, dd);
             return OnExecute(new string[] { item });
         }
@@ -4037,10 +4037,8 @@ namespace Selbera.Comm.Devices
             }
             else
             {
-                // The match uses double.ToString(), which depends on the current culture. Under a
-                // culture with a comma decimal separator, none of these cases match and the
-                // default branch is used.
-                switch (accuracyGande.ToString())
+                // The match uses the invariant-culture text of the grade.
+                switch (accuracyGande.ToString(CultureInfo.InvariantCulture))
                 {
                     case "0.002":
                         accuracyInteger = 1;
@@ -4164,7 +4162,7 @@ namespace Selbera.Comm.Devices
                                     }
                                 case 6:
                                     {
-                                        result = 0.0008;
+                                        result = 0.008;
                                         break;
                                     }
                                 default:

@@ -916,7 +916,7 @@ namespace Selbera.Comm.Devices
                                 precision.Value = 0.025;
                                 break;
                             case 6:
-                                precision.Value = 0.0008;
+                                precision.Value = 0.008;
                                 break;
                             default:
                                 // Codes 101 to 255 carry the value directly as hundredths above

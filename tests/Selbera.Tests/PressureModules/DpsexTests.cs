@@ -56,6 +56,9 @@ namespace Selbera.Tests.PressureModules
             Assert.Equal((-100d, 200d, PressureUnit.kPa), (range.LowerValue, range.UpperValue, range.Unit));
             var info = dpsex.GetPressureRangeDetailedInfo().Result;
             Assert.Equal((PressureType.G, 0.05), (info.Type, info.Accuracy.Value));
+            // Code 6 is the grade SetPressureAccuracyGrade writes for 0.00008.
+            module.AccuracyCode = "6";
+            Assert.Equal(0.008, dpsex.GetPressureRangeDetailedInfo().Result.Accuracy.Value);
             Assert.Equal(23.5, dpsex.GetTemperature().Result.Value);
             Assert.True(dpsex.SetPressureType(PressureType.A).IsCorrect);
             Assert.Equal("A", module.Values["OSENS"]);
