@@ -53,10 +53,10 @@ namespace Selbera.Comm.Devices
             for (int i = 0; i <= RetryCount; i++)
             {
                 // The value is always converted to kPa before sending. The unit label is fixed to
-                // "KPA" to match. The number uses plain double.ToString, which follows the current
-                // culture. PCal_Cal uses DataConverter.DoubleToICString instead.
+                // "KPA" to match. The number uses double.ToString with the invariant culture, so
+                // it does not follow the current culture. PCal_Cal uses DataConverter.DoubleToICString instead.
                 string amarg = UnitConverter.Transfer(item.MeasureValue, item.Unit,
-                    PressureUnit.kPa).ToString();
+                    PressureUnit.kPa).ToString(System.Globalization.CultureInfo.InvariantCulture);
                 // This produces a single argument of the form "value:KPA", for example
                 // "101.3:KPA".
                 string[] args = new string[] { string.Format("{0}:{1}",amarg,"KPA") };
