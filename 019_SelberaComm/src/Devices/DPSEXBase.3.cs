@@ -969,7 +969,7 @@ namespace Selbera.Comm.Devices
                             // Each point string must split into exactly three parts: standard
                             // value, cancel value and effect value. Otherwise Fault2011 is
                             // returned at once.
-                            string[] value01 = cData.FirstStr.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                            string[] value01 = cData.FirstStr.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                             if (!(value01.Length == 3))
                             {
                                 return new iResponse<VerificationData>(ls,iErrorCode.Fault2011);
@@ -995,7 +995,7 @@ namespace Selbera.Comm.Devices
                             }
 
                             cData.SecondStr = values[9];
-                            string[] value02 = cData.SecondStr.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                            string[] value02 = cData.SecondStr.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                             if (!(value02.Length == 3))
                             {
                                 return new iResponse<VerificationData>(ls, iErrorCode.Fault2011);
@@ -1017,7 +1017,7 @@ namespace Selbera.Comm.Devices
                             }
 
                             cData.ThirdStr = values[10];
-                            string[] value03 = cData.ThirdStr.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                            string[] value03 = cData.ThirdStr.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                             if (!(value03.Length == 3))
                             {
                                 return new iResponse<VerificationData>(ls, iErrorCode.Fault2011);
@@ -1039,7 +1039,7 @@ namespace Selbera.Comm.Devices
                             }
 
                             cData.FourthStr = values[11];
-                            string[] value04 = cData.FourthStr.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                            string[] value04 = cData.FourthStr.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                             if (!(value04.Length == 3))
                             {
                                 return new iResponse<VerificationData>(ls, iErrorCode.Fault2011);
@@ -1060,7 +1060,7 @@ namespace Selbera.Comm.Devices
                                 cData.FourthEffectValue = value03v1;
                             }
                             cData.FifthStr = values[12];
-                            string[] value05 = cData.FifthStr.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                            string[] value05 = cData.FifthStr.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                             if (!(value05.Length == 3))
                             {
                                 return new iResponse<VerificationData>(ls, iErrorCode.Fault2011);
@@ -1085,7 +1085,7 @@ namespace Selbera.Comm.Devices
                             // The last field carries power voltage, input impedance, excitation,
                             // TMP117 reading and MCU reading, in that order. Its part count is not
                             // checked before indexing.
-                            string[] value06 = values[13].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                            string[] value06 = values[13].Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 
                             value01v1 = double.NaN;
                             value02v1 = double.NaN;
