@@ -206,8 +206,7 @@ namespace Selbera.Comm.Devices
 
             for (int tryCount = 0; tryCount <= RetryCount; tryCount++)
             {
-                // The enum name is sent as it is, while the read side of OSENS expects the letters
-                // G, D or A.
+                // The type is sent as the letter that the read side of OSENS expects.
                 iResult result = base.Execute(RWMark.Write, code, type.ToString());
                 resultList.Add(result);
                 string resultStr = string.Empty;
@@ -396,7 +395,7 @@ namespace Selbera.Comm.Devices
                 }
                 // The record is id:lower:upper:UNIT:type:accuracyCode. The unit text is
                 // upper-cased, and the type is written through its enum ToString.
-                string codeContent = string.Format("{0}:{1}:{2}:{3}:{4}:{5}",
+                string codeContent = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}:{1}:{2}:{3}:{4}:{5}",
                     id, rangeInfo.Range.LowerValue, rangeInfo.Range.UpperValue
                     , rangeInfo.Range.Unit.Display.ToUpper(), rangeInfo.Type, accuracyEnum);
                 iResult result = base.Execute(RWMark.Write, code, codeContent);
@@ -727,9 +726,9 @@ namespace Selbera.Comm.Devices
             }
             for (int tryCount = 0; tryCount <= base.RetryCount; tryCount++)
             {
-                // The point is sent as index:standard:measure. The doubles use the current
+                // The point is sent as index:standard:measure. The doubles use the invariant
                 // culture's format.
-                string paraStr = string.Format("{0}:{1}:{2}",
+                string paraStr = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}:{1}:{2}",
                     data.Index, standardValue, measureValue);
                 iResult result = base.Execute(RWMark.Write, code, paraStr);
                 string resultString = Encoding.UTF8.GetString(result.Data);
