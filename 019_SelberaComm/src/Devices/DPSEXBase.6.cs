@@ -346,8 +346,8 @@ namespace Selbera.Comm.Devices
             while (true)
             {
                 // The payload is sent as "index:standard:measure". The doubles are formatted with
-                // the current culture by string.Format.
-                string value = string.Format("{0}:{1}:{2}", data.Index, stdvalue, claiMvalue);
+                // the invariant culture by string.Format.
+                string value = string.Format(CultureInfo.InvariantCulture, "{0}:{1}:{2}", data.Index, stdvalue, claiMvalue);
                 iResult res = Execute(ProtocolConst.RWMark.W, MARK, value);
                 results.Add(res);
                 if (AnalyseResult(out response, out ecode, res, MARK, 4, 3))
@@ -904,8 +904,8 @@ namespace Selbera.Comm.Devices
             while (true)
             {
                 // The offset is sent with four decimals after an enable flag of "1" and a trailing
-                // "10". Formatting uses the current culture.
-                iResult res = Execute(ProtocolConst.RWMark.W, MARK,"1",value.ToString("F4"),"10");
+                // "10". Formatting uses the invariant culture.
+                iResult res = Execute(ProtocolConst.RWMark.W, MARK,"1",value.ToString("F4", CultureInfo.InvariantCulture),"10");
                 results.Add(res);
                 string response = string.Empty;
                 if (AnalyseResult(out response, out ecode, res, MARK, 4, 3))
