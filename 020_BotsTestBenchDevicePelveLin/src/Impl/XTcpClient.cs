@@ -105,6 +105,7 @@ namespace Bots.TestBench.Device.PelveLin.Impl
         public void Disconnect()
         {
             this.Client.Close();
+            this.Client = new TcpClient();
         }
 
         /// <summary>
