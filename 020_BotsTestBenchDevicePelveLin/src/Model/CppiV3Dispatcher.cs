@@ -15,7 +15,6 @@ namespace Bots.TestBench.Device.PelveLin.Model
 
         private Interface.ICommClient _client = null;
         private Interface.IPolicy _defaultPolicy = new CppiV3Policy();
-        private List<byte> data = new List<byte>(128);
 
         public CppiV3Dispatcher(Interface.ICommClient client)
         {
@@ -49,7 +48,7 @@ namespace Bots.TestBench.Device.PelveLin.Model
                     return new CppiV3Telegram();
                 }
 
-                this.data.Clear();
+                List<byte> data = new List<byte>(128);
 
                 // Stale bytes from an earlier exchange would otherwise be parsed as this reply.
                 client.DiscardInputBuffer();
@@ -76,12 +75,12 @@ namespace Bots.TestBench.Device.PelveLin.Model
                     {
                         while (client.Available > 0)
                         {
-                            this.data.Add((byte)client.ReceiveByte());
+                            data.Add((byte)client.ReceiveByte());
                             // Re-parses the growing buffer after every byte. begin + count skips
                             // what was already rejected: past the last scanned byte when no header
                             // was seen, at the pending header while a frame is incomplete, or past
                             // a whole frame whose checksum failed.
-                            res = CppiV3Telegram.Parse(this.data.ToArray(), begin + count, out begin, out count);
+                            res = CppiV3Telegram.Parse(data.ToArray(), begin + count, out begin, out count);
                             if (!res.IsInvalidTelegram())
                             {
                                 break;
