@@ -816,7 +816,8 @@ namespace Bots.TestBench.Device.PelveLin
                         Task.Delay(2000).Wait();
                         if (count > 500)
                         {
-                            break;
+                            UpgradeInfo.UpgradeResult = UpgradeResult.UPGRADE_FAILED;//升级失败
+                            return UpgradeInfo;
                         }
                         count++;
                     }
@@ -977,7 +978,8 @@ namespace Bots.TestBench.Device.PelveLin
                             // apart.
                             if (count > 500)
                             {
-                                break;
+                                UpgradeInfo.UpgradeResult = UpgradeResult.UPGRADE_FAILED;//升级失败
+                                return UpgradeInfo;
                             }
                             count++;
                         }
@@ -1041,13 +1043,12 @@ namespace Bots.TestBench.Device.PelveLin
             // downloadedIndex is both the offset into FirmwareData and the offset from
             // FlashStartAddress.
             uint downloadedIndex = 0;//已下载 位置
-            // tryCount is shared by all packets, not reset per packet. The tenth failed send ends
-            // the download, after nine retries about 1 s apart.
+            // tryCount is shared by all packets and verify attempts, not reset per packet. The
+            // tenth failure ends the download, after nine retries.
             int tryCount = 0;
             while (true)
             {
-                // The outer loop makes a single pass. A retry after a failed verify goes through
-                // the recursive call below instead.
+                // The outer loop repeats only when a verify fails, sending the whole image again.
                 ushort pacLen = _DownloadParameter.MaxPackageLength;
                 #region 每个数据进行升级
                 UpgradeInfo.ProgressIsIndeterminate = false;
@@ -1081,9 +1082,14 @@ namespace Bots.TestBench.Device.PelveLin
 
                 #endregion
                 UpgradeInfo.ProgressIsIndeterminate = true;
-                // A failed verify resends the whole image from offset 0. The recursive call resets
-                // downloadedIndex and tryCount and posts the message again.
-                if (!baseDevice.Verify(_DownloadParameter)) return this.DownloadCodeData(msgName, msgContent);
+                // A failed verify resends the whole image from offset 0, counting against tryCount.
+                if (!baseDevice.Verify(_DownloadParameter))
+                {
+                    if (tryCount > 8) return false;
+                    tryCount++;
+                    downloadedIndex = 0;
+                    continue;
+                }
                 break;
             }
             return true;

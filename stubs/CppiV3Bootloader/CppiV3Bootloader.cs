@@ -23,6 +23,9 @@ namespace Selbera.Stubs
         public string LoaderVersion { get; set; } = "BOOT V1.0.0.0";
         public bool Confirmed { get; private set; }
         public bool Running { get; private set; }
+
+        /// <summary>A flash cell that does not take what is written to it.</summary>
+        public int? BrokenCell { get; set; }
         public int Port => ((IPEndPoint)listener.LocalEndpoint).Port;
 
         /// <param name="listen">false: no listener; the bytes a link received are handed to Receive.</param>
@@ -103,7 +106,7 @@ namespace Selbera.Stubs
                 case 0xFD06:
                     if (!inFlash || length == 0) return 1;
                     for (int i = 0; i < length; i++)
-                        Flash[offset + i] &= block[4 + i];
+                        if (address + i != BrokenCell) Flash[offset + i] &= block[4 + i];
                     return 0;
                 case 0xFD03:
                     if (!inFlash) return 1;

@@ -122,5 +122,19 @@ namespace Selbera.Tests.BotsUpgrade
             Assert.False(instrument.ModuleLoader.Confirmed);
             Assert.Equal("DPS-EX V1.0.0.0", instrument.Dpg.ModuleVersion);
         }
+
+        [Fact]
+        public void AControllerWhoseChecksumNeverMatchesFailsTheUpgrade()
+        {
+            var (device, _, _) = Device(remote: false);
+            instrument.MainLoader.BrokenCell = 0x08030000 + 0x100;
+
+            Task<UpgradeInfo> upgrade = Task.Run(device.Upgrade);
+
+            Assert.True(upgrade.Wait(TimeSpan.FromSeconds(60)));
+            Assert.Equal(UpgradeResult.UPGRADE_FAILED, upgrade.Result.UpgradeResult);
+            Assert.Contains(upgrade.Result.UpgradeMsgs, m => m.Content == Bots.TestBench.Device.Base.Properties.Resources.UpgradeDownloadError);
+            Assert.False(instrument.MainLoader.Confirmed);
+        }
     }
 }
