@@ -26,6 +26,28 @@ namespace Selbera.Resources.BaseControl
         {
             InitializeComponent();
             LocalNewsControl();
+            this.Loaded += TextBoxWithUnit_Loaded;
+            this.Unloaded += TextBoxWithUnit_Unloaded;
+        }
+
+        private void TextBoxWithUnit_Loaded(object sender, RoutedEventArgs e)
+        {
+            DependencyPropertyDescriptor _dependencyDescriptor = DependencyPropertyDescriptor.FromProperty(TextBox.ActualWidthProperty, typeof(TextBox));
+            if (_dependencyDescriptor != null)
+            {
+                _dependencyDescriptor.RemoveValueChanged(this, ActualWidth_ValueChanged);
+                _dependencyDescriptor.AddValueChanged(this, ActualWidth_ValueChanged);
+            }
+            this.stackWith = ActualWidth;
+        }
+
+        private void TextBoxWithUnit_Unloaded(object sender, RoutedEventArgs e)
+        {
+            DependencyPropertyDescriptor _dependencyDescriptor = DependencyPropertyDescriptor.FromProperty(TextBox.ActualWidthProperty, typeof(TextBox));
+            if (_dependencyDescriptor != null)
+            {
+                _dependencyDescriptor.RemoveValueChanged(this, ActualWidth_ValueChanged);
+            }
         }
 
         private void LocalNewsControl()
