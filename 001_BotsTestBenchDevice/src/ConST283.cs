@@ -784,11 +784,11 @@ namespace Bots.TestBench.Device
                             if (!string.IsNullOrEmpty(newVersion))
                             {
                                 // With version matching on, the sub-module is offered when its
-                                // current version sorts before or equal to the package version,
-                                // compared case-insensitively as text. Equal versions are still
+                                // current version is lower than or equal to the package version,
+                                // compared by number. Equal versions are still
                                 // offered here, unlike the other branch, where any difference
                                 // triggers an upgrade.
-                                if (string.Compare(UpgradeInfo.VersionInfoDic["SubModule"].CurrentVersion, (newVersion), true) <= 0)
+                                if (iAnalyzer.CSTVersionToiVersion(UpgradeInfo.VersionInfoDic["SubModule"].CurrentVersion) <= iAnalyzer.CSTVersionToiVersion(newVersion))
                                     UpgradeInfo.VersionInfoDic["SubModule"].UpgradeVersion = (newVersion);
                                 else UpgradeInfo.VersionInfoDic["SubModule"].UpgradeVersion = Bots.TestBench.Device.Base.Properties.Resources.NotNeedUpgrade;
                                 Selbera.Tool.LogClass.WriteLog("当前dpsex将升级的软件版本为" + UpgradeInfo.VersionInfoDic["SubModule"].UpgradeVersion);
@@ -871,9 +871,9 @@ namespace Bots.TestBench.Device
         private bool IsUpgradeSuccess(string ver)
         {
             bool ret = true;
-            // CurrentVersion is updated only when the reformatted version equals the expected
-            // UpgradeVersion exactly, as plain text.
-            if (UpgradeInfo.VersionInfoDic["MainFirmware"].UpgradeVersion != (ver.Split(' ')[0] + " V" + ver.Split(' ')[1])) ret = false;
+            // CurrentVersion is updated when the main firmware was marked NotNeedUpgrade or the
+            // reformatted version equals the expected UpgradeVersion exactly, as plain text.
+            if (UpgradeInfo.VersionInfoDic["MainFirmware"].UpgradeVersion != Bots.TestBench.Device.Base.Properties.Resources.NotNeedUpgrade && UpgradeInfo.VersionInfoDic["MainFirmware"].UpgradeVersion != (ver.Split(' ')[0] + " V" + ver.Split(' ')[1])) ret = false;
             else UpgradeInfo.VersionInfoDic["MainFirmware"].CurrentVersion = ver.Split(' ')[0] + " V" + ver.Split(' ')[1];
 
             if (ret)
@@ -1008,7 +1008,8 @@ namespace Bots.TestBench.Device
                             Task.Delay(2000).Wait();
                             if (times > 180)
                             {
-                                break;
+                                UpgradeInfo.UpgradeResult = UpgradeResult.UpgradeFail;
+                                return UpgradeInfo;
                             }
                             times++;
                         }
@@ -1021,6 +1022,8 @@ namespace Bots.TestBench.Device
                 else
                 {
                     ShowUpgradeMsg(Resources.UpgradePackage, Resources.UpgradeError);
+                    UpgradeInfo.UpgradeResult = UpgradeResult.UpgradeFail;
+                    return UpgradeInfo;
                 }
 
                 UpgradeInfo.UpgradeResult = UpgradeResult.UpgradeComplete;
