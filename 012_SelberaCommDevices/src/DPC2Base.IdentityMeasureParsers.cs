@@ -34,8 +34,7 @@ namespace Selbera.Comm.Devices
         private static bool ParseVersionInfo(string[] returnValue, out Tuple<string, iVersion> result)
         {
             result = new Tuple<string, iVersion>(string.Empty, default(iVersion));
-            // At least one comma is needed, and line 40 then requires at least 4 fields before any
-            // index is read.
+            // At least one comma is needed, and then at least 4 fields before any index is read.
             if (string.IsNullOrWhiteSpace(returnValue[0]) || returnValue[0].Split(',').Length <= 1) return false;
 
             List<string> items = returnValue[0].Split(',').ToList();
