@@ -27,7 +27,7 @@ using Selbera.Comm.Commands.Executing.DPI;
 using Selbera.Comm.Util;
 using Selbera.Comm.Devices.Interface;
 using Selbera.Comm.Devices.DPCEX;
-using Selbera.Json;
+using Newtonsoft.Json;
 
 namespace Selbera.Comm.Devices
 {
