@@ -1053,7 +1053,7 @@ namespace Selbera.Comm.Devices
         }
 
         [ConnectionInvokeAttribute("SOURce:MEASURE:EXT:PRES? 1", null, ValueReturnMode.AtReceiveData)]
-        public bool TryParseMeasExtPreA(string[] returnValue, out Selbera.Domain.Mechanics.Pressure result)
+        public bool TryParseMeasExtPre(string[] returnValue, out Selbera.Domain.Mechanics.Pressure result)
         {
             result = Selbera.Domain.Mechanics.Pressure.Empty;
 
@@ -1085,7 +1085,7 @@ namespace Selbera.Comm.Devices
         }
 
         [ConnectionInvokeAttribute("SOURce:MEASURE:EXT:SW?", null, ValueReturnMode.AtReceiveData)]
-        public bool TryParseMeasJumperSwitchB(string[] returnValue, out OpenCloseState result)
+        public bool TryParseMeasJumperSwitch(string[] returnValue, out OpenCloseState result)
         {
             result = OpenCloseState.UnKnown;
             if (String.IsNullOrEmpty(returnValue[0])) return false;

@@ -758,7 +758,7 @@ namespace Selbera.Comm.Devices
             // Reads the switch state as open or closed, so it is meant for use after switching to
             // the switch measure function.
             var scCommand = "CALibrator:MEASure:VALUE?";
-            return OnExecute<OpenCloseState>(new AnalyseReturnValueHandler<OpenCloseState>(TryParseMeasJumperSwitchB), scCommand);
+            return OnExecute<OpenCloseState>(new AnalyseReturnValueHandler<OpenCloseState>(TryParseMeasJumperSwitch), scCommand);
         }
 
         #endregion

@@ -606,7 +606,7 @@ namespace Selbera.Comm.Devices
             else if (pressureModelType == PressureModelType.Ext_B)
                 index = "2";
             string SEND = "CALibrator:MEASure:VALUE? " + index;
-            return OnExecute<Pressure>(TryParseMeasExtPreA, SEND);
+            return OnExecute<Pressure>(TryParseMeasExtPre, SEND);
         }
 
         /// <summary>
@@ -616,7 +616,7 @@ namespace Selbera.Comm.Devices
         public iResponse<OpenCloseState> GetCalibratorEMMeasureSwitchState()
         {
             string SEND = "CALibrator:MEASure:VALUE? 0";
-            return OnExecute<OpenCloseState>(TryParseMeasJumperSwitchB, SEND);
+            return OnExecute<OpenCloseState>(TryParseMeasJumperSwitch, SEND);
         }
 
 
