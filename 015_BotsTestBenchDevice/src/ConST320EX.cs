@@ -31,6 +31,8 @@ namespace Bots.TestBench.Device
         #region 私有字段
         List<UpdateModuleStruct326Ex> _UpdateModules = UpdateModuleStruct326Ex.GetAll();
         int FileSize = 0;
+        /// <summary>Times a download is sent again while the loader reports another CRC.</summary>
+        private const int DownloadTries = 3;
         #endregion
         private string LockStr = "LockStr";
         #region 公开属性
@@ -1100,6 +1102,7 @@ namespace Bots.TestBench.Device
             this.UpgradeInfo.ProgressIsIndeterminate = true;
             this.UpgradeInfo.UpgradeResult = UpgradeResult.Unknown;
             DateTime beginTime = DateTime.Now;
+            bool subModulesFlashed = true;
             try
             {
                 SaveInUpgradingLog(beginTime);
@@ -1227,9 +1230,14 @@ namespace Bots.TestBench.Device
                             UpgradeInfo.UpgradeResult = UpgradeResult.Failed;
                             return UpgradeInfo;
                         }
-                        DownloadVectorTableData(vectorTableData, vectorTableCRC, internalFlash, Bots.TestBench.Device.Base.Properties.Resources.Host, Bots.TestBench.Device.Base.Properties.Resources.DownloadInternalFlash1);
-                        DownloadCodeData(codeData, codeCRC, internalFlash, Bots.TestBench.Device.Base.Properties.Resources.Host, Bots.TestBench.Device.Base.Properties.Resources.DownloadInternalFlash2);
-                        DownloadExternalFlashData(externalFlashData, externalFlashDataCRC, externalFlash, Bots.TestBench.Device.Base.Properties.Resources.Host, Bots.TestBench.Device.Base.Properties.Resources.DownloadExternalFlash);
+                        if (!DownloadVectorTableData(vectorTableData, vectorTableCRC, internalFlash, Bots.TestBench.Device.Base.Properties.Resources.Host, Bots.TestBench.Device.Base.Properties.Resources.DownloadInternalFlash1)
+                            || !DownloadCodeData(codeData, codeCRC, internalFlash, Bots.TestBench.Device.Base.Properties.Resources.Host, Bots.TestBench.Device.Base.Properties.Resources.DownloadInternalFlash2)
+                            || !DownloadExternalFlashData(externalFlashData, externalFlashDataCRC, externalFlash, Bots.TestBench.Device.Base.Properties.Resources.Host, Bots.TestBench.Device.Base.Properties.Resources.DownloadExternalFlash))
+                        {
+                            ShowUpgradeMsg(Bots.TestBench.Device.Base.Properties.Resources.Host, Bots.TestBench.Device.Base.Properties.Resources.UpgradeUpdateCRCFail, 0);
+                            UpgradeInfo.UpgradeResult = UpgradeResult.Failed;
+                            return UpgradeInfo;
+                        }
                         DownloadConfirm();//下载确认
                     }
                     foreach (var item in this.UpdateModules)
@@ -1241,7 +1249,8 @@ namespace Bots.TestBench.Device
                             {
                                 if (item.FileContent != null)
                                 {
-                                    UpgradeSlaveDevice(Bots.TestBench.Device.Base.Properties.Resources.SubModule + "-" + item.Name, item.SlaveDeviceID, item.FileContent);
+                                    if (!UpgradeSlaveDevice(Bots.TestBench.Device.Base.Properties.Resources.SubModule + "-" + item.Name, item.SlaveDeviceID, item.FileContent))
+                                        subModulesFlashed = false;
                                     Thread.Sleep(2000);
                                 }
                             }
@@ -1400,7 +1409,7 @@ namespace Bots.TestBench.Device
                 {
                     ShowUpgradeMsg(Bots.TestBench.Device.Base.Properties.Resources.UpgradePackage, Bots.TestBench.Device.Base.Properties.Resources.UpgradeError, 0);
                 }
-                UpgradeInfo.UpgradeResult = UpgradeResult.Completed;
+                UpgradeInfo.UpgradeResult = subModulesFlashed ? UpgradeResult.Completed : UpgradeResult.Failed;
                 return UpgradeInfo;
 
             }
@@ -1637,8 +1646,12 @@ namespace Bots.TestBench.Device
             {
                 return false;
             }
-            DownloadSlaveDeviceVectorTableData(vectorTableData, vectorTableCRC, internalFlash, slaveDeviceName, Bots.TestBench.Device.Base.Properties.Resources.DownloadInternalFlash1);
-            DownloadSlaveDeviceCodeData(codeData, codeCRC, internalFlash, slaveDeviceName, Bots.TestBench.Device.Base.Properties.Resources.DownloadInternalFlash2);
+            if (!DownloadSlaveDeviceVectorTableData(vectorTableData, vectorTableCRC, internalFlash, slaveDeviceName, Bots.TestBench.Device.Base.Properties.Resources.DownloadInternalFlash1)
+                || !DownloadSlaveDeviceCodeData(codeData, codeCRC, internalFlash, slaveDeviceName, Bots.TestBench.Device.Base.Properties.Resources.DownloadInternalFlash2))
+            {
+                ShowUpgradeMsg(slaveDeviceName, Bots.TestBench.Device.Base.Properties.Resources.UpgradeUpdateCRCFail, 0);
+                return false;
+            }
             SlaveDeviceDownloadConfirm();//子设备下载确认
             return true;
         }
@@ -1723,6 +1736,7 @@ namespace Bots.TestBench.Device
         {
             UpgradeMsg upgradeMsg = new UpgradeMsg(msgName);
             ShowUpgradeMsg(msgName, msgContent, 0);
+            int tries = 0;
             do
             {
                 upgradeMsg.Content = msgContent;
@@ -1757,8 +1771,8 @@ namespace Bots.TestBench.Device
                         break;
                     }
                 }
-            } while (true);
-            return true;
+            } while (++tries < DownloadTries);
+            return tries < DownloadTries;
         }
 
         /// <summary>
@@ -1773,6 +1787,7 @@ namespace Bots.TestBench.Device
         {
             UpgradeMsg upgradeMsg = new UpgradeMsg(msgName);
             ShowUpgradeMsg(msgName, msgContent, 0);
+            int tries = 0;
             do
             {
                 upgradeMsg.Content = msgContent;
@@ -1807,8 +1822,8 @@ namespace Bots.TestBench.Device
                         break;
                     }
                 }
-            } while (true);
-            return true;
+            } while (++tries < DownloadTries);
+            return tries < DownloadTries;
         }
 
         /// <summary>
@@ -1823,6 +1838,7 @@ namespace Bots.TestBench.Device
         {
             UpgradeMsg upgradeMsg = new UpgradeMsg(msgName);
             ShowUpgradeMsg(msgName, msgContent, 0);
+            int tries = 0;
             do
             {
                 upgradeMsg.Content = msgContent;
@@ -1857,8 +1873,8 @@ namespace Bots.TestBench.Device
                         break;
                     }
                 }
-            } while (true);
-            return true;
+            } while (++tries < DownloadTries);
+            return tries < DownloadTries;
         }
 
         /// <summary>
@@ -1873,6 +1889,7 @@ namespace Bots.TestBench.Device
         {
             UpgradeMsg upgradeMsg = new UpgradeMsg(msgName);
             ShowUpgradeMsg(msgName, msgContent, 0);
+            int tries = 0;
             do
             {
                 upgradeMsg.Content = msgContent;
@@ -1907,8 +1924,8 @@ namespace Bots.TestBench.Device
                         break;
                     }
                 }
-            } while (true);
-            return true;
+            } while (++tries < DownloadTries);
+            return tries < DownloadTries;
         }
 
         /// <summary>
@@ -1923,6 +1940,7 @@ namespace Bots.TestBench.Device
         {
             UpgradeMsg upgradeMsg = new UpgradeMsg(msgName);
             ShowUpgradeMsg(msgName, msgContent, 0);
+            int tries = 0;
             do
             {
                 upgradeMsg.Content = msgContent;
@@ -1957,8 +1975,8 @@ namespace Bots.TestBench.Device
                         break;
                     }
                 }
-            } while (true);
-            return true;
+            } while (++tries < DownloadTries);
+            return tries < DownloadTries;
         }
 
         /// <summary>

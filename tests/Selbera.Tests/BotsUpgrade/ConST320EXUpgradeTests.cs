@@ -141,6 +141,23 @@ namespace Selbera.Tests.BotsUpgrade
             Assert.Equal("PGC-EX V1.0.0.10", device.UpgradeInfo.VersionInfoDic["MainFirmware"].CurrentVersion);
         }
 
+        /// <summary>The host's loader, or a DPC-EX's ES module's behind it, never holds what was written.</summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void AChecksumThatNeverMatchesFailsTheUpgrade(bool esModule)
+        {
+            ConST320EX device = esModule ? Scan("DPC-EX", "DPCEX_A", "DPCEX", "DPCV01.0.0.2.zip", true) : Scan("PGC-EX", "PGCEX", "PGCEX", "PGCEX V1.0.0.2.zip");
+            CstLoaderV2Device loader = esModule ? dpc.Loader.Slaves[2] : dpc.Loader;
+            loader.BrokenCell = 0x08004000;
+
+            UpgradeInfo info = device.Upgrade();
+
+            Assert.Equal(UpgradeResult.Failed, info.UpgradeResult);
+            Assert.Contains(info.UpgradeMsgs, m => m.Content == Resources.UpgradeUpdateCRCFail);
+            Assert.False(loader.Confirmed);
+        }
+
         [Fact]
         public void ALoaderThatNeverAnswersFailsTheUpgrade()
         {
