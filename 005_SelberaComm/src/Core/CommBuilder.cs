@@ -19,14 +19,14 @@ namespace Selbera.Comm.Core
 
 		}
 
-        public ushort Vid { get; private set; }
-        public ushort Pid { get; private set; }
-        public string Path { get; private set; }
-        public ushort VersionNumber { get; private set; }        
+        public ushort Vid { get; set; }
+        public ushort Pid { get; set; }
+        public string Path { get; set; }
+        public ushort VersionNumber { get; set; }        
 
-        public string Product { get; private set; }
-        public string Manufacturer { get; private set; }
-        public string SerialNumber { get; private set; }
+        public string Product { get; set; }
+        public string Manufacturer { get; set; }
+        public string SerialNumber { get; set; }
 
         /// <summary>
         /// Only VID and PID are known here; text fields become empty strings so ToString can call
@@ -83,15 +83,15 @@ namespace Selbera.Comm.Core
 
         }
 
-        public ushort Vid { get; private set; }
-        public ushort Pid { get; private set; }
-        public string Location { get; private set; }
-        public string Path { get; private set; }
-        public ushort VersionNumber { get; private set; }
+        public ushort Vid { get; set; }
+        public ushort Pid { get; set; }
+        public string Location { get; set; }
+        public string Path { get; set; }
+        public ushort VersionNumber { get; set; }
 
-        public string Product { get; private set; }
-        public string Manufacturer { get; private set; }
-        public string SerialNumber { get; private set; }
+        public string Product { get; set; }
+        public string Manufacturer { get; set; }
+        public string SerialNumber { get; set; }
 
         public UsbCommSettings(ushort vid, ushort pid)
             : this("", "", "", "", vid, pid, 0)

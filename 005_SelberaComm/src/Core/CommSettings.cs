@@ -11,6 +11,8 @@ namespace Selbera.Comm.Core
     /// 配置信息;
     /// </summary>
     [Serializable]
+    [XmlInclude(typeof(SerialPortCommSettings)), XmlInclude(typeof(SocketCommSettings)), XmlInclude(typeof(GPIBCommSettings))]
+    [XmlInclude(typeof(HidCommSettings)), XmlInclude(typeof(UsbCommSettings)), XmlInclude(typeof(BLECommSettings)), XmlInclude(typeof(BLEDCommSettings))]
     public abstract class CommSettings
     {
         /// <summary>
@@ -61,10 +63,21 @@ namespace Selbera.Comm.Core
         /// <summary>
         /// 通信编码;
         /// </summary>
+        [XmlIgnore]
         public Encoding Encoding
         {
             get { return _Encoding; }
             set { _Encoding = value; }
+        }
+
+        /// <summary>
+        /// The encoding by its name, as a config file holds it.
+        /// </summary>
+        [XmlElement("Encoding")]
+        public string EncodingName
+        {
+            get { return _Encoding.WebName; }
+            set { _Encoding = Encoding.GetEncoding(value); }
         }
 
         private CommMode _WorkMode = CommMode.SerialPort;
@@ -119,7 +132,7 @@ namespace Selbera.Comm.Core
             try
             {
                 stream = new FileStream(strPath, FileMode.Create);
-                XmlSerializer serializer = new XmlSerializer(obj.GetType());
+                XmlSerializer serializer = new XmlSerializer(typeof(CommSettings));
                 serializer.Serialize(stream, obj);
             }
             catch
@@ -138,9 +151,7 @@ namespace Selbera.Comm.Core
         {
             try
             {
-                // The serializer is built for the abstract base with no known derived types. Files
-                // written by SaveAs for a derived type may then fail to load, and that failure
-                // comes back as null.
+                // SaveAs writes through the same base serializer, which names the derived type.
                 XmlSerializer serializer = new XmlSerializer(typeof(CommSettings));
                 using (FileStream stream = new FileStream(path, FileMode.Open))
                 {
@@ -169,6 +180,11 @@ namespace Selbera.Comm.Core
             get { return _SerialPort; }
             set { _SerialPort = value; }
         }
+
+        /// <summary>
+        /// For LoadConfig, whose serializer then sets the properties from the file.
+        /// </summary>
+        private BLEDCommSettings() { }
 
         public BLEDCommSettings(string serviceUuid, string characteristicUuid) : base(serviceUuid, characteristicUuid)
         {
@@ -263,9 +279,7 @@ namespace Selbera.Comm.Core
         public string CharacteristicUuid
         {
             get { return _characteristicUuid; }
-            // The setter is private, so the read characteristic can only be set through a
-            // constructor.
-            private set { _characteristicUuid = value; }
+            set { _characteristicUuid = value; }
         }
         /// <summary>
         /// 蓝牙的写取特征值;
@@ -275,6 +289,11 @@ namespace Selbera.Comm.Core
             get { return _writeCharacteristicUuid; }
             set { _writeCharacteristicUuid = value; }
         }
+
+        /// <summary>
+        /// For LoadConfig, whose serializer then sets the properties from the file.
+        /// </summary>
+        protected BLECommSettings() { }
 
         public BLECommSettings(string serviceUuid, string characteristicUuid) 
         {
@@ -332,6 +351,11 @@ namespace Selbera.Comm.Core
     [Serializable]
     public class GPIBCommSettings : CommSettings
     {
+        /// <summary>
+        /// For LoadConfig, whose serializer then sets the properties from the file.
+        /// </summary>
+        private GPIBCommSettings() { }
+
         public GPIBCommSettings(int boardNumber, int primaryAddress)
         {
             this.BoardNumber = boardNumber;

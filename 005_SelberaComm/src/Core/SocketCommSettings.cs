@@ -11,6 +11,11 @@ namespace Selbera.Comm.Core
     [Serializable]
     public class SocketCommSettings : CommSettings
     {
+        /// <summary>
+        /// For LoadConfig, whose serializer then sets the properties from the file.
+        /// </summary>
+        private SocketCommSettings() { }
+
         public SocketCommSettings(IPAddress address, int port, bool isConnectionOriented)
             : this(address, port, isConnectionOriented, TimeSpan.FromMilliseconds(-1))
         {

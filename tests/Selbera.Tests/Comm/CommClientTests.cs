@@ -46,6 +46,26 @@ namespace Selbera.Tests.Comm
         }
 
         [Fact]
+        public void AClientIsMadeFromTheSettingsThatSaveAsWrote()
+        {
+            using var host = new TcpInstrumentHost(Meter());
+            string file = Path.Combine(Directory.CreateTempSubdirectory("comm").FullName, "meter.xml");
+            Assert.True(new SocketCommSettings(IPAddress.Loopback, host.Port, true) { Encoding = Encoding.ASCII }.SaveAs(file));
+
+            ICommClient client = CommBuilder.CreateCommClient(file);
+            try
+            {
+                Assert.Equal(Encoding.ASCII.WebName, client.Settings.Encoding.WebName);
+                Assert.Equal("MEAS?,OK,1.5\n", client.Execute(new iSCPICommand(LF, Encoding.ASCII, "MEAS?"), new iPolicy(1000, 200, 1, LF)).GetResultString());
+            }
+            finally
+            {
+                client.Close();
+                Directory.Delete(Path.GetDirectoryName(file), true);
+            }
+        }
+
+        [Fact]
         public void WithoutEofTheReplyEndsOnTheIdleGap()
         {
             var meter = Meter();
