@@ -531,9 +531,9 @@ namespace Selbera.Comm.Devices {
                 if(AnalyseResult(out returnValue,out errorCode,result,(string[] str,out int returnOut) => {
                     returnOut = -1;
                     if(!string.IsNullOrEmpty(str[0])) {
-                        // int.Parse throws on a non-numeric reply, so a comma-separated status
-                        // like the one ChannelTCRJTypeState reads ends the loop with an exception.
-                        returnOut = int.Parse(str[0]);
+                        // The state is the status reply's second field, as ChannelTCRJTypeState
+                        // reads it.
+                        returnOut = int.Parse(str[0].Split(',')[1]);
                         return true;
                     }
                     return false;

@@ -196,12 +196,15 @@ namespace Selbera.Comm.Devices
                     string[] retSplitValue = returnValue[0].Split(',').ToArray();
                     result.RTDSensorTypes = ConverterRTDSensorType(retSplitValue[0]);
                     result.OhmWires = (OhmWires)Int32.Parse(retSplitValue[1]);
+                    // The third field is the range for an ohm sensor, as SetRTD2Config writes it,
+                    // and the unit for the others.
                     if (result.RTDSensorTypes != RTDSensorTypes.ohm)
                     {
-                        result.OhmRanges = (OhmRanges)(retSplitValue[2].Equals("0") ? 0 : 1);
                         result.RTDUnit = Unit.Parse(DataConverter.ICStringToInt32(retSplitValue[2]));
                         result.DecimalDigits = Convert.ToUInt16(retSplitValue[3]);
                     }
+                    else
+                        result.OhmRanges = (OhmRanges)(retSplitValue[2].Equals("0") ? 0 : 1);
                     return true;
                 }
                 else
@@ -370,7 +373,7 @@ namespace Selbera.Comm.Devices
                     string[] values = returnValue[0].Split(',');
                     // A value field containing "---" means no reading is available. The value
                     // becomes NaN, but the unit is still read from the third field.
-                    if (values[0].Contains("---"))
+                    if (values[1].Contains("---"))
                         result = new ValueAndUnit { Value = double.NaN, Unit = Unit.Parse(Convert.ToInt32(values[2])).Symbol };
                     else
                         result = new ValueAndUnit { Value = DataConverter.ICStringToDouble(values[1]), Unit = Unit.Parse(Convert.ToInt32(values[2])).Symbol };
@@ -643,7 +646,7 @@ namespace Selbera.Comm.Devices
                     string[] values = returnValue[0].Split(',');
                     // A "---" value means no reading and is reported as NaN. The unit code is
                     // still taken from the third field.
-                    if (values[0].Contains("---"))
+                    if (values[1].Contains("---"))
                         result = new ValueAndUnit { Value = double.NaN, Unit = Unit.Parse(Convert.ToInt32(values[2])).Symbol };
                     else
                         result = new ValueAndUnit { Value = DataConverter.ICStringToDouble(values[1]), Unit = Unit.Parse(Convert.ToInt32(values[2])).Symbol };

@@ -74,6 +74,8 @@ namespace Selbera.Tests.Dpcex
             Assert.Equal(101.3, logged.Result.PressureValueA.Value);
             Assert.Equal(PressureUnit.kPa, logged.Result.PressureValueA.Unit);
             Assert.Equal(ChannelType.EPMA, logged.Result.ChannelType);
+            dpc.Values["DIAGnostic:MEASure"] = "V,---," + VoltageUnit.V.Value;
+            Assert.True(double.IsNaN(Device<DPCEXDataLoggerDevice>(host).GetOrgMeasureValueAndUnit(ChannelType.V).Result.Value));
         }
 
         [Fact]
@@ -128,6 +130,15 @@ namespace Selbera.Tests.Dpcex
             calibrator.ChannelRTDUnit(TC_UNIT.F);
             var rtd = calibrator.GetChannelRTDConfig().Result;
             Assert.Equal((RTDSensorTypes.Pt100_385, TC_UNIT.F), (rtd.RTDSensorTypes, rtd.RTDUnit));
+
+            // The reference junction state is the status reply's second field.
+            dpc.Values["CHAN:TCSTATUS"] = "1,0";
+            Assert.Equal("0", calibrator.ChannelTCRJTypeState().Result);
+            Assert.True(calibrator.ChannelTCRJRecheck(30, 3).IsCorrect);
+
+            var logger = Device<DPCEXDataLoggerDevice>(host);
+            Assert.True(logger.SetRTD2Config(new RTDConfigStruct { RTDSensorTypes = RTDSensorTypes.ohm, OhmWires = OhmWires.W4, OhmRanges = OhmRanges.Range4000 }).IsCorrect);
+            Assert.Equal(OhmRanges.Range4000, logger.GetRTD2Config().Result.OhmRanges);
         }
 
         [Fact]
