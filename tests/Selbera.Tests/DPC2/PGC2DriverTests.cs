@@ -71,6 +71,8 @@ namespace Selbera.Tests.DPC2
             Assert.Equal((FilterMode.FIRST_ORDER, 0.5), (filter.FilterMode, filter.FilterCoefficient));
             Assert.True(device.SetPressureModuleResolution(OpenCloseState.Open).IsCorrect);
             Assert.Equal(OpenCloseState.Open, device.GetPressureFilterIsEnable().Result);
+            Assert.True(device.SetPressureModuleResolution(PressureResolution.Four).IsCorrect);
+            Assert.Equal(PressureResolution.Four, device.GetPressureModuleResolution().Result);
         }
 
         /// <summary>

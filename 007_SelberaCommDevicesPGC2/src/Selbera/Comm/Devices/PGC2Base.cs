@@ -488,10 +488,8 @@ namespace Selbera.Comm.Devices
         /// <returns>返回的是压力模块的有效位数（3,4,5）</returns>
         public iResponse<PressureResolution> GetPressureModuleResolution()
         {
-            // This sends the same query as GetPressureModuleIsOnline and parses its reply as a
-            // PressureResolution name or number. The usual online reply, "1", matches no defined
-            // member, and Enum.Parse accepts it as the value 1 without throwing.
-            string WriteCmd = "PRESsure:ONLine?";
+            // The reply is parsed as a PressureResolution name or number.
+            string WriteCmd = "PRESsure:RESolution?";
             AnalyseReturnValueHandler<PressureResolution> analyseHandle = (string[] returnValue, out PressureResolution result) =>
                 {
                     result = PressureResolution.Three;
@@ -511,7 +509,7 @@ namespace Selbera.Comm.Devices
         /// <param name="resolution">3,4,5</param>
         public iResponse SetPressureModuleResolution(PressureResolution resolution)
         {
-            string WriteCmd = string.Format("PRESsure:ONLine? {0}", resolution);
+            string WriteCmd = string.Format("PRESsure:RESolution {0}", (int)resolution);
             return OnExecuteCheckError(WriteCmd);
         }
 
