@@ -365,9 +365,9 @@ namespace Selbera.Domain.DataProcessing
             }
             else
             {
-                // Rounding to one decimal before the cast lets a scaled value such as 2.9999999
-                // count as 3 instead of 2.
-                num2 = ((int)Math.Round(num2, 1)) / num;
+                // Rounding to six decimals before the cast lets a scaled value such as 2.9999999
+                // count as 3 instead of 2, while 2.97 stays 2.
+                num2 = ((int)Math.Round(num2, 6)) / num;
             }
             return RoundDouble46(num2, digits);
         }
@@ -378,8 +378,8 @@ namespace Selbera.Domain.DataProcessing
         }
 
         /// <summary>
-        /// Rounds away from zero in magnitude for positive values at digits places; values already
-        /// whole within 1E-06 at that scale stay as they are.
+        /// Rounds up at digits places; values already whole within 1E-06 at that scale stay as they
+        /// are.
         /// </summary>
         public static double Carry(double value, int digits)
         {
@@ -392,9 +392,9 @@ namespace Selbera.Domain.DataProcessing
             }
             else
             {
-                // For negative values adding one moves toward zero, for example minus 1.5 gives
-                // minus 1.
-                num2 = (((int)num2) + 1) / num;
+                // The cast already moves a negative value up, so one is added only to a positive
+                // one: minus 1.5 gives minus 1.
+                num2 = (((int)num2) + (num2 > 0 ? 1 : 0)) / num;
             }
             return RoundDouble46(num2, digits);
         }

@@ -35,5 +35,14 @@ namespace Selbera.Tests.Domain
             Assert.Equal(-3, DataConverter.RoundDouble45(-2.5, 0));
             Assert.Equal(130, DataConverter.RoundDouble45(125, -2));
         }
+
+        [Fact]
+        public void TruncatesTowardZeroAndCarriesUp()
+        {
+            Assert.Equal(2, DataConverter.Truncate(2.97, 0));
+            Assert.Equal(2.3, DataConverter.Truncate(2.3, 2));
+            Assert.Equal(2.35, DataConverter.Carry(2.341, 2));
+            Assert.Equal(-1, DataConverter.Carry(-1.5, 0));
+        }
     }
 }

@@ -239,14 +239,13 @@ namespace Selbera.Comm.Data.Common
             double mult = Math.Pow(10.0, digits);
             double valueMU = value * mult;         // 值的倍数
             double sub = valueMU - (int)valueMU;
-            // Near-whole scaled values are cut directly. Others are rounded to one decimal before
+            // Near-whole scaled values are cut directly. Others are rounded to six decimals before
             // the int cast, so representation error such as 2.3 * 100 = 229.99999999999997 still
-            // gives 230. Scaled fractions of .95 and up also carry: 2.3496 at two digits gives
-            // 2.35, while 2.3456 gives 2.34.
+            // gives 230, while 2.3496 at two digits gives 2.34.
             if (Math.Abs(sub) < 0.000001)
                 valueMU = (int)valueMU;
             else
-                valueMU = (int)Math.Round(valueMU, 1);
+                valueMU = (int)Math.Round(valueMU, 6);
 
             // The final Round clears division noise from results such as 234 / 100.
             return Round(valueMU / mult, digits);
@@ -275,12 +274,12 @@ namespace Selbera.Comm.Data.Common
             double mult = Math.Pow(10.0, digits);
             double valueMU = value * mult;         // 值的倍数
             double sub = valueMU - (int)valueMU;
-            // Any scaled fraction beyond 1e-6 raises the value to the next whole unit. Example:
-            // 2.341 at two digits gives 2.35, while 2.34 stays 2.34.
+            // Any scaled fraction beyond 1e-6 raises the value to the next whole unit up. Example:
+            // 2.341 at two digits gives 2.35, while 2.34 stays 2.34; -1.5 at none gives -1.
             if (Math.Abs(sub) < 0.000001)
                 valueMU = (int)valueMU;
             else
-                valueMU = (int)(valueMU + 1);
+                valueMU = (int)valueMU + (valueMU > 0 ? 1 : 0);
 
             return Round(valueMU / mult, digits);
         }
@@ -493,12 +492,12 @@ namespace Selbera.Comm.Data.Common
             double mult = Math.Pow(10.0, digits);
             double valueMU = value * mult;         // 值的倍数
             double sub = valueMU - (int)valueMU;
-            // The steps match Truncate(value, digits), including the one-decimal round before the
+            // The steps match Truncate(value, digits), including the six-decimal round before the
             // cut.
             if (Math.Abs(sub) < 0.000001)
                 valueMU = (int)valueMU;
             else
-                valueMU = (int)Math.Round(valueMU, 1);
+                valueMU = (int)Math.Round(valueMU, 6);
 
             // The "F" format uses the current culture's decimal separator.
             return Round(valueMU / mult, digits).ToString("F" + digits.ToString());
@@ -530,7 +529,7 @@ namespace Selbera.Comm.Data.Common
             if (Math.Abs(sub) < 0.000001)
                 valueMU = (int)valueMU;
             else
-                valueMU = (int)(valueMU + 1);
+                valueMU = (int)valueMU + (valueMU > 0 ? 1 : 0);
 
             // The steps match Carry(value, digits). "F" + digits pads with zeros and uses the
             // current culture's separator: 2.3 at two digits shows "2.30".
