@@ -332,7 +332,7 @@ namespace Selbera.Domain.Thermology
                     if (!UnitConverter.HasBridge(this.Upper.Unit, unit))
                         throw new Exceptions.Domain.CalculateException(string.Format("Can't compare! {0} and {1} are different!", this.Upper.Unit.ToString(), unit.ToString()));
 
-                    return new HumidityRange(this.Lower, this.Upper);
+                    return new HumidityRange(UnitConverter.Transfer(Lower.Value, Lower.Unit, unit), UnitConverter.Transfer(Upper.Value, Upper.Unit, unit), unit);
                 }
             }
             else
