@@ -270,8 +270,7 @@ namespace Selbera.Comm.Core
                 if (tryCount < 1) tryCount = 1;
                 for (int j = 0; j < tryCount; j++)
                 {
-                    // On GPIB this is a blocking read that takes whatever is pending, or waits up
-                    // to the session timeout.
+                    // On GPIB this reads and drops a message that is already pending.
                     ClearInBuffer();
                     List<byte> recvBuffer = new List<byte>();
                     DateTime startTime = DateTime.Now;
@@ -403,7 +402,10 @@ namespace Selbera.Comm.Core
 
         public void ClearInBuffer()
         {
-            Session.ReadByteArray();
+            // Reads only a message that is pending: with none, the read would wait for the
+            // timeout and throw.
+            if (Available > 0)
+                Session.ReadByteArray();
         }
 
         public void ClearOutBuffer()
