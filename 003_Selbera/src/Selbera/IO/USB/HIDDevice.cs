@@ -170,19 +170,19 @@ namespace Selbera.IO.USB
 
         public override int WriteTimeout
         {
-            // Once a stream exists its timeout is the one reported, so a value set before Open is
-            // not shown until it has been applied.
+            // Once a stream that takes timeouts exists its timeout is the one reported, so a value
+            // set before Open is not shown until it has been applied.
             get
             {
-                if (Stream != null) return Stream.WriteTimeout;
+                if (Stream != null && Stream.CanTimeout) return Stream.WriteTimeout;
                 return _writeTimeout;
             }
             set
             {
                 _writeTimeout = value;
-                // Needs an open stream. Before Open the stream is null, so setting this property
-                // throws after the field has been stored.
-                Stream.WriteTimeout = value;
+                // Before Open there is no stream, and a FileStream takes no timeout; the field
+                // alone keeps the value then.
+                if (Stream != null && Stream.CanTimeout) Stream.WriteTimeout = value;
             }
         }
 
@@ -423,7 +423,7 @@ namespace Selbera.IO.USB
                 EnumerateDevices(_vid, _pid, this.DeviceProperties);
                 // The first check comes after one pass and a 100 ms sleep. So even without
                 // waiting, a device that shows up on that first pass is accepted.
-                if ((DateTime.Now - begin).TotalMilliseconds > deviceFindTimeout || !isWaitForFindDevice)
+                if (_deviceList.Count == 0 && ((DateTime.Now - begin).TotalMilliseconds > deviceFindTimeout || !isWaitForFindDevice))
                 {
                     throw (new System.Exception("Device not found"));
                 }
