@@ -69,9 +69,9 @@ namespace Selbera.Comm.Devices
                 else
                 {  // 读失败，说明通信有问题，默认创建控制台测试类用于测试目的
                   // Any failed module-info read gives a console test device pointed at a fixed
-                  // address, not a device on this link, and it is cached, so later reads never
-                  // retry the real module.
-                  _FW_EPM_A_CDP = new ConSTBaseDevice(IPAddress.Parse("192.168.1.1"), 8000);
+                  // address, not a device on this link. It is not cached, so the next get asks
+                  // the real module again.
+                  return new ConSTBaseDevice(IPAddress.Parse("192.168.1.1"), 8000);
                 }
               }
             } 
@@ -119,9 +119,9 @@ namespace Selbera.Comm.Devices
                 else
                 {  // 读失败，说明通信有问题，默认创建控制台测试类用于测试目的
                   // Any failed module-info read gives a console test device pointed at a fixed
-                  // address, not a device on this link, and it is cached, so later reads never
-                  // retry the real module.
-                  _FW_EPM_B_CDP = new ConSTBaseDevice(IPAddress.Parse("192.168.1.1"), 8000);
+                  // address, not a device on this link. It is not cached, so the next get asks
+                  // the real module again.
+                  return new ConSTBaseDevice(IPAddress.Parse("192.168.1.1"), 8000);
                 }
               }
             } 
