@@ -571,7 +571,11 @@ namespace Bots.Terminal.App
                                             if (device.Open())
                                             {
                                                 string code = string.Empty;
-                                                if (!device.GetCode(out code)) return;
+                                                if (!device.GetCode(out code))
+                                                {
+                                                    device.Close();
+                                                    return;
+                                                }
                                                 UpgradeDevice upgrade = device as UpgradeDevice;
                                                 if (upgrade != null)
                                                 {
