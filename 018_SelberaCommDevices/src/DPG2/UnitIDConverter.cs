@@ -26,25 +26,27 @@ namespace Selbera.Comm.Data.DPG2
                 {
                     lock (_lock)
                     {
-                        _UnitStringDictionary = new Dictionary<Unit, string>();
-                        _UnitStringDictionary.Add(PressureUnit.kg_cm2, "KGF");
-                        _UnitStringDictionary.Add(PressureUnit.inH2O, "INH2O");
+                        if (_UnitStringDictionary != null) return _UnitStringDictionary;
+                        var dictionary = new Dictionary<Unit, string>();
+                        dictionary.Add(PressureUnit.kg_cm2, "KGF");
+                        dictionary.Add(PressureUnit.inH2O, "INH2O");
                         // Two temperature variants of a unit map to the same string here. Adding a
                         // distinct key for a variant must not reuse an existing key, or Add
                         // throws.
-                        _UnitStringDictionary.Add(PressureUnit.inH2O_4C, "INH2O");
-                        _UnitStringDictionary.Add(PressureUnit.mmH2O, "H2O");
-                        _UnitStringDictionary.Add(PressureUnit.mmH2O_4C, "H2O");
-                        _UnitStringDictionary.Add(PressureUnit.inHg, "INHG");
-                        _UnitStringDictionary.Add(PressureUnit.inHg_0C, "INHG");
-                        _UnitStringDictionary.Add(PressureUnit.mmHg, "HG");
-                        _UnitStringDictionary.Add(PressureUnit.mmHg_0C, "HG");
-                        _UnitStringDictionary.Add(PressureUnit.psi, "PSI");
-                        _UnitStringDictionary.Add(PressureUnit.mbar, "MBAR");
-                        _UnitStringDictionary.Add(PressureUnit.bar, "BAR");
-                        _UnitStringDictionary.Add(PressureUnit.Pa, "PA");
-                        _UnitStringDictionary.Add(PressureUnit.kPa, "KPA");
-                        _UnitStringDictionary.Add(PressureUnit.MPa, "MPA");
+                        dictionary.Add(PressureUnit.inH2O_4C, "INH2O");
+                        dictionary.Add(PressureUnit.mmH2O, "H2O");
+                        dictionary.Add(PressureUnit.mmH2O_4C, "H2O");
+                        dictionary.Add(PressureUnit.inHg, "INHG");
+                        dictionary.Add(PressureUnit.inHg_0C, "INHG");
+                        dictionary.Add(PressureUnit.mmHg, "HG");
+                        dictionary.Add(PressureUnit.mmHg_0C, "HG");
+                        dictionary.Add(PressureUnit.psi, "PSI");
+                        dictionary.Add(PressureUnit.mbar, "MBAR");
+                        dictionary.Add(PressureUnit.bar, "BAR");
+                        dictionary.Add(PressureUnit.Pa, "PA");
+                        dictionary.Add(PressureUnit.kPa, "KPA");
+                        dictionary.Add(PressureUnit.MPa, "MPA");
+                        _UnitStringDictionary = dictionary;
                     }
                 }
                 return _UnitStringDictionary;
@@ -64,23 +66,25 @@ namespace Selbera.Comm.Data.DPG2
                 {
                     lock (_lock)
                     {
-                        _UnitCodeDictionary_211H = new Dictionary<Unit, int>();
-                        _UnitCodeDictionary_211H.Add(PressureUnit.kg_cm2, 1);
-                        _UnitCodeDictionary_211H.Add(PressureUnit.inH2O, 2);
+                        if (_UnitCodeDictionary_211H != null) return _UnitCodeDictionary_211H;
+                        var dictionary = new Dictionary<Unit, int>();
+                        dictionary.Add(PressureUnit.kg_cm2, 1);
+                        dictionary.Add(PressureUnit.inH2O, 2);
                         // inH2O_4C shares code 2 with inH2O in this table.
-                        _UnitCodeDictionary_211H.Add(PressureUnit.inH2O_4C, 2);
-                        _UnitCodeDictionary_211H.Add(PressureUnit.mmH2O, 3);
-                        _UnitCodeDictionary_211H.Add(PressureUnit.mmH2O_4C, 3);
-                        _UnitCodeDictionary_211H.Add(PressureUnit.inHg, 4);
-                        _UnitCodeDictionary_211H.Add(PressureUnit.inHg_0C, 4);
-                        _UnitCodeDictionary_211H.Add(PressureUnit.mmHg, 5);
-                        _UnitCodeDictionary_211H.Add(PressureUnit.mmHg_0C, 5);
-                        _UnitCodeDictionary_211H.Add(PressureUnit.psi, 6);
-                        _UnitCodeDictionary_211H.Add(PressureUnit.mbar, 7);
-                        _UnitCodeDictionary_211H.Add(PressureUnit.bar, 8);
-                        _UnitCodeDictionary_211H.Add(PressureUnit.Pa, 9);
-                        _UnitCodeDictionary_211H.Add(PressureUnit.kPa, 10);
-                        _UnitCodeDictionary_211H.Add(PressureUnit.MPa, 11);
+                        dictionary.Add(PressureUnit.inH2O_4C, 2);
+                        dictionary.Add(PressureUnit.mmH2O, 3);
+                        dictionary.Add(PressureUnit.mmH2O_4C, 3);
+                        dictionary.Add(PressureUnit.inHg, 4);
+                        dictionary.Add(PressureUnit.inHg_0C, 4);
+                        dictionary.Add(PressureUnit.mmHg, 5);
+                        dictionary.Add(PressureUnit.mmHg_0C, 5);
+                        dictionary.Add(PressureUnit.psi, 6);
+                        dictionary.Add(PressureUnit.mbar, 7);
+                        dictionary.Add(PressureUnit.bar, 8);
+                        dictionary.Add(PressureUnit.Pa, 9);
+                        dictionary.Add(PressureUnit.kPa, 10);
+                        dictionary.Add(PressureUnit.MPa, 11);
+                        _UnitCodeDictionary_211H = dictionary;
                     }
                 }
                 return _UnitCodeDictionary_211H;
@@ -101,22 +105,24 @@ namespace Selbera.Comm.Data.DPG2
                 {
                     lock (_lock)
                     {
-                        _UnitCodeDictionary_211D = new Dictionary<Unit, int>();
-                        _UnitCodeDictionary_211D.Add(PressureUnit.kg_cm2, 1);
-                        _UnitCodeDictionary_211D.Add(PressureUnit.inH2O, 2);
-                        _UnitCodeDictionary_211D.Add(PressureUnit.inH2O_4C, 2);
-                        _UnitCodeDictionary_211D.Add(PressureUnit.mmH2O, 3);
-                        _UnitCodeDictionary_211D.Add(PressureUnit.mmH2O_4C, 3);
-                        _UnitCodeDictionary_211D.Add(PressureUnit.inHg, 4);
-                        _UnitCodeDictionary_211D.Add(PressureUnit.inHg_0C, 4);
-                        _UnitCodeDictionary_211D.Add(PressureUnit.mmHg, 5);
-                        _UnitCodeDictionary_211D.Add(PressureUnit.mmHg_0C, 5);
-                        _UnitCodeDictionary_211D.Add(PressureUnit.psi, 6);
-                        _UnitCodeDictionary_211D.Add(PressureUnit.mbar, 7);
-                        _UnitCodeDictionary_211D.Add(PressureUnit.bar, 8);
-                        _UnitCodeDictionary_211D.Add(PressureUnit.Pa, 9);
-                        _UnitCodeDictionary_211D.Add(PressureUnit.kPa, 10);
-                        _UnitCodeDictionary_211D.Add(PressureUnit.MPa, 11);
+                        if (_UnitCodeDictionary_211D != null) return _UnitCodeDictionary_211D;
+                        var dictionary = new Dictionary<Unit, int>();
+                        dictionary.Add(PressureUnit.kg_cm2, 1);
+                        dictionary.Add(PressureUnit.inH2O, 2);
+                        dictionary.Add(PressureUnit.inH2O_4C, 2);
+                        dictionary.Add(PressureUnit.mmH2O, 3);
+                        dictionary.Add(PressureUnit.mmH2O_4C, 3);
+                        dictionary.Add(PressureUnit.inHg, 4);
+                        dictionary.Add(PressureUnit.inHg_0C, 4);
+                        dictionary.Add(PressureUnit.mmHg, 5);
+                        dictionary.Add(PressureUnit.mmHg_0C, 5);
+                        dictionary.Add(PressureUnit.psi, 6);
+                        dictionary.Add(PressureUnit.mbar, 7);
+                        dictionary.Add(PressureUnit.bar, 8);
+                        dictionary.Add(PressureUnit.Pa, 9);
+                        dictionary.Add(PressureUnit.kPa, 10);
+                        dictionary.Add(PressureUnit.MPa, 11);
+                        _UnitCodeDictionary_211D = dictionary;
                     }
                 }
                 return _UnitCodeDictionary_211D; 
