@@ -388,7 +388,7 @@ namespace Selbera.IO.USB
             {
                 Thread.Sleep(100);
                 this._rawinput._keyboardDriver.EnumerateDevices(VID, PID, this.DeviceProperties);
-                if ((DateTime.Now - t1).TotalMilliseconds > deviceFindTimeout || isWaitForFindDevice==false)
+                if (this._rawinput._keyboardDriver._deviceList.Count == 0 && ((DateTime.Now - t1).TotalMilliseconds > deviceFindTimeout || isWaitForFindDevice==false))
                 {
                     throw new Exception("Device not found");
                 }
