@@ -488,10 +488,10 @@ namespace Bots.Terminal.App
                                             // the extracted files and continuing the scan.
                                             Thread.Sleep(10 * 1000);
 
-                                            // Removes the whole temp folder and everything in it,
-                                            // not only the extracted driver files.
-                                            if (Directory.Exists(temppath))
-                                                Directory.Delete(temppath, true);
+                                            // Removes only the extracted driver folder; the rest
+                                            // of the temp folder is left as it was.
+                                            if (Directory.Exists(temppath + "/driver"))
+                                                Directory.Delete(temppath + "/driver", true);
 
                                             Instance.Mgs = Application.Current.FindResource("StatusMessage_DeviceFinish").ToString();
 
