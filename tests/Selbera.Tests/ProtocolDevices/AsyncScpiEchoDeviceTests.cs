@@ -55,15 +55,20 @@ namespace Selbera.Tests.ProtocolDevices
         }
 
         [Fact]
-        public void AsyncDeviceErrorAndUnreadableRepliesTimeOut()
+        public void AsyncDeviceReportsErrorRepliesAndTimesOutOnUnreadableOnes()
         {
             var meter = new AsyncScpiEchoInstrument();
             meter.Values["MEASure:PRESsure"] = "abc";
+            meter.Handlers["SOURce:PRESsure"] = _ => throw new InstrumentException("Busy");
             using var host = new TcpInstrumentHost(meter);
             var device = new AlarmedDevice(host.Port) { Policy = new iPolicy(300, 50, 1) };
 
             Assert.Equal(iErrorCode.Fault3001, device.OnExecute<double>(ToDouble, "MEASure:PRESsure?").ErrorCode);
-            Assert.False(device.OnExecute<double>(ToDouble, "MEASure:FLOW?").IsCorrect);
+            Assert.Equal(new iErrorCode("-113"), device.OnExecute<double>(ToDouble, "MEASure:FLOW?").ErrorCode);
+            // A code that is no number still ends the call, and the link goes on.
+            Assert.Equal(new iErrorCode("2021"), device.OnExecuteCheckError("SOURce:PRESsure 3.5").ErrorCode);
+            meter.Values["MEASure:PRESsure"] = "12.5";
+            Assert.Equal(12.5, device.OnExecute<double>(ToDouble, "MEASure:PRESsure?").Result);
             device.Close();
         }
     }

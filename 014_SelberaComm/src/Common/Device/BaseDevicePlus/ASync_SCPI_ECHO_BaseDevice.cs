@@ -165,6 +165,18 @@ namespace Selbera.Comm.Common.Device.BaseDevicePlus
                     }
                 }
             }
+            else if (errCode != 0)
+            {
+                lock (queuelocker)
+                {
+                    // An error reply ends the first waiting command with its header in the same
+                    // way, carrying the device's code.
+                    header = msg.Trim('\0', '\r', '\n').Split(',')[0];
+                    AsyncSCPIEchoCommand command = commandQueues.FirstOrDefault(t => t.CommandHeader == header);
+                    if (command != null)
+                        command.ErrorCode = new iErrorCode(errCode.ToString());
+                }
+            }
         }
 
         #endregion
@@ -215,6 +227,11 @@ namespace Selbera.Comm.Common.Device.BaseDevicePlus
                         tmpResults.Add(tmpResult);
 
                         return new iResponse(tmpResults);
+                    }
+                    if (command.ErrorCode != null)
+                    {
+                        commandQueues.Remove(command);
+                        return new iResponse(tmpResults, command.ErrorCode);
                     }
                 }
             }
@@ -274,6 +291,11 @@ namespace Selbera.Comm.Common.Device.BaseDevicePlus
                         // the timeout because Result stays set. Each pass adds another copy of the
                         // same iResult to tmpResults.
                         tmpErrorCode = iErrorCode.Fault3001;
+                    }
+                    if (command.ErrorCode != null)
+                    {
+                        commandQueues.Remove(command);
+                        return new iResponse<T>(tmpResults, command.ErrorCode);
                     }
                 }
             } while (sw.Elapsed <= TimeSpan.FromMilliseconds(policy.RequestTimeOut));
@@ -358,7 +380,7 @@ namespace Selbera.Comm.Common.Device.BaseDevicePlus
         }
 
         /// <summary>
-        /// if analyse error code failed, exception may occmue.
+        /// An error reply whose code is not a number gives 2021.
         /// </summary>
         /// <param name="errCode"></param>
         /// <param name="errorString"></param>
@@ -381,9 +403,9 @@ namespace Selbera.Comm.Common.Device.BaseDevicePlus
                 else if (errorStrings.Length < 2)
                 {
                     string temp = errorStrings[0].Trim();
-                    if (!temp.Equals("0"))
+                    if (!temp.Equals("0") && !int.TryParse(temp, out errCode))
                     {
-                        errCode = int.Parse(temp);
+                        errCode = 2021;
                     }
                     else
                     {
@@ -392,9 +414,9 @@ namespace Selbera.Comm.Common.Device.BaseDevicePlus
                 else
                 {
                     string temp = errorStrings[0].Trim();
-                    if (!temp.Equals("0"))
+                    if (!temp.Equals("0") && !int.TryParse(temp, out errCode))
                     {
-                        errCode = int.Parse(temp);
+                        errCode = 2021;
                     }
                     else
                     {

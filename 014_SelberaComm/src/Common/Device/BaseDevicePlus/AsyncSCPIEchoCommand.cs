@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using Selbera.Comm.Devices;
 
 namespace Selbera.Comm.Commander
 {
@@ -28,5 +29,10 @@ namespace Selbera.Comm.Commander
         /// Null until the reply arrives.
         /// </summary>
         public string Result { get; set; }
+
+        /// <summary>
+        /// Set instead of Result when the reply is "HEADER,ERROR,code".
+        /// </summary>
+        public iErrorCode ErrorCode { get; set; }
     }
 }
