@@ -525,10 +525,9 @@ namespace Selbera.Comm.Core
         /// </summary>
         public void ClearInBuffer()
         {
-            if (Available > 0)
+            while (Available > 0)
             {
                 IPEndPoint remote = null;
-                // Discards exactly one queued datagram. Later datagrams remain.
                 Client.Receive(ref remote);
             }
         }

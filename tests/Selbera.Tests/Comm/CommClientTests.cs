@@ -96,10 +96,27 @@ namespace Selbera.Tests.Comm
         [Fact]
         public void UdpRequestReply()
         {
-            using var host = new UdpInstrumentHost(Meter());
+            var meter = Meter();
+            meter.Values["VOLT"] = "2.5";
+            using var host = new UdpInstrumentHost(meter);
             var settings = new SocketCommSettings(IPAddress.Loopback, host.Port, false);
             Assert.IsType<iUdpClient>(CommBuilder.CreateCommClient(settings));
             Assert.Equal("MEAS?,OK,1.5\n", Ask(settings, new iPolicy(1000, 50, 1, LF)).GetResultString());
+
+            // Replies that nobody read are dropped before the next command is sent.
+            ICommClient client = CommBuilder.CreateCommClient(settings);
+            try
+            {
+                client.ExetuteNonQuery(new iSCPICommand(LF, Encoding.ASCII, "MEAS?"), false);
+                client.ExetuteNonQuery(new iSCPICommand(LF, Encoding.ASCII, "MEAS?"), false);
+                Assert.True(SpinWait.SpinUntil(() => meter.Requests.Count == 3, 2000));
+                Thread.Sleep(100);
+                Assert.Equal("VOLT?,OK,2.5\n", client.Execute(new iSCPICommand(LF, Encoding.ASCII, "VOLT?"), new iPolicy(1000, 50, 1, LF)).GetResultString());
+            }
+            finally
+            {
+                client.Close();
+            }
         }
 
         [Fact]
