@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Net;
 using Bots.TestBench.Device;
 using Bots.TestBench.Device.Base.Comm;
@@ -73,6 +74,32 @@ namespace Selbera.Tests.DPC2
             Assert.Equal(OpenCloseState.Open, device.GetPressureFilterIsEnable().Result);
             Assert.True(device.SetPressureModuleResolution(PressureResolution.Four).IsCorrect);
             Assert.Equal(PressureResolution.Four, device.GetPressureModuleResolution().Result);
+        }
+
+        [Fact]
+        public void BarometerCalibrationAndKeyboardLockAreWritten()
+        {
+            var pgc = new DPC2Instrument("PGC V1.0.0.0");
+            using var host = new TcpInstrumentHost(pgc);
+            var device = new PGC2Device(IPAddress.Loopback, host.Port);
+
+            device.LockKeyboard();
+            Assert.Equal("1", pgc.Values["SYSTem:LOCK"]);
+            // A machine that writes decimal commas still sends the points with decimal points.
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                device.PCalAtmos_Cal(100.5, 100.25, 200, 199.5, 2026, 12, 17);
+                Assert.Equal("3721,0,\"100.5,200\",\"100.25,199.5\",2026,12,17", pgc.Values["CALibration:BARosensor:DATA"]);
+                // The single point goes where GetAtmosPCalDataSingle reads it.
+                device.PCalAtmos_CalSingle(101.5, 101.25, 2026, 12, 17);
+                Assert.Equal("3721,1,\"101.5\",\"101.25\",2026,12,17", pgc.Values["CALibration:BARosensor:DATA"]);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         /// <summary>

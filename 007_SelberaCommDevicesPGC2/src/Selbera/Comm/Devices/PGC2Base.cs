@@ -1258,8 +1258,8 @@ namespace Selbera.Comm.Devices
         {
             // Two-point form: the reference points and the measured values each go as one quoted
             // comma list, e.g. "100,200" and "99.8,200.3".
-            string points = string.Format("{0},{1}", point1, point2);
-            string pys = string.Format("{0},{1}", p1, p2);
+            string points = string.Format("{0},{1}", DataConverter.DoubleToICString(point1), DataConverter.DoubleToICString(point2));
+            string pys = string.Format("{0},{1}", DataConverter.DoubleToICString(p1), DataConverter.DoubleToICString(p2));
 
             string WriteCmd = string.Format("CALibration:BARosensor:DATA 3721,0,\"{0}\",\"{1}\",{2},{3},{4}", points, pys, yy, mm, dd);
             return OnExecute(WriteCmd);
@@ -1296,9 +1296,9 @@ namespace Selbera.Comm.Devices
         /// <returns></returns>
         public iResponse PCalAtmos_CalSingle( double point1, double p1, int yy, int mm, int dd)
         {
-            // Single-point form uses the same selector 0 as the two-point write, with one value in
-            // each quoted list.
-            string WriteCmd = string.Format("CALibration:BARosensor:DATA 3721,0,\"{0}\",\"{1}\",{2},{3},{4}", point1, p1, yy, mm, dd);
+            // Single-point form uses selector 1, which GetAtmosPCalDataSingle reads, with one value
+            // in each quoted list.
+            string WriteCmd = string.Format("CALibration:BARosensor:DATA 3721,1,\"{0}\",\"{1}\",{2},{3},{4}", DataConverter.DoubleToICString(point1), DataConverter.DoubleToICString(p1), yy, mm, dd);
             return OnExecute(WriteCmd);
         }
         /// <summary>
@@ -2488,17 +2488,17 @@ namespace Selbera.Comm.Devices
         }
 
         /// <summary>
-        /// On the wire, keyboard lock sends Close (0) and unlock sends Open (1). The screen calls
-        /// below use the opposite mapping on the same command.
+        /// On the wire, keyboard lock sends Open (1) and unlock sends Close (0), as the screen
+        /// calls below do on the same command.
         /// </summary>
         public iResponse LockKeyboard()
         {
-            return SetKeyboardState(OpenCloseState.Close);
+            return SetKeyboardState(OpenCloseState.Open);
         }
 
         public iResponse UnlockKeyboard()
         {
-            return SetKeyboardState(OpenCloseState.Open);
+            return SetKeyboardState(OpenCloseState.Close);
         }
 
         public iResponse LockScreen()
