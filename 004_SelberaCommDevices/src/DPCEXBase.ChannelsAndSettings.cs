@@ -888,15 +888,15 @@ namespace Selbera.Comm.Devices {
                     // Field order must match the device: type code, unit, pressure type,
                     // resolution, frequency, peel flag, peel value, stable type, stable flag,
                     // stable value, stable time.
-                    result = Execute($"DIAG:PM:RANG 1,{(int)param.PressureUnit},{(int)param.PressureType},{param.Resolution},{param.Frequency},{(param.IsPeel ? 1 : 0)},{param.PeelValue},{(int)param.StableType},{(param.IsStable ? 1 : 0)},{param.StableValue},{param.StableTime}");
+                    result = Execute($"DIAG:PM:RANG 1,{(int)param.PressureUnit},{(int)param.PressureType},{DataConverter.DoubleToICString(param.Resolution)},{DataConverter.DoubleToICString(param.Frequency)},{(param.IsPeel ? 1 : 0)},{DataConverter.DoubleToICString(param.PeelValue)},{(int)param.StableType},{(param.IsStable ? 1 : 0)},{DataConverter.DoubleToICString(param.StableValue)},{DataConverter.DoubleToICString(param.StableTime)}");
                     break;
                 case PressureModelType.PM600:
-                    result = Execute($"DIAG:PM:RANG 2,{(int)param.PressureUnit},{(int)param.PressureType},{param.Resolution},{param.Frequency},{(param.IsPeel ? 1 : 0)},{param.PeelValue},{(int)param.StableType},{(param.IsStable ? 1 : 0)},{param.StableValue},{param.StableTime}");
+                    result = Execute($"DIAG:PM:RANG 2,{(int)param.PressureUnit},{(int)param.PressureType},{DataConverter.DoubleToICString(param.Resolution)},{DataConverter.DoubleToICString(param.Frequency)},{(param.IsPeel ? 1 : 0)},{DataConverter.DoubleToICString(param.PeelValue)},{(int)param.StableType},{(param.IsStable ? 1 : 0)},{DataConverter.DoubleToICString(param.StableValue)},{DataConverter.DoubleToICString(param.StableTime)}");
                     break;
                 case PressureModelType.压差模块:
                     // The differential module sends only unit and stability fields, with type code
                     // 3.
-                    result = Execute($"DIAG:PM:RANG 3,{(int)param.PressureUnit},{(param.IsStable ? 1 : 0)},{param.StableValue},{param.StableTime}");
+                    result = Execute($"DIAG:PM:RANG 3,{(int)param.PressureUnit},{(param.IsStable ? 1 : 0)},{DataConverter.DoubleToICString(param.StableValue)},{DataConverter.DoubleToICString(param.StableTime)}");
                     break;
                 // For a type with no case, no command is sent and the response wraps an empty
                 // iResult.

@@ -1367,18 +1367,14 @@ namespace Selbera.Comm.Devices
         {
             string[] returnValue;
             bool r = RunCommand("MSMD? " + channelIndex, out returnValue);
-            ParseChannelStruct(returnValue, out result);
-            // This always returns true, whatever the command or parse result was; check
-            // result.ChannelType for Unknown instead.
-            return true;
+            return ParseChannelStruct(returnValue, out result) && r;
         }
      
         public bool ReadSourceValue(int channelIndex, out SourceStruct result)
         {
             string[] returnValue;
             bool r = RunCommand("SRMDAU? " + channelIndex, out returnValue);
-            ParseSourceStruct(returnValue, out result);
-            return true;
+            return ParseSourceStruct(returnValue, out result) && r;
         }
         private bool ParseSourceStruct(string[] returnValue, out SourceStruct result)
         {

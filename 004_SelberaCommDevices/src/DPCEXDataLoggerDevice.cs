@@ -414,7 +414,7 @@ namespace Selbera.Comm.Devices
                 {
                     string[] values = returnValue[0].Split(',');
                     result.ChannelType = (ChannelType)Enum.Parse(typeof(ChannelType), values[0]);
-                    result.ChannelValues[0] = new ValueAndUnit { Value = DataConverter.ICStringToDouble(values[1]), Unit = Unit.Parse(Convert.ToInt32(values[2])).Symbol };
+                    result.ChannelValues = new List<ValueAndUnit> { new ValueAndUnit { Value = DataConverter.ICStringToDouble(values[1]), Unit = Unit.Parse(Convert.ToInt32(values[2])).Symbol } };
                     return true;
                 }
                 else
@@ -440,7 +440,7 @@ namespace Selbera.Comm.Devices
                 {
                     string[] values = returnValue[0].Split(',');
                     result.ChannelType = (ChannelType)Enum.Parse(typeof(ChannelType), values[0]);
-                    result.ChannelValues[0] = new ValueAndUnit { Value = DataConverter.ICStringToDouble(values[1]), Unit = Unit.Parse(Convert.ToInt32(values[2])).Symbol };
+                    result.ChannelValues = new List<ValueAndUnit> { new ValueAndUnit { Value = DataConverter.ICStringToDouble(values[1]), Unit = Unit.Parse(Convert.ToInt32(values[2])).Symbol } };
                     return true;
                 }
                 else
@@ -466,7 +466,7 @@ namespace Selbera.Comm.Devices
                 {
                     string[] values = returnValue[0].Split(',');
                     result.ChannelType = (ChannelType)Enum.Parse(typeof(ChannelType), values[0]);
-                    result.ChannelValues[0] = new ValueAndUnit { Value = DataConverter.ICStringToDouble(values[1]), Unit = Unit.Parse(Convert.ToInt32(values[2])).Symbol };
+                    result.ChannelValues = new List<ValueAndUnit> { new ValueAndUnit { Value = DataConverter.ICStringToDouble(values[1]), Unit = Unit.Parse(Convert.ToInt32(values[2])).Symbol } };
                     return true;
                 }
                 else
@@ -534,7 +534,7 @@ namespace Selbera.Comm.Devices
                 {
                     string[] values = returnValue[0].Split(',');
                     result.ChannelType = (ChannelType)Enum.Parse(typeof(ChannelType), values[0]);
-                    result.ChannelValues[0] = new ValueAndUnit { Value = DataConverter.ICStringToDouble(values[1]), Unit = Unit.Parse(Convert.ToInt32(values[2])).Symbol };
+                    result.ChannelValues = new List<ValueAndUnit> { new ValueAndUnit { Value = DataConverter.ICStringToDouble(values[1]), Unit = Unit.Parse(Convert.ToInt32(values[2])).Symbol } };
                     return true;
                 }
                 else

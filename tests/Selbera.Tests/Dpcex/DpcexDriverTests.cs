@@ -5,6 +5,7 @@ using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.DPCEX;
 using Selbera.Domain.Electricity;
 using Selbera.Domain.Mechanics;
+using Selbera.Domain.Thermology;
 using Selbera.Stubs.Instruments;
 using Xunit;
 
@@ -76,6 +77,17 @@ namespace Selbera.Tests.Dpcex
             Assert.Equal(ChannelType.EPMA, logged.Result.ChannelType);
             dpc.Values["DIAGnostic:MEASure"] = "V,---," + VoltageUnit.V.Value;
             Assert.True(double.IsNaN(Device<DPCEXDataLoggerDevice>(host).GetOrgMeasureValueAndUnit(ChannelType.V).Result.Value));
+
+            // The older one-channel queries give their reading as a list of one.
+            dpc.Values["MEASure:FUNCtion:EM"] = "mA,12.5," + CurrentUnit.mA.Value;
+            dpc.Values["MEASure:VALUe:RTD1"] = "RTD,25.5," + TemperatureUnit.C.Value;
+            dpc.Values["MEASure:VALUe:RTD2"] = "RTD,26.5," + TemperatureUnit.C.Value;
+            dpc.Values["MEASure:VALUe:ATM"] = "ATM,101.3," + PressureUnit.kPa.Value;
+            var logger = Device<DPCEXDataLoggerDevice>(host);
+            Assert.Equal(12.5, logger.GetMeasureValueAndUnit().Result.ChannelValues.Single().Value);
+            Assert.Equal(25.5, logger.GetMeasureRTD1ValueAndUnit().Result.ChannelValues.Single().Value);
+            Assert.Equal(26.5, logger.GetMeasureRTD2ValueAndUnit().Result.ChannelValues.Single().Value);
+            Assert.Equal(101.3, logger.GetMeasureATMValueAndUnit().Result.ChannelValues.Single().Value);
         }
 
         [Fact]
@@ -94,6 +106,9 @@ namespace Selbera.Tests.Dpcex
             {
                 Assert.True(calibrator.SetSourceValue_mA(new Current(7.25, CurrentUnit.mA)).IsCorrect);
                 Assert.Equal(new Current(7.25, CurrentUnit.mA), calibrator.GetSourceValue_mA().Result);
+                var range = new PressureModelParam { PressureModelType = PressureModelType.PM620, PressureUnit = PressureUnit.kPa, PressureType = PressureType.G, Resolution = 0.5, Frequency = 2, PeelValue = 0.25, StableValue = 0.1, StableTime = 1.5 };
+                Assert.True(calibrator.PressureModelSetRange(range).IsCorrect);
+                Assert.Equal($"1,{(int)PressureUnit.kPa},{(int)PressureType.G},0.5,2,0,0.25,0,0,0.1,1.5", dpc.Values["DIAG:PM:RANG"]);
             }
             finally
             {
