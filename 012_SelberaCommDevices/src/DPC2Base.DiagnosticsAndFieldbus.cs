@@ -194,7 +194,7 @@ namespace Selbera.Comm.Devices
         /// <returns></returns>
         public iResponse<OnOFFLineState> GetSDCardOnlineState()
         {
-            var cmd = "DIAGnstic:SDCard?";
+            var cmd = "DIAGnostic:SDCard?";
             return OnExecute<OnOFFLineState>(iAnalyzer.ICStringToOnOFFLine, cmd);
         }
 

@@ -44,6 +44,8 @@ namespace Selbera.Tests.DPC2
             // Underscores in the name go out as colons.
             Assert.Equal("V2.0.1.0", device.GetVersion(VersionType.ES_FIRMware).Result);
             Assert.Contains("SYSTem:VERSion? \"ES:FIRMware\"", dpc.Requests);
+            dpc.Values["DIAGnostic:SDCard"] = "1";
+            Assert.Equal(OnOFFLineState.Online, device.GetSDCardOnlineState().Result);
 
             var ddt = new DPC2Instrument("DDT-HOST V0.0.0.32");
             ddt.Values["MEASure:VALUE"] = "TM_TC1,25.5," + TemperatureUnit.C.Value + ",1.02," + VoltageUnit.mV.Value + ",23.1," + TemperatureUnit.C.Value;
