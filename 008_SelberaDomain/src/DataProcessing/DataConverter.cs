@@ -69,7 +69,7 @@ namespace Selbera.Domain.DataProcessing
             {
                 return false;
             }
-            return DateTime.TryParse(icStr, out value);
+            return DateTime.TryParse(icStr, CultureInfo.InvariantCulture, DateTimeStyles.None, out value);
         }
 
         public static int ICStringToInt32(this string icStr)
@@ -192,9 +192,7 @@ namespace Selbera.Domain.DataProcessing
             {
                 return DateTimeToICString(valueD);
             }
-            // The format provider is written into the pattern text instead of being used as the
-            // provider.
-            return valueD.ToString(string.Format("F{0}", format), CultureInfo.InvariantCulture);
+            return valueD.ToString(format);
         }
 
         public static bool StringToChinaDouble(string str, out double data)
@@ -417,7 +415,7 @@ namespace Selbera.Domain.DataProcessing
             {
                 double num4 = Math.Pow(10.0, (double)num3);
                 double num5 = value * num4;
-                double num6 = num5 - ((int)num5);
+                double num6 = num5 - Math.Round(num5);
                 if (Math.Abs(num6) < 1E-06)
                 {
                     return num3;
@@ -428,14 +426,12 @@ namespace Selbera.Domain.DataProcessing
 
         /// <summary>
         /// Gives length minus the characters before the decimal point of the absolute value in
-        /// current-culture text, never below zero, for example 123.4 with length 5 gives 2.
+        /// invariant-culture text, never below zero, for example 123.4 with length 5 gives 2.
         /// </summary>
         public static int GetDigits(double value, int length)
         {
             string str2;
-            // The decimal point search uses "." while ToString follows the current culture, so a
-            // comma separator falls into the no-point branch.
-            string str = Math.Abs(value).ToString();
+            string str = Math.Abs(value).ToString(CultureInfo.InvariantCulture);
             int num2 = 0;
             if (str.Contains(str2 = "."))
             {
@@ -677,8 +673,7 @@ namespace Selbera.Domain.DataProcessing
 
         /// <summary>
         /// Rounds to gDigits places with banker's rounding; a negative count rounds to tens,
-        /// hundreds and so on, for example 1250 with minus 2 gives 12.5 then 12.5 kept at one place
-        /// times 100.
+        /// hundreds and so on, for example 1250 with minus 2 gives 12.5, rounded to 12, times 100.
         /// </summary>
         public static decimal RoundDecimal(decimal gValue, int gDigits)
         {
@@ -688,9 +683,7 @@ namespace Selbera.Domain.DataProcessing
                 if (gDigits < 0)
                 {
                     gValue *= Convert.ToDecimal(Math.Pow(10.0, (double)gDigits));
-                    // Rounding to one place here keeps a tenth, so a negative count does not round
-                    // to a whole step of ten.
-                    gValue = decimal.Round(gValue, 1);
+                    gValue = decimal.Round(gValue, 0);
                     return (gValue * Convert.ToDecimal(Math.Pow(10.0, (double)(gDigits * -1))));
                 }
                 return decimal.Round(gValue, gDigits);

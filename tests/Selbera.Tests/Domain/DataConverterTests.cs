@@ -18,6 +18,11 @@ namespace Selbera.Tests.Domain
                 Assert.Equal("0.1", DataConverter.DoubleToICString(0.1));
                 Assert.Equal(0, "".ICStringToDouble());
                 Assert.Equal(0, "abc".ICStringToInt32());
+                Assert.Equal(2, DataConverter.GetDigits(123.4, 5));
+                var day = new DateTime(2026, 12, 3);
+                Assert.True(DataConverter.ICStringToDateTime(DataConverter.DateTimeToICString(day), out DateTime read));
+                Assert.Equal(day, read);
+                Assert.Equal("03.12.2026 00:00:00", DataConverter.DateTimeToICString(day, CultureInfo.CurrentCulture));
             }
             finally
             {
@@ -34,6 +39,13 @@ namespace Selbera.Tests.Domain
             Assert.Equal(3, DataConverter.RoundDouble45(2.5, 0));
             Assert.Equal(-3, DataConverter.RoundDouble45(-2.5, 0));
             Assert.Equal(130, DataConverter.RoundDouble45(125, -2));
+        }
+
+        [Fact]
+        public void CountsDecimalsAndRoundsToWholeSteps()
+        {
+            Assert.Equal(2, DataConverter.GetDigits(0.29));
+            Assert.Equal(1200m, DataConverter.RoundDecimal(1250m, -2));
         }
 
         [Fact]

@@ -316,7 +316,7 @@ namespace Selbera.Comm.Data.Common
             {
                 double mult = Math.Pow(10.0, temp);
                 double valueMU = value * mult;         // 值的倍数
-                double sub = valueMU - (int)valueMU;
+                double sub = valueMU - Math.Round(valueMU);
                 if (Math.Abs(sub) < 0.000001)
                     return temp;
 
