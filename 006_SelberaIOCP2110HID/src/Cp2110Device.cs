@@ -360,13 +360,13 @@ namespace Selbera.IO.CP2110HID
         /// Writes the data to the UART.
         /// </summary>
         /// <param name="data">Byte array(buffer) to put in.</param>
-        public void Write(byte[] data)
+        /// <returns>True when every byte was written, false on failure.</returns>
+        public bool Write(byte[] data)
         {
-            if (data.Length == 0) return;
+            if (data.Length == 0) return true;
             uint count = 0;
-            // The write result and the count actually written are not checked, so a failed or
-            // partial write goes unreported.
-            SLABHIDTOUART.HidUart_Write(this.ptr, data, (uint)data.Length, ref count);
+            int resCode = SLABHIDTOUART.HidUart_Write(this.ptr, data, (uint)data.Length, ref count);
+            return (resCode == SLABHIDTOUART.NO_ERR && count == data.Length);
         }
 
         /// <summary>

@@ -806,7 +806,7 @@ namespace Selbera.IO.USB
                 DP.DevicePhysicalObjectName = v.DevicePhysicalObjectName;
                 DP.DeviceType = v.DeviceType;
                 DP.FriendlyName = v.FriendlyName;
-                DP.USBType = USBsType.HIDKeyboard;
+                DP.USBType = USBsType.HIDDevice;
                 USBVidPid TVidPid = new USBVidPid((uint)vid, (uint)pid);
                 
                 if (allHIDDevice.ContainsKey(TVidPid))
