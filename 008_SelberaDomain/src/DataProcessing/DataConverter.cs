@@ -133,7 +133,7 @@ namespace Selbera.Domain.DataProcessing
                 return now;
             }
             // A failed parse leaves the minimum date, not the time set above.
-            DateTime.TryParse(icStr, out now);
+            DateTime.TryParse(icStr, CultureInfo.InvariantCulture, DateTimeStyles.None, out now);
             return now;
         }
 

@@ -22,6 +22,7 @@ namespace Selbera.Tests.Domain
                 var day = new DateTime(2026, 12, 3);
                 Assert.True(DataConverter.ICStringToDateTime(DataConverter.DateTimeToICString(day), out DateTime read));
                 Assert.Equal(day, read);
+                Assert.Equal(day, DataConverter.DateTimeToICString(day).ICStringToDateTime());
                 Assert.Equal("03.12.2026 00:00:00", DataConverter.DateTimeToICString(day, CultureInfo.CurrentCulture));
             }
             finally
