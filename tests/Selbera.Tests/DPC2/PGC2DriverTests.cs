@@ -74,6 +74,8 @@ namespace Selbera.Tests.DPC2
             Assert.Equal(OpenCloseState.Open, device.GetPressureFilterIsEnable().Result);
             Assert.True(device.SetPressureModuleResolution(PressureResolution.Four).IsCorrect);
             Assert.Equal(PressureResolution.Four, device.GetPressureModuleResolution().Result);
+            pgc.Values["SYSTem:VOLume"] = "100percent";
+            Assert.Equal(100, device.GetDevVoice().Result);
         }
 
         [Fact]
@@ -85,6 +87,10 @@ namespace Selbera.Tests.DPC2
 
             device.LockKeyboard();
             Assert.Equal("1", pgc.Values["SYSTem:LOCK"]);
+            // Nothing calibrated yet: the device's error comes back, not an empty success.
+            Assert.Equal("-113", device.GetAtmosPCalDataInfo().ErrorCode.Code);
+            Assert.Equal("-113", device.GetAtmosPCalData().ErrorCode.Code);
+            Assert.Equal("-113", device.GetAtmosPCalDataSingle().ErrorCode.Code);
             // A machine that writes decimal commas still sends the points with decimal points.
             var culture = CultureInfo.CurrentCulture;
             CultureInfo.CurrentCulture = new CultureInfo("de-DE");

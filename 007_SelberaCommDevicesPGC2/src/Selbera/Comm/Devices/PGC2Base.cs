@@ -1237,10 +1237,10 @@ namespace Selbera.Comm.Devices
 
         public iResponse<string[]> GetAtmosPCalData()
         {
-           // The reply list is rebuilt as empty, so callers lose the raw exchange. If the command
-           // failed, iR.Result may be null and the Split throws.
+           // The reply list is rebuilt as empty, so callers lose the raw exchange.
            string WriteCmd = string.Format("CALibration:BARosensor:DATA? 3721,0");
            iResponse<string> iR = OnExecute(WriteCmd);
+           if (!iR.IsCorrect) return new iResponse<string[]>(iR.Content, iR.ErrorCode);
            return new iResponse<string[]>(new List<iResult>(), iR.Result.Split(','));
         }
         /// <summary>
@@ -1283,6 +1283,7 @@ namespace Selbera.Comm.Devices
         {
             string WriteCmd = string.Format("CALibration:BARosensor:DATA? 3721,1");             
             iResponse<string> iR = OnExecute(WriteCmd);
+            if (!iR.IsCorrect) return new iResponse<string[]>(iR.Content, iR.ErrorCode);
             return new iResponse<string[]>(new List<iResult>(), iR.Result.Split(','));
         }
         /// <summary>
@@ -3657,6 +3658,7 @@ namespace Selbera.Comm.Devices
         {
             string WriteCmd = string.Format("CALibration:BARosensor:DATA? 3721,{0}", Type);
             iResponse<String> iRes = OnExecute(WriteCmd);
+            if (!iRes.IsCorrect) return new iResponse<string>(iRes.Content, iRes.ErrorCode);
             return new iResponse<string>(new List<iResult>(), iRes.Result);
         }
         /// <summary>
@@ -4312,9 +4314,8 @@ namespace Selbera.Comm.Devices
                     result = Int32.MinValue;
                     return false;
                 }
-                // int.Parse throws on a reply with a suffix, such as "100percent".
-                result = int.Parse(returnValue[0]);
-                return true;
+                // The reply carries a suffix, such as "100percent".
+                return int.TryParse(returnValue[0].Replace("percent", string.Empty), out result);
             };
             return OnExecute<Int32>(analyseHandle, WriteCmd);
         }
